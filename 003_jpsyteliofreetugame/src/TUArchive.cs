@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace jp.sytelio.free.tugame
+{
+	/// <summary>
+	/// Writes zip-style entries of stored data to a stream; no central directory or end record is
+	/// written here.
+	/// </summary>
+	public class TUArchive
+	{
+	    private Stream m_s;
+
+	    public TUArchive(string s)
+	    {
+	        // OpenWrite keeps any longer existing file content beyond what is written.
+	        this.m_s = File.OpenWrite(s);
+	    }
+
+	    public TUArchive(Stream s)
+	    {
+	        this.m_s = s;
+	    }
+
+	    public void write(byte[] buf)
+	    {
+	        this.m_s.Write(buf, 0, buf.Length);
+	    }
+
+	    public void write(string val)
+	    {
+	        // Strings are written as ASCII, one byte per character, with no length prefix or
+	        // terminator.
+	        this.m_s.Write(getBytes(val), 0, length(val));
+	    }
+
+        public void write(short val)
+        {
+            // BitConverter follows machine byte order, which is little-endian on the usual Windows
+            // targets, matching the zip format.
+            this.m_s.Write(BitConverter.GetBytes(val), 0, 2);
+        }
+
+        public void write(int val)
+        {
+            this.m_s.Write(BitConverter.GetBytes(val), 0, 4);
+        }
+
+	    public void write(byte[] buf, string fname)
+	    {
+            // Field order follows a zip file header: signature, version 10, flags, method 0 for
+            // stored, time, date, a zero CRC, the two sizes, the name length and the extra length.
+            write(0x02014B50);
+            write((short)0x0A);
+	        write((short) 0);
+	        write((short) 0);
+	        write((short) 0);
+	        write((short) 0);
+	        write(0);
+	        // Stored data is uncompressed, so both the compressed and uncompressed sizes equal
+	        // buf.Length.
+	        write(buf.Length);
+	        write(buf.Length);
+	        write(length(fname));
+	        write((short) 0);
+	        write(fname);
+            write(buf);
+	    }
+
+        public static int length(string s)
+        {
+            return getBytes(s).Length;
+        }
+
+	    public static byte[] getBytes(string s)
+        {
+            return Encoding.ASCII.GetBytes(s);
+        }
+	}
+}
