@@ -1,12 +1,6 @@
 using System;
 using nsj;
-using nsj.lcdui;
-using nsj.lang;
 using nstu;
-using nsj.microedition.m3g;
-using nsj.io;
-using nstu.j3d;
-using Microsoft.VisualC.RTTIData;
 
 namespace dratanix
 {

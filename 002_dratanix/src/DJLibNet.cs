@@ -1,9 +1,6 @@
 using System;
 using nsj;
-using nsj.io;
 using nstu;
-using nsj.lcdui;
-using Microsoft.VisualC.RTTIData;
 
 namespace dratanix
 {

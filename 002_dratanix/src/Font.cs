@@ -7,7 +7,7 @@ namespace dratanix {
     
     
     // Font
-    public class Font : System.IDisposable {
+    public class Font : global::System.IDisposable {
         
         // フィールド : public static int FACE_SYSTEM;
         public static int FACE_SYSTEM = 0;
@@ -324,7 +324,7 @@ namespace dratanix {
             // Dispose frees the handle and skips finalization; the null check guards against
             // deleting it twice.
             this.Dispose(true);
-            System.GC.SuppressFinalize(this);
+            global::System.GC.SuppressFinalize(this);
         }
     }
 }

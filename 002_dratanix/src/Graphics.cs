@@ -7,7 +7,7 @@ namespace dratanix
 /// m_hDC is the DC drawing goes to, m_hDCO the window DC, and m_hDCC with m_hBMP the GDI back
 /// buffer.
 /// </summary>
-unsafe void * m_hDC;
+public unsafe void * m_hDC;
 public unsafe void* m_hDCC, m_hDCO, m_hBMP;
 public static Graphics s_o;
 public int m_iColor;

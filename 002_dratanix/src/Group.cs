@@ -30,9 +30,9 @@ namespace dratanix
 		/// Does not check index against m_iNum; slots past the count read as null until the array
 		/// is exhausted.
 		/// </summary>
-		public Object3D getElement(int index)
+		public DrawableObject3D getElement(int index)
 		{
-			Object3D result = m_oa[index];
+			DrawableObject3D result = (DrawableObject3D)m_oa[index];
 			return result;
 		}
 		public int getNumElements()

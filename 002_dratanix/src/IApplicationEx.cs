@@ -1,10 +1,6 @@
 using System;
 using nsj;
-using nsj.lcdui;
 using nstu;
-using nstu.j3d;
-using nsj.microedition.m3g;
-using Microsoft.VisualC.RTTIData;
 
 namespace dratanix
 {

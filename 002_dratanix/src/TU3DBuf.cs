@@ -1,10 +1,6 @@
 using nstu;
 using nsj;
-using nsj.lcdui;
-using nsj.microedition.m3g;
-using nstu.j3d;
 using System;
-using Microsoft.VisualC.RTTIData;
 
 namespace dratanix
 {

@@ -1,4 +1,3 @@
-using MIDP;
 using nsj;
 using nstu;
 

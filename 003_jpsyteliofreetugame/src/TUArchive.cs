@@ -49,9 +49,9 @@ namespace jp.sytelio.free.tugame
 
 	    public void write(byte[] buf, string fname)
 	    {
-            // Field order follows a zip file header: signature, version 10, flags, method 0 for
-            // stored, time, date, a zero CRC, the two sizes, the name length and the extra length.
-            write(0x02014B50);
+            // Field order follows a zip local file header: signature, version 10, flags, method 0
+            // for stored, time, date, a zero CRC, the two sizes, the name length and the extra length.
+            write(0x04034B50);
             write((short)0x0A);
 	        write((short) 0);
 	        write((short) 0);
@@ -62,7 +62,7 @@ namespace jp.sytelio.free.tugame
 	        // buf.Length.
 	        write(buf.Length);
 	        write(buf.Length);
-	        write(length(fname));
+	        write((short) length(fname));
 	        write((short) 0);
 	        write(fname);
             write(buf);

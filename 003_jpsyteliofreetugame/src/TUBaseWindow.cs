@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace jp.sytelio.free.tugame
 {
 
-    public class TUBaseWindow
+    public class TUBaseWindow : ITUWindow
     {
         public Boolean m_bEnable;
         public float m_fX;

@@ -77,6 +77,21 @@ namespace jp.sytelio.free.tugame
                 this.m_iPosition,
                 m_iLimit);
         }
+        /// <summary>
+        /// Pins the array on first use, so GL may read it at this address for the buffer's life.
+        /// </summary>
+        public unsafe void* ptr()
+        {
+            if (!this.m_gch.IsAllocated)
+                this.m_gch = System.Runtime.InteropServices.GCHandle.Alloc(this.m_ary, System.Runtime.InteropServices.GCHandleType.Pinned);
+            return this.m_gch.AddrOfPinnedObject().ToPointer();
+        }
+        private System.Runtime.InteropServices.GCHandle m_gch;
+        ~TUJBuffer()
+        {
+            if (this.m_gch.IsAllocated)
+                this.m_gch.Free();
+        }
         public static TUJBuffer<T> wrap(
             T[] ary)
         {

@@ -16,5 +16,26 @@ namespace jp.sytelio.free.tugame
             Module1.glVertexPointer(size, vtype, 0, pointer);
             Module1.glDrawElements(mode, count, etype, indices);
         }
+
+        unsafe public static uint GenTexture()
+        {
+            uint ui = 0;
+            Module1.glGenTextures(1, &ui);
+            return ui;
+        }
+
+        unsafe public static void DeleteTexture(uint id)
+        {
+            Module1.glDeleteTextures(1, &id);
+        }
+
+        /// <summary>
+        /// Multiplies the current matrix by a frustum width by height wide at the near plane,
+        /// centred on the view axis.
+        /// </summary>
+        public static void Frustum(double width, double height, double zNear, double zFar)
+        {
+            Module1.glFrustum(-width / 2, width / 2, -height / 2, height / 2, zNear, zFar);
+        }
     }
 }

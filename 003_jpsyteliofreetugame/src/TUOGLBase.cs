@@ -1,10 +1,25 @@
 namespace jp.sytelio.free.tugame
 {
     /// <summary>
-    /// Holds no members of its own here, yet its static GL wrappers are called from the buffer and
-    /// primitive classes.
+    /// Static GL buffer-object wrappers called from the buffer and primitive classes.
     /// </summary>
     public class TUOGLBase
     {
+        public static void BindBuffer(uint target, uint buffer)
+        {
+            Module1.glBindBuffer(target, buffer);
+        }
+
+        unsafe public static void BufferData(uint target, int size, void* data, uint usage)
+        {
+            Module1.glBufferData(target, (System.IntPtr)size, data, usage);
+        }
+
+        unsafe public static uint GenBuffer()
+        {
+            uint ui = 0;
+            Module1.glGenBuffers(1, &ui);
+            return ui;
+        }
     }
 }

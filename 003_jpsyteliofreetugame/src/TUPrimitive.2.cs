@@ -368,7 +368,7 @@ namespace jp.sytelio.free.tugame
             if (this.m_bNormal && m_tlNormal != null)
             {
                 TUGraphicsOGL.drawArraysfColorMaterial(
-                        this.m_iGLMode,
+                        (uint)this.m_iGLMode,
                         this.m_iGLSize,
                         m_tlVertex,
                         m_tlNormal,
@@ -379,7 +379,7 @@ namespace jp.sytelio.free.tugame
             else
             {
                 TUGraphicsOGL.drawArrays(
-                        this.m_iGLMode,
+                        (uint)this.m_iGLMode,
                         this.m_iGLSize,
                         m_tlVertex,
                         m_tlColor);

@@ -48,18 +48,21 @@ public class TUPanelOGL : TUPanelWF {
         if (TUPanelOGL.s_o == null) {
             TUPanelOGL.s_o = this;
         }
+        if (TUGameWF.s_tupwf == null) {
+            TUGameWF.s_tupwf = this;
+        }
         this.m_tupl = tupl;
         // Creates the GL rendering context from the control handle, which forces the native window
         // to be created during construction.
-        int dest = TUGraphicsOGL.createContextHWnd(((System.Windows.Forms.Control)this).Handle).ToInt32();
-        this.m_hGLRC = (HGLRC__*)dest;
+        this.m_hGLRC = (HGLRC__*)TUGraphicsOGL.createContextHWnd(((System.Windows.Forms.Control)this).Handle).ToPointer();
         this.m_uiARGB = uint.MaxValue;
     }
     protected override unsafe void OnPaint(System.Windows.Forms.PaintEventArgs e) {
-        // The context is made current on the paint DC only for the duration of the paint, then
-        // released at the end so no context stays bound between paints.
-        this.m_hDC = e.Graphics.GetHdc();
-        HDC__* num = (HDC__*)this.m_hDC.ToInt32();
+        // The context is made current on the window's DC only for the duration of the paint, then
+        // released at the end, with the DC, so no context stays bound between paints.
+        HWND__* hWnd = (HWND__*)((System.Windows.Forms.Control)this).Handle.ToPointer();
+        HDC__* num = Module1.GetDC(hWnd);
+        this.m_hDC = (System.IntPtr)num;
         Module1.wglMakeCurrent(num, this.m_hGLRC);
         Module1.glViewport(0, 0, ((System.Windows.Forms.Control)this).ClientSize.Width, ((System.Windows.Forms.Control)this).ClientSize.Height);
         this.clear();
@@ -78,6 +81,7 @@ public class TUPanelOGL : TUPanelWF {
         Module1.glFlush();
         Module1.SwapBuffers(num);
         Module1.wglMakeCurrent(num, null);
+        Module1.ReleaseDC(hWnd, num);
     }
     protected void clear() {
         // Clearing is skipped until setClear is called, so earlier frame contents are kept.
@@ -274,9 +278,8 @@ public class TUKey {
         TUKey.s_sbaKey[code] = -1;
     }
     static TUKey() {
-        // Array size is the number of names in the Keys enum; callers index it by key code, so any
-        // code at or above that length throws IndexOutOfRangeException.
-        TUKey.s_sbaKey = new sbyte[System.Enum.GetNames(typeof(System.Windows.Forms.Keys)).Length];
+        // One slot per key code (Keys.KeyCode values run below 256).
+        TUKey.s_sbaKey = new sbyte[256];
     }
 }
 public class TUKeyPad : TUKey {
@@ -417,6 +420,7 @@ public class TUGameWF {
     }
 }
 public class TUImage : TU2DDraw {
+    private TUTexture m_tex;
     public TUColor m_tuc;
     public TU2DShape m_tu2ds;
     public System.Drawing.Bitmap m_bmp;
@@ -481,6 +485,28 @@ public class TUImage : TU2DDraw {
             --num2;
             ++num4;
         }
+    }
+    /// <summary>
+    /// Draws the bitmap as a texture at (x, y) in its own size; with no bitmap the shape is drawn
+    /// in the image's colour (the colour swatch chips).
+    /// </summary>
+    public unsafe void draw(float x, float y) {
+        if (this.m_bmp == null) {
+            if (this.m_tuc != null) {
+                this.m_tu2ds.set(this.m_tuc);
+            }
+            this.m_tu2ds.draw(x, y);
+            return;
+        }
+        if (this.m_tex == null) {
+            this.m_tex = new TUTexture(this.m_bmp);
+        }
+        this.m_tex.Bind();
+        // Texture row 0 is the bitmap's top row; the order follows fillRect's vertices.
+        float* tex = stackalloc float[] { 0f, 1f, 0f, 0f, 1f, 1f, 1f, 0f };
+        Module1.glEnable(3553);
+        TUGraphicsOGL.fillRect(x, y, (float)this.getWidth(), (float)this.getHeight(), tex);
+        Module1.glDisable(3553);
     }
     public bool fill_sub(bool[] ba, int v, int w, uint argbFill, uint argbTarget) {
         int index = this.getIndex((float)v, (float)w);

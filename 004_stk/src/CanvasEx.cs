@@ -1,6 +1,5 @@
 using System;
 using dratanix;
-using javax.microedition.lcdui;
 
 /// <summary>
 /// Turns the keypad bit mask into per-key press, repeat and held timers for 20 logical keys.

@@ -1,6 +1,5 @@
 using System;
 using dratanix;
-using javax.microedition.lcdui;
 using nstu;
 
 /// <summary>

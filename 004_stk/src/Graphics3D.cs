@@ -1,4 +1,6 @@
-internal class  Graphics3D {
+using dratanix;
+using nstu;
+public class  Graphics3D {
 	public int m_bLightAMBIENT;
 	public float m_fLightAMBIENT;
 	public int m_iLightAMBIENT;

@@ -1,3 +1,5 @@
+using dratanix;
+using nstu;
 internal partial class Graphics3Dlib
 {
 	public Graphics3Dlib ()

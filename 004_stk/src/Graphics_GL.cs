@@ -1,4 +1,6 @@
- class Graphics_GL : Graphics {
+using dratanix;
+using nstu;
+public class Graphics_GL : Graphics {
 	public int m_iDSCnt;
 	
 	public static uint[] m_glia = new uint[65535];

@@ -1,6 +1,4 @@
 using dratanix;
-using javax.microedition.lcdui;
-using javax.microedition.midlet;
 
 /// <summary>
 /// Holds the single current application instance and receives window size updates.

@@ -1,3 +1,6 @@
+using dratanix;
+using nstu;
+using TUTexture = jp.sytelio.free.tugame.TUTexture;
 internal partial class Put3D
 {
   public static Put3D[] obj = null;

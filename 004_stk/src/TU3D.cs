@@ -1,3 +1,8 @@
+using dratanix;
+using nstu;
+using Math = nsj.Math;
+using JSystem = nsj.System;
+using TUTexture = jp.sytelio.free.tugame.TUTexture;
 /// <summary>
 /// Builds render groups from the base model's vertex, color and texture arrays and caches them, one
 /// with lighting normals and one without.

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using nstu;
+using JObject = nsj.Object;
+using TUTexture = jp.sytelio.free.tugame.TUTexture;
 internal class TU3DBase : JObject {
 	public float[][] m_ve;
 	public int[][] m_tc;

@@ -1,13 +1,15 @@
 using System;
 using dratanix;
 using nstu;
-using javax.microedition.lcdui;
+using JObject = nsj.Object;
+using JSystem = nsj.System;
+using TUTexture = jp.sytelio.free.tugame.TUTexture;
 /// <summary>
 /// Collects element geometry into buckets: lines, triangles (t) and quads (q), each either coloured
 /// (c), textured (t) or by ARGB (a), and each either v, p or n. getGroup builds these into one
 /// GroupEx, which is cached until start runs again.
 /// </summary>
-public class TU3DGroup : JObject, IDisposable {
+internal class TU3DGroup : JObject, IDisposable {
 
     public GroupEx m_gr;
     public float m_tx;

@@ -1,5 +1,5 @@
 using System;
-using J_String = java.lang.String;
+using J_String = nsj.String;
 using jp.sytelio.free.tugame;
 class TUW_Text
 {

@@ -1,5 +1,5 @@
 using System;
-using J_String = java.lang.String;
+using J_String = nsj.String;
 class TUW_Text2 : TUW_Text
 {
 	/// <summary>

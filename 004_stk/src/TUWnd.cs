@@ -1,6 +1,5 @@
 using System;
-using J_String = java.lang.String;
-using java.lang;
+using J_String = nsj.String;
 class TUWnd
 {
 	/// <summary>

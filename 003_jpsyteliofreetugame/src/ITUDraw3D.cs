@@ -1,0 +1,7 @@
+namespace jp.sytelio.free.tugame
+{
+    public interface ITUDraw3D
+    {
+        void draw3D();
+    }
+}

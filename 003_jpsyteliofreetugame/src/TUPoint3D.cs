@@ -1,0 +1,7 @@
+namespace jp.sytelio.free.tugame
+{
+    public class TUPoint3D
+    {
+        public float x, y, z;
+    }
+}

@@ -1,0 +1,7 @@
+namespace jp.sytelio.free.tugame
+{
+    public class TURect
+    {
+        public float x, y, width, height;
+    }
+}
