@@ -7,7 +7,7 @@ namespace dratanix {
     
     
     // FastMath
-    public class FastMath : nsj.Object {
+    public partial class FastMath : nsj.Object {
         
         // メソッド : public static float abs(float a);
         public static float abs(float a) {

@@ -18,6 +18,7 @@ namespace dratanix
 		
 		public Transform(Transform obj)
 		{
+			op_Assign(obj);
 		}
 		public Transform()
 		{
@@ -27,8 +28,19 @@ namespace dratanix
 			m_fRotate = new float[0];
 		}
 		
+		/// <summary>
+		/// The rotation list is shared; rotate always builds a new array, so neither copy sees the
+		/// other's later rotations.
+		/// </summary>
 		public void op_Assign(Transform t)
 		{
+			m_fRotate = t.m_fRotate;
+			m_fScaleX = t.m_fScaleX;
+			m_fScaleY = t.m_fScaleY;
+			m_fScaleZ = t.m_fScaleZ;
+			m_fTranslateX = t.m_fTranslateX;
+			m_fTranslateY = t.m_fTranslateY;
+			m_fTranslateZ = t.m_fTranslateZ;
 		}
 		
 		/// <summary>

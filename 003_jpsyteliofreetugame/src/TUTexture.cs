@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace jp.sytelio.free.tugame
 {
-	public class TUTexture
+	public partial class TUTexture
 	{
 		private const uint GL_TEXTURE_2D = 3553;
 		private const uint GL_MODELVIEW = 5888;

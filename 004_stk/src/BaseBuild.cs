@@ -1,4 +1,4 @@
-using jp.ne.sk_mine;
+using JObject = nsj.Object;
 
 /// <summary>
 /// A placed building exposes its centre in real units and its facing angle in radians.

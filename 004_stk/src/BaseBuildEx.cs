@@ -1,5 +1,6 @@
 using System;
 using jp.sytelio.free.stk;
+using TUJLib = nstu.TUJLib;
 
 class BaseBuildEx : BaseBuild {
     public int m_ry;

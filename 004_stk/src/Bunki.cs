@@ -1,3 +1,4 @@
+using TUJLib = nstu.TUJLib; using jp.sytelio.free.stk; using dratanix;
 using System; using System.Collections.Generic; internal class Bunki {
 	/// <summary>
 	/// Upper bound on junction slots; addIndex returns -1 once the arrays reach this length.

@@ -6,7 +6,7 @@ using nstu;
 /// Canvas base that routes drawing, repaint requests, key state and IME text to the shared Activity
 /// state.
 /// </summary>
-public unsafe abstract class DJCanvas : Frame {
+public unsafe abstract class DJCanvas : SurfaceViewEx {
     /// <summary>
     /// Receives IME callbacks; while it is null, IME events are dropped.
     /// </summary>

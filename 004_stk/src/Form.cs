@@ -1,3 +1,4 @@
+using TUJLib = nstu.TUJLib; using jp.sytelio.free.stk;
 internal class Form {
     public static short[] m_st;
     public static sbyte[] m_no;
@@ -388,7 +389,7 @@ internal class Form {
     }
 
     public static int searchIndex_rib(int rib, int n) {
-        return FoBuild.getFI(searchFoBuild(rib, n));
+        return FoBuild.getFo(searchFoBuild(rib, n));
     }
 
     public static int searchIndex(int z, int y, int x) {
@@ -432,7 +433,7 @@ internal class Form {
     public static int[] searchFoBuild_Station(int sn) {
         for (int num = 0; num < size(); num++) {
             if (isValid(num) != 0 && m_st[num] == sn) {
-                return FoBuild.searchFoBuild_Form(num);
+                return FoBuild.getAll_Form(num);
             }
         }
 

@@ -1,3 +1,4 @@
+using TUJLib = nstu.TUJLib;
 using System; using System.Collections.Generic; internal class Heisoku {
 	/// <summary>
 	/// Train holding each block: 0 or more is a train, -1 is free, -3 is a removed slot, and -2 is

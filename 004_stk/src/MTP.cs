@@ -1,6 +1,7 @@
 using System;
 using dratanix;
 using nstu;
+using J_String = nsj.String;
 
 /// <summary>
 /// Holds one typed array; only the first non-null array among sb, sw, sdw and sqw is used.

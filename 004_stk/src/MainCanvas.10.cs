@@ -1,4 +1,11 @@
 using System;
+using nstu;
+using dratanix;
+using jp.sytelio.free.stk;
+using J_String = nsj.String;
+using DataInputStream = nsj.DataInputStream;
+using DataOutputStream = nsj.DataOutputStream;
+using InputStream = nsj.InputStream;
 
 partial class MainCanvas : CanvasEx
 {
@@ -313,7 +320,7 @@ partial class MainCanvas : CanvasEx
 		J_String sTemp = null;							// 構造体の配列名
 		// An empty name means there is no segment, and the method returns 0 before any type or
 		// array data is read.
-		iLength = readDIS(fdi,sTemp)+TUDef.SB_SIZE;			// 要録読み込み＋長さ読み込み
+		iLength = readDIS(fdi,ref sTemp)+TUDef.SB_SIZE;			// 要録読み込み＋長さ読み込み
 		if(iLength==TUDef.SB_SIZE)
 			return 0;
 		int nType = fdi.readByte();				// タイプ読み込み
@@ -339,7 +346,7 @@ partial class MainCanvas : CanvasEx
 	{
 		int iLength=0;
 		J_String sTemp = null;							// 構造体の配列名
-		iLength = readDIS(dis,sTemp)+TUDef.SB_SIZE;			// 要録読み込み＋長さ読み込み
+		iLength = readDIS(dis,ref sTemp)+TUDef.SB_SIZE;			// 要録読み込み＋長さ読み込み
 		if(iLength==TUDef.SB_SIZE)
 			return 0;
 		int nType = (int)dis.readByte();				// タイプ読み込み

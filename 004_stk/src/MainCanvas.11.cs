@@ -1,4 +1,8 @@
 using System;
+using nstu;
+using jp.sytelio.free.stk;
+using J_String = nsj.String;
+using TUTexture = jp.sytelio.free.tugame.TUTexture;
 
 partial class MainCanvas : CanvasEx {
     /// <summary>

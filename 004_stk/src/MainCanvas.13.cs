@@ -1,3 +1,5 @@
+using nstu;
+using J_String = nsj.String;
 internal partial class MainCanvas : CanvasEx {
   public unsafe void loadBMP8(sbyte* fn) {
     nstu.TUBMP tubmp1;

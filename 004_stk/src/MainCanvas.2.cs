@@ -1,11 +1,5 @@
-using jp.sytelio.nova;
-using jp.sytelio.nova.game;
-using jp.sytelio.nova.image;
-using jp.sytelio.nova.lcdui;
-using jp.sytelio.free.tugamegl;
-using jp.sytelio.free.tugamegl.sound;
-using jp.sytelio.free.tujava;
-using jp.sytelio.free.tulib;
+using dratanix;
+using nstu;
 
 internal partial class MainCanvas : CanvasEx
 {

@@ -1,10 +1,7 @@
 using System;
-using TUGameGL;
-using TUBase;
-using TUJava;
-using TUDoJa;
-using BlockBase;
-using MapBase;
+using dratanix;
+using nstu;
+using jp.sytelio.free.stk;
 
 partial class MainCanvas : CanvasEx {
 

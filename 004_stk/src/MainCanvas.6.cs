@@ -1,9 +1,10 @@
 using System;
-using java.util;
-using jp.sytelio.free.game;
+using nstu;
 using jp.sytelio.free.stk;
-using jp.ne.so_net.ga2.elvovex.jutil;
-internal partial class MainCanvas : CanvasEx
+using J_String = nsj.String;
+using DJFont = dratanix.Font;
+using Calendar = nsj.Calendar;
+internal unsafe partial class MainCanvas : CanvasEx
 {
     public int getSYfromRY(int y)
     {

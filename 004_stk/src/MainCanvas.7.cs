@@ -1,11 +1,6 @@
-using com.nttdocomo.ui;
-using com.nttdocomo.util;
-
-using KmAppLib;
-using KmMapLib;
-using TUGameLib;
-using TULib;
-using Utils;
+using dratanix;
+using nstu;
+using J_String = nsj.String;
 
 internal partial class MainCanvas : CanvasEx{
 

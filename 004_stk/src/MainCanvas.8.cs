@@ -1,4 +1,7 @@
 using System;
+using dratanix;
+using nstu;
+using jp.sytelio.free.stk;
 
 internal partial class MainCanvas : CanvasEx
 {

@@ -1,4 +1,11 @@
+using System;
 using dratanix;
+using nstu;
+using jp.sytelio.free.stk;
+using J_String = nsj.String;
+using DataInputStream = nsj.DataInputStream;
+using DataOutputStream = nsj.DataOutputStream;
+using IOException = nsj.IOException;
 
 partial class MainCanvas : CanvasEx {
 public float get3DVX() {
@@ -730,7 +737,7 @@ public void renewSumLv() {
 		}
 	}
 }
-public int readDIS(dratanix.FileDataInput fdi, J_String s) {
+public int readDIS(dratanix.FileDataInput fdi, ref J_String s) {
 	int i;
 	char[] x = null;
 	x = new char[4096];
@@ -755,7 +762,7 @@ public int readDIS(dratanix.FileDataInput fdi, J_String s) {
 	return i;
 }
 
-public int readDIS( DataInputStream dis, J_String s ) {
+public int readDIS( DataInputStream dis, ref J_String s ) {
 	int i;
 	char[] x = null;
 	x = new char[ 4096 ];

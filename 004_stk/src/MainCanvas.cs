@@ -3,6 +3,10 @@ using System.Runtime.InteropServices;
 using jp.sytelio.free.tugame;
 using nstu;
 using nsj;
+using dratanix;
+using jp.sytelio.free.stk;
+using J_String = nsj.String;
+using DJFont = dratanix.Font;
 
 unsafe partial class MainCanvas : CanvasEx
 {

@@ -2,6 +2,7 @@
 
 using System;
 using jp.sytelio.free.stk;
+using TUJLib = nstu.TUJLib;
 
 class Map : MapBase {
     public static int m_ms;

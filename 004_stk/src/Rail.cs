@@ -1,4 +1,5 @@
 using System;
+using TUJLib = nstu.TUJLib; using jp.sytelio.free.stk;
 
 class Rail
 {
@@ -470,7 +471,7 @@ class Rail
 		{
 			return (byte)0;
 		}
-		if (FoBuild.searchIndex_Rail(n) != -1)
+		if (FoBuild.searchIndex_rail(n) != -1)
 		{
 			return (byte)0;
 		}
@@ -2683,7 +2684,7 @@ class Rail
 		int r;
 		r = Station.removeFoBuild(fz, fy, fx, tz, ty, tx);
 		renewFormRIRP(r);
-		if ((r & 1073741824) > 0)
+		if ((r & 0x4000) > 0)
 		{
 			b = (byte)1;
 		}
@@ -2705,7 +2706,7 @@ class Rail
 		}
 		// Reset Construction Index
 		renewFormRIRP(fo);
-		if (fo >= 1073741824)
+		if ((fo & 0x4000) != 0)
 		{
 			// Divergence
 			b = (byte)1;

@@ -1,3 +1,4 @@
+using TUJLib = nstu.TUJLib;
 class Signal {
     public static sbyte[] m_st;
     public static int add() {

@@ -1,3 +1,4 @@
+using TUJLib = nstu.TUJLib; using JSystem = nsj.System; using jp.sytelio.free.stk;
 internal class StBuild:BaseBuild {
 	public static StBuild[] obj = null;
 

@@ -1,6 +1,7 @@
 using jp.sytelio.free;
 using jp.sytelio.free.stk;
-using TUJ = global::jp.sytelio.free.TUJLib;
+using TUJ = nstu.TUJLib;
+using J_String = nsj.String; using dratanix;
 
 /// <summary>
 /// Static, parallel-array store of stations: index i of m_y, m_x, m_PDH, m_PDO, m_PLM, m_PTM,
@@ -229,6 +230,20 @@ internal unsafe class Station
     }
 
 	/// <summary>
+	/// The name in slot n of m_sName, up to its zero byte.
+	/// </summary>
+	public static J_String getName(int n)
+    {
+        int i = 0;
+        while (i < 18 && m_sName[n * 18 + i] != 0)
+            i++;
+        sbyte[] sba = new sbyte[i];
+        System.Array.Copy(m_sName, n * 18, sba, 0, i);
+        J_String jjs = new J_String(TUJ.toString(sba));
+        return jjs;
+    }
+
+	/// <summary>
 	/// Text of six chars: a mark, then (PDH+PDO)/20 capped at 9999, right-aligned in five places,
 	/// with '+' placed before a positive number. Example: a sum of 2000 gives 100.
 	/// </summary>
@@ -436,6 +451,17 @@ internal unsafe class Station
         }
     }
 
+	/// <summary>
+	/// Marks slot n free (m_y = -1). Returns 0 when n is not a valid station.
+	/// </summary>
+	public static byte remove(int n)
+    {
+        if (isValid(n) == 0)
+            return 0;
+        m_y[n] = -1;
+        return 1;
+    }
+
 	public static int[] remove(int y, int x)
     {
         int[] ai = remove(searchIndex_myx(y, x));
@@ -632,6 +658,8 @@ internal unsafe class Station
 
 	public static int setMeshFo(int fbi)
     {
+        if (fbi < 0)
+            return fbi;
         setMesh(FoBuild.getUseMesh(fbi), Form.m_st[FoBuild.m_fo[fbi]]);
         int i = fbi;
         return i;
@@ -677,8 +705,8 @@ internal unsafe class Station
             ary = Form.searchFoBuild_Station(n);
             if (ary != null)
             {
-                m_y[n] = (short)(int)((double)FoBuild.getCY(ary[0]) / (float)jp.sytelio.free.stk.Map.m_ms);
-                m_x[n] = (short)(int)((double)FoBuild.getCX(ary[0]) / (float)jp.sytelio.free.stk.Map.m_ms);
+                m_y[n] = (short)(int)((double)FoBuild.getCY(ary[0]) / (float)Map.m_ms);
+                m_x[n] = (short)(int)((double)FoBuild.getCX(ary[0]) / (float)Map.m_ms);
             }
             else
             {

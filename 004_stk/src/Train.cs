@@ -353,7 +353,7 @@ internal partial class Train : JObject
 		byte b = 0;
 		byte b2 = 0;
 		int num = n * m_diamax;
-		for (int i = 0; m_aDiaLe[num + i] >= 0 && i < m_diamax; i++)
+		for (int i = 0; i < m_diamax && m_aDiaLe[num + i] >= 0; i++)
 		{
 			int num2 = Form.m_st[m_aDiaFo[num + i]];
 			b |= (byte)((num2 == st0) ? 1 : 0);
@@ -714,6 +714,22 @@ internal partial class Train : JObject
 	public static string getName(int n, int m)
 	{
 		return getJName(n, m)._toString();
+	}
+
+	/// <summary>
+	/// The name bytes of train n up to the first zero, at most m of them, one byte value per char
+	/// as J_String keeps them.
+	/// </summary>
+	public static J_String getJName(int n, int m)
+	{
+		char[] array = new char[18];
+		int i = 0;
+		while (i < 18 && i < m && m_sName[n * 18 + i] != 0)
+		{
+			array[i] = (char)(m_sName[n * 18 + i] & 0xFF);
+			i++;
+		}
+		return new J_String(array, 0, i);
 	}
 
 	public static string getNameFromNo(int no, int m)
@@ -1726,7 +1742,7 @@ internal partial class Train : JObject
 			return 0;
 		}
 		int num = obj[n].m_rs * 2;
-		return setRail(n, (Train_rs.m_ay[num] + Train_rs.m_ay[num + 1]) / 2, (Train_rs.m_ax[num] + Train_rs.m_ax[num + 1]) / 2, Train_rs.m_ari[num], 0);
+		return setRailb(n, (Train_rs.m_ay[num] + Train_rs.m_ay[num + 1]) / 2, (Train_rs.m_ax[num] + Train_rs.m_ax[num + 1]) / 2, Train_rs.m_ari[num], 0);
 	}
 
 	public static byte setRailb(int n, int y, int x, int rb, byte center)

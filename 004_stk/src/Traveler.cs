@@ -978,7 +978,7 @@ class Traveler : JObject
 				// Walks the train's linked list of rail entries; -1 ends it.
 				for (int num = (int)Train.obj[i].m_rs; num != -1; num = Train_rs.m_ac[num * 2 + 1])
 				{
-					if ((Train_rs.m_ari[num * 2] & 16383) == rn || (Train_rs.m_ari[num * 2 + 1] & 16383) == rn)
+					if ((Train_rs.m_ari[num * 2] & 0x3FFFFFFF) == rn || (Train_rs.m_ari[num * 2 + 1] & 0x3FFFFFFF) == rn)
 					{
 						Traveler.setTrainNonPlacement(i);
 					}

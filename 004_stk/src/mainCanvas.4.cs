@@ -1,8 +1,7 @@
 using System;
 
 using jp.sytelio.free;
-using jp.sytelio.free.tugl;
-using jp.sytelio.free.tuj;
+using nstu;
 using jp.sytelio.free.stk;
 
 partial class MainCanvas : CanvasEx {

@@ -117,8 +117,8 @@ internal partial class MainCanvas : CanvasEx
 	                m_swa[4] = (short)getMYfromSY(getHeight() - TUBase.m_iMouseY - 1);
 	                m_swa[5] = (short)getMXfromSX(TUBase.m_iMouseX);
 
-	                m_swa[4] = (short)System.Math.Max(m_swa[4], 0);
-	                m_swa[5] = (short)System.Math.Max(m_swa[5], 0);
+	                m_swa[4] = (short)System.Math.Max((int)m_swa[4], 0);
+	                m_swa[5] = (short)System.Math.Max((int)m_swa[5], 0);
 	                m_swa[4] = (short)System.Math.Min(m_swa[4], jp.sytelio.free.stk.MapBase.m_my);
 	                m_swa[5] = (short)System.Math.Min(m_swa[5], jp.sytelio.free.stk.MapBase.m_mx);
 	            }

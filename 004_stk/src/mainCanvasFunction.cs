@@ -1,6 +1,7 @@
 using System;
 
-using jp.co.tau.nts.util;
+using dratanix;
+using nstu;
 using jp.sytelio.free.stk;
 
 partial class MainCanvas : CanvasEx

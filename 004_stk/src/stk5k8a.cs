@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using DJFont = dratanix.Font;
 
 /// <summary>
 /// Shell that routes timer ticks and mouse input to TUScreen.s_vCurrent and pops that screen when
@@ -75,6 +76,10 @@ internal class stk5k8a : IApplication
     public void wm_MButtonDown()
     {
         TUBase.m_iMouseM = 1;
+        if (TUScreen.s_vCurrent != null)
+        {
+            TUScreen.s_vCurrent.wm_MButtonDown();
+        }
     }
 
     public void wm_RButtonDown()
@@ -91,6 +96,14 @@ internal class stk5k8a : IApplication
         if (TUScreen.s_vCurrent != null)
         {
             TUScreen.s_vCurrent.wm_MouseMove();
+        }
+    }
+
+    public void wm_MouseWheel(int n)
+    {
+        if (TUScreen.s_vCurrent != null)
+        {
+            TUScreen.s_vCurrent.wm_MouseWheel(n);
         }
     }
 

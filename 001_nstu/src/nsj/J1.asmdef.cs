@@ -235,7 +235,7 @@ namespace nsj
 		}
 	}
 
-	public class String : Object
+	public partial class String : Object
 	{
 		/// <summary>
 		/// Characters are stored one byte value per char. A double-byte character takes two

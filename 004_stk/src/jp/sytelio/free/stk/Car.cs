@@ -1,16 +1,13 @@
-using JP.Sytelio.Free.TUJLibs;
-
 using Route = jp.sytelio.free.stk.Route;
 using Crossing = jp.sytelio.free.stk.Crossing;
-using Map = jp.sytelio.free.stk.Map;
 using MapBase = jp.sytelio.free.stk.MapBase;
 using Destination = jp.sytelio.free.stk.Destination;
 using Sub = jp.sytelio.free.stk.Sub;
-using TUJLib = JP.Sytelio.Free.TUJLibs.TUJLib;
+using TUJLib = nstu.TUJLib;
 
 namespace jp.sytelio.free.stk
 {
-	using JObject = TU.JObject;
+	using JObject = nsj.Object;
 	
 	internal class Car:JObject
 	{
@@ -252,6 +249,11 @@ namespace jp.sytelio.free.stk
 					car.m_tx = TUJLib.toInt(ya, 1); // x
 					car.m_RP = car.m_RP + car.getLength_um();
 				} // while H
+				// A car taken off the list leaves the next one at this index.
+				if (car.isValid() == 0)
+				{
+					index -= 1;
+				}
 			} // for 車 fin
 		}
 
