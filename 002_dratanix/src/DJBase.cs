@@ -13,7 +13,8 @@ namespace dratanix
 		/// <summary>
 		/// Pairs of scan code and DoJa key: numpad and F1..F9 give the digits (numpad 0 and Esc give
 		/// 0), Enter, Z and numpad Enter select, numpad / and X are soft 1, numpad + soft 2, numpad *,
-		/// ' and F10 the asterisk, numpad -, 3 and F11 the pound, and the arrow keys the directions.
+		/// ' and F10 the asterisk, numpad -, 3 and F11 the pound, and the arrow keys the directions
+		/// (the same keys 004's Activity._getKeypadState folds into its mask).
 		/// </summary>
 		public static int[] s_iaKey = {
 			82, 0, 1, 0, 79, 1, 59, 1, 80, 2, 60, 2, 81, 3, 61, 3, 75, 4, 62, 4,

@@ -25,11 +25,14 @@ namespace dratanix {
         
         // メソッド : public unsafe void readFully(sbyte[] b);
         public unsafe void readFully(sbyte[] b) {
-            // Reads until b is full; the file ending first throws EOFException.
+            // Reads until b is full; the file ending first throws EOFException, a handle that
+            // can't be read IOException.
             uint n = 0;
             fixed (sbyte* p = b) {
                 for (int off = 0; (off < b.Length); off = (off + ((int)(n)))) {
-                    global::Module1.ReadFile(m_h, (p + off), ((uint)((b.Length - off))), &n, null);
+                    if ((global::Module1.ReadFile(m_h, (p + off), ((uint)((b.Length - off))), &n, null) == 0)) {
+                        throw new nsj.IOException();
+                    }
                     if ((n == 0)) {
                         throw new nsj.EOFException();
                     }

@@ -9,17 +9,11 @@ namespace dratanix {
     // Folder
     public class Folder : nsj.Object {
         
-        // フィールド : public static string s_sDataDir;
-        /// <summary>
-        /// The data folder beside the running program; the Storage folder lives in it.
-        /// </summary>
-        public static string s_sDataDir = (AppDomain.CurrentDomain.BaseDirectory + "data/");
-        
         // メソッド : public File createFile(string fileName);
         public File createFile(string fileName) {
-            // Every name is resolved under the Storage folder of the data folder; create and get
-            // build the same File.
-            File r = new File((s_sDataDir + "Storage/" + fileName));
+            // Every name is resolved under the relative Storage folder, so the path depends on the
+            // current directory; create and get build the same File.
+            File r = new File(("Storage/" + fileName));
             return r;
         }
         

@@ -305,6 +305,19 @@ namespace dratanix {
             this.m_hf = ((global::HFONT__*)(nstu.libGDI.createHFont(this.m_iSize, 0)));
         }
         
+        // メソッド : public int getBBoxWidth(string str);
+        public int getBBoxWidth(string str) {
+            // Measured as the text is drawn (nstu.libGDI and nstu.libOpenGL): the sans-serif face
+            // at m_iSize pixels, without padding.
+            int R;
+            using (global::System.Drawing.Bitmap b = new global::System.Drawing.Bitmap(1, 1))
+            using (global::System.Drawing.Graphics g = global::System.Drawing.Graphics.FromImage(b))
+            using (global::System.Drawing.Font f = new global::System.Drawing.Font(global::System.Drawing.FontFamily.GenericSansSerif, this.m_iSize, global::System.Drawing.GraphicsUnit.Pixel)) {
+                R = ((int)(global::System.Math.Ceiling(g.MeasureString(str, f, global::System.Drawing.PointF.Empty, global::System.Drawing.StringFormat.GenericTypographic).Width)));
+            }
+            return R;
+        }
+        
         // メソッド : [nsj.doc (@brief = "フォントのサイズを取得しま???"),nsj.doc (@return = "フォントの高さ")] public int getHeight();
         public int getHeight() {
             int R = this.m_iSize;

@@ -5,6 +5,7 @@ namespace dratanix
 	/// </summary>
 	public class GL10_
 	{
+		public const int GL_LEQUAL = 0x0203;
 		public const int GL_EXP = 0x0800;
 		public const int GL_COLOR_MATERIAL = 0x0B57;
 		public const int GL_FOG = 0x0B60;

@@ -346,8 +346,10 @@ public void _setOrtho() {
 	}
 	glMatrixMode(GL10_.GL_MODELVIEW);
 	glLoadIdentity();
-	// Depth testing is enabled in both the 2D and the 3D setup.
+	// Depth testing is enabled in both the 2D and the 3D setup. 2D draws all lie at depth 0, so an
+	// equal depth passes and each one covers what was drawn before it.
 	nstu.TUOGL.m_gl.glEnable(GL10_.GL_DEPTH_TEST);
+	global::Module1.glDepthFunc(GL10_.GL_LEQUAL);
 }
 /// <summary>
 /// Handles are shared, not duplicated; freeing them through one object leaves the other pointing at
@@ -616,6 +618,7 @@ static Canvas(){
 	KEY_2 = 2;
 	KEY_1 = 1;
 	KEY_0 = 0;
+	unsafe { nstu.lib.ac = callbackIME; }
 	// Created last, so the backend follows s_bOGL as it is when Canvas is first used.
 	s_g = new Graphics();
 }
@@ -747,6 +750,7 @@ unsafe public void start() {
 	} else {
 		// Requests 1 ms timer resolution before setting a one-shot event.
 		nsj.lib.timeBeginPeriod(1);
+		s_o = this;
 		nsj.lib.timeSetEvent(m_time, 0, s_lpTimeProc, 0, 0);
 	}
 }

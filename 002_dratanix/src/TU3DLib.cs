@@ -53,7 +53,7 @@ public class TU3DLib : nsj.Object {
   }
   //! 視点設定
   public static void lookAt(float px, float py, float pz, float lx, float ly, float lz, float ux, float uy, float uz) {
-    TUOGL.gluLookAt(px,py,pz, lx,ly,lz, ux,uy,uz);
+    TUOGL.s_gluLookAt(px,py,pz, lx,ly,lz, ux,uy,uz);
   }
   //! TU3DBufを3次元描画
   public static void render(TU3DBuf t3, Transform tra) {

@@ -1,7 +1,7 @@
 using System;
-using java.lang;
-using java.io;
-using J_String = java.lang.String;
+using nsj;
+using dratanix;
+using J_String = nsj.String;
 unsafe class ComLib
 {
 	unsafe internal static J_String connectHttp(sbyte* s, sbyte[] b)

@@ -83,7 +83,7 @@ internal partial class Graphics3Dlib
 		Module1.glScalef (tr.m_fScaleX, tr.m_fScaleY, tr.m_fScaleZ);
 	}
 	
-	public static void reflectTexture (Primitive pr)
+	public static void reflectTexture (PrimitiveEx pr)
 	{
 		if (pr.m_texture == null) {
 			// With no texture, pixel transfer is reset to zero so untextured drawing is not
@@ -211,9 +211,9 @@ internal partial class Graphics3Dlib
 			gl_LightColor = new float[4];
 			// Splits 0xRRGGBB into channels scaled by intensity; shifting by 16 assumes the top
 			// byte is zero.
-			gl_LightColor [0] = (float)((double)light.m_fIntensity * (light.m_iColor >> 16) / 255.0d);
-			gl_LightColor [1] = (float)((double)light.m_fIntensity * (light.m_iColor >> 8 & 0xff) / 255.0d);
-			gl_LightColor [2] = (float)((double)light.m_fIntensity * (light.m_iColor & 0xff) / 255.0d);
+			gl_LightColor [0] = (float)((double)light.m_fIntensity * (light.m_iRGB >> 16) / 255.0d);
+			gl_LightColor [1] = (float)((double)light.m_fIntensity * (light.m_iRGB >> 8 & 0xff) / 255.0d);
+			gl_LightColor [2] = (float)((double)light.m_fIntensity * (light.m_iRGB & 0xff) / 255.0d);
 			gl_LightColor [3] = 1.0f;
 			go.glLightfv (Module1.GL_LIGHT0, Module1.GL_AMBIENT, gl_LightColor);
 		}
@@ -228,9 +228,9 @@ internal partial class Graphics3Dlib
 			
 			// The direction is negated because OpenGL takes a vector toward the light, and w = 0
 			// marks it as directional.
-			gl_LightPosition [0] = -light.m_v.m_x;
-			gl_LightPosition [1] = -light.m_v.m_y;
-			gl_LightPosition [2] = -light.m_v.m_z;
+			gl_LightPosition [0] = -light.m_vector3d.m_x;
+			gl_LightPosition [1] = -light.m_vector3d.m_y;
+			gl_LightPosition [2] = -light.m_vector3d.m_z;
 			gl_LightPosition [3] = 0.0f;
 			go.glLightfv (Module1.GL_LIGHT0, Module1.GL_POSITION, gl_LightPosition);
 		}

@@ -196,8 +196,8 @@ using System; using System.Collections.Generic; internal class Heisoku {
 			Rail.division(z, y, x);
 			ri = Rail.getAll_StartEnd(z, y, x);
 		}
-		// One or three rail ends at a point do not split a block.
-		if(ri.Length == 1 || ri.Length == 3) return -1;
+		// No rail, or one or three rail ends at a point, do not split a block.
+		if(ri == null || ri.Length == 1 || ri.Length == 3) return -1;
 		// Ends already in different blocks only return the existing antenna.
 		if(Rail.getHS(ri[0]) != Rail.getHS(ri[1])) {
 			return Antenna.searchIndex(z, y, x);
@@ -277,9 +277,10 @@ using System; using System.Collections.Generic; internal class Heisoku {
 	}
 	public static int getConnect(int n, int i) { return Rail.getHS(getRailConnect(n, i)); }
 	/// <summary>
-	/// Returns -1 when the connection list has not been built, so loops over it run zero times.
+	/// Builds the lists first when they are stale (as getRI does). Returns -1 when block n has no
+	/// list, so loops over it run zero times.
 	/// </summary>
-	public static int getConnectNum(int n) { return (m_jri == null || m_jri.Length <= n || m_jri[n] == null ? -1 : m_jri[n].Length); }
+	public static int getConnectNum(int n) { getRI(n, 0); return (m_jri == null || m_jri.Length <= n || m_jri[n] == null ? -1 : m_jri[n].Length); }
 	public static int getRailConnect(int n, int i) { return Bunki.getRailConnect(getRI(n, i) ^ 0x40000000); }
 	/// <summary>
 	/// Negative returns tell the failure apart: -4 no table, -3 block out of range, -2 no list, -1

@@ -1,4 +1,5 @@
 using dratanix;
+using nstu;
 
 /// <summary>
 /// Holds the single current application instance and receives window size updates.

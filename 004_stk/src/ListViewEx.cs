@@ -1,4 +1,5 @@
 using dratanix;
+using nstu;
 using DJFont = dratanix.Font;
 /// <summary>
 /// A scrolling list screen (train list, train catalogue). It is pushed on TUScreen; up/down move

@@ -1,4 +1,5 @@
 using nstu;
+using jp.sytelio.free.stk;
 using J_String = nsj.String;
 internal partial class MainCanvas : CanvasEx {
   public unsafe void loadBMP8(sbyte* fn) {

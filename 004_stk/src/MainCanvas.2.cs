@@ -1,5 +1,6 @@
 using dratanix;
 using nstu;
+using jp.sytelio.free.stk;
 
 internal partial class MainCanvas : CanvasEx
 {

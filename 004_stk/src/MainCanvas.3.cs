@@ -1,4 +1,6 @@
 using System;
+using nstu;
+using jp.sytelio.free.stk;
 
 internal partial class MainCanvas : CanvasEx {
   public void checkFunctionKey(int ms) {

@@ -3,7 +3,7 @@ using nstu;
 using jp.sytelio.free.stk;
 using J_String = nsj.String;
 using DJFont = dratanix.Font;
-using Calendar = nsj.Calendar;
+using Calendar = NSJ_UTIL.Calendar;
 internal unsafe partial class MainCanvas : CanvasEx
 {
     public int getSYfromRY(int y)

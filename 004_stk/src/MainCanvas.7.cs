@@ -1,5 +1,6 @@
 using dratanix;
 using nstu;
+using jp.sytelio.free.stk;
 using J_String = nsj.String;
 
 internal partial class MainCanvas : CanvasEx{

@@ -1,3 +1,4 @@
+using nstu;
 /// <summary>
 /// MainCanvas's mouse handlers (SurfaceViewEx): they keep the canvas's own mouse fields current.
 /// The position is in TUBase.m_iMouseY/X, and stk5k8a has already set TUBase.m_iMouseL/R/M.

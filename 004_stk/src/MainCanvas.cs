@@ -7,6 +7,7 @@ using dratanix;
 using jp.sytelio.free.stk;
 using J_String = nsj.String;
 using DJFont = dratanix.Font;
+using Calendar = NSJ_UTIL.Calendar;
 
 unsafe partial class MainCanvas : CanvasEx
 {

@@ -20,7 +20,7 @@ public class PrimitiveEx : Primitive
 		if (tex == null) return;
 		m_iTexW = tex.getWidth();
 		m_iTexH = tex.getHeight();
-		m_bTextureCoord = 1;
+		if (m_texOrg != null) m_bTextureCoord = 1;
 	}
 	public byte isNormal()
 	{
@@ -75,6 +75,14 @@ public class PrimitiveEx : Primitive
 			}
 		}
 		return ca;
+	}
+	/// <summary>
+	/// The GL mode for the arrays as they are held, one vertex after another: lines, triangles or
+	/// quads (Primitive's own mode is for its buffers, where quads are split into triangles).
+	/// </summary>
+	public new int _getMode()
+	{
+		return m_iPrimitiveType == 2 ? 1 : m_iPrimitiveType == 4 ? 7 : 4;
 	}
 	public void _BindTexture()
 	{

@@ -1,5 +1,6 @@
 using dratanix;
 using nstu;
+using jp.sytelio.free.stk;
 using TUTexture = jp.sytelio.free.tugame.TUTexture;
 internal partial class Put3D
 {
@@ -1450,7 +1451,7 @@ internal partial class Put3D
     Module1.glScalef(tr.m_fScaleX, tr.m_fScaleY, tr.m_fScaleZ);
   }
   
-  public static void reflectTexture(Primitive pr)
+  public static void reflectTexture(PrimitiveEx pr)
   {
     if (pr.m_texture == null)
     {

@@ -111,6 +111,8 @@ internal unsafe class Station
         if (st < 0)
             st = add(yard, my, mx);
         int i1 = StBuild.add(my, mx, st, gym);
+        if (i1 < 0)
+            return i1;
         // If no station building stands on the station's recorded cell, the station's position
         // moves to this building.
         if (StBuild.searchIndex(m_y[st], m_x[st]) < 0)
@@ -237,9 +239,7 @@ internal unsafe class Station
         int i = 0;
         while (i < 18 && m_sName[n * 18 + i] != 0)
             i++;
-        sbyte[] sba = new sbyte[i];
-        System.Array.Copy(m_sName, n * 18, sba, 0, i);
-        J_String jjs = new J_String(TUJ.toString(sba));
+        J_String jjs = new J_String(m_sName, n * 18, i);
         return jjs;
     }
 
@@ -969,7 +969,7 @@ internal unsafe class Station
         jjs = new J_String();
         jjs.op_Assign(m_sPlaceName[i]);
         if (isYard(n) != 0)
-            jjs.op_AdditionAssignment("操車場");
+            jjs += "操車場";
         if (searchIndex_Name(new J_String(jjs)) < 0)
         {
             setName(n, jjs);
@@ -991,7 +991,7 @@ internal unsafe class Station
                 jjs.op_Assign("東");
 			else
 				jjs.op_Assign("西");
-            jjs.op_AdditionAssignment(m_sPlaceName[i]);
+            jjs += m_sPlaceName[i];
             if (searchIndex_Name(new J_String(jjs)) < 0)
             {
                 setName(n, jjs);
@@ -1005,12 +1005,12 @@ internal unsafe class Station
                 if (k < 5)
                 {
                     jjs.op_Assign(m_sPlaceAdd[k]);
-                    jjs.op_AdditionAssignment(m_sPlaceName[i]);
+                    jjs += m_sPlaceName[i];
                 }
                 else
                 {
                     jjs.op_Assign(m_sPlaceName[i]);
-                    jjs.op_AdditionAssignment(m_sPlaceAdd[k]);
+                    jjs += m_sPlaceAdd[k];
                 }
                 if (searchIndex_Name(new J_String(jjs)) < 0)
                 {
@@ -1024,8 +1024,8 @@ internal unsafe class Station
             for (l = 1; ; l++)
             {
                 jjs.op_Assign(m_sPlaceName[i]);
-                jjs.op_AdditionAssignment(l);
-                jjs.op_AdditionAssignment("丁目");
+                jjs += l;
+                jjs += "丁目";
                 if (searchIndex_Name(new J_String(jjs)) < 0)
                 {
                     setName(n, jjs);

@@ -1,6 +1,7 @@
 using System;
 using J_String = nsj.String;
 using jp.sytelio.free.tugame;
+using nstu;
 class TUW_Text
 {
 	/// <summary>

@@ -54,6 +54,8 @@ internal static void setFS(int fs)
 	{
 		m_iRY = y;
 		m_iRX = x;
+		// The GL path flips y against the screen height.
+		s_fHeight = y;
 		for(int i = 0; i < 1024; i++)
 		{
 			// Only live slots are rescaled; freed ones keep stale values.

@@ -1,3 +1,9 @@
+using jp.sytelio.free.stk;
+using TUJLib = nstu.TUJLib;
+using JObject = nsj.Object;
+using J_String = nsj.String;
+using JSystem = nsj.System;
+
 internal partial class Train : JObject
 {
 	public static Train[] obj;

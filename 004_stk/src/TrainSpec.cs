@@ -1,5 +1,10 @@
 using nsj;
 using nstu;
+using jp.sytelio.free.tugame;
+using jp.sytelio.free.stk;
+using JObject = nsj.Object;
+using J_String = nsj.String;
+using JSystem = nsj.System;
 
 internal partial class TrainSpec : JObject
 {
@@ -302,6 +307,28 @@ internal partial class TrainSpec : JObject
     public static void setTexture(int i,TUTexture tex,byte nor){
         if(isValid(i)!=0){
             s_o[i].setTexture(tex,nor);
+        }
+    }
+    public void setTexture(TUTexture tex,byte nor){
+        int i;
+        // Every car model of the spec takes the texture; models not built yet are built here.
+        for(i=0;i<m_middle;i++){
+            getTU3D(i).setTexture(tex,nor);
+        }
+    }
+//読込
+    public static void load(string[] dirs){
+        int i;
+        // Each folder sits in the resource folder beside the program and holds its spec line in
+        // spec.txt; the spec's files are read from there too. A folder that cannot be read is
+        // skipped.
+        for(i=0;i<dirs.Length;i++){
+            string dir="resource:///"+dirs[i];
+            try{
+                sbyte[][] l=TUJLib.readFileCRLF(dir+"/spec.txt");
+                add(new TrainSpec(dir,new J_String(l[0],0,l[0].Length),size()));
+            }catch(IOException){
+            }
         }
     }
 }

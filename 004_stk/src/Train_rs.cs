@@ -1,3 +1,5 @@
+using jp.sytelio.free.stk;
+using TUJLib = nstu.TUJLib;
 /// <summary>
 /// The cars of the trains, one record per car, chained head to tail. Each record has two points,
 /// front (rs*2) and back (rs*2+1). A point's rail reference starts at the rail end the train is
@@ -42,7 +44,9 @@ internal class Train_rs
 		getAS4()[i] = null;
 		if (rc > 1)
 		{
-			m_ac[i * 2 + 1] = add(rc - 1, i, gym);
+			//	◆配列が作り直されるので、先に後続を作る
+			short n = add(rc - 1, i, gym);
+			m_ac[i * 2 + 1] = n;
 		}
 		return (short)i;
 	}

@@ -1,6 +1,11 @@
 using System;
 using ArrayList = System.Collections.ArrayList;
 using Hashtable = System.Collections.Hashtable;
+using jp.sytelio.free.stk;
+using TUJLib = nstu.TUJLib;
+using JObject = nsj.Object;
+using J_String = nsj.String;
+using JSystem = nsj.System;
 
 class Traveler : JObject
 {

@@ -1,3 +1,5 @@
+using nstu;
+using jp.sytelio.free.stk;
 internal partial class MainCanvas : CanvasEx 
 {
 	/// <summary>

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using DJFont = dratanix.Font;
+using nstu;
 
 /// <summary>
 /// Shell that routes timer ticks and mouse input to TUScreen.s_vCurrent and pops that screen when

@@ -3,11 +3,11 @@ using System;
 namespace nsj
 {
 	/// <summary>
-	/// The root of the exception types. It derives from IDisposable rather than System.Exception,
-	/// so instances cannot be thrown with the C# throw statement. Each subclass chains its own
+	/// The root of the exception types. It derives from System.Exception, so instances are thrown
+	/// and caught, and implements IDisposable. Each subclass chains its own
 	/// release into the base Dispose.
 	/// </summary>
-	public class Exception : global::System.IDisposable
+	public class Exception : global::System.Exception, global::System.IDisposable
 	{
 		public Exception()
 		{
@@ -556,10 +556,9 @@ namespace nsj
 
 		public byte startsWith(String prefix, int toffset)
 		{
-			// This loop runs over the prefix's slot count, not its character count, while charAt
-			// takes character indexes. The two match only for prefixes made of single-byte
-			// characters.
-			for (int i = 0; i < prefix.m_ca.Length; i++)
+			// Both sides are compared by character (charAt), so the loop runs over the prefix's
+			// character count.
+			for (int i = 0; i < prefix.length(); i++)
 			{
 				if (charAt(toffset + i) != prefix.charAt(i))
 				{

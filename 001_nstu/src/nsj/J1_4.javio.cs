@@ -118,10 +118,17 @@ namespace nsj
 		{
 		}
 
+		/// <summary>
+		/// The folder of a file that may be made is made as needed.
+		/// </summary>
 		internal static global::System.IO.Stream _open(string name, global::System.IO.FileMode mode, global::System.IO.FileAccess access)
 		{
 			try
 			{
+				if (mode != global::System.IO.FileMode.Open)
+				{
+					global::System.IO.Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(global::System.IO.Path.GetFullPath(name)));
+				}
 				return new global::System.IO.FileStream(name, mode, access, global::System.IO.FileShare.ReadWrite);
 			}
 			catch (global::System.IO.IOException)
@@ -369,7 +376,6 @@ namespace nsj
 			{
 				// "scratchpad:///0;pos=16": scratchpad 0, from byte 16.
 				string[] sa = name.Substring(14).Split(';');
-				global::System.IO.Directory.CreateDirectory(s_sDataDir);
 				s = FileInputStream._open(s_sDataDir + "scratchpad_" + sa[0] + ".bin", global::System.IO.FileMode.OpenOrCreate, global::System.IO.FileAccess.ReadWrite);
 				if (sa.Length > 1 && sa[1].StartsWith("pos="))
 				{

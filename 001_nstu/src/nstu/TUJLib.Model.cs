@@ -20,6 +20,12 @@ namespace nstu{
 			return TUJLib.arrayresize(src,length,0);
 		}
 		/// <summary>
+		/// Resizes a jagged int array (the ahv of rows); new rows are null.
+		/// </summary>
+		public static int[][] ahx(int[][] a,int length){
+			return TUJLib.jagresize(a,length);
+		}
+		/// <summary>
 		/// Appends the pair v0, v1.
 		/// </summary>
 		public static int[] arrayadd(int[] a,int v0,int v1){
@@ -296,18 +302,20 @@ namespace nstu{
 			return v;
 		}
 		/// <summary>
-		/// 1 when both vectors have the same parts, else 0.
+		/// 1 when the vectors have the same parts or the same parts negated (one line, either way
+		/// along it), else 0. Compare reduced vectors to test direction.
 		/// </summary>
 		public static byte compareVector(int[] a,int[] b){
 			if(a == null || b == null || a.Length != b.Length){
 				return 0;
 			}
-			for(int i = 0;i < a.Length;i++){
-				if(a[i] != b[i]){
-					return 0;
-				}
+			int i;
+			for(i = 0;i < a.Length && a[i] == b[i];i++);
+			if(i == a.Length){
+				return 1;
 			}
-			return 1;
+			for(i = 0;i < a.Length && a[i] == -b[i];i++);
+			return (byte)(i == a.Length ? 1 : 0);
 		}
 		/// <summary>
 		/// 1 when the y,x vectors a and b point the same way (parallel and not opposed), else 0.

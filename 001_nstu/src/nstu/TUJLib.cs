@@ -259,7 +259,7 @@ namespace nstu{
 			int length;
 			length = src.Length - src_p >= dst.Length - dst_p ? dst.Length - dst_p : src.Length - src_p;
 				/*Minimum length */
-			nsj.System.ek(src,src_p,dst,dst_p,length);
+			nsj.System.arraycopy(src,src_p,dst,dst_p,length);
 			return dst;
 		}
 		public static int[] arraycopy(int[] src,int[] dst){
@@ -468,7 +468,7 @@ namespace nstu{
 			ret = new int[length];
 			if(src != null){
 				int min = (length < src.Length) ? length : src.Length;
-				nsj.System.ek(src,0,ret,0,min);
+				nsj.System.arraycopy(src,0,ret,0,min);
 			}
 			return ret;
 		}
@@ -948,8 +948,7 @@ namespace nstu{
 		public static DoubleBuffer getCrossOfSegment(DoubleBuffer db,byte vertex,
 			float fx0,float fy0,float tx0,float ty0,float fx1,float fy1,float tx1,float ty1){
 			float x,y;
-			// Each getLineEquation_point call resets the position to 0 before writing. With that
-			// reset, both calls write into slots 0 to 2, not into 3 to 5 and 6 to 8.
+			// Each getLineEquation_point call writes at the position, so the two fill 3 to 8.
 			db.position(3);
 			TUJLib.getLineEquation_point(db,fx0,fy0,tx0,ty0);
 			TUJLib.getLineEquation_point(db,fx1,fy1,tx1,ty1);
@@ -996,8 +995,8 @@ namespace nstu{
 			return db;
 		}
 		/// <summary>
-		/// Fills a, b, c of ax+by+c=0 into slots 0 to 2. The signs are flipped as needed so that a
-		/// is never negative, which makes the form of the equation canonical.
+		/// Puts a, b, c of ax+by+c=0 at the buffer's position. The signs are flipped as needed so
+		/// that a is never negative, which makes the form of the equation canonical.
 		/// </summary>
 		public static DoubleBuffer getLineEquation_point(DoubleBuffer db,
 			float x0,float y0,float x1,float y1){
@@ -1010,7 +1009,6 @@ namespace nstu{
 				b = -b;
 				c = -c;
 			}
-			db.position(0);
 			db.put(a);
 			db.put(b);
 			db.put(c);
@@ -1058,13 +1056,13 @@ namespace nstu{
 			return new DataInputStream(TUJLib.openFileInputStreamScratchPad(pos));
 		}
 		public static FileInputStream openFileInputStreamScratchPad(int pos){
-			return new FileInputStream("scratchpad_" + pos + ".bin");
+			return new FileInputStream(Connector.s_sDataDir + "scratchpad_" + pos + ".bin");
 		}
 		public static DataOutputStream openDataOutputStreamScratchPad(int pos){
 			return new DataOutputStream(TUJLib.openFileOutputStreamScratchPad(pos));
 		}
 		public static FileOutputStream openFileOutputStreamScratchPad(int pos){
-			return new FileOutputStream("scratchpad_" + pos + ".bin");
+			return new FileOutputStream(Connector.s_sDataDir + "scratchpad_" + pos + ".bin");
 		}
 		public static int[] readFileIntAry(string fname){
 			return TUJLib.toIntAry(TUJLib.readFileCRLF(fname));
@@ -1108,7 +1106,8 @@ namespace nstu{
 			return TUJLib.toStringJag(TUJLib.readResourceCRLF(fname));
 		}
 		/// <summary>
-		/// Returns the index of each line end. A CR followed by LF counts as a single end. Scanning
+		/// Returns the index of each line end. A CR followed by LF counts as a single end, and an end
+		/// with nothing before it (a blank line) is not counted. Scanning
 		/// stops at a 0x1A byte, and a last line with no end mark gets the scan stop position.
 		/// There is room for at most 4096 line ends, and one more overflows the array.
 		/// </summary>
@@ -1122,14 +1121,14 @@ namespace nstu{
 			while(i < sba.Length && sba[i] != 0x1A /* [EOF] */){
 				if(sba[i] == 0x0D /* \r */){//CR
 					ia[j] = i;
-					j++;
+					j += eof;
 					eof = 0;
 					if(i + 1 < sba.Length && sba[i + 1] == 0x0A /* \n */){
 						i++;
 					}
 				}else if(sba[i] == 0x0A /* \n */){//LF
 					ia[j] = i;
-					j++;
+					j += eof;
 					eof = 0;
 				}else{
 					eof = 1;

@@ -100,7 +100,7 @@ namespace jp.sytelio.free.stk
 		{
 			for (int i = 0; i < size(); i++)
 			{
-				if (m_my[i] != -1 && Map.isRoad(m_my[i], m_mx[i]) != 0 && Map.isRoadCross(m_my[i], m_mx[i]) == 0)
+				if (m_my[i] != -1 && (Map.isRoad(m_my[i], m_mx[i]) == 0 || Map.isRoadCross(m_my[i], m_mx[i]) == 0))
 				{
 					m_my[i] = -1;
 				}
@@ -288,7 +288,6 @@ namespace jp.sytelio.free.stk
 		/// </summary>
 		public static void resize(int n)
 		{
-			int o = size();
 			m_my = nstu.TUJLib.arrayresize(m_my, n, (short)-1);
 			m_mx = nstu.TUJLib.arrayresize(m_mx, n);
 			m_aNI = nstu.TUJLib.arrayresize(m_aNI, n * 4, (short)-1);

@@ -17,11 +17,15 @@ namespace jp.sytelio.free.stk
 
 		/// <summary>
 		/// Adds a leg with the steps ra (a negative entry ends them). Returns its index, or -1 when
-		/// the table is full.
+		/// the table is full or there is no step.
 		/// </summary>
 		public static int add(int typ, int fy, int fx, int ty, int tx, int[] ra)
 		{
 			checkR();
+			if (ra.Length == 0 || ra[0] < 0)
+			{
+				return -1;
+			}
 			int i;
 			for (i = 0; i < size() && m_typ[i] != -1; i++)
 			{

@@ -1,0 +1,18 @@
+namespace dratanix
+{
+	public partial class Timer
+	{
+		/// <summary>
+		/// The timer started last, the one whose time s_lpTimeProc reports.
+		/// </summary>
+		public static Timer s_o;
+		/// <summary>
+		/// The timeSetEvent callback. It runs on the stand-in's timer thread, as a multimedia timer's
+		/// callback runs on its own thread.
+		/// </summary>
+		public static LPTIMECALLBACK s_lpTimeProc = _timeProc;
+		public static void _timeProc(uint uTimerID, uint uMsg, uint dwUser, uint dw1, uint dw2) {
+			s_o.m_listener.timerExpired(s_o);
+		}
+	}
+}

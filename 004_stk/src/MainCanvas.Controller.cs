@@ -1,0 +1,418 @@
+using nstu;
+using dratanix;
+using J_String = nsj.String;
+
+/// <summary>
+/// The controller of MainCanvas: the first tick (boot), the per-frame dispatcher (wm_timer_main),
+/// the paint of the screen (execPaint_main) and the quit confirmation (wm_destroy).
+/// </summary>
+unsafe partial class MainCanvas : CanvasEx
+{
+	/// <summary>
+	/// State 0. Waits (returns 0) until the canvas has a size for the fonts; then allocates the
+	/// caches and tables that nothing else allocates, creates every window, loads the train specs,
+	/// starts Put3D and opens the title menu.
+	/// </summary>
+	public byte boot()
+	{
+		if (initFont() == 0)
+		{
+			return 0;
+		}
+		int i;
+		// Frames per second of the frame pacing (getFrameTMS / getTMSFrame).
+		m_sba[22] = 60;
+		setDiaLines(8);
+		m_iaDraw = new int[2401];
+		m_iaGroundID = new int[2401];
+		m_uiaGroundP_DL = new uint[2401];
+		m_uiDrawDL = new uint[2401];
+		clearGroundID();
+		// 49x49 ground tiles of 8x8 quads each (see setMeshSize); N has normals for the lit views.
+		m_praGroundP = new Primitive[2401];
+		m_praGroundN = new Primitive[2401];
+		for (i = 0; i < 2401; i++)
+		{
+			m_praGroundP[i] = new PrimitiveEx(4, 2048 | 12288, 64);
+			m_praGroundN[i] = new PrimitiveEx(4, 2048 | 512 | 12288, 64);
+		}
+		// One entry per map cell of the largest map the title offers (1024x1024).
+		m_swa3DView = new short[1024 * 1024];
+		m_iaChoiceWnd = new int[0];
+		m_iMPHL = new int[1024];
+		m_iMPOL = new int[1024];
+		m_app.m_lvBuyTrain = new ListViewEx(getDJFont());
+		m_app.m_lvTrainList = new ListViewEx(getDJFont());
+		createWnd();
+		loadTrainSpec();
+		Put3D.start(m_texMain[0], new int[0], m_bBuNorNow, 0, m_sba[27]);
+		wm_size();
+		startCmdWnd(m_iWndTitleMenu);
+		m_bRepaint = 1;
+		return 1;
+	}
+
+	/// <summary>
+	/// A menu: one choice per row, the window grown to fit them, framed in white.
+	/// </summary>
+	public int addCmdWnd(int y, int x, string[] sa)
+	{
+		int n = TUWnd2.add(y, x, 0x200C, 0x200C, 0);
+		for (int i = 0; i < sa.Length; i++)
+		{
+			TUWnd2.addTextChoice(n, new J_String(sa[i]));
+		}
+		TUWnd2.m_iaF[n] = 0xFFFFFF;
+		return n;
+	}
+
+	/// <summary>
+	/// A window of texts, two to a row: text 2r at the left of row r and text 2r+1 (its value)
+	/// after it, at w twelfths of the font. The strings give each text its width.
+	/// </summary>
+	public int addPairWnd(int y, int x, int w, string[] sa)
+	{
+		int v = 0;
+		for (int i = 0; i < sa.Length; i++)
+		{
+			int l = (i % 2) * w + new J_String(sa[i]).getBytes().Length * 6;
+			if (l > v) v = l;
+		}
+		int n = TUWnd2.add(y, x, ((sa.Length + 1) / 2 * 13 + 4) | 0x2000, (v + 6) | 0x2000, 0x000000);
+		for (int i = 0; i < sa.Length; i++)
+		{
+			TUWnd2.addText(n, (i / 2 * 13 + 2) | 0x2000, ((i % 2) * w + 2) | 0x2000, 0xFFFFFF, -1, new J_String(sa[i]));
+		}
+		return n;
+	}
+
+	/// <summary>
+	/// A window of texts, one to a row (a row of width w twelfths when sa is blank text).
+	/// </summary>
+	public int addTextWnd(int y, int x, int c, string[] sa)
+	{
+		int v = 0;
+		for (int i = 0; i < sa.Length; i++)
+		{
+			int l = new J_String(sa[i]).getBytes().Length * 6;
+			if (l > v) v = l;
+		}
+		int n = TUWnd2.add(y, x, (sa.Length * 13 + 4) | 0x2000, (v + 6) | 0x2000, c);
+		for (int i = 0; i < sa.Length; i++)
+		{
+			TUWnd2.addText(n, (i * 13 + 2) | 0x2000, 0x2002, 0xFFFFFF, -1, new J_String(sa[i]));
+		}
+		return n;
+	}
+
+	/// <summary>
+	/// n texts of blank width l characters.
+	/// </summary>
+	public string[] blankRows(int n, int l)
+	{
+		string[] sa = new string[n];
+		for (int i = 0; i < n; i++)
+		{
+			sa[i] = new string(' ', l);
+		}
+		return sa;
+	}
+
+	/// <summary>
+	/// Creates every window. m_iWndBG comes first so that it is window 0, the id that means "no
+	/// window" to createChoiceWnd. Positions without 0x2000 are 480ths of the screen.
+	/// </summary>
+	public void createWnd()
+	{
+		int i;
+		m_iWndBG = TUWnd2.add(0, 0, -1, -1, -1);
+		// title and the settings of a new game
+		m_iWndTitleBG = TUWnd2.add(0, 0, -1, -1, 0x204080);
+		m_iWndTitleMenu = addCmdWnd(280, 200, new string[] { "はじめから", "つづきから", "終了" });
+		m_iWndTitleHajime = addCmdWnd(300, 240, new string[] { "ノーマル", "シナリオ", "平地" });
+		m_iWndTitleChoDiaUnit = addCmdWnd(120, 40, new string[] { "ダイヤ単位  5分", "ダイヤ単位 10分", "ダイヤ単位 15分", "ダイヤ単位 30分" });
+		m_iWndTitleChoMeshSize = addCmdWnd(120, 40, new string[] { "メッシュ  50m", "メッシュ 100m", "メッシュ 200m" });
+		m_iWndTitleChoMapSize = addCmdWnd(120, 40, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
+		m_iWndTitleChoTaxPro = addCmdWnd(120, 40, new string[] { "法人税 あり", "法人税 なし" });
+		m_iWndTitleChoTaxCor = addCmdWnd(120, 40, new string[] { "固定資産税 あり", "固定資産税 なし" });
+		m_iWndTitleChoKuriKes = addCmdWnd(120, 40, new string[] { "繰越欠損 あり", "繰越欠損 なし" });
+		m_iWndTitleChoTimeScale = addCmdWnd(120, 40, new string[] { "時間 1", "時間 2", "時間 3", "時間 4", "時間 5", "時間 6" });
+		m_iWndTitleSonotaA = addCmdWnd(120, 40, new string[] { "ダイヤ単位", "メッシュ", "地図の大きさ", "時間" });
+		m_iWndTitleSonotaB = addCmdWnd(120, 40, new string[] { "法人税", "固定資産税", "繰越欠損" });
+		m_iWndTitleLogin = addPairWnd(120, 40, 60, new string[] { "ID", "               ", "PASS", "               " });
+		// the command menus of the game
+		m_iWndCmd = addCmdWnd(24, 4, new string[] { "線路", "駅", "列車", "信号", "土地", "建物", "道路", "機能", "情報" });
+		m_iWndCRail = addCmdWnd(24, 60, new string[] { "設置", "高架", "敷設", "盛土", "トンネル", "撤去", "速度" });
+		m_iWndCRSecchi = addCmdWnd(24, 120, new string[] { "地上", "高架", "地下" });
+		m_iWndCRKouka = addCmdWnd(24, 120, new string[] { "高架", "橋脚なし" });
+		m_iWndCRKFusetsu = addCmdWnd(24, 120, new string[] { "地上", "切通し", "トンネル" });
+		m_iWndCTrain = addCmdWnd(24, 60, new string[] { "購入", "売却", "一覧", "運転" });
+		m_iWndCStation = addCmdWnd(24, 60, new string[] { "駅舎", "ホーム", "操車場", "地下駅", "撤去" });
+		m_iWndCSignal = addCmdWnd(24, 60, new string[] { "設置", "撤去" });
+		m_iWndCProp = addCmdWnd(24, 60, new string[] { "購入", "売却" });
+		m_iWndCPBuild = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
+		m_iWndCRoad = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
+		m_iWndCFunc = addCmdWnd(24, 60, new string[] { "ロード", "セーブ", "表示", "決算期間", "画面", "文字", "グリッド", "カーソル", "その他" });
+		m_iWndCInfo = addCmdWnd(24, 60, new string[] { "財務", "資産", "収益", "決算", "列車一覧", "乗客一覧" });
+		m_iWndCFCLoad = addCmdWnd(24, 120, new string[] { "ロード", "地図の合成" });
+		m_iWndCFCSave = addCmdWnd(24, 120, new string[] { "セーブ" });
+		m_iWndCFCPut = addCmdWnd(24, 120, new string[] { "駅名", "列車名", "列車番号", "日時", "速度別の線路色", "列車別の線路色" });
+		m_iWndCFCBalance = addCmdWnd(24, 120, new string[] { "日", "月", "期" });
+		m_iWndCFCScreen = addCmdWnd(24, 120, new string[] { "路線図", "地図", "クォータービュー", "クォータービュー(光源)", "3D" });
+		m_iWndCFCFont = addCmdWnd(24, 120, new string[] { "標準", "小", "極小" });
+		m_iWndCFCGrid = addCmdWnd(24, 120, new string[] { "グリッド なし", "グリッド あり", "線路グリッド" });
+		m_iWndCFCCursor = addCmdWnd(24, 120, new string[] { "メッシュ", "座標" });
+		m_iWndCFCEtc = addCmdWnd(24, 120, new string[] { "地形", "初期化", "乗車率", "下絵", "地図の大きさ" });
+		m_iWndCFCGround = addCmdWnd(24, 180, new string[] { "BMP", "XML" });
+		m_iWndCFCInit = addCmdWnd(24, 180, new string[] { "はい", "いいえ" });
+		m_iWndCFCRRate = addCmdWnd(24, 180, new string[] { "表示しない", "表示する" });
+		m_iWndCFCSketch = addCmdWnd(24, 180, new string[] { "なし", "BMP", "CSV", "DXF" });
+		m_iWndCFCBMP = addCmdWnd(24, 240, new string[] { "8bit", "16bit" });
+		m_iWndCFCB8 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
+		m_iWndCFCB16 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
+		m_iWndCFCCSV = addPairWnd(24, 240, 60, new string[] { "CSV", "                              " });
+		m_iWndCFCDXF = addPairWnd(24, 240, 60, new string[] { "DXF", "                              " });
+		m_iWndCFCMapSize = addCmdWnd(24, 240, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
+		m_iWndCFCMapExt = addCmdWnd(24, 240, new string[] { "上へ拡張", "右へ拡張" });
+		m_iWndCFCXML = addPairWnd(24, 240, 60, new string[] { "XML", "                              " });
+		// finance
+		m_iWndAssets = addPairWnd(24, 120, 120, new string[] { "列車          ", "             ", "駅            ", "             ", "土地          ", "             ", "設備          ", "             ", "合計          ", "             " });
+		m_iWndIncome = addPairWnd(24, 120, 120, new string[] { "運賃収入      ", "             ", "販売管理費    ", "             ", "減価償却      ", "             ", "利益          ", "             " });
+		m_iWndAccount = addPairWnd(24, 120, 120, new string[] { "売上高        ", "             ", "費用          ", "             ", "営業利益      ", "             ", "税金          ", "             ", "当期利益      ", "             " });
+		m_iWndSystem = addTextWnd(200, 160, 0x000000, new string[] { "終了しますか？" });
+		m_iWndRailTyp = addCmdWnd(24, 120, new string[] { " 60km/h", " 90km/h", "120km/h", "160km/h", "200km/h", "260km/h", "300km/h" });
+		m_iWndDate = addTextWnd(0, 0, -1, blankRows(1, 9));
+		m_iWndFund = addPairWnd(400, 0, 116, new string[] { "資金               ", "             ", "資産               ", "             ", "前日利益           ", "             ", "本日利益           ", "             ", "本日収益           ", "             ", "本日費用           ", "             " });
+		m_iWndTime = addTextWnd(0, 100, -1, blankRows(1, 10));
+		m_iWndMsg = addTextWnd(40, 0, -1, blankRows(1, 40));
+		m_iWndCoordinateM = addTextWnd(0, 0, -1, blankRows(1, 12));
+		m_iWndCoordinateR = addTextWnd(0, 0, -1, blankRows(1, 20));
+		m_iWndCoordinateH = addTextWnd(0, 0, -1, blankRows(1, 20));
+		// timetables (dia) of points and platforms
+		m_iWndPointCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "分岐切替" });
+		m_iWndBunkiDia = addCmdWnd(24, 4, new string[] { "直進", "分岐" });
+		m_iWndFormCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "ホーム情報" });
+		m_iWndFormDia = addCmdWnd(24, 4, new string[] { "通過", "停車", "始発" });
+		m_iWndFormState = addTextWnd(24, 120, 0x000000, blankRows(3, 24));
+		m_iWndFormAssets = addPairWnd(24, 120, 96, new string[] { "価値", "             " });
+		m_iWndForm_p = addTextWnd(60, 120, 0x000000, blankRows(2, 24));
+		m_iWndDiaLines = addCmdWnd(24, 120, new string[] { "4行", "8行", "12行", "24行" });
+		// stations
+		m_iWndStationName = addTextWnd(24, 4, 0x000000, blankRows(1, 18));
+		m_iWndStationInfoA = addTextWnd(50, 4, 0x000000, blankRows(4, 24));
+		m_iWndStationInfoB = addTextWnd(50, 200, 0x000000, blankRows(4, 24));
+		m_iWndStationNameS = addTextWnd(24, 4, 0x000000, blankRows(1, 18));
+		m_iWndStationCmd = addCmdWnd(140, 4, new string[] { "駅名変更", "待ち客", "ホーム" });
+		m_iWndStationWait = addTextWnd(140, 120, 0x000000, blankRows(8, 24));
+		m_iWndStationState = addTextWnd(50, 4, 0x000000, blankRows(4, 24));
+		m_iWndStation_p = addTextWnd(110, 4, 0x000000, blankRows(2, 24));
+		// trains, travelers and cars
+		m_iWndTrainCmd = addCmdWnd(24, 4, new string[] { "追従", "乗客", "売却" });
+		m_iWndTrainPrm = addPairWnd(24, 120, 72, new string[] { "名前", "                ", "速度", "          ", "乗客", "          ", "収入", "             " });
+		m_iWndTrainNameA = addTextWnd(24, 120, 0x000000, blankRows(1, 24));
+		m_iWndTravelerCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
+		m_iWndTravelerPrm = addTextWnd(60, 4, 0x000000, blankRows(7, 24));
+		m_iWndCarCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
+		m_iWndCarPrm = addTextWnd(60, 4, 0x000000, blankRows(8, 24));
+		m_iWndTrainState = addTextWnd(24, 120, 0x000000, blankRows(2, 24));
+		m_iWndTrainStateB = addTextWnd(24, 120, 0x000000, blankRows(2, 24));
+		m_iWndTrainStateC = addTextWnd(0, 0, -1, blankRows(1, 18));
+		m_iWndTrainPassenger = addTextWnd(60, 120, 0x000000, blankRows(8, 24));
+		m_iWndDriveStateA = addPairWnd(24, 300, 60, new string[] { "速度", "          ", "ノッチ", "     " });
+		m_iWndDiaM = TUWnd2.add(240, 0, -1, -1, 0x000020);
+		m_iWndDiaTime = addTextWnd(220, 4, 0x000000, new string[] { "     ", " ", "     " });
+		m_iWndCost = addPairWnd(380, 0, 116, new string[] { "費用               ", "             " });
+		m_iWndRank = addTextWnd(24, 300, 0x000000, blankRows(1, 16));
+		// yes and no side by side (checkYesNoKey moves between them with left and right)
+		m_iWndYesNo = TUWnd2.add(232, 180, (13 + 4) | 0x2000, 64 | 0x2000, 0);
+		TUWnd2.m_iaF[m_iWndYesNo] = 0xFFFFFF;
+		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 8 | 0x2000, 0xFFFFFF, 0, new J_String("はい"));
+		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 36 | 0x2000, 0xFFFFFF, 0, new J_String("いいえ"));
+		// buying a train: rows 0-3 cars and R, G, B with their arrows at columns 4 and 7, rows 4
+		// and 5 decide and cancel; 6 is the colour sample and 11 the price.
+		m_iWndBuyTrainPrm = TUWnd2.add(120, 120, (6 * 13 + 4) | 0x2000, 100 | 0x2000, 0);
+		TUWnd2.m_iaF[m_iWndBuyTrainPrm] = 0xFFFFFF;
+		string[] sa = { "両数", "赤", "緑", "青", "決定", "取消" };
+		for (i = 0; i < 6; i++)
+		{
+			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, 0x2002, 0xFFFFFF, 0, new J_String(sa[i]));
+		}
+		TUWnd2.addText(m_iWndBuyTrainPrm, (4 * 13 + 2) | 0x2000, (4 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("■■■■"));
+		for (i = 0; i < 4; i++)
+		{
+			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, (5 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("  "));
+		}
+		TUWnd2.addText(m_iWndBuyTrainPrm, (5 * 13 + 2) | 0x2000, (4 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("             "));
+		for (i = 0; i < 4; i++)
+		{
+			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, (4 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("◀"));
+			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, (7 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("▶"));
+		}
+		m_iWndBuyTrOld = addTextWnd(24, 240, 0x000000, blankRows(4, 24));
+		m_iWndEntryCmd = addCmdWnd(24, 4, new string[] { "登録", "取消" });
+	}
+
+	/// <summary>
+	/// The per-frame dispatcher: n is the ms since the last frame (-1: no new key scan, as when a
+	/// button of the function bar injects a key) and f the game ticks due. It runs the quit
+	/// confirmation or the state the game is in, ages the mouse buttons, asks for a paint when
+	/// something changed, and returns the delay to the next tick in ms.
+	/// </summary>
+	public int wm_timer_main(int n, int f)
+	{
+		if (n >= 0)
+		{
+			scanKey(n);
+		}
+		if (m_bCSystem != 0)
+		{
+			int r = checkYesNoKey(0, 0);
+			if (r == 1)
+			{
+				terminate();
+			}
+			else if (r != 0)
+			{
+				m_bCSystem = 0;
+				m_bRepaint = 1;
+			}
+		}
+		else if (m_iState == 2)
+		{
+			execTitle();
+		}
+		if (n >= 0)
+		{
+			// A button held counts its ms (1 on the press); a release (-1) lasts one frame.
+			if (TUBase.m_iMouseL > 0) TUBase.m_iMouseL += n; else TUBase.m_iMouseL = 0;
+			if (TUBase.m_iMouseR > 0) TUBase.m_iMouseR += n; else TUBase.m_iMouseR = 0;
+			if (TUBase.m_iMouseM > 0) TUBase.m_iMouseM += n; else TUBase.m_iMouseM = 0;
+		}
+		if (m_bRepaint != 0)
+		{
+			prePaint();
+		}
+		m_bWM_TIMER = 0;
+		return getNextWait() / 3 + 1;
+	}
+
+	/// <summary>
+	/// State 2, the title: the title menu and the window opened from it (m_vWnd).
+	/// </summary>
+	public void execTitle()
+	{
+		int w = m_vWnd.last();
+		int r = checkWndKey(w);
+		if (r == 0)
+		{
+			return;
+		}
+		if (w == m_iWndTitleMenu)
+		{
+			if (r == 1)
+			{
+				startCmdWnd(m_iWndTitleHajime);
+			}
+			else if (r == 3)
+			{
+				wm_destroy();
+			}
+		}
+		else if (w == m_iWndTitleHajime)
+		{
+			if (r < 0)
+			{
+				endCmdWnd();
+			}
+			else
+			{
+				// startScenario ends the window's highlight itself; option 2 (a flat map) is read
+				// later from the window's position.
+				m_vWnd.pop();
+				startScenario(r == 2 ? 1 : 0);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Paints the screen of the state: the title background, the open windows, the quit
+	/// confirmation, and in the game the function bar.
+	/// </summary>
+	public void execPaint_main()
+	{
+		if (m_iState == 2)
+		{
+			TUWnd2.put(m_iWndTitleBG);
+		}
+		else
+		{
+			TUW_Text.fillRect(0, 0, getWidth(), getHeight(), 0);
+		}
+		for (int i = 0; i < m_vWnd.m_v.Count; i++)
+		{
+			TUWnd2.put(m_vWnd.m_v[i]);
+		}
+		if (m_bCSystem != 0)
+		{
+			TUWnd2.put(m_iWndSystem);
+			TUWnd2.put(m_iWndYesNo);
+		}
+		if (m_iState >= 21 && isPutFunc() != 0)
+		{
+			TUBtnMgr.put();
+		}
+	}
+
+	/// <summary>
+	/// The quit confirmation (numpad '+'): the first call asks "終了しますか？" with yes/no and
+	/// returns 0; yes ends the program (wm_timer_main). A second '+' while it is asked answers yes
+	/// (returns 1).
+	/// </summary>
+	public byte wm_destroy()
+	{
+		if (m_bCSystem != 0)
+		{
+			return 1;
+		}
+		m_bCSystem = 1;
+		startWndYesNo();
+		m_bRepaint = 1;
+		return 0;
+	}
+
+	/// <summary>Game frames (at m_sba[22] per second) as thirds of a ms.</summary>
+	public long getTMSFrame(int f)
+	{
+		return (long)f * 3000 / m_sba[22];
+	}
+
+	/// <summary>Game frames as ticks of 1/60 s.</summary>
+	public int getCountFrame(int f)
+	{
+		return f * 60 / m_sba[22];
+	}
+
+	// The controller members below are filled by later issues.
+	public void nextFrame(int cnt, int f) { }
+	public void putMap3D() { }
+	public long putStatus() { return 0L; }
+	public void putAccount() { }
+	public void putTrainPrm() { }
+	public void putStationState(int wnd, int st) { }
+	public void putFormState() { }
+	public void putCoordinateR() { }
+	public void setWndCost(long l) { }
+	public void setWndFormDia() { }
+	public void setWndBunkiDia() { }
+	public void setFund() { }
+	public void setPrimitiveBuilding(byte nor) { m_bBuNorNow = nor; }
+	public int createTraveler(int di, int p) { return 0; }
+	public void loadTopogr(sbyte* fn, int f) { }
+	public void loadRail(sbyte* fn) { }
+	public void loadStation(sbyte* fn) { }
+	public void imeOn(J_String s, int f, int m) { }
+	public void changeStop() { }
+	public void upSpeed() { }
+	public void downSpeed() { }
+	public static int openFile(sbyte* fn, sbyte* filter, int size, int f, int m) { return 0; }
+}
