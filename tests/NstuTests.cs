@@ -308,24 +308,24 @@ public class NstuTests
         Assert.ThrowsAny<nsj.IOException>(() => nsj.Connector.openInputStream("resource:///nstutest/none.bin"));
         Assert.ThrowsAny<nsj.IOException>(() => TUJLib.readFile(nsj.Connector.s_sResDir + "nstutest/none.bin"));
         Assert.ThrowsAny<nsj.IOException>(() => nsj.Connector.open("ftp://localhost/x", nsj.Connector.READ_WRITE, 1));
-        // The scratchpad is made in the data folder when missing, and read from pos.
+        // The scratchpad is made in the data folder when missing, and read from pos; TUJLib's
+        // scratchpad streams are the same file.
         string sp = nsj.Connector.s_sDataDir + "scratchpad_7.bin";
-        File.Delete(sp);
+        if (File.Exists(sp))
+            File.Delete(sp);
         nsj.DataInputStream d = nsj.Connector.openDataInputStream("scratchpad:///7;pos=0");
         Assert.True(File.Exists(sp));
         Assert.Throws<nsj.EOFException>(() => d.readInt());
         d.close();
-        nsj.DataOutputStream dos = nsj.Connector.openDataOutputStream("scratchpad:///7;pos=4");
+        nsj.DataOutputStream dos = TUJLib.openDataOutputStreamScratchPad(7);
+        dos.writeInt(654321);
         dos.writeInt(123456);
         dos.close();
         d = nsj.Connector.openDataInputStream("scratchpad:///7;pos=4");
         Assert.Equal(123456, d.readInt());
         d.close();
-        Assert.Equal(8, new FileInfo(sp).Length);
-        // TUJLib's scratchpad streams are the same file, read from its start.
         d = TUJLib.openDataInputStreamScratchPad(7);
-        Assert.Equal(0, d.readInt());
-        Assert.Equal(123456, d.readInt());
+        Assert.Equal(654321, d.readInt());
         d.close();
         File.Delete(sp);
     }

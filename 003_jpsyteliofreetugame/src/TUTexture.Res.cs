@@ -12,7 +12,7 @@ namespace jp.sytelio.free.tugame
 		/// A "resource:///x" name is the file res/x beside the program; any other name is a file
 		/// path. A missing file throws an IOException.
 		/// </summary>
-		public TUTexture(string name) : this(new MemoryStream(File.ReadAllBytes(name.StartsWith("resource:///") ? System.AppDomain.CurrentDomain.BaseDirectory + "res/" + name.Substring(12) : name)))
+		public TUTexture(string name) : this(new MemoryStream(File.ReadAllBytes(name.StartsWith("resource:///") ? Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res", name.Substring(12)) : name)))
 		{
 		}
 

@@ -19,6 +19,7 @@ internal class Block : BlockBase
 	public static sbyte[] m_sbC = new sbyte[0];
 	public static short[] m_swC = new short[0];
 	public static short[] m_swLVC = new short[0];
+	public static object[] s_oaC = new object[3];	// the saved forms compress last wrote
 
 	public static void init(int n)
 	{
@@ -52,20 +53,21 @@ internal class Block : BlockBase
 		m_sbC = nstu.TUJLib.compressSB(ix);
 		m_swC = nstu.TUJLib.compressSW(p);
 		m_swLVC = nstu.TUJLib.compressSW(m_swaLV);
+		s_oaC = new object[] { m_sbC, m_swC, m_swLVC };
 	}
 
 	/// <summary>
-	/// Rebuilds the tables from the saved forms when a load has replaced them; the trip slots
-	/// start empty, to be filled again by Destination.renewBlockDestiantion.
+	/// Rebuilds the tables from the saved forms when a load has put others in their place; the
+	/// trip slots start empty, to be filled again by Destination.renewBlockDestiantion.
 	/// </summary>
 	public static void restore()
 	{
-		short[] p = nstu.TUJLib.decompressSW(m_swC);
-		int n = p.Length / 2;
-		if (n == size() && m_swaLV.Length == n)
+		if (s_oaC[0] == m_sbC && s_oaC[1] == m_swC && s_oaC[2] == m_swLVC)
 		{
 			return;
 		}
+		short[] p = nstu.TUJLib.decompressSW(m_swC);
+		int n = p.Length / 2;
 		short[] lv = nstu.TUJLib.decompressSW(m_swLVC);
 		sbyte[] ix = nstu.TUJLib.decompressSB(m_sbC);
 		init(n);

@@ -316,7 +316,7 @@ partial class MainCanvas : CanvasEx {
 		int hDz2 = (int)this.m_swa[6] * dy * 5 / 2;
 		int iY = offset - hDz2;
 		int fY = fo + hDz2;
-		if (Map.getZ_RYX((double)y, (double)iY) != 80.0 || Map.getZ_RYX((double)y, (double)fY) != 80.0)
+		if (Map.getZ_RYX(y, iY) != 80.0 || Map.getZ_RYX(y, fY) != 80.0)
 		{
 			return 0;
 		}
@@ -353,8 +353,8 @@ partial class MainCanvas : CanvasEx {
 		this.buyTrain_main(0, 2, 0);
 		// The first train is put at the start of the line, facing along the first rail found
 		// there.
-		int[] railAll = Rail.getAll_RYX((double)y, (double)iY);
-		Train.setRail(0, (double)y, (double)iY, (double)Rail.getVectorY(railAll[0]), (double)Rail.getVectorX(railAll[0]));
+		int[] railAll = Rail.getAll_RYX(y, iY);
+		Train.setRail(0, y, iY, Rail.getVectorY(railAll[0]), Rail.getVectorX(railAll[0]));
 		return 1;
 	}
 

@@ -1438,11 +1438,11 @@ internal unsafe partial class MainCanvas : CanvasEx
     {
         J_String varJ_String = null;
         this.createTimeString(ref varJ_String, h, m, s);
-        varJ_String.op_AdditionAssignment(".");
+        varJ_String += ".";
         J_String msString = default(J_String);
         // Only the tenths digit of the milliseconds is printed, for example 870 ms prints as 8.
         this.IntToJString(ref msString, ms / 100, 1, (sbyte)48);
-        varJ_String.op_AdditionAssignment(msString);
+        varJ_String += msString;
         a = new J_String(varJ_String);
     }
 }

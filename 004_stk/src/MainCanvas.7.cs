@@ -12,10 +12,10 @@ internal partial class MainCanvas : CanvasEx{
 		J_String b = null;
 
 		createTimeString(ref b, h, m);
-		b.op_AdditionAssignment(":");
+		b += ":";
 		J_String c = null;
 		IntToJString(ref c, s, 2, (sbyte)'0');
-		b.op_AdditionAssignment(c);
+		b += c;
 		a = new J_String(b);
 	}
 

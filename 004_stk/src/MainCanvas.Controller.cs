@@ -224,10 +224,10 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCost = addPairWnd(380, 0, 116, new string[] { "費用               ", "             " });
 		m_iWndRank = addTextWnd(24, 300, 0x000000, blankRows(1, 16));
 		// yes and no side by side (checkYesNoKey moves between them with left and right)
-		m_iWndYesNo = TUWnd2.add(232, 180, (13 + 4) | 0x2000, 64 | 0x2000, 0);
+		m_iWndYesNo = TUWnd2.add(264, 200, (13 + 4) | 0x2000, 84 | 0x2000, 0);
 		TUWnd2.m_iaF[m_iWndYesNo] = 0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 8 | 0x2000, 0xFFFFFF, 0, new J_String("はい"));
-		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 36 | 0x2000, 0xFFFFFF, 0, new J_String("いいえ"));
+		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 42 | 0x2000, 0xFFFFFF, 0, new J_String("いいえ"));
 		// buying a train: rows 0-3 cars and R, G, B with their arrows at columns 4 and 7, rows 4
 		// and 5 decide and cancel; 6 is the colour sample and 11 the price.
 		m_iWndBuyTrainPrm = TUWnd2.add(120, 120, (6 * 13 + 4) | 0x2000, 100 | 0x2000, 0);

@@ -13,6 +13,7 @@ partial class MainCanvas : CanvasEx
 
 	public DataOutputStream openSavedataOutput(int pos)
 	{
-		return nsj.Connector.openDataOutputStream("scratchpad:///0;pos=" + pos);
+		// Connector opens the scratchpad for reading and writing; its stream is written through.
+		return new DataOutputStream(new nsj.OutputStream(nsj.Connector.openInputStream("scratchpad:///0;pos=" + pos).m_s));
 	}
 }

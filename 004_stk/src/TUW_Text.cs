@@ -1,7 +1,6 @@
 using System;
 using J_String = nsj.String;
 using jp.sytelio.free.tugame;
-using nstu;
 class TUW_Text
 {
 	/// <summary>
@@ -229,7 +228,7 @@ internal static void put(int n, int y, int x)
 	x += m_iaX[n];
 	ascent = y + m_tug.m_iAscent;
 	h = m_tug.m_f.getHeight();
-	int w = TUJLib.getWidth(m_ca[n], m_tug.m_f);
+	int w = m_tug.m_f.getBBoxWidth(new string(m_ca[n]));
 	// Bit 0x02000000 on either colour draws an underline; the background one sits one pixel lower
 	// than the foreground one.
 	if (m_iaBC[n] != -1 && (m_iaBC[n] & 0x02000000) != 0) {

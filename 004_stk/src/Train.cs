@@ -728,14 +728,12 @@ internal partial class Train : JObject
 	/// </summary>
 	public static J_String getJName(int n, int m)
 	{
-		char[] array = new char[18];
 		int i = 0;
 		while (i < 18 && i < m && m_sName[n * 18 + i] != 0)
 		{
-			array[i] = (char)(m_sName[n * 18 + i] & 0xFF);
 			i++;
 		}
-		return new J_String(array, 0, i);
+		return new J_String(m_sName, n * 18, i);
 	}
 
 	public static string getNameFromNo(int no, int m)

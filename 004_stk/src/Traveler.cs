@@ -188,7 +188,7 @@ class Traveler : JObject
 						{
 							// The transfer was not the last, so the same index is visited again on
 							// the next loop pass and its next transfer is handled at once.
-							i--;
+							i++;
 						}
 						else
 						{

@@ -192,8 +192,9 @@ public static unsafe partial class Module1
     {
         Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
         Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-        MethodInfo post = xplat == null ? null : xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-        if (post == null || msg == null) return 0;
+        MethodInfo post = xplat == null || msg == null ? null : xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
+            null, new Type[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+        if (post == null) return 0;
         return (bool)post.Invoke(null, new object[] { (IntPtr)hWnd, Enum.ToObject(msg, (int)Msg), (IntPtr)wParam, (IntPtr)lParam }) ? 1 : 0;
     }
 

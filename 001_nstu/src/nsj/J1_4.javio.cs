@@ -94,11 +94,6 @@ namespace nsj
 			m_s.Write((byte[])(object)b, off, len);
 		}
 
-		public virtual void flush()
-		{
-			m_s.Flush();
-		}
-
 		public virtual void close()
 		{
 			m_s.Close();
@@ -282,11 +277,6 @@ namespace nsj
 			m_os.write(b, off, len);
 		}
 
-		public override void flush()
-		{
-			m_os.flush();
-		}
-
 		public override void close()
 		{
 			m_os.close();
@@ -330,8 +320,6 @@ namespace nsj
 	/// </summary>
 	public class Connector : Object
 	{
-		public const int READ = 1;
-		public const int WRITE = 2;
 		public const int READ_WRITE = 3;
 
 		public static string s_sResDir = global::System.AppDomain.CurrentDomain.BaseDirectory + "res/";
@@ -349,28 +337,10 @@ namespace nsj
 
 		public static InputStream openInputStream(string name)
 		{
-			InputStream @is = new InputStream(_open(name, global::System.IO.FileAccess.Read));
-			return @is;
-		}
-
-		public static DataInputStream openDataInputStream(string name)
-		{
-			DataInputStream dis = new DataInputStream(openInputStream(name));
-			return dis;
-		}
-
-		public static DataOutputStream openDataOutputStream(string name)
-		{
-			DataOutputStream dos = new DataOutputStream(new OutputStream(_open(name, global::System.IO.FileAccess.Write)));
-			return dos;
-		}
-
-		private static global::System.IO.Stream _open(string name, global::System.IO.FileAccess access)
-		{
 			global::System.IO.Stream s;
 			if (name.StartsWith("resource:///"))
 			{
-				s = FileInputStream._open(s_sResDir + name.Substring(12), global::System.IO.FileMode.Open, access);
+				s = FileInputStream._open(s_sResDir + name.Substring(12), global::System.IO.FileMode.Open, global::System.IO.FileAccess.Read);
 			}
 			else if (name.StartsWith("scratchpad:///"))
 			{
@@ -384,9 +354,16 @@ namespace nsj
 			}
 			else
 			{
-				s = FileInputStream._open(name, access == global::System.IO.FileAccess.Read ? global::System.IO.FileMode.Open : global::System.IO.FileMode.Create, access);
+				s = FileInputStream._open(name, global::System.IO.FileMode.Open, global::System.IO.FileAccess.Read);
 			}
-			return s;
+			InputStream @is = new InputStream(s);
+			return @is;
+		}
+
+		public static DataInputStream openDataInputStream(string name)
+		{
+			DataInputStream dis = new DataInputStream(openInputStream(name));
+			return dis;
 		}
 	}
 

@@ -14,6 +14,7 @@ namespace jp.sytelio.free.stk
 
 		public static int s_iEY;	// cell where follow ended
 		public static int s_iEX;
+		public static int s_iED;	// direction of its last step
 
 		public static void init(int n)
 		{
@@ -79,6 +80,7 @@ namespace jp.sytelio.free.stk
 				}
 				my += Sub.getVY4(d4);
 				mx += Sub.getVX4(d4);
+				s_iED = d4;
 				n++;
 				if (Map.isRoadCross(my, mx) != 0)
 				{
@@ -93,8 +95,8 @@ namespace jp.sytelio.free.stk
 
 		/// <summary>
 		/// Rebuilds the links between crossings from the map, and stamps on every road cell the
-		/// crossing reached in each of its directions (RoadCross). Cells that are no crossing any
-		/// more are freed.
+		/// crossing reached in each of its directions (RoadCross), walking back from the far end of
+		/// each road that leaves a crossing. Cells that are no crossing any more are freed.
 		/// </summary>
 		public static void setRoadCrossingAll()
 		{
@@ -116,14 +118,23 @@ namespace jp.sytelio.free.stk
 						continue;
 					}
 					int n = follow(m_my[i], m_mx[i], d);
-					if (n == 0 || Map.isRoadCross(s_iEY, s_iEX) == 0)
+					if (n == 0)
 					{
 						continue;
 					}
-					int c = add(s_iEY, s_iEX);
-					m_aNI[i * 4 + d] = (short)c;
-					m_aNT[i * 4 + d] = (short)n;
-					Map.setRoadCrossingFollow(m_my[i], m_mx[i], d, c);
+					int b = s_iED + 2 & 3;
+					if (Map.isRoadCross(s_iEY, s_iEX) != 0)
+					{
+						int c = add(s_iEY, s_iEX);
+						m_aNI[i * 4 + d] = (short)c;
+						m_aNT[i * 4 + d] = (short)n;
+					}
+					else
+					{
+						//	◆行き止まり
+						Map.setRoadCrossing(s_iEY, s_iEX, Map.getRoadNextD360(s_iEY, s_iEX, b * 90), i);
+					}
+					Map.setRoadCrossingFollow(s_iEY, s_iEX, b, i);
 				}
 			}
 		}
@@ -253,14 +264,14 @@ namespace jp.sytelio.free.stk
 		}
 
 		/// <summary>
-		/// Next point (real y,x) for a car on road cell my,mx heading for crossing cell ty,tx: the
-		/// edge of the cell on the way there. -1 when the car is at that crossing or no road leads
-		/// there from here.
+		/// Next point (real y,x) for a car on road cell my,mx heading for cell ty,tx: the edge of
+		/// the cell on the way there. From a crossing it is the road that passes ty,tx; from other
+		/// road cells ty,tx must be a crossing stamped on the cell. -1 when the car is at ty,tx or
+		/// no road leads there from here.
 		/// </summary>
 		public static long getRoadNextRYX(int my, int mx, int ty, int tx)
 		{
-			int ci = searchIndex(ty, tx);
-			if (ci < 0 || (my == ty && mx == tx))
+			if (my == ty && mx == tx)
 			{
 				return -1L;
 			}
@@ -269,14 +280,15 @@ namespace jp.sytelio.free.stk
 			{
 				for (int d = 0; d < 4; d++)
 				{
-					if (m_aNI[c * 4 + d] == ci)
+					if (getDistance(c, d, ty, tx) >= 0)
 					{
 						return Map.getRoadRTYX(my, mx, d);
 					}
 				}
 				return -1L;
 			}
-			if (RoadCross.get(my, mx, 0) != ci && RoadCross.get(my, mx, 1) != ci)
+			int ci = searchIndex(ty, tx);
+			if (ci < 0 || (RoadCross.get(my, mx, 0) != ci && RoadCross.get(my, mx, 1) != ci))
 			{
 				return -1L;
 			}

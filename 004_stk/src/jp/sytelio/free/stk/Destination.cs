@@ -189,17 +189,18 @@ namespace jp.sytelio.free.stk
 		}
 
 		/// <summary>
-		/// Ticks a walker takes over step tri: 4 minutes of game time per map cell, shortened by
-		/// Traveler.m_timesc.
+		/// Ticks a walker takes over step tri: a walker covers a tenth of what a car does in a tick
+		/// (Car.advance: m_timesc * 40 um), so a cell of Map.m_ms units takes
+		/// m_ms * 103680 / (m_timesc * 4) ticks.
 		/// </summary>
 		public static int getScheduledSpeedRoute(int di, int dti, int tri)
 		{
 			int r = getRouteIndex(di, dti, tri);
-			if (r < 0)
+			if (r < 0 || Traveler.m_timesc <= 0)
 			{
 				return 0;
 			}
-			return Route.getLength(r) * 60 * 60 * 4 / ((Traveler.m_timesc > 0) ? Traveler.m_timesc : 1);
+			return (int)((long)Route.getLength(r) * Map.m_ms * 103680L / (Traveler.m_timesc * 4L));
 		}
 
 		/// <summary>
@@ -313,11 +314,12 @@ namespace jp.sytelio.free.stk
 		}
 
 		/// <summary>
-		/// Enters every trip in the house or office table of the block it starts from, as
-		/// Block.m_swaDH / m_swaDO hold them after a load.
+		/// After a load: the block tables are rebuilt from the save, and every trip is entered in
+		/// the house or office table of the block it starts from (Block.m_swaDH / m_swaDO).
 		/// </summary>
 		public static void renewBlockDestiantion()
 		{
+			Block.restore();
 			for (int i = 0; i < size(); i++)
 			{
 				if (isValid(i) != 0)
