@@ -326,9 +326,10 @@ unsafe partial class MainCanvas : CanvasEx
 			}
 			else
 			{
-				// startScenario ends the window's highlight itself; option 2 (a flat map) is read
-				// later from the window's position.
+				// The title windows close: startScenario ends the start window's highlight itself,
+				// and option 2 (a flat map) is read later from the window's position.
 				m_vWnd.pop();
+				endCmdWnd();
 				startScenario(r == 2 ? 1 : 0);
 			}
 		}

@@ -29,12 +29,12 @@ internal class RoadCross {
 	/// A road crossing tile chosen at random, or null when the map has none.
 	/// </summary>
 	public static RoadCross rnd() {
-		int[]	a = new int[0];
-		for(int my = 0; my < MapBase.m_my; my++)
-			for(int mx = 0; mx < MapBase.m_mx; mx++)
-				if(Map.isRoadCross(my, mx) != 0) a = nstu.TUJLib.arrayadd(a, my, mx);
-		if(a.Length == 0) return null;
-		int		i = Sub.RND_get(a.Length / 2) * 2;
-		return new RoadCross(a[i], a[i + 1]);
+		int		n = 0;
+		for(int i = MapBase.m_my * MapBase.m_mx - 1; i >= 0; i--) if(Map.isRoadCross(MapBase.m_aTyp[i]) != 0) n++;
+		if(n == 0) return null;
+		n = Sub.RND_get(n);
+		for(int i = MapBase.m_my * MapBase.m_mx - 1; i >= 0; i--)
+			if(Map.isRoadCross(MapBase.m_aTyp[i]) != 0 && n-- == 0) return new RoadCross(i / MapBase.m_mx, i % MapBase.m_mx);
+		return null;
 	}
 }

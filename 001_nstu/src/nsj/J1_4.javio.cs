@@ -258,7 +258,7 @@ namespace nsj
 	/// <summary>
 	/// Writes Java's big-endian forms.
 	/// </summary>
-	public class DataOutputStream : OutputStream
+	public partial class DataOutputStream : OutputStream
 	{
 		public OutputStream m_os;
 
