@@ -98,24 +98,25 @@ public class ListViewEx : SurfaceViewEx
 	public override void paint(Graphics g)
 	{
 		int h = getRowHeight();
+		TUGrph tug = new TUGrph();
+		tug.m_g = g;
 		g.@lock();
-		g.setFont(m_font);
-		g.setColor(0);
+		tug.setFont(m_font);
+		tug.setColor(0);
 		g.fillRect(0, 0, getWidth(), getHeight());
 		for (int i = m_start; i < m_sa.Length && (i - m_start) * h < getHeight(); i++)
 		{
 			int y = (i - m_start) * h;
 			if (i == m_pos)
 			{
-				g.setColor(0xffffff);
+				tug.setColor(0xffffff);
 				g.fillRect(0, y, getWidth(), h);
-				g.setColor(0);
+				tug.drawString(m_sa[i], 2, y, 0);
 			}
 			else
 			{
-				g.setColor(0xffffff);
+				tug.drawString(m_sa[i], 2, y, 0xffffff);
 			}
-			g.drawString(m_sa[i], 2, y + m_font.getAscent());
 		}
 		g.unlock(1);
 		m_bWaitingPaint = 0;

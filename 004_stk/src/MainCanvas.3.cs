@@ -401,6 +401,7 @@ internal partial class MainCanvas : CanvasEx {
       } else if (m_iBuyTrainP < 4 && color < 255) {
         TrainSpec.s_o[px].m_color += 1 << sc;
       }
+      putBuyTrainPrm();
       m_bRepaint = 1;
     }
     // Returns 1 to decide, -1 to cancel (including Enter on row 5), and 0 while editing continues.

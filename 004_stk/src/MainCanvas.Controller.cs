@@ -345,6 +345,11 @@ unsafe partial class MainCanvas : CanvasEx
 		{
 			TUWnd2.put(m_iWndTitleBG);
 		}
+		else if (m_iState >= 21)
+		{
+			// the overview (putMapS), or the view of m_sba[5] (putMap: route map, tile map, 3D)
+			if (m_bPutMap != 0) putMapS(g_g); else putMap(g_g);
+		}
 		else
 		{
 			TUW_Text.fillRect(0, 0, getWidth(), getHeight(), 0);
@@ -394,26 +399,10 @@ unsafe partial class MainCanvas : CanvasEx
 	}
 
 	// The controller members below are filled by later issues.
-	public void nextFrame(int cnt, int f) { }
-	public void putMap3D() { }
-	public long putStatus() { return 0L; }
-	public void putAccount() { }
-	public void putTrainPrm() { }
-	public void putStationState(int wnd, int st) { }
-	public void putFormState() { }
-	public void putCoordinateR() { }
 	public void setWndCost(long l) { }
-	public void setWndFormDia() { }
-	public void setWndBunkiDia() { }
-	public void setFund() { }
-	public void setPrimitiveBuilding(byte nor) { m_bBuNorNow = nor; }
-	public int createTraveler(int di, int p) { return 0; }
 	public void loadTopogr(sbyte* fn, int f) { }
 	public void loadRail(sbyte* fn) { }
 	public void loadStation(sbyte* fn) { }
 	public void imeOn(J_String s, int f, int m) { }
-	public void changeStop() { }
-	public void upSpeed() { }
-	public void downSpeed() { }
 	public static int openFile(sbyte* fn, sbyte* filter, int size, int f, int m) { return 0; }
 }

@@ -661,15 +661,15 @@ unsafe partial class MainCanvas : CanvasEx
     }
 
     /// <param name="ti">列車の添え字</param>
-    public void moveRail(int ti, int rb)
+    public byte moveRail(int ti, int rb)
     {
         // 1073741824 is bit 30. Rail references are passed on with that bit flipped.
-        Train.moveRail(ti, rb ^ 1073741824);
+        byte b = Train.moveRail(ti, rb ^ 1073741824);
         // Only the train selected in m_iTrainIdx updates the status display, and a train whose
         // m_NF is -2 is skipped.
         if (ti != m_iTrainIdx || Train.m_NF[ti] == -2)
         {
-            return;
+            return b;
         }
         // World coordinates are divided by the mesh size to get map cell indices.
         int i = Train.getRY(ti, 0) / m_swa[6];
@@ -677,9 +677,10 @@ unsafe partial class MainCanvas : CanvasEx
         int l = getMapTyp(i, j);
         // On map type 7 the station-state display is cleared. Only types 8 and 9 look up the
         // formation on the rail.
-        if (l == 7) { m_bPutTrainStC = 0; return; }
-        if (l != 8 && l != 9) return;
+        if (l == 7) { m_bPutTrainStC = 0; return b; }
+        if (l != 8 && l != 9) return b;
         setTrainStateC(ti, FoBuild.searchForm_rail(rb));
+        return b;
     }
 
     public override void processIMEEvent(sbyte* s) { m_sIME.op_Assign(s); m_b2IME = 3; }

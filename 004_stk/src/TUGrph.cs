@@ -3,9 +3,11 @@ using J_String = nsj.String;
 using DJFont = dratanix.Font;
 /// <summary>
 /// Drawing helper shared by TUW_Text, TUWnd and MainCanvas: it draws on the Graphics m_g with the
-/// font m_f, in the colour last set.
+/// font m_f, in the colour last set. Callers give colours as 0xRRGGBB; Graphics keeps them as
+/// Graphics.getColorOfRGB makes them (red in the low byte). With the GL backend
+/// (Graphics.s_bOGL) text goes through GL too.
 /// </summary>
-class TUGrph
+unsafe class TUGrph
 {
 	internal Graphics m_g;
 	internal DJFont m_f;
@@ -21,7 +23,7 @@ class TUGrph
 	}
 	internal void setColor(int rgb)
 	{
-		m_g.setColor(rgb);
+		m_g.setColor(Graphics.getColorOfRGB(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
 	}
 	internal void setPixel(int x, int y)
 	{
@@ -63,17 +65,29 @@ class TUGrph
 		}
 		m_g.fillPolygon(xa, ya, n);
 	}
+	/// <summary>
+	/// Text at (x, y), its top-left, in the current colour.
+	/// </summary>
+	internal void drawText(string s, int x, int y)
+	{
+		if (Graphics.s_bOGL != 0) {
+			nstu.libOpenGL.drawString(null, nstu.TULib.toPointerChar(s), x, y, m_g.m_iColor, m_f.m_hf, m_f.getHeight());
+		} else {
+			m_g.drawString(s, x, y);
+		}
+	}
 	internal void drawString(string str, int x, int y, int c)
 	{
-		m_g.setColor(c);
-		m_g.drawString(str, x, y);
+		setColor(c);
+		drawText(str, x, y);
 	}
 	/// <summary>
-	/// y is the baseline. v and w bound the text (width, height); they are not used to clip.
+	/// y is the top of the text plus m_iAscent. v and w bound the text (width, height); they are
+	/// not used to clip.
 	/// </summary>
 	internal void drawStringML(char[] wca, int x, int y, int v, int w)
 	{
-		m_g.drawChars(wca, x, y, 0, wca.Length);
+		drawText(new string(wca), x, y - m_iAscent);
 	}
 	/// <summary>
 	/// y is the top of the text. A background colour of -1 leaves the background; one with bit
@@ -81,16 +95,16 @@ class TUGrph
 	/// </summary>
 	internal void drawStringEx(char[] str, int off, int len, int x, int y, int v, int w, int fc, int bc)
 	{
-		int h = m_f.getHeight();
+		string s = new string(str, off, len);
 		if (bc >= 0x01000000) {
-			m_g.setColor(bc & 0x00ffffff);
-			m_g.drawChars(str, x + 1, y + m_iAscent + 1, off, len);
+			setColor(bc & 0x00ffffff);
+			drawText(s, x + 1, y + 1);
 		} else if (bc != -1) {
-			m_g.setColor(bc);
-			m_g.fillRect(x, y, h * len / 2, h);
+			setColor(bc);
+			m_g.fillRect(x, y, m_f.getBBoxWidth(s), m_f.getHeight());
 		}
-		m_g.setColor(fc);
-		m_g.drawChars(str, x, y + m_iAscent, off, len);
+		setColor(fc);
+		drawText(s, x, y);
 	}
 	internal void ahz(J_String str, int x, int y, int v, int w, int fc, int bc)
 	{

@@ -724,10 +724,14 @@ internal partial class Train : JObject
 
 	/// <summary>
 	/// The name bytes of train n up to the first zero, at most m of them, one byte value per char
-	/// as J_String keeps them.
+	/// as J_String keeps them; empty for no train (n -1), as the train list asks it of every number.
 	/// </summary>
 	public static J_String getJName(int n, int m)
 	{
+		if (n < 0)
+		{
+			return new J_String("");
+		}
 		int i = 0;
 		while (i < 18 && i < m && m_sName[n * 18 + i] != 0)
 		{

@@ -1,0 +1,264 @@
+using nstu;
+using jp.sytelio.free.stk;
+using J_String = nsj.String;
+
+/// <summary>
+/// The simulation of MainCanvas: the world advanced by game ticks (nextFrame), the time control
+/// (F1 stop, F2 slower, F3 faster), the finance windows and the information windows.
+/// </summary>
+internal partial class MainCanvas : CanvasEx {
+  /// <summary>Running costs (m_la[2], in cost per tick) that make one unit of funds: one game hour of a stopped train.</summary>
+  public const int EXPENSE_UNIT = 216000;
+  /// <summary>Per cent of the year's profit kept in m_la[13] as the tax due at the end of month 5.</summary>
+  public const int TAX_RATE = 30;
+
+  /// <summary>
+  /// Advances the world by cnt ticks (1/60 s of game time). f is 1 during the run-up of a new
+  /// game (createScenario), when no one travels yet. The time goes in the steps that
+  /// advanceTrain_nextCount takes between train events: trains that reached their stop point stop
+  /// (arriveTrain), travelers and cars move, running costs are charged, and the calendar (putDT)
+  /// rolls over; each new game hour the city grows (develop) and one trip is renewed.
+  /// </summary>
+  public void nextFrame(int cnt, int f) {
+    // Stopped (changeStop): the play frames leave the world as it is.
+    if (f == 0 && m_sba[3] <= 0)
+      return;
+    while (cnt > 0) {
+      arriveTrain();
+      int n = advanceTrain_nextCount(cnt);
+      cnt -= n;
+      if (f == 0) {
+        Traveler.advance(n);
+        Car.advance(n);
+        if (Traveler.s_bRenew != 0) {
+          Traveler.s_bRenew = 0;
+          Traveler.renewStationWaitingRide();
+          Traveler.renewTrainPassenger();
+        }
+      }
+      long e = m_la[2] / EXPENSE_UNIT;
+      if (e != 0) {
+        m_la[2] -= e * EXPENSE_UNIT;
+        addFund(-e, 1, 1);
+      }
+      int d = m_iBeforeDay;
+      int h = m_iBeforeHour;
+      putDT();
+      if (d != 0 && d != m_iBeforeDay)
+        Station.nextDay();
+      if (h != m_iBeforeHour) {
+        develop();
+        renewDestination(0);
+      }
+    }
+    // The trips of the houses and offices start once a second of real time (wm_timer counts
+    // m_iWaitPassenger down in thirds of a ms).
+    if (f == 0 && m_iWaitPassenger <= 0) {
+      m_iWaitPassenger = 3000;
+      for (int i = Block.size() - 1; i >= 0; i--) {
+        if (Block.m_swaHP[i] > 0)
+          departH(i, Block.m_swaHP[i]);
+        if (Block.m_swaOP[i] > 0)
+          departO(i, Block.m_swaOP[i]);
+      }
+    }
+    m_bRepaint = 1;
+  }
+
+  /// <summary>
+  /// Trains that came to their stop point: one that braked to a stop at a platform (m_ac 5) gets
+  /// its arrival recorded, lets off and takes on travelers (the fares are its income) and waits
+  /// until the next slot of the timetable; any other goes on to the next platform (searchForm).
+  /// </summary>
+  public void arriveTrain() {
+    for (int i = 0; i < Train.size(); i++) {
+      if (Train.isArrange(i) == 0 || Train.m_SP[i] < 0)
+        continue;
+      int fi = Train.m_NF[i];
+      if (fi >= 0 && Train.m_SP[i] == 0 && Train.m_ac[i] == 5) {
+        Train.m_NP[i] = 0;
+        Train.m_ac[i] = 0;
+        Train.m_iNextCount[i] = 0;
+        Train.arrive(i, getDiaRecordTime(), fi);
+        if (Train.isTestRun(i) == 0) {
+          int[] ai = Traveler.trainGetOff(i);
+          addExpense(i, -ai[0] * EXPENSE_UNIT);
+          takeTrain(i);
+        }
+        int u = Sub.getFrame_di(1);
+        Train.m_SP[i] = -(u - Sub.getDTDay() % u);
+        if (i == m_iTrainIdx)
+          m_bPutTrainStC = 0;
+      } else if (Train.m_NP[i] <= 0) {
+        Train.searchForm(i);
+      }
+    }
+  }
+
+  /// <summary>
+  /// Starts p people on trip di: by car when a leg of the trip is on the road (transfer types 3
+  /// to 5), else on foot and by train. Returns how many started (0 when the table is full).
+  /// </summary>
+  public int createTraveler(int di, int p) {
+    if (p > TUDef.MAX_SHORT)
+      p = TUDef.MAX_SHORT;
+    byte car = 0;
+    for (int j = 0; j < 8 && Destination.isEndTransfer(di, j) == 0; j++) {
+      int t = Destination.getTransferTyp(di, j);
+      if (t >= 3 && t <= 5)
+        car = 1;
+    }
+    int n;
+    if (car != 0)
+      n = Car.add(di, 0, (short)p);
+    else
+      n = Traveler.add(di, 0, p);
+    return n < 0 ? 0 : p;
+  }
+
+  //--time control----------------------------------------------------
+  /// <summary>F1: stops or restarts the time; the speed is kept as the size of m_sba[3].</summary>
+  public void changeStop() {
+    m_sba[3] = (sbyte)(-m_sba[3]);
+    m_bRepaint = 1;
+  }
+
+  /// <summary>F2: halves the game speed, down to speed 1.</summary>
+  public void downSpeed() {
+    int s = m_sba[3] < 0 ? -m_sba[3] : m_sba[3];
+    if (s > 1)
+      s--;
+    m_sba[3] = (sbyte)(m_sba[3] < 0 ? -s : s);
+    m_bRepaint = 1;
+  }
+
+  /// <summary>F3: doubles the game speed, up to getMaxSpeed.</summary>
+  public void upSpeed() {
+    int s = m_sba[3] < 0 ? -m_sba[3] : m_sba[3];
+    if (s < getMaxSpeed())
+      s++;
+    m_sba[3] = (sbyte)(m_sba[3] < 0 ? -s : s);
+    m_bRepaint = 1;
+  }
+
+  //--finance----------------------------------------------------------
+  /// <summary>
+  /// The fund window (F7): funds, assets, and for the period m_sba[CS_PROFIT_OVER] (day, month or
+  /// term) the last and the current profit, the income and the costs.
+  /// </summary>
+  public void setFund() {
+    int p = m_sba[CS_PROFIT_OVER];
+    if (p < 0 || p > 2)
+      p = 2;
+    putBalanceName();
+    setFundValue(m_iWndFund, 1, m_la[TUDef.MAT_FUND]);
+    setFundValue(m_iWndFund, 3, getAssets());
+    setFundValue(m_iWndFund, 5, (long)m_sdwa[3 + p] - m_sdwa[9 + p]);
+    setFundValue(m_iWndFund, 7, (long)m_sdwa[p] - m_sdwa[6 + p]);
+    setFundValue(m_iWndFund, 9, m_sdwa[p]);
+    setFundValue(m_iWndFund, 11, m_sdwa[6 + p]);
+    m_bRepaint = 1;
+  }
+
+  public void setFundValue(int wnd, int i, long l) {
+    J_String s = null;
+    LongToFundJString(ref s, l, 13);
+    TUWnd.setString(wnd, i, s);
+  }
+
+  /// <summary>
+  /// The financial status: the assets window (trains, stations, land, equipment, total) and the
+  /// income window (sales and costs of the year, profit, equity ratio). The capital state follows
+  /// the equity ratio. Returns the year's profit.
+  /// </summary>
+  public long putStatus() {
+    long l = m_la[TUDef.MAT_SALES] - m_la[TUDef.MAT_PURCHASE];
+    setFundValue(m_iWndAssets, 1, m_lAssetsT);
+    setFundValue(m_iWndAssets, 3, m_lAssetsS);
+    setFundValue(m_iWndAssets, 5, m_lAssetsL);
+    setFundValue(m_iWndAssets, 7, m_lAssetsE);
+    setFundValue(m_iWndAssets, 9, getAssets());
+    TUWnd.setString(m_iWndIncome, 0, "売上          ");
+    TUWnd.setString(m_iWndIncome, 2, "費用          ");
+    TUWnd.setString(m_iWndIncome, 4, "利益          ");
+    TUWnd.setString(m_iWndIncome, 6, "自己資本比率  ");
+    setFundValue(m_iWndIncome, 1, m_la[TUDef.MAT_SALES]);
+    setFundValue(m_iWndIncome, 3, m_la[TUDef.MAT_PURCHASE]);
+    setFundValue(m_iWndIncome, 5, l);
+    setFundValue(m_iWndIncome, 7, getEquityRatio());
+    if (m_iCapitalState < 5)
+      m_iCapitalState = getCapitalState();
+    m_bRepaint = 1;
+    return l;
+  }
+
+  /// <summary>
+  /// The account at the end of the term (month 3): sales, costs, the operating profit, the tax on
+  /// it (kept in m_la[13] and paid when month 5 ends) and the profit after tax.
+  /// </summary>
+  public void putAccount() {
+    long l = m_la[TUDef.MAT_SALES] - m_la[TUDef.MAT_PURCHASE];
+    long t = l > 0 ? l * TAX_RATE / 100 : 0;
+    m_la[13] = t;
+    setFundValue(m_iWndAccount, 1, m_la[TUDef.MAT_SALES]);
+    setFundValue(m_iWndAccount, 3, m_la[TUDef.MAT_PURCHASE]);
+    setFundValue(m_iWndAccount, 5, l);
+    setFundValue(m_iWndAccount, 7, t);
+    setFundValue(m_iWndAccount, 9, l - t);
+    m_bRepaint = 1;
+  }
+
+  //--information------------------------------------------------------
+  /// <summary>
+  /// Station st: its name in window wnd, its rating (getInfoA) and yesterday's worst connection
+  /// (getInfoB) with its passengers of last and this month, and the groups waiting there.
+  /// </summary>
+  public void putStationState(int wnd, int st) {
+    if (Station.isValid(st) == 0)
+      return;
+    TUWnd.setString(wnd, 0, Station.getName(st));
+    TUWnd.setString(m_iWndStationInfoA, 0, Station.getInfoA(st), 0, 6);
+    TUWnd.setString(m_iWndStationInfoA, 1, "先月 " + Station.m_PLM[st] + "人");
+    TUWnd.setString(m_iWndStationInfoA, 2, "今月 " + Station.m_PTM[st] + "人");
+    TUWnd.setString(m_iWndStationInfoB, 0, Station.getInfoB(st), 0, 10);
+    int[] ai = Traveler.getStationWaitingList(st);
+    for (int i = 0; i < 8; i++) {
+      string s = "";
+      if (i < ai.Length) {
+        Traveler t = Traveler.obj[ai[i]];
+        int to = t.getRoute(t.m_sbTRI + 1) & 16383;
+        s = (Station.isValid(to) != 0 ? new string(Station.getName(to).toCharArray()) : "") + " " + t.m_swNP + "人";
+      }
+      TUWnd.setString(m_iWndStationWait, i, s);
+    }
+  }
+
+  /// <summary>
+  /// Platform m_iIdx: its station and number, its length and its value.
+  /// </summary>
+  public void putFormState() {
+    int fi = m_iIdx;
+    if (Form.isValid(fi) == 0)
+      return;
+    TUWnd.setString(m_iWndFormState, 0, new string(Station.getName_Form(fi).toCharArray()) + " " + (Form.m_no[fi] + 1) + "番線");
+    TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(fi) / 100 + "m");
+    TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(fi, Sub.getDiaIndex()) != 0 ? "あり" : "なし"));
+  }
+
+  /// <summary>
+  /// The coordinates of the fine cursor, "(x,y)", at the right of the map's bottom.
+  /// </summary>
+  public void putCoordinateR() {
+    char[] a = new char[24];
+    int n = 0;
+    a[n++] = '(';
+    n = IntToJString(a, n, m_sdwa[CL_Mx], 1, '0');
+    a[n++] = ',';
+    n = IntToJString(a, n, m_sdwa[CL_My], 1, '0');
+    a[n++] = ')';
+    TUWnd.m_iaX[m_iWndCoordinateR] = getWidth() - getFontSize() * n / 2;
+    TUWnd.m_iaY[m_iWndCoordinateR] = getCoordinateY();
+    TUWnd.setString(m_iWndCoordinateR, 0, a, 0, n);
+    TUWnd2.put(m_iWndCoordinateR);
+  }
+}

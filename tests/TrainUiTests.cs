@@ -1,0 +1,272 @@
+using Xunit;
+using jp.sytelio.free.stk;
+
+/// <summary>
+/// Trains and timetables through MainCanvas in a started game: the train menu (buy from the
+/// catalogue, place on a platform, list, info, sell), the timetable windows of a platform and a
+/// junction, and the purchases and placements the game refuses. Keys go in as the play state
+/// passes them (scanKey, then the menu's handler); the list screens get their own ticks.
+/// </summary>
+[Collection("stk")]
+public class TrainUiTests
+{
+	const int ESC = 1, ENTER = 28, UP = 328, DOWN = 336, LEFT = 331, RIGHT = 333;
+	/// <summary>
+	/// The rail's row, its ends, and the two platforms along it (map units, 100 to a mesh), each
+	/// long enough for the two cars of 2000 that the shipped spec has.
+	/// </summary>
+	const int Y = 12850, X0 = 10050, X1 = 35050, AF = 11050, AT = 16050, BF = 25050, BT = 30050;
+
+	/// <summary>
+	/// A new game on the flat map (the start window's third choice), in play, with rail laid
+	/// from X0 to X1 and platforms A and B on it.
+	/// </summary>
+	static MainCanvas play(out int foA, out int foB)
+	{
+		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
+		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
+		TUScreen.s_vStack.Clear();
+		TUScreen.s_vCurrent = null;
+		TUScreen.s_bClose = 0;
+		stk5k8a app = new stk5k8a();
+		stk5k8a.s_o = app;
+		IApplication._wm_size(480, 640);
+		MainCanvas mc = new MainCanvas(app);
+		DJCanvas.m_this = mc;
+		CanvasEx.s_ce = mc;
+		mc.initKey();
+		mc.scanKey(1000);
+		mc._wm_size(480, 640);
+		TUScreen.pushCurrent(mc);
+		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
+		{
+			mc.wm_timer();
+		}
+		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
+		mc.startScenario(0);
+		// the time scale the setup window sets
+		mc.m_sba[17] = 3;
+		mc.startGame_main1();
+		mc.startGame_main2();
+		mc.startGame_main3();
+		Assert.Equal(21, mc.m_iState);
+		mc.addRail(0, 9, Y, X0, Y, X1);
+		int fa = mc.constructFoBuild(0, Y, AF, Y, AT);
+		int fb = mc.constructFoBuild(0, Y, BF, Y, BT);
+		foA = FoBuild.m_fo[fa];
+		foB = FoBuild.m_fo[fb];
+		Assert.NotEqual(foA, foB);
+		// the train menu, as the command menu opens it
+		mc.startCmdWnd(mc.m_iWndCTrain);
+		mc.m_bCTrain = 1;
+		return mc;
+	}
+
+	/// <summary>The train spec behind plugin flag 64, as a test's own call loads it.</summary>
+	static void loadSpec(MainCanvas mc)
+	{
+		mc.Plugin[0] = 64;
+		TrainSpec.resize(0);
+		mc.loadTrainSpec();
+		Assert.Equal(1, TrainSpec.size());
+	}
+
+	/// <summary>
+	/// Holds a key for one frame and releases it for the next: a list screen on top gets the
+	/// host's ticks, else the play state passes the keys to h.
+	/// </summary>
+	static void press(MainCanvas mc, int scan, System.Action h)
+	{
+		Activity.m_sbaKey[scan] = 1;
+		frame(mc, h);
+		Activity.m_sbaKey[scan] = 0;
+		frame(mc, h);
+	}
+
+	static void frame(MainCanvas mc, System.Action h)
+	{
+		if (TUScreen.s_vCurrent != mc)
+		{
+			stk5k8a.s_o.wm_timer();
+		}
+		else
+		{
+			mc.scanKey(16);
+			h();
+		}
+	}
+
+	static void menu(MainCanvas mc, params int[] keys)
+	{
+		foreach (int k in keys) press(mc, k, () => mc.execCTrain(16));
+	}
+
+	/// <summary>
+	/// Buy from the train menu: number 000 in the list, the first spec of the catalogue, two cars,
+	/// decide.
+	/// </summary>
+	static void buy(MainCanvas mc)
+	{
+		menu(mc, ENTER);
+		Assert.Same(mc.m_app.m_lvTrainList, TUScreen.s_vCurrent);
+		menu(mc, ENTER, ENTER);
+		Assert.Equal(1, mc.m_bBuyTrainPrm);
+		menu(mc, RIGHT);
+		Assert.Equal(" " + (mc.m_iBuyTrainCom + 1), new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndBuyTrainPrm, 7)]));
+		menu(mc, DOWN, DOWN, DOWN, DOWN, ENTER);
+	}
+
+	[Fact]
+	public void BoughtTrainIsPlacedOnAPlatformAndLeavesItByItsTimetable()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		loadSpec(mc);
+		// Platform A's stop pattern: the slot after this one (a stop, as the day's slots are)
+		// made a start, through its window (as the choice window on the map opens it).
+		mc.m_iaChoiceWnd = new int[] { 2, foA };
+		mc.execChoiceWnd(0);
+		int d = Sub.getDiaIndex() + 1;
+		foreach (int k in new int[] { ENTER, RIGHT, DOWN, ENTER, ESC, ESC }) press(mc, k, mc.execFormCmd);
+		Assert.Equal(35, Form.getDD(foA, d));
+		Assert.Equal(0, mc.m_bFormCmd);
+		long fund = mc.m_la[1];
+		buy(mc);
+		int ti = Train.toIndex(0);
+		Assert.True(ti >= 0);
+		Assert.Equal(1, Train.isNonPlacement(ti));
+		Assert.Equal(fund - 2L * TrainSpec.getPrice(0), mc.m_la[1]);
+		Assert.Equal(0, mc.m_bBuyTrainPrm);
+		// placed on platform A, heading for B
+		mc.m_sdwa[13] = Y;
+		mc.m_sdwa[14] = (AF + AT) / 2;
+		menu(mc, ENTER, ENTER);
+		Assert.Equal(0, mc.m_bCursorR);
+		Assert.Equal(foA, Train.m_NF[ti]);
+		Assert.True(Train.m_SP[ti] < 0);
+		mc.m_iTrainIdx = ti;
+		// it waits for the start slot, leaves when it ends, and runs for platform B
+		for (int i = 0; i < 60 && Train.m_SP[ti] < 0; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.True(Train.m_SP[ti] >= 0);
+		Assert.Equal(Sub.getFrame_di(d + 1), Train.getDiaLe(ti, 0) % 5184000);
+		for (int i = 0; i < 60 && Train.m_NF[ti] != foB; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.Equal(foB, Train.m_NF[ti]);
+		Assert.True(Train.getRX(ti, 0) > AT);
+		// the followed train shows the station of the platform it runs into
+		for (int i = 0; i < 60 && Train.getRX(ti, 0) < BF; i++)
+		{
+			mc.nextFrame(600, 1);
+		}
+		Assert.Equal(1, mc.m_bPutTrainStC);
+		Assert.Equal(foB, mc.m_iPutTrainStC);
+		Assert.Equal(Station.getName(Form.m_st[foB])._toString(), new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndTrainStateC, 0)]));
+	}
+
+	[Fact]
+	public void TrainListOpensTheInfoAndTheTrainIsSold()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		loadSpec(mc);
+		buy(mc);
+		int ti = Train.toIndex(0);
+		mc.m_sdwa[13] = Y;
+		mc.m_sdwa[14] = (BF + BT) / 2;
+		menu(mc, ENTER, ENTER);
+		int hs = Rail.getHS(Train.getRI(ti, 0) & 0x3FFFFFFF);
+		Assert.Equal(ti, Heisoku.m_ti[hs]);
+		// the list shows the train where it stands; choosing it opens its info
+		menu(mc, DOWN, DOWN, ENTER);
+		string row = mc.m_app.m_lvTrainList.m_sa[0];
+		Assert.Contains(TrainSpec.getName(0), row);
+		Assert.DoesNotContain("未配置", row);
+		menu(mc, ENTER);
+		Assert.Equal(1, mc.m_bTrainCmd);
+		Assert.Equal(ti, mc.m_iTrainIdx);
+		Assert.Equal(Train.getName(ti, 16), new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndTrainPrm, 1)]).Trim());
+		menu(mc, ESC);
+		Assert.Equal(0, mc.m_bTrainCmd);
+		Assert.Equal(mc.m_iWndCTrain, mc.m_vWnd.last());
+		// sold from the menu: 80% of its value paid, its block freed, the number free again
+		long fund = mc.m_la[1];
+		long vl = Train.getValue(ti, mc.getYM());
+		menu(mc, UP, ENTER, ENTER);
+		Assert.Equal(1, mc.m_bYesNo);
+		menu(mc, ENTER);
+		Assert.Equal(1, Train.isNonPurchaseFromNo(0));
+		Assert.Equal(fund + vl * 8L / 10L, mc.m_la[1]);
+		Assert.Equal(-1, Heisoku.m_ti[hs]);
+	}
+
+	[Fact]
+	public void JunctionSettingOfTheSlotIsChosenAndSwitchedThroughItsWindow()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		// a branch off the line at X0 + 5000
+		mc.addRail(0, 9, Y, X1 - 3000, Y + 3000, X1);
+		int bi = -1;
+		for (int i = 0; i < Bunki.size(); i++) if (Bunki.m_y[i] == Y && Bunki.m_x[i] == X1 - 3000) bi = i;
+		Assert.True(bi >= 0);
+		mc.m_iaChoiceWnd = new int[] { 4, bi };
+		mc.execChoiceWnd(0);
+		int n = bi * Sub.getDiaCount() + Sub.getDiaIndex();
+		Assert.Equal(0, Bunki.m_sbaDia[n]);
+		press(mc, ENTER, mc.execBunkiCmd);
+		Assert.Equal(1, mc.m_bBunkiDia);
+		int ay = mc.m_iArrowY, ax = mc.m_iArrowX;
+		press(mc, DOWN, mc.execBunkiCmd);
+		// the arrow turns to the branch before it is set
+		Assert.False(ay == mc.m_iArrowY && ax == mc.m_iArrowX);
+		press(mc, ENTER, mc.execBunkiCmd);
+		Assert.Equal(1, Bunki.m_sbaDia[n]);
+		// the next slot stays as it was; the switch command turns the slot shown back
+		Assert.Equal(0, Bunki.m_sbaDia[n + 1]);
+		foreach (int k in new int[] { ESC, DOWN, ENTER }) press(mc, k, mc.execBunkiCmd);
+		Assert.Equal(0, Bunki.m_sbaDia[n]);
+		foreach (int k in new int[] { ESC }) press(mc, k, mc.execBunkiCmd);
+		Assert.Equal(0, mc.m_bBunkiCmd);
+	}
+
+	[Fact]
+	public void PurchaseAndPlacementAreRefusedWhenTheGameDoesNotAllowThem()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		// without the plugin flag no spec is loaded, and the catalogue is not opened
+		TrainSpec.resize(0);
+		mc.loadTrainSpec();
+		menu(mc, ENTER, ENTER);
+		Assert.Same(mc, TUScreen.s_vCurrent);
+		Assert.Equal(0, mc.m_bBuyTrain);
+		Assert.Equal(0, mc.m_bBuyTrainPrm);
+		// without the funds (cash and assets) the purchase is refused and the window stays
+		loadSpec(mc);
+		long fund = mc.m_la[1];
+		mc.m_la[1] = -mc.getAssets();
+		buy(mc);
+		Assert.Equal(1, mc.m_bBuyTrainPrm);
+		Assert.True(Train.toIndex(0) < 0);
+		menu(mc, ESC);
+		Assert.Equal(0, mc.m_bBuyTrainPrm);
+		// with them, the train is bought, but not placed on rail away from a platform
+		mc.m_la[1] = fund;
+		buy(mc);
+		int ti = Train.toIndex(0);
+		mc.m_sdwa[13] = Y;
+		mc.m_sdwa[14] = (AT + BF) / 2;
+		menu(mc, ENTER);
+		Assert.Equal(1, mc.m_bCursorR);
+		Assert.Equal(-1, mc.m_iArrowR);
+		Assert.Equal(1, Train.isNonPlacement(ti));
+		menu(mc, ESC);
+		Assert.Equal(0, mc.m_bCursorR);
+		Assert.Equal(1, Train.isNonPlacement(ti));
+	}
+}
