@@ -4,7 +4,8 @@ using Xunit;
 /// <summary>
 /// The screens of 004 and the keys they read: PC keys fold into the keypad mask and then into the
 /// logical keys with press and repeat (CanvasEx), and a list screen (ListViewEx) moves, decides,
-/// cancels and is popped off the screen stack (TUScreen) when it closes.
+/// cancels and is popped off the screen stack (TUScreen) when it closes; a menu window (TUWnd2)
+/// lays out in screen and font units and moves its cursor by keys and by the mouse.
 /// </summary>
 [Collection("stk")]
 public class ScreenTests
@@ -124,5 +125,39 @@ public class ScreenTests
         Assert.Equal(1, TUScreen.s_bClose);
         Assert.Equal(-1, lv.m_pos);
         TUScreen.s_bClose = 0;
+    }
+
+    [Fact]
+    public void MenuWindowLaysOutInScreenAndFontUnitsAndItsCursorWrapsAndFollowsTheMouse()
+    {
+        TUWnd2.init();
+        TUWnd2._wm_size(480, 640, 24);
+        // y and x in 480ths of the screen, height and width (0x2000) in twelfths of the font.
+        int w = TUWnd2.add(240, 240, 0x2000 | 12, 0x2000 | 60, 0);
+        Assert.Equal(240, TUWnd.m_iaY[w]);
+        Assert.Equal(320, TUWnd.m_iaX[w]);
+        Assert.Equal(24, TUWnd.m_iaW[w]);
+        TUWnd2.addTextChoice(w, new nsj.String("a"));
+        TUWnd2.addTextChoice(w, new nsj.String("b"));
+        TUWnd2.addTextChoice(w, new nsj.String("c"));
+        // The window grew to hold the three rows of 13 twelfths each.
+        Assert.Equal(42 * 24 / 12, TUWnd.m_iaW[w]);
+        TUWnd2.startCmd(w);
+        TUWnd2.cmdUp(w);
+        Assert.Equal(2, TUWnd2.m_ia2Pos[w]);
+        TUWnd2.cmdDown(w);
+        Assert.Equal(0, TUWnd2.m_ia2Pos[w]);
+        // Row 1 is 15 to 27 twelfths down (30..54 px) and 2 to 8 across (4..16 px).
+        Assert.Equal(1, TUWnd2.cmdSet(w, 240 + 35, 320 + 5));
+        Assert.Equal(1, TUWnd2.m_ia2Pos[w]);
+        Assert.Equal(0xFFFFFF, TUW_Text.m_iaBC[TUWnd.getText(w, 1)]);
+        Assert.Equal(0, TUW_Text.m_iaBC[TUWnd.getText(w, 0)]);
+        Assert.Equal(0, TUWnd2.cmdSet(w, 240 + 35, 320 + 5));
+        Assert.Equal(0, TUWnd2.cmdSet(w, 240 + 35, 320 + 100));
+        // A bigger screen and font move and scale the window and its rows.
+        TUWnd2._wm_size(960, 1280, 48);
+        Assert.Equal(480, TUWnd.m_iaY[w]);
+        Assert.Equal(640, TUWnd.m_iaX[w]);
+        Assert.Equal(2, TUWnd2.searchTextIndex(w, 480 + 28 * 4 + 1, 640 + 9));
     }
 }

@@ -123,9 +123,9 @@ internal class Train_rs
 
 	/// <summary>
 	/// Moves the train ti by dist um. The front car crosses onto the next rail through the game's
-	/// MainCanvas.moveRail (Train.moveRail, and the followed train's status) in play, else
-	/// Train.moveRail; the other points follow the rails the point ahead of them took. Blocks that
-	/// no point is in any more are freed. Returns 0 when the whole distance was run, 1 when the
+	/// MainCanvas.moveRail (Train.moveRail, and the followed train's status) when the canvas runs
+	/// this world (Sub holds its arrays), else Train.moveRail; the other points follow the rails
+	/// the point ahead of them took. Blocks that no point is in any more are freed. Returns 0 when the whole distance was run, 1 when the
 	/// train stopped short at a dead end or an occupied block.
 	/// </summary>
 	public static int advance(int dist, int ti, int reRs, int specLen)
@@ -139,7 +139,7 @@ internal class Train_rs
 		{
 			int n = getNextRail(m_ari[f]);
 			int o = m_ari[f];
-			if (n < 0 || (CanvasEx.s_ce is MainCanvas mc && mc.m_iState >= 21 ? mc.moveRail(ti, n ^ 0x40000000) : Train.moveRail(ti, n)) == 0)
+			if (n < 0 || (CanvasEx.s_ce is MainCanvas mc && Sub.s_la == mc.m_la ? mc.moveRail(ti, n ^ 0x40000000) : Train.moveRail(ti, n)) == 0)
 			{
 				//	◆手前で停止
 				dist -= 1 - m_arp[f];

@@ -322,7 +322,7 @@ namespace nsj
 	{
 		public const int READ_WRITE = 3;
 
-		public static string s_sResDir = global::System.AppDomain.CurrentDomain.BaseDirectory + "res/";
+		public static string s_sResDir = global::System.IO.Path.Combine(global::System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
 		public static string s_sDataDir = global::System.AppDomain.CurrentDomain.BaseDirectory + "data/";
 
 		public static Connection open(string name, int mode, byte timeouts)
