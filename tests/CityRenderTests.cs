@@ -16,6 +16,31 @@ public class CityRenderTests
         nsj.Connector.s_sResDir = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
     }
 
+    /// <summary>
+    /// Leaves the shared test window's GL state as the 2D tests expect it: no 3D state, cleared
+    /// colour and depth, identity matrices.
+    /// </summary>
+    /// <summary>
+    /// Activity's static fields (Graphics3D among them) set 3D state on whatever GL context is
+    /// current when they are made; they are made here, on the test window, so endGL clears it.
+    /// </summary>
+    static void madeActivity()
+    {
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Activity).TypeHandle);
+    }
+
+    static void endGL()
+    {
+        Module1.glDisable(Module1.GL_DEPTH_TEST);
+        Module1.glDisable(Module1.GL_CULL_FACE);
+        Module1.glDisable(Module1.GL_LIGHT0);
+        Module1.glClear(Module1.GL_COLOR_BUFFER_BIT | Module1.GL_DEPTH_BUFFER_BIT);
+        Module1.glMatrixMode(Module1.GL_PROJECTION);
+        Module1.glLoadIdentity();
+        Module1.glMatrixMode(Module1.GL_MODELVIEW);
+        Module1.glLoadIdentity();
+    }
+
     [Fact]
     public void ShippedMeshesLoadAndBlocksMergeIntoCoarserBlocks()
     {
@@ -44,5 +69,54 @@ public class CityRenderTests
         int n = 0;
         for (int i = 0; i < g2.getNumElements(); i++) n += ((PrimitiveEx)g2.getElement(i)).size();
         Assert.Equal(256, n);
+    }
+
+    [Fact]
+    public unsafe void BuiltBlockRendersItsGroundLitFromAbove()
+    {
+        useShippedRes();
+        ModelTrainTests.initWorld();
+        Put3D.init(800, 0, 1);
+        Put3D.start(null, new int[0], 1, 0, 0);
+        Put3D.create(0, 0, 1);
+        DratanixGL.get();
+        madeActivity();
+        // Black sky; depth test, back faces culled and LIGHT0 on, as the game's 3D view sets them.
+        Graphics3D g3 = new Graphics3D(0.0f, 0.0f, 0.0f);
+        g3.setParallelView(800, 800);
+        // Looking straight down on the block (0..800 square) from above its ground.
+        Module1.glTranslatef(-400, -400, -1000);
+        Assert.Equal(1, Put3D.render(0, 0, 1));
+        Module1.glFlush();
+        int c = DratanixGL.pixel(DratanixGL.W / 2, DratanixGL.H / 2);
+        int r = c >> 16 & 255, g = c >> 8 & 255, b = c & 255;
+        // The ground colour 0x88BB33, lit: green above red above blue.
+        Assert.True(g > r && r > b && g > 0x80, c.ToString("x6"));
+        endGL();
+    }
+
+    [Fact]
+    public unsafe void FieldDrawsTheTextureItWasGivenFromAShippedBitmap()
+    {
+        useShippedRes();
+        ModelTrainTests.initWorld();
+        Put3D.init(800, 0, 1);
+        jp.sytelio.free.tugame.TUTexture tex = new jp.sytelio.free.tugame.TUTexture("resource:///building/tanbo/texture.bmp");
+        Assert.Equal(64, tex.getWidth());
+        TU3DGroup grp = new TU3DGroup(400, 400, 0, tex);
+        grp.addElement(Put3D.s_3dTanbo, 1, 0, 0, 0, 0);
+        DratanixGL.get();
+        madeActivity();
+        Graphics3D g3 = new Graphics3D(0.0f, 0.0f, 0.0f);
+        g3.setParallelView(800, 800);
+        Module1.glTranslatef(-400, -400, -1000);
+        dratanix.Transform tr = new dratanix.Transform();
+        tr.translate(grp.m_tx, grp.m_ty, grp.m_tz);
+        Put3D.renderObject3D(grp.getGroup(), tr);
+        Module1.glFlush();
+        // The field's bitmap is one colour; lit from above it shows at full strength.
+        Assert.Equal(0x88BB33, DratanixGL.pixel(DratanixGL.W / 2, DratanixGL.H / 2));
+        Assert.Equal(0, DratanixGL.pixel(5, 5));
+        endGL();
     }
 }

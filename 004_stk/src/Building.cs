@@ -57,7 +57,8 @@ internal class Building : BaseBuild
 
 	/// <summary>
 	/// Puts building type t with model id facing a quarter turns on cell my,mx, replacing any
-	/// building there; owner 1 makes it the player's.
+	/// building there; an owner of 0 or more (the player's buildProp gives 0) makes it the player's,
+	/// -1 (the city's) nobody's.
 	/// </summary>
 	public static int add_main(int my, int mx, int t, int id, int owner, int a)
 	{
@@ -72,7 +73,7 @@ internal class Building : BaseBuild
 		}
 		obj[i] = new Building(my, mx, t, a);
 		m_id[i] = id;
-		if (owner != 0)
+		if (owner >= 0)
 		{
 			obj[i].m_bOwner = 1;
 			Property.m_bi = TUJLib.arrayresize(Property.m_bi, Property.size() + 1, (short)i);

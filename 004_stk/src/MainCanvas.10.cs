@@ -293,6 +293,16 @@ partial class MainCanvas : CanvasEx
 
 	public void saveGameSTK5K8()
 	{
+		Map.compress();								// 地図は圧縮した写しを保存
+		MTP[] mtpa=getSaveAry();
+		FileEntity fe=getSaveFolder().createFile(SAVE_FILE).open(File.MODE_WRITE_ONLY);
+		FileDataOutput fdo=fe.openDataOutput();
+		for(int si=0;si<mtpa.Length;si++){
+			SPWrite(fdo,mtpa[si],-1);				// 一括で書き込む
+		}
+		fdo.close();
+		fe.close();
+		Map.freeCompressArea();
 	}
 
 

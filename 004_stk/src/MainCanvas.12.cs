@@ -802,7 +802,7 @@ internal partial class MainCanvas : CanvasEx
             int[] m_ty;
             int[] m_tx;
             int[] m_SP;
-            int[] m_RP;
+            long[] m_RP;
 
             m_swDI = nstu.TUJLib.TUFile_readSWORD(f, "Car-m_swDI.bin");
             m_sbDTI = nstu.TUJLib.TUFile_readSBYTE(f, "Car-m_sbDTI.bin");
@@ -813,7 +813,7 @@ internal partial class MainCanvas : CanvasEx
             m_ty = nstu.TUJLib.TUFile_readSDWORD(f, "Car-m_ty.bin");
             m_tx = nstu.TUJLib.TUFile_readSDWORD(f, "Car-m_tx.bin");
             m_SP = nstu.TUJLib.TUFile_readSDWORD(f, "Car-m_SP.bin");
-            m_RP = nstu.TUJLib.TUFile_readSDWORD(f, "Car-m_RP.bin");
+            m_RP = nstu.TUJLib.TUFile_readSQWORD(f, "Car-m_RP.bin");
 
             int mm;
             // Cars are not bulk-resized. Each is created and passed to Car.add one at a time.

@@ -142,15 +142,15 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndTitleLogin = addPairWnd(120, 40, 60, new string[] { "ID", "               ", "PASS", "               " });
 		// the command menus of the game
 		m_iWndCmd = addCmdWnd(24, 4, new string[] { "線路", "駅", "列車", "信号", "土地", "建物", "道路", "機能", "情報" });
-		m_iWndCRail = addCmdWnd(24, 60, new string[] { "設置", "高架", "敷設", "盛土", "トンネル", "撤去", "速度" });
-		m_iWndCRSecchi = addCmdWnd(24, 120, new string[] { "地上", "高架", "地下" });
-		m_iWndCRKouka = addCmdWnd(24, 120, new string[] { "高架", "橋脚なし" });
-		m_iWndCRKFusetsu = addCmdWnd(24, 120, new string[] { "地上", "切通し", "トンネル" });
+		m_iWndCRail = addCmdWnd(24, 60, new string[] { "地上", "高架", "地下", "撤去", "速度変更" });
+		m_iWndCRSecchi = addCmdWnd(24, 120, new string[] { "線路", "盛土", "切通し" });
+		m_iWndCRKouka = addCmdWnd(24, 120, new string[] { "上り", "水平", "下り" });
+		m_iWndCRKFusetsu = addCmdWnd(24, 120, new string[] { "下り", "水平", "上り" });
 		m_iWndCTrain = addCmdWnd(24, 60, new string[] { "購入", "売却", "一覧", "運転" });
-		m_iWndCStation = addCmdWnd(24, 60, new string[] { "駅舎", "ホーム", "操車場", "地下駅", "撤去" });
+		m_iWndCStation = addCmdWnd(24, 60, new string[] { "駅舎", "地下駅", "ホーム", "操車場", "駅名", "駅舎撤去", "ホーム撤去" });
 		m_iWndCSignal = addCmdWnd(24, 60, new string[] { "設置", "撤去" });
 		m_iWndCProp = addCmdWnd(24, 60, new string[] { "購入", "売却" });
-		m_iWndCPBuild = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
+		m_iWndCPBuild = addCmdWnd(24, 60, new string[] { "住宅", "事務所", "撤去" });
 		m_iWndCRoad = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
 		m_iWndCFunc = addCmdWnd(24, 60, new string[] { "ロード", "セーブ", "表示", "決算期間", "画面", "文字", "グリッド", "カーソル", "その他" });
 		m_iWndCInfo = addCmdWnd(24, 60, new string[] { "財務", "資産", "収益", "決算", "列車一覧", "乗客一覧" });
@@ -180,7 +180,12 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndIncome = addPairWnd(24, 120, 120, new string[] { "運賃収入      ", "             ", "販売管理費    ", "             ", "減価償却      ", "             ", "利益          ", "             " });
 		m_iWndAccount = addPairWnd(24, 120, 120, new string[] { "売上高        ", "             ", "費用          ", "             ", "営業利益      ", "             ", "税金          ", "             ", "当期利益      ", "             " });
 		m_iWndSystem = addTextWnd(200, 160, 0x000000, new string[] { "終了しますか？" });
-		m_iWndRailTyp = addCmdWnd(24, 120, new string[] { " 60km/h", " 90km/h", "120km/h", "160km/h", "200km/h", "260km/h", "300km/h" });
+		// the rail's speed between the arrows that lower (text 0) and raise (text 1) it
+		m_iWndRailTyp = TUWnd2.add(24, 240, (13 + 4) | 0x2000, 80 | 0x2000, 0);
+		TUWnd2.m_iaF[m_iWndRailTyp] = 0xFFFFFF;
+		TUWnd2.addText(m_iWndRailTyp, 2 | 0x2000, 2 | 0x2000, 0xFFFFFF, 0, new J_String("◀"));
+		TUWnd2.addText(m_iWndRailTyp, 2 | 0x2000, 64 | 0x2000, 0xFFFFFF, 0, new J_String("▶"));
+		TUWnd2.addText(m_iWndRailTyp, 2 | 0x2000, 16 | 0x2000, 0xFFFFFF, -1, new J_String("速度    "));
 		m_iWndDate = addTextWnd(0, 0, -1, blankRows(1, 9));
 		m_iWndFund = addPairWnd(400, 0, 116, new string[] { "資金               ", "             ", "資産               ", "             ", "前日利益           ", "             ", "本日利益           ", "             ", "本日収益           ", "             ", "本日費用           ", "             " });
 		m_iWndTime = addTextWnd(0, 100, -1, blankRows(1, 10));
@@ -399,10 +404,5 @@ unsafe partial class MainCanvas : CanvasEx
 	}
 
 	// The controller members below are filled by later issues.
-	public void setWndCost(long l) { }
-	public void loadTopogr(sbyte* fn, int f) { }
-	public void loadRail(sbyte* fn) { }
-	public void loadStation(sbyte* fn) { }
 	public void imeOn(J_String s, int f, int m) { }
-	public static int openFile(sbyte* fn, sbyte* filter, int size, int f, int m) { return 0; }
 }

@@ -5,8 +5,8 @@ using jp.sytelio.free.tugame;
 using TUOGL = nstu.TUOGL;
 
 /// <summary>
-/// The 3D views of the map (m_sba[5] 2 and 3, the quarter views, and 4, the full 3D view, with
-/// bit 8 while a train, traveler or car is followed) and the normals of the buildings they draw.
+/// The 3D views of the map (m_sba[5] 2 and 3, the quarter views, and 4, the full 3D view, also
+/// while a train, traveler or car is followed) and the normals of the buildings they draw.
 /// </summary>
 internal partial class MainCanvas : CanvasEx
 {
@@ -15,10 +15,12 @@ internal partial class MainCanvas : CanvasEx
   /// m_lMCZ). The eye turns round it by m_swa[3] (half degrees), and rises by m_iVA against the
   /// 13856 of get3DPosY/X: the quarter views look along that line in parallel projection, the 3D
   /// view from m_swa[2] * 90 away in perspective, with the fog of renewBlockSize. A follow view
-  /// looks from the followed object, m_iVV above it and m_iVH to its side, turned by m_iVR from
-  /// its heading and tilted m_iVA / 100 degrees from straight down. The city comes from Put3D:
+  /// (m_iTrainView above 0, m_bTravelerView, m_carView) looks from the followed object, m_iVV
+  /// above it and m_iVH to its side, turned by m_iVR from its heading and tilted m_iVA / 100
+  /// degrees from straight down. The city comes from Put3D:
   /// blocks not built yet are counted into m_iPut3DCreate, which wm_timer builds a few of per tick.
-  /// Then trains, platforms and the cursor; the 2D projection is set back for the windows.
+  /// Then trains, platforms and (but from a followed object) the cursor; the 2D projection is set
+  /// back for the windows.
   /// </summary>
   public unsafe void putMap3D()
   {
@@ -31,7 +33,8 @@ internal partial class MainCanvas : CanvasEx
     // clears to sky blue with depth test, back-face culling and LIGHT0
     new Graphics3D(0.8f, 0.9f, 1.0f);
     Module1.glDisable(Module1.GL_CULL_FACE);
-    if ((m_sba[5] & 8) != 0 && (m_iTrainView > 0 || m_bTravelerView != 0 || m_carView != null)) {
+    byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_carView != null ? 1 : 0);
+    if (follow != 0) {
       setPerspectiveView(1.0f, 32767.0f, w, h, 48.0f);
       float d = m_iVR;
       if (m_iTrainView > 0) {
@@ -74,7 +77,9 @@ internal partial class MainCanvas : CanvasEx
     m_iPut3DCreate = Put3D.putAll(0);
     putTrain3D();
     putForm3D();
-    putCursor3D();
+    if (follow == 0) {
+      putCursor3D();
+    }
     Module1.glDisable(OpenGL.GL_FOG);
     Module1.glDisable(Module1.GL_DEPTH_TEST);
     Graphics_GL.initOGL();
@@ -146,9 +151,9 @@ internal partial class MainCanvas : CanvasEx
   }
 
   /// <summary>
-  /// The cursor as a column over the ground: the mesh cursor (m_grCursorM) on the cell m_swa[4],
-  /// m_swa[5], or the point cursor (m_grCursorR) at m_sdwa[13], m_sdwa[14]; and the cells a region
-  /// selection collected in m_iaUseMesh.
+  /// The cursor as a column over the ground: the point cursor (m_grCursorR) at m_sdwa[13],
+  /// m_sdwa[14] while it is in use (m_bCursorR), else the mesh cursor (m_grCursorM) on the cell
+  /// m_swa[4], m_swa[5]; and the cells a region selection collected in m_iaUseMesh.
   /// </summary>
   public void putCursor3D()
   {
@@ -156,7 +161,7 @@ internal partial class MainCanvas : CanvasEx
     if (m_bCursorR != 0) {
       tr.translate(m_sdwa[14], m_sdwa[13], Map.getZ_RYX(m_sdwa[13], m_sdwa[14]));
       renderObject3D(m_grCursorR, tr);
-    } else if (m_bCursorM != 0 && Map.isMYX(m_swa[4], m_swa[5]) != 0) {
+    } else if (Map.isMYX(m_swa[4], m_swa[5]) != 0) {
       tr.translate(m_swa[5] * m_swa[6] + m_swa[6] / 2, m_swa[4] * m_swa[6] + m_swa[6] / 2, Map.getMZ(m_swa[4], m_swa[5]));
       renderObject3D(m_grCursorM, tr);
     }

@@ -173,7 +173,7 @@ internal class TU3DBase : JObject {
 		}else {
 			if (no == -3){
 				int c;
-                if (this.getNormal (idx) > 0) { 
+                if (this.getNormal (idx) != 0) { 
 					c = 1;
 				} else {
 					c = 0;

@@ -1,0 +1,203 @@
+using Xunit;
+using jp.sytelio.free.stk;
+
+/// <summary>
+/// The simulation in a started game: the clock and the calendar (nextFrame, putDT), the time
+/// control (F1-F3), the finance windows (F7, the fund window, the status and the account of the
+/// term) and the information windows of a station.
+/// </summary>
+[Collection("stk")]
+public class SimTests
+{
+	const int F1 = 59, F2 = 60, F3 = 61;
+	/// <summary>Ticks of one game day.</summary>
+	const int DAY = 5184000;
+
+	/// <summary>
+	/// A canvas booted to the title, then a new game on a flat map as the title's windows start it:
+	/// 256x512 cells of 100-unit meshes, time scale 3, play (state 21).
+	/// </summary>
+	static MainCanvas play()
+	{
+		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
+		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
+		TUScreen.s_vStack.Clear();
+		TUScreen.s_vCurrent = null;
+		TUScreen.s_bClose = 0;
+		stk5k8a app = new stk5k8a();
+		stk5k8a.s_o = app;
+		IApplication._wm_size(480, 640);
+		MainCanvas mc = new MainCanvas(app);
+		DJCanvas.m_this = mc;
+		CanvasEx.s_ce = mc;
+		mc.initKey();
+		mc.scanKey(1000);
+		mc._wm_size(480, 640);
+		TUScreen.pushCurrent(mc);
+		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
+		{
+			mc.wm_timer();
+		}
+		// the title's start window on its third choice, a flat map
+		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
+		mc.startScenario(0);
+		// the time scale the setup window chooses
+		mc.m_sba[17] = 3;
+		mc.startGame_main1();
+		mc.startGame_main2();
+		mc.startGame_main3();
+		Assert.Equal(21, mc.m_iState);
+		return mc;
+	}
+
+	static string text(int wnd, int i)
+	{
+		return new string(TUW_Text.m_ca[TUWnd.getText(wnd, i)]);
+	}
+
+	static void key(MainCanvas mc, int scan)
+	{
+		Activity.m_sbaKey[scan] = 1;
+		mc.scanKey(16);
+		mc.checkFunctionKey(16);
+		Activity.m_sbaKey[scan] = 0;
+		mc.scanKey(16);
+	}
+
+	[Fact]
+	public void FramesAdvanceTheClockByTheSpeedAndANewDayChargesTheUpkeep()
+	{
+		MainCanvas mc = play();
+		Assert.Equal(3, mc.m_sba[3]);
+		long t = mc.m_la[0];
+		// speed 3: a frame of 60 ticks is four times as long in game time
+		mc.callNextFrame(60);
+		Assert.Equal(t + 240, mc.m_la[0]);
+		// a station (20 a day) with its building (60 a day); the next midnight charges them
+		Assert.True(mc.constructStation(0, 100, 200, 0) >= 0);
+		long fund = mc.m_la[1];
+		string date = text(mc.m_iWndDate, 0);
+		mc.nextFrame(DAY - (int)(mc.m_la[0] % DAY) + 60, 1);
+		Assert.Equal(fund - 80, mc.m_la[1]);
+		Assert.NotEqual(date, text(mc.m_iWndDate, 0));
+		Assert.Equal(80, mc.m_sdwa[6]);
+	}
+
+	[Fact]
+	public void TripsStartFromTheHousesAndEndAtTheOfficesAndAFullTableStartsNone()
+	{
+		MainCanvas mc = play();
+		// four houses and, two cells away, four offices
+		for (int k = 0; k < 4; k++)
+		{
+			mc.constructBuilding(60, 60 + k, 30, -1);
+			mc.constructBuilding(62, 60 + k, 42, -1);
+		}
+		int max = Traveler.m_max;
+		Traveler.m_max = 0;
+		mc.m_iWaitPassenger = 0;
+		mc.callNextFrame(60);
+		Assert.Equal(0, Traveler.count());
+		Traveler.m_max = max;
+		// the next second of real time they set out, on foot
+		mc.m_iWaitPassenger = 0;
+		mc.callNextFrame(60);
+		Assert.True(Traveler.count() > 0);
+		Assert.Equal(0, Car.count());
+		// the walk of two cells ends within the game hour; no one new leaves meanwhile
+		for (int i = 0; i < 10 && Traveler.count() > 0; i++)
+		{
+			mc.callNextFrame(6000);
+		}
+		Assert.Equal(0, Traveler.count());
+	}
+
+	[Fact]
+	public void StopSlowerAndFasterChangeTheStepWithinItsBounds()
+	{
+		MainCanvas mc = play();
+		key(mc, F1);
+		long t = mc.m_la[0];
+		mc.callNextFrame(60);
+		Assert.Equal(t, mc.m_la[0]);
+		// the speed changes while stopped and shows when the time runs again
+		key(mc, F3);
+		key(mc, F1);
+		Assert.Equal(4, mc.m_sba[3]);
+		mc.callNextFrame(60);
+		Assert.Equal(t + 480, mc.m_la[0]);
+		for (int i = 0; i < 30; i++) key(mc, F3);
+		Assert.Equal(mc.getMaxSpeed(), mc.m_sba[3]);
+		for (int i = 0; i < 30; i++) key(mc, F2);
+		Assert.Equal(1, mc.m_sba[3]);
+		t = mc.m_la[0];
+		mc.callNextFrame(60);
+		Assert.Equal(t + 60, mc.m_la[0]);
+	}
+
+	[Fact]
+	public void F7ShowsTheFundWindowWithTheFiguresOfTheDay()
+	{
+		MainCanvas mc = play();
+		Assert.True(mc.constructStation(0, 110, 210, 0) >= 0);
+		mc.nextFrame(DAY - (int)(mc.m_la[0] % DAY) + 60, 1);
+		mc.execFunctionKey(7);
+		Assert.Equal(1, mc.m_sba[4]);
+		Assert.Equal(mc.LongToFundString(mc.m_la[1], 13), text(mc.m_iWndFund, 1));
+		Assert.Equal(mc.LongToFundString(mc.getAssets(), 13), text(mc.m_iWndFund, 3));
+		// the upkeep charged at midnight is the new day's cost
+		Assert.Equal(mc.LongToFundString(0, 13), text(mc.m_iWndFund, 5));
+		Assert.Equal(mc.LongToFundString(-80, 13), text(mc.m_iWndFund, 7));
+		Assert.Equal(mc.LongToFundString(80, 13), text(mc.m_iWndFund, 11));
+		// the monthly view shows the month's costs
+		mc.m_sba[MainCanvas.CS_PROFIT_OVER] = MainCanvas.PO_MONTH;
+		mc.setFund();
+		Assert.Equal("今月費用           ", text(mc.m_iWndFund, 10));
+		Assert.Equal(mc.LongToFundString(mc.m_sdwa[7], 13), text(mc.m_iWndFund, 11));
+	}
+
+	[Fact]
+	public void TheEndOfTheTermPostsTheAccountAndTheTaxIsPaidInMay()
+	{
+		MainCanvas mc = play();
+		// a profit of 100000 in the term
+		mc.addFund(100000, 1, 1);
+		long fund = mc.m_la[1];
+		// from April 1 to the first of April the next year, a day at a time
+		for (int i = 0; i < 366 && mc.m_bCStatus == 0; i++)
+		{
+			mc.nextFrame(DAY, 1);
+		}
+		Assert.Equal(1, mc.m_bCStatus);
+		Assert.Equal(30000, mc.m_la[13]);
+		Assert.Equal(mc.LongToFundString(100000, 13), text(mc.m_iWndAccount, 5));
+		Assert.Equal(mc.LongToFundString(70000, 13), text(mc.m_iWndAccount, 9));
+		Assert.Equal(mc.LongToFundString(100000, 13), text(mc.m_iWndIncome, 5));
+		Assert.Equal(0, mc.m_la[12]);
+		Assert.Equal(fund, mc.m_la[1]);
+		// the tax leaves the funds when May ends
+		for (int i = 0; i < 62; i++)
+		{
+			mc.nextFrame(DAY, 1);
+		}
+		Assert.Equal(fund - 30000, mc.m_la[1]);
+	}
+
+	[Fact]
+	public void AStationChosenOnTheMapShowsItsNameAndItsFigures()
+	{
+		MainCanvas mc = play();
+		Assert.True(mc.constructStation(0, 120, 220, 0) >= 0);
+		int si = Station.searchStIndex_myx(120, 220)[0];
+		Station.m_PLM[si] = 1234;
+		mc.m_iaChoiceWnd = new int[] { 3, si };
+		mc.execChoiceWnd(0);
+		Assert.Equal(1, mc.m_bStation);
+		Assert.Equal(si, mc.m_iIdx);
+		// what putStation fills before it paints the windows
+		mc.putStationState(mc.m_iWndStationName, mc.m_iIdx);
+		Assert.Equal(new string(Station.getName(si).toCharArray()), text(mc.m_iWndStationName, 0));
+		Assert.Equal("先月 1234人", text(mc.m_iWndStationInfoA, 1));
+		Assert.Equal(new string(Station.getInfoB(si)), text(mc.m_iWndStationInfoB, 0));
+	}
+}

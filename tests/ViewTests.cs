@@ -1,0 +1,208 @@
+using Xunit;
+
+/// <summary>
+/// The views of the map in a started game: the five view modes of m_sba[5] that F6 cycles through
+/// (route map, tile map, the two quarter views, full 3D) are painted by paint -> execPaint_main
+/// -> putMap / putMap3D, the 3D city is built block by block by the ticks (m_iPut3DCreate), and the
+/// camera keys change what they own: zoom, rotation, tilt and the view position.
+/// </summary>
+[Collection("stk")]
+public class ViewTests
+{
+	const int ENTER = 28, DOWN = 336, UP = 328, RIGHT = 333;
+	const int F4 = 62, F5 = 63, F6 = 64, F8 = 66, F9 = 67, F10 = 68, F11 = 87;
+
+	static void press(MainCanvas mc, int scan)
+	{
+		Activity.m_sbaKey[scan] = 1;
+		mc.wm_timer_main(16, 1);
+		Activity.m_sbaKey[scan] = 0;
+		mc.wm_timer_main(16, 1);
+	}
+
+	/// <summary>
+	/// A new game on the flat map of the title's start window, through the title menu and the game
+	/// start (startGame_main1 to 3), in play (state 21) with the view centred on the map.
+	/// </summary>
+	static unsafe MainCanvas started()
+	{
+		nsj.Connector.s_sResDir = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
+		DratanixGL.get();
+		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
+		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
+		stk5k8a app = new stk5k8a();
+		stk5k8a.s_o = app;
+		IApplication._wm_size(DratanixGL.H, DratanixGL.W);
+		MainCanvas mc = new MainCanvas(app);
+		DJCanvas.m_this = mc;
+		CanvasEx.s_ce = mc;
+		mc.initKey();
+		mc.scanKey(1000);
+		mc._wm_size(DratanixGL.H, DratanixGL.W);
+		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
+		{
+			mc.wm_timer();
+		}
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		Assert.Equal(18, mc.m_iState);
+		mc.startGame_main1();
+		mc.startGame_main2();
+		mc.createScenario();
+		mc.startGame_main3();
+		Assert.Equal(21, mc.m_iState);
+		return mc;
+	}
+
+	/// <summary>Holds a key for one frame and runs the function keys on it.</summary>
+	static void fkey(MainCanvas mc, int scan)
+	{
+		Activity.m_sbaKey[scan] = 1;
+		mc.scanKey(16);
+		mc.checkFunctionKey(16);
+		Activity.m_sbaKey[scan] = 0;
+		mc.scanKey(300);
+	}
+
+	static void paint(MainCanvas mc)
+	{
+		mc.prePaint();
+		mc.paint(Activity.s_gl);
+		Assert.Equal(0, mc.m_bPaint);
+	}
+
+	[Fact]
+	public void F6CyclesTheFiveViewsAndEachPaints()
+	{
+		MainCanvas mc = started();
+		// a new game opens in the quarter view
+		Assert.Equal(2, mc.m_sba[5]);
+		int[] next = { 3, 4, 0, 1, 2 };
+		for (int i = 0; i < 5; i++)
+		{
+			paint(mc);
+			if (mc.m_sba[5] >= 2)
+			{
+				// the city blocks around the view are still to be built
+				Assert.True(mc.m_iPut3DCreate > 0);
+			}
+			fkey(mc, F6);
+			Assert.Equal(next[i], mc.m_sba[5]);
+		}
+		// the quarter view draws without normals, the lit views with them
+		Assert.Equal(0, mc.m_bBuNorNow);
+		fkey(mc, F6);
+		Assert.Equal(1, mc.m_bBuNorNow);
+		Assert.Equal(1, Put3D.s_bNormal);
+	}
+
+	[Fact]
+	public void TicksBuildTheCityBlocksThe3DViewAsksFor()
+	{
+		MainCanvas mc = started();
+		paint(mc);
+		int n = mc.m_iPut3DCreate;
+		Assert.True(n > 0);
+		for (int i = 0; i < 200 && mc.m_iPut3DCreate > 0; i++)
+		{
+			mc.wm_timer();
+			paint(mc);
+		}
+		Assert.Equal(0, mc.m_iPut3DCreate);
+		Assert.NotNull(Put3D.getObj(0, 0, 1));
+	}
+
+	[Fact]
+	public void FunctionKeysZoomRotateAndTilt()
+	{
+		MainCanvas mc = started();
+		int zoom = mc.m_swa[2];
+		fkey(mc, F4);
+		Assert.Equal(zoom - 1, mc.m_swa[2]);
+		fkey(mc, F5);
+		fkey(mc, F5);
+		Assert.Equal(zoom + 1, mc.m_swa[2]);
+		// the quarter view turns in steps of 45 half degrees, snapped to them
+		int r = mc.m_swa[3];
+		fkey(mc, F8);
+		Assert.Equal((r + 45) % 720 / 45 * 45, mc.m_swa[3]);
+		fkey(mc, F9);
+		fkey(mc, F9);
+		Assert.Equal(((r + 45) % 720 / 45 * 45 - 90 + 720) % 720 / 45 * 45, mc.m_swa[3]);
+		// F10 raises the eye, F11 lowers it while it is above 100 (8150 stops at 50)
+		Assert.Equal(8050, mc.m_iVA);
+		fkey(mc, F10);
+		Assert.Equal(8150, mc.m_iVA);
+		for (int i = 0; i < 100; i++) fkey(mc, F11);
+		Assert.Equal(50, mc.m_iVA);
+		// the 3D view turns in steps of 6 (3 degrees)
+		fkey(mc, F6);
+		fkey(mc, F6);
+		Assert.Equal(4, mc.m_sba[5]);
+		r = mc.m_swa[3];
+		fkey(mc, F8);
+		Assert.Equal((r + 6) % 720, mc.m_swa[3]);
+		paint(mc);
+	}
+
+	[Fact]
+	public void CursorKeysMoveTheViewInTheMapAndIn3D()
+	{
+		MainCanvas mc = started();
+		// tile map: the cursor moves a cell, the view follows it past the edge
+		for (int i = 0; i < 4; i++) fkey(mc, F6);
+		Assert.Equal(1, mc.m_sba[5]);
+		short y = mc.m_swa[4];
+		Activity.m_sbaKey[UP] = 1;
+		mc.scanKey(16);
+		mc.checkCursorKeyM(16);
+		Activity.m_sbaKey[UP] = 0;
+		mc.scanKey(300);
+		Assert.Equal(y + 1, mc.m_swa[4]);
+		// quarter view: a key moves the view centre one cell along the way the eye looks
+		fkey(mc, F6);
+		long ly = mc.m_la[15], lx = mc.m_la[16];
+		Activity.m_sbaKey[RIGHT] = 1;
+		mc.scanKey(16);
+		mc.checkCursorKeyM(16);
+		Activity.m_sbaKey[RIGHT] = 0;
+		mc.scanKey(300);
+		Assert.True(mc.m_la[15] != ly || mc.m_la[16] != lx);
+		Assert.Equal(mc.m_la[15] / 1000, mc.m_sdwa[15]);
+		paint(mc);
+	}
+
+	[Fact]
+	public void TrainViewLooksFromTheTrainAndTheKeysMoveTheEye()
+	{
+		MainCanvas mc = started();
+		// a train of two 2000-long cars with its head at 8000 on a rail from 1000 to 9000
+		ModelTrainTests.layRail(2, 1000, 1000, 1000, 9000);
+		TrainSpec.resize(0);
+		TrainSpec.load(new string[] { "T0000000" });
+		int ti = Train.add(0, 0, 2, 0);
+		Assert.Equal(1, Train.setRail(ti, 1000, 8000, 0, 8000));
+		mc.m_iTrainIdx = ti;
+		mc.startTrainView(1);
+		Assert.Equal(4, mc.m_sba[5]);
+		paint(mc);
+		// putMap follows the train before the 3D view is drawn
+		Assert.Equal(1, Train.isArrange(ti));
+		Assert.Equal(Train.getRCX(ti, 0), mc.m_sdwa[16]);
+		// up and down raise and lower the eye, left and right move it aside, F8/F9 turn it
+		fkey(mc, UP);
+		Assert.Equal(25, mc.m_iVV);
+		fkey(mc, RIGHT);
+		Assert.Equal(1, mc.m_iVH);
+		fkey(mc, F8);
+		Assert.Equal(1, mc.m_iVR);
+		paint(mc);
+		// F6 leaves the follow view for the route map, keeping the train locked
+		fkey(mc, F6);
+		Assert.Equal(0, mc.m_sba[5]);
+		Assert.Equal(1, mc.m_bTrainLock);
+		paint(mc);
+	}
+}
