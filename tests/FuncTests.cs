@@ -86,6 +86,14 @@ public class FuncTests
 	{
 		MainCanvas mc = started();
 		build(mc, 40);
+		// a train of two cars (the spec behind plugin flag 64, as a test's own call loads it)
+		mc.Plugin[0] = 64;
+		TrainSpec.resize(0);
+		mc.loadTrainSpec();
+		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
+		short[] trains = (short[])Train.m_n.Clone();
+		sbyte[] cars = Train.getAry_rc();
+		sbyte[] names = (sbyte[])Station.m_sName.Clone();
 		mc.setFund(1234567L);
 		mc.m_la[0] += 5184000L * 3 + 777;
 		long date = mc.m_la[0];
@@ -117,6 +125,9 @@ public class FuncTests
 		Assert.True(railAt(40 * ms + ms / 2, 20 * ms, 40 * ms + ms / 2, 60 * ms) >= 0);
 		Assert.Equal(stations, StBuild.size());
 		Assert.True(StBuild.searchIndex(41, 21) >= 0);
+		Assert.Equal(trains, Train.m_n);
+		Assert.Equal(cars, Train.getAry_rc());
+		Assert.Equal(names, Station.m_sName);
 		Assert.Equal(1234567L, mc.m_la[TUDef.MAT_FUND]);
 		Assert.Equal(date, mc.m_la[0]);
 		// Sub reads the loaded clock

@@ -445,10 +445,13 @@ public class NstuTests
             px[2] = pixel(105, 15);
             px[3] = pixel(135, 45);
             px[4] = pixel(40, 40);
-            // Text in GL mode: drawn through System.Drawing, top-left at screen (150, 60).
+            // Text in GL mode: drawn through System.Drawing, top-left at screen (150, 60). The
+            // screen size is shared state, so it is put back.
+            int w = TUBase.s_iWidth, h = TUBase.s_iHeight;
             TUBase._wm_size(150, 200);
             sbyte* str = TULib.toPointerChar("駅");
             libOpenGL.drawString(null, str, 150, 60, 0xFFFFFF, null, 24);
+            TUBase._wm_size(h, w);
             for (int y = 150 - 60 - 24; y < 150 - 60; y++)
                 for (int x = 150; x < 174; x++)
                     if (pixel(x, y) != (TugameGL.CLEAR & 0xFFFFFF)) ++ink;

@@ -9,7 +9,7 @@ using jp.sytelio.free.stk;
 [Collection("stk")]
 public class SimTests
 {
-	const int F1 = 59, F2 = 60, F3 = 61;
+	const int F1 = 59, F2 = 60, F3 = 61, ENTER = 28;
 	/// <summary>Ticks of one game day.</summary>
 	const int DAY = 5184000;
 
@@ -184,20 +184,37 @@ public class SimTests
 	}
 
 	[Fact]
-	public void AStationChosenOnTheMapShowsItsNameAndItsFigures()
+	public void AClickOnAStationOffersItAndItsInfoShowsItsNameAndFigures()
 	{
 		MainCanvas mc = play();
 		Assert.True(mc.constructStation(0, 120, 220, 0) >= 0);
 		int si = Station.searchStIndex_myx(120, 220)[0];
+		string name = new string(Station.getName(si).toCharArray());
 		Station.m_PLM[si] = 1234;
-		mc.m_iaChoiceWnd = new int[] { 3, si };
-		mc.execChoiceWnd(0);
+		// nothing stands on an empty cell: no choice window
+		Assert.Equal(0, mc.openChoiceWnd(130, 230, 13050, 23050));
+		Assert.Equal(0, mc.m_bWndChoice);
+		// the station's cell offers the station; Enter opens its info
+		Assert.Equal(1, mc.openChoiceWnd(120, 220, 12050, 22050));
+		Assert.Equal("駅 " + name, text(mc.m_iWndChoice, 0));
+		Activity.m_sbaKey[ENTER] = 1;
+		mc.scanKey(16);
+		mc.execChoice();
+		Activity.m_sbaKey[ENTER] = 0;
+		mc.scanKey(16);
+		Assert.Equal(0, mc.m_bWndChoice);
 		Assert.Equal(1, mc.m_bStation);
 		Assert.Equal(si, mc.m_iIdx);
 		// what putStation fills before it paints the windows
 		mc.putStationState(mc.m_iWndStationName, mc.m_iIdx);
-		Assert.Equal(new string(Station.getName(si).toCharArray()), text(mc.m_iWndStationName, 0));
+		Assert.Equal(name, text(mc.m_iWndStationName, 0));
 		Assert.Equal("先月 1234人", text(mc.m_iWndStationInfoA, 1));
 		Assert.Equal(new string(Station.getInfoB(si)), text(mc.m_iWndStationInfoB, 0));
+		// Esc closes it
+		Activity.m_sbaKey[1] = 1;
+		mc.scanKey(16);
+		mc.execStation();
+		Activity.m_sbaKey[1] = 0;
+		Assert.Equal(0, mc.m_bStation);
 	}
 }

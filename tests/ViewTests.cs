@@ -124,6 +124,10 @@ public class ViewTests
 		fkey(mc, F5);
 		fkey(mc, F5);
 		Assert.Equal(zoom + 1, mc.m_swa[2]);
+		// the wheel zooms in by an eighth of the zoom and one
+		mc.wm_MouseWheel(1);
+		mc.checkFunctionKey(16);
+		Assert.Equal(zoom + 1 - ((zoom + 1) / 8 + 1), mc.m_swa[2]);
 		// the quarter view turns in steps of 45 half degrees, snapped to them
 		int r = mc.m_swa[3];
 		fkey(mc, F8);

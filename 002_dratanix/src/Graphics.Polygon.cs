@@ -13,7 +13,7 @@ namespace dratanix
 				vp[i * 3] = xPoints[i];
 				vp[i * 3 + 1] = h - yPoints[i];
 			}
-			nstu.TUOGL.setColorRGB(m_iColor);
+			nstu.TUOGL.setColorRGB(nstu.TUOGL.toGLColor(m_iColor));
 			// Mode 9 is GL_POLYGON.
 			nstu.TUOGL.drawArrays(9, vp, null, null, null);
 		}

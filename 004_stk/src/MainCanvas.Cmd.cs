@@ -226,6 +226,9 @@ internal partial class MainCanvas : CanvasEx
     } else if (m_iFY != -1 && c == CMD_REMOVE_FORM) {
       renewCostRForm();
       setWndCost(m_sqwCost);
+    } else if (m_iFY != -1 && m_bCursorM != 0) {
+      // the region or the line as the paint's preview (putCursorM) priced it
+      setWndCost(m_sqwCost);
     }
     if (k < 0) {
       if (m_iFY == -1) {

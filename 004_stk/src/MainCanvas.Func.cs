@@ -15,7 +15,7 @@ internal unsafe partial class MainCanvas : CanvasEx
   public const string SAVE_FILE = "STK5K8.sav";
 
   public Folder getSaveFolder() {
-    return StorageDevice.getInstance("").getFolder(DoJaStorageService.getAccessToken(File.MODE_READ_WRITE, DoJaStorageService.SHARE_APPLICATION));
+    return StorageDevice.getInstance("").getFolder(DoJaStorageService.getAccessToken(0, DoJaStorageService.SHARE_APPLICATION));
   }
 
   /// <summary>
@@ -143,6 +143,8 @@ internal unsafe partial class MainCanvas : CanvasEx
     loadGameProcess();
     // putDT only records the loaded date, charging no day or month that the running game was on.
     m_iBeforeHour = m_iBeforeDay = m_iBeforeMonth = m_iBeforeYear = 0;
+    // The imports of a new game's setup are not run again over the loaded world.
+    m_sXML.op_Assign("");
     startGame_main2();
     return 1;
   }
@@ -157,11 +159,11 @@ internal unsafe partial class MainCanvas : CanvasEx
     string s = "";
     while (filter != null && *filter != 0) {
       string d = new string(filter);
-      filter += System.Text.Encoding.Default.GetByteCount(d) + 1;
+      while (*filter++ != 0) { }
       string p = new string(filter);
-      filter += System.Text.Encoding.Default.GetByteCount(p) + 1;
       s += (s.Length == 0 ? "" : "|") + d + "|" + (p.Length == 0 ? d : p);
-      if (p.Length == 0) break;
+      if (*filter == 0) break;
+      while (*filter++ != 0) { }
     }
     ofd.Filter = s;
     ofd.FileName = new string(fn);

@@ -261,4 +261,129 @@ internal partial class MainCanvas : CanvasEx {
     TUWnd.setString(m_iWndCoordinateR, 0, a, 0, n);
     TUWnd2.put(m_iWndCoordinateR);
   }
+
+  //--choice window on the map-----------------------------------------
+  /// <summary>
+  /// A click on the map at cell (my, mx), fine point (ry, rx): what stands there (trains,
+  /// platforms, stations, junctions, travelers and cars) is listed in the choice window at the
+  /// pointer, each row with its kind (execChoiceWnd's, counted from 1) and index in
+  /// m_iaChoiceWnd. Returns 1 when something was found and the window opened.
+  /// </summary>
+  public byte openChoiceWnd(int my, int mx, int ry, int rx) {
+    int[] ai;
+    int i;
+    createChoiceWnd(TUBase.m_iMouseY * 480 / getHeight(), TUBase.m_iMouseX * 480 / getHeight());
+    m_iaChoiceWnd = new int[0];
+    ai = Train.searchIndex_myx(my, mx);
+    for (i = 0; i < ai.Length; i++)
+      addChoice(1, ai[i], "列車 " + Train.getName(ai[i], 16));
+    ai = Form.searchIndex_myx(my, mx);
+    for (i = 0; i < ai.Length; i++)
+      addChoice(2, ai[i], "ホーム " + new string(Station.getName_Form(ai[i]).toCharArray()) + " " + (Form.m_no[ai[i]] + 1) + "番線");
+    ai = Station.searchStIndex_myx(my, mx);
+    for (i = 0; i < ai.Length; i++)
+      addChoice(3, ai[i], "駅 " + new string(Station.getName(ai[i]).toCharArray()));
+    ai = Bunki.searchIndex_myx(my, mx);
+    for (i = 0; i < ai.Length; i++)
+      addChoice(4, ai[i], "分岐 " + ai[i]);
+    ai = Traveler.searchIndex(ry, rx, m_swa[6] / 2);
+    for (i = 0; i < ai.Length && i < 4; i++)
+      addChoice(5, ai[i], "旅客 " + Traveler.obj[ai[i]].m_swNP + "人");
+    ai = Car.searchIndex(ry, rx, m_swa[6] / 2);
+    for (i = 0; i < ai.Length && i < 4; i++)
+      addChoice(6, ai[i], "車 " + ai[i]);
+    if (m_iaChoiceWnd.Length == 0) {
+      TUWnd2.erase(m_iWndChoice);
+      m_iWndChoice = 0;
+      return 0;
+    }
+    TUWnd2.startCmd(m_iWndChoice);
+    m_bWndChoice = 1;
+    m_bRepaint = 1;
+    return 1;
+  }
+
+  public void addChoice(int k, int idx, string s) {
+    m_iaChoiceWnd = TUJLib.arrayadd(m_iaChoiceWnd, k, idx);
+    TUWnd2.addTextChoice(m_iWndChoice, new J_String(s));
+  }
+
+  /// <summary>
+  /// A frame of the open choice window: a choice opens what it names (execChoiceWnd), Esc closes.
+  /// </summary>
+  public void execChoice() {
+    int r = checkWndKey(m_iWndChoice);
+    if (r == 0)
+      return;
+    TUWnd2.endCmd(m_iWndChoice);
+    m_bWndChoice = 0;
+    if (r > 0)
+      execChoiceWnd(r - 1);
+    m_bRepaint = 1;
+  }
+
+  /// <summary>
+  /// A frame of the station's info (m_bStation, station m_iIdx): its waiting groups or its
+  /// platforms in the lower window; Esc closes.
+  /// </summary>
+  public void execStation() {
+    int r = checkWndKey(m_iWndStationCmd);
+    if (r < 0) {
+      TUWnd2.endCmd(m_iWndStationCmd);
+      m_bStation = 0;
+      m_bCursorM = 1;
+    } else if (r == 2) {
+      m_iWndStation_p = m_iWndStationWait;
+    } else if (r == 3) {
+      int n = 0;
+      for (int fi = 0; fi < Form.size() && n < 4; fi++) {
+        if (Form.isValid(fi) != 0 && Form.m_st[fi] == m_iIdx)
+          TUWnd.setString(m_iWndStationState, n++, (Form.m_no[fi] + 1) + "番線 " + FoBuild.getFormTotalLength(fi) / 100 + "m");
+      }
+      while (n < 4)
+        TUWnd.setString(m_iWndStationState, n++, "");
+      m_iWndStation_p = m_iWndStationState;
+    }
+  }
+
+  /// <summary>
+  /// A frame of a traveler's (m_bTravelerCmd) or a car's (m_bCarCmd) info: follow it in the 3D
+  /// view, or Esc closes.
+  /// </summary>
+  public void execTravelerCmd() {
+    int w = m_bTravelerCmd != 0 ? m_iWndTravelerCmd : m_iWndCarCmd;
+    int r = checkWndKey(w);
+    if (r == 1) {
+      if (m_bTravelerCmd != 0)
+        startTravelerView();
+      else
+        startCarView();
+    }
+    if (r != 0 && r != 2) {
+      m_bTravelerCmd = 0;
+      m_bCarCmd = 0;
+      m_bCursorM = 1;
+    }
+  }
+
+  /// <summary>
+  /// Paints the open information windows: the choice window, a station's info, a traveler's or
+  /// a car's route.
+  /// </summary>
+  public void putInfoWnd() {
+    if (m_bWndChoice != 0)
+      TUWnd2.put(m_iWndChoice);
+    if (m_bStation != 0)
+      putStation();
+    if (m_bTravelerCmd != 0) {
+      putTravelerPrm();
+      TUWnd2.put(m_iWndTravelerPrm);
+      TUWnd2.put(m_iWndTravelerCmd);
+    }
+    if (m_bCarCmd != 0) {
+      putCarPrm();
+      TUWnd2.put(m_iWndCarPrm);
+      TUWnd2.put(m_iWndCarCmd);
+    }
+  }
 }

@@ -42,8 +42,9 @@ internal partial class MainCanvas : CanvasEx
       }
       float p = m_iVA / 100.0f;
       float ez = cz + m_iVV;
-      float ey = m_sdwa[15] + FastMath.cos(d) * m_iVH;
-      float ex = m_sdwa[16] - FastMath.sin(d) * m_iVH;
+      // m_iVH to the right of the way the eye looks
+      float ey = m_sdwa[15] - FastMath.cos(d) * m_iVH;
+      float ex = m_sdwa[16] + FastMath.sin(d) * m_iVH;
       TUOGL.s_gluLookAt(ex, ey, ez, ex + FastMath.cos(d) * FastMath.sin(p) * 100, ey + FastMath.sin(d) * FastMath.sin(p) * 100, ez - FastMath.cos(p) * 100, 0, 0, 1);
     } else {
       float ly = get3DPosY();
@@ -72,8 +73,9 @@ internal partial class MainCanvas : CanvasEx
       c[3] = 1.0f;
       TUGraphicsOGL.setFogLinear(m_fFogStart, m_fFogEnd, c);
     }
-    // the transparency toggles (m_sba[27]) and the normals rebuild the cached blocks
-    Put3D.start(m_texMain[0], Put3D.s_exclusion, m_bBuNorNow, Put3D.s_bRailType, m_sba[27]);
+    // the transparency toggles (m_sba[27]) and the normals rebuild the cached blocks; the rail
+    // colour by speed (m_sba[14]) is taken by the blocks built from now on
+    Put3D.start(m_texMain[0], Put3D.s_exclusion, m_bBuNorNow, (byte)(m_sba[14] != 0 ? 1 : 0), m_sba[27]);
     m_iPut3DCreate = Put3D.putAll(0);
     putTrain3D();
     putForm3D();
@@ -179,6 +181,6 @@ internal partial class MainCanvas : CanvasEx
   public void setPrimitiveBuilding(byte nor)
   {
     m_bBuNorNow = nor;
-    Put3D.start(m_texMain[0], Put3D.s_exclusion, nor, Put3D.s_bRailType, m_sba[27]);
+    Put3D.start(m_texMain[0], Put3D.s_exclusion, nor, (byte)(m_sba[14] != 0 ? 1 : 0), m_sba[27]);
   }
 }
