@@ -8,19 +8,6 @@ using Xunit;
 public class CityRenderTests
 {
     /// <summary>
-    /// Under the test runner the base directory has no trailing '/', so the Connector's
-    /// BaseDirectory + "res/" misses the res/ folder the build copies beside the program.
-    /// </summary>
-    internal static void useShippedRes()
-    {
-        nsj.Connector.s_sResDir = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
-    }
-
-    /// <summary>
-    /// Leaves the shared test window's GL state as the 2D tests expect it: no 3D state, cleared
-    /// colour and depth, identity matrices.
-    /// </summary>
-    /// <summary>
     /// Activity's static fields (Graphics3D among them) set 3D state on whatever GL context is
     /// current when they are made; they are made here, on the test window, so endGL clears it.
     /// </summary>
@@ -44,7 +31,6 @@ public class CityRenderTests
     [Fact]
     public void ShippedMeshesLoadAndBlocksMergeIntoCoarserBlocks()
     {
-        useShippedRes();
         ModelTrainTests.initWorld();
         Put3D.init(800, 0, 1);
         Put3D.start(null, new int[0], 1, 0, 0);
@@ -74,7 +60,6 @@ public class CityRenderTests
     [Fact]
     public unsafe void BuiltBlockRendersItsGroundLitFromAbove()
     {
-        useShippedRes();
         ModelTrainTests.initWorld();
         Put3D.init(800, 0, 1);
         Put3D.start(null, new int[0], 1, 0, 0);
@@ -98,7 +83,6 @@ public class CityRenderTests
     [Fact]
     public unsafe void FieldDrawsTheTextureItWasGivenFromAShippedBitmap()
     {
-        useShippedRes();
         ModelTrainTests.initWorld();
         Put3D.init(800, 0, 1);
         jp.sytelio.free.tugame.TUTexture tex = new jp.sytelio.free.tugame.TUTexture("resource:///building/tanbo/texture.bmp");

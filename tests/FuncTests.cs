@@ -10,13 +10,10 @@ using jp.sytelio.free.stk;
 [Collection("stk")]
 public class FuncTests
 {
-	const int ENTER = 28, DOWN = 336;
+	const int ESC = 1, ENTER = 28, DOWN = 336;
 
-	/// <summary>
-	/// A new canvas booted to the title, "はじめから" then "平地" (startScenario; the flat map),
-	/// and the game started as its setup ends: startGame_main1, 2 and 3 (state 21).
-	/// </summary>
-	static MainCanvas started()
+	/// <summary>A new canvas booted to the title, as the program starts.</summary>
+	static MainCanvas booted()
 	{
 		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
 		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
@@ -33,6 +30,17 @@ public class FuncTests
 		{
 			mc.wm_timer();
 		}
+		Assert.Equal(2, mc.m_iState);
+		return mc;
+	}
+
+	/// <summary>
+	/// A new canvas booted to the title, "はじめから" then "平地" (startScenario; the flat map),
+	/// and the game started as its setup ends: startGame_main1, 2 and 3 (state 21).
+	/// </summary>
+	static MainCanvas started()
+	{
+		MainCanvas mc = booted();
 		foreach (int k in new int[] { ENTER, DOWN, DOWN, ENTER })
 		{
 			Activity.m_sbaKey[k] = 1;
@@ -42,6 +50,8 @@ public class FuncTests
 		}
 		Assert.Equal(18, mc.m_iState);
 		Assert.Equal(2, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
+		// the time scale the setup starts with
+		mc.m_sba[17] = 3;
 		mc.startGame_main1();
 		mc.startGame_main2();
 		Assert.Equal(20, mc.m_iState);
@@ -79,6 +89,151 @@ public class FuncTests
 			if (Rail.isValid(i) != 0 && Rail.m_iFY[i] == fy && Rail.m_iFX[i] == fx && Rail.m_iTY[i] == ty && Rail.m_iTX[i] == tx) return i;
 		}
 		return -1;
+	}
+
+	/// <summary>A frame of the command menu as the play state runs it (execCmd), a key held or not.</summary>
+	static void frame(MainCanvas mc, int k)
+	{
+		if (k != 0) Activity.m_sbaKey[k] = 1;
+		mc.scanKey(16);
+		mc.execCmd();
+		if (k != 0) Activity.m_sbaKey[k] = 0;
+		mc.scanKey(16);
+		mc.execCmd();
+	}
+
+	/// <summary>
+	/// The command menu opened as the play state opens it, then the given row (from 0) of each
+	/// window in turn, by the cursor keys and Enter.
+	/// </summary>
+	static void menu(MainCanvas mc, params int[] rows)
+	{
+		if (mc.m_bCmd == 0)
+		{
+			mc.m_bCmd = 1;
+			mc.startCmdWnd(mc.m_iWndCmd);
+		}
+		foreach (int r in rows)
+		{
+			int w = mc.m_vWnd.last();
+			while (TUWnd2.m_ia2Pos[w] != r) frame(mc, DOWN);
+			frame(mc, ENTER);
+		}
+	}
+
+	[Fact]
+	public void SavedFromTheMenuAndLoadedFromTheTitlePlayGoesOn()
+	{
+		MainCanvas mc = started();
+		build(mc, 44);
+		mc.setFund(7654321L);
+		// the clock running at the lowest speed (as F2 sets it)
+		mc.m_sba[3] = 1;
+		long date = mc.m_la[0];
+		int rails = Rail.size();
+		File.Delete(savePath());
+		try
+		{
+			// 機能 → セーブ → セーブ, and yes
+			menu(mc, 7, 1, 0);
+			Assert.Equal(1, mc.m_bYesNo);
+			frame(mc, ENTER);
+			Assert.True(File.Exists(savePath()));
+			Assert.Equal(mc.m_iWndCFunc, mc.m_vWnd.last());
+			// Esc back to the command menu
+			frame(mc, ESC);
+			Assert.Equal(0, mc.m_bCFunc);
+			Assert.Equal(mc.m_iWndCmd, mc.m_vWnd.last());
+
+			// the game goes on and changes after the save
+			mc.setFund(1L);
+			build(mc, 84);
+			Assert.True(Rail.size() > rails);
+
+			// the program started again: the title's つづきから
+			mc = booted();
+			foreach (int k in new int[] { DOWN, ENTER })
+			{
+				Activity.m_sbaKey[k] = 1;
+				mc.wm_timer_main(16, 1);
+				Activity.m_sbaKey[k] = 0;
+				mc.wm_timer_main(16, 1);
+			}
+			// play begins (state 20, then 21 on the next frame) as after a new game's setup
+			Assert.Equal(21, mc.m_iState);
+			Assert.Empty(mc.m_vWnd.m_v);
+			Assert.Equal(7654321L, mc.m_la[TUDef.MAT_FUND]);
+			Assert.Equal(date, mc.m_la[0]);
+			Assert.Equal(rails, Rail.size());
+			Assert.True(StBuild.searchIndex(45, 21) >= 0);
+			Assert.True(StBuild.searchIndex(85, 21) < 0);
+			// and time runs on from the saved date, at the saved speed
+			Assert.Equal(1, mc.m_sba[3]);
+			mc.callNextFrame(600);
+			Assert.True(mc.m_la[0] > date);
+		}
+		finally
+		{
+			File.Delete(savePath());
+		}
+	}
+
+	[Fact]
+	public void LoadFromTheMenuWithoutASaveKeepsTheGame()
+	{
+		MainCanvas mc = started();
+		File.Delete(savePath());
+		mc.setFund(99L);
+		// 機能 → ロード → ロード, and yes
+		menu(mc, 7, 0, 0);
+		frame(mc, ENTER);
+		Assert.Equal(21, mc.m_iState);
+		Assert.Equal(99L, mc.m_la[TUDef.MAT_FUND]);
+		Assert.Equal("セーブデータがありません", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndMsg, 0)]).Trim());
+		Assert.Equal(mc.m_iWndCFCLoad, mc.m_vWnd.last());
+	}
+
+	[Fact]
+	public void DisplayOptionsChosenInTheirWindowsChangeWhatTheyName()
+	{
+		MainCanvas mc = started();
+		int h = mc.getFontSize();
+		// 機能 → 文字 → 小: the game's text in the small font
+		menu(mc, 7, 5, 1);
+		Assert.Equal(1, mc.m_sba[16]);
+		Assert.Same(mc.m_fontS, mc.getDJFont());
+		Assert.True(mc.getFontSize() < h);
+		Assert.Equal(mc.m_iWndCFunc, mc.m_vWnd.last());
+		// 表示 → 駅名: the station names off, and on again; the window stays open
+		int v = mc.m_sba[9];
+		menu(mc, 2, 0);
+		Assert.Equal(v != 0 ? 0 : 1, mc.m_sba[9]);
+		frame(mc, ENTER);
+		Assert.Equal(v, mc.m_sba[9]);
+		Assert.Equal(mc.m_iWndCFCPut, mc.m_vWnd.last());
+	}
+
+	[Fact]
+	public void MapSizeFromTheMenuGrowsTheMapAndNeverShrinksIt()
+	{
+		MainCanvas mc = started();
+		build(mc, 34);
+		int my = mc.m_swa[0], mx = mc.m_swa[1];
+		Assert.Equal(256, my);
+		Assert.Equal(512, mx);
+		// その他 → 地図の大きさ → 256×256: refused
+		menu(mc, 7, 8, 4, 0);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.Equal(mx, mc.m_swa[1]);
+		// 1024×1024, and yes
+		menu(mc, 4);
+		Assert.Equal(1, mc.m_bYesNo);
+		frame(mc, ENTER);
+		Assert.Equal(1024, mc.m_swa[0]);
+		Assert.Equal(1024, MapBase.m_mx);
+		Assert.True(StBuild.searchIndex(35, 21) >= 0);
+		Assert.NotEmpty(Station.searchStIndex_myx(35, 21));
+		Assert.Equal(mc.m_iWndCFCEtc, mc.m_vWnd.last());
 	}
 
 	[Fact]

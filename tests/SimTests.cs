@@ -9,7 +9,7 @@ using jp.sytelio.free.stk;
 [Collection("stk")]
 public class SimTests
 {
-	const int F1 = 59, F2 = 60, F3 = 61, ENTER = 28;
+	const int F1 = 59, F2 = 60, F3 = 61, F7 = 65, ENTER = 28;
 	/// <summary>Ticks of one game day.</summary>
 	const int DAY = 5184000;
 
@@ -84,6 +84,45 @@ public class SimTests
 	}
 
 	[Fact]
+	public void TheFramesRunATrainToTheNextPlatformWhereItStopsAndTurnsBackAtTheEnd()
+	{
+		MainCanvas mc = play();
+		// rail along row Y with platforms A and B on it, and a train of two cars bought
+		const int Y = 14850, X0 = 10050, X1 = 35050, AF = 11050, AT = 16050, BF = 25050, BT = 30050;
+		mc.addRail(0, 9, Y, X0, Y, X1);
+		int fa = mc.constructFoBuild(0, Y, AF, Y, AT);
+		int fb = mc.constructFoBuild(0, Y, BF, Y, BT);
+		Assert.True(fa >= 0 && fb >= 0, "fa " + fa + " fb " + fb + " rails " + Rail.size());
+		int foA = FoBuild.m_fo[fa];
+		int foB = FoBuild.m_fo[fb];
+		mc.Plugin[0] = 64;
+		TrainSpec.resize(0);
+		mc.loadTrainSpec();
+		Form.m_DD[foA * Sub.getDiaCount() + Sub.getDiaIndex() + 1] = 35;
+		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
+		int ti = Train.toIndex(0);
+		// placed on A heading for B, as the train menu places it
+		int ri = Rail.getAll_RYX(Y, (AF + AT) / 2)[0];
+		Train.haichi(ti, Rail.getZ(ri, Y, (AF + AT) / 2), Y, (AF + AT) / 2, Rail.getVectorY(ri), Rail.getVectorX(ri));
+		// it leaves A at the start slot and stops at B, its arrival recorded
+		for (int i = 0; i < 100 && (Train.m_NF[ti] != foB || Train.m_SP[ti] >= 0); i++)
+		{
+			mc.callNextFrame(900);
+		}
+		Assert.Equal(foB, Train.m_NF[ti]);
+		Assert.True(Train.m_SP[ti] < 0);
+		Assert.True(Train.getRX(ti, 0) > BF && Train.getRX(ti, 0) < BT);
+		Assert.Equal(1, Train.m_DiaIdx[ti]);
+		// B is the last platform: it turns back and stops at A again
+		for (int i = 0; i < 100 && (Train.m_NF[ti] != foA || Train.m_SP[ti] >= 0); i++)
+		{
+			mc.callNextFrame(900);
+		}
+		Assert.Equal(foA, Train.m_NF[ti]);
+		Assert.True(Train.getRX(ti, 0) > AF && Train.getRX(ti, 0) < AT);
+	}
+
+	[Fact]
 	public void TripsStartFromTheHousesAndEndAtTheOfficesAndAFullTableStartsNone()
 	{
 		MainCanvas mc = play();
@@ -141,8 +180,12 @@ public class SimTests
 		MainCanvas mc = play();
 		Assert.True(mc.constructStation(0, 110, 210, 0) >= 0);
 		mc.nextFrame(DAY - (int)(mc.m_la[0] % DAY) + 60, 1);
-		mc.execFunctionKey(7);
+		// F7 raises the fund window by two rows at a time (three steps, the fourth hides it)
+		key(mc, F7);
 		Assert.Equal(1, mc.m_sba[4]);
+		int y = TUWnd.m_iaY[mc.m_iWndFund];
+		key(mc, F7);
+		Assert.Equal(y - mc.getFontSize() * 13 / 6, TUWnd.m_iaY[mc.m_iWndFund]);
 		Assert.Equal(mc.LongToFundString(mc.m_la[1], 13), text(mc.m_iWndFund, 1));
 		Assert.Equal(mc.LongToFundString(mc.getAssets(), 13), text(mc.m_iWndFund, 3));
 		// the upkeep charged at midnight is the new day's cost
@@ -181,6 +224,22 @@ public class SimTests
 			mc.nextFrame(DAY, 1);
 		}
 		Assert.Equal(fund - 30000, mc.m_la[1]);
+	}
+
+	[Fact]
+	public void DebtsAboveTheAssetsAndALossInTheTermBringTheLastCapitalState()
+	{
+		MainCanvas mc = play();
+		mc.setFund(-(mc.getAssets() + 1000));
+		mc.addFund(-1000, 1, 1);
+		Assert.Equal(4, mc.getCapitalState());
+		for (int i = 0; i < 366 && mc.m_bCStatus == 0; i++)
+		{
+			mc.nextFrame(DAY, 1);
+		}
+		Assert.Equal(5, mc.m_iCapitalState);
+		// no tax on a loss
+		Assert.Equal(0, mc.m_la[13]);
 	}
 
 	[Fact]

@@ -18,7 +18,6 @@ public class StartTests
 
         public void main()
         {
-            CityRenderTests.useShippedRes();
             System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
             Timer t = new Timer();
             t.Interval = 50;

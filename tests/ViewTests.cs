@@ -103,15 +103,16 @@ public class ViewTests
 	{
 		MainCanvas mc = started();
 		paint(mc);
-		int n = mc.m_iPut3DCreate;
-		Assert.True(n > 0);
+		Assert.True(mc.m_iPut3DCreate > 0);
 		for (int i = 0; i < 200 && mc.m_iPut3DCreate > 0; i++)
 		{
 			mc.wm_timer();
 			paint(mc);
 		}
 		Assert.Equal(0, mc.m_iPut3DCreate);
-		Assert.NotNull(Put3D.getObj(0, 0, 1));
+		// the quarter view builds its blocks without normals, and they still hold the ground
+		Assert.Equal(0, Put3D.s_bNormal);
+		Assert.True(Put3D.getObj(0, 0, 1).m_3dg.getGroup().getNumElements() > 0);
 	}
 
 	[Fact]
@@ -208,5 +209,25 @@ public class ViewTests
 		Assert.Equal(0, mc.m_sba[5]);
 		Assert.Equal(1, mc.m_bTrainLock);
 		paint(mc);
+	}
+
+	[Fact]
+	public void APlatformIsDrawnBesideItsRail()
+	{
+		MainCanvas mc = started();
+		int z = Map.getZ(10, 10);
+		int ri = Heisoku.addRail(0, 2, z, 1000, 1000, z, 1000, 3000);
+		Assert.Equal(0, FoBuild.add(0, 0, ri, z, 1000, 1500, z, 1000, 2500, 0));
+		paint(mc);
+		// the quarter view centred on the platform's middle, a third of a mesh beside the rail
+		mc.m_la[15] = (1000 + 100 / 3) * 1000L;
+		mc.m_la[16] = 2000 * 1000L;
+		mc.m_lMCZ = (z + 5) * 1000L;
+		mc.putMap3D();
+		Assert.Equal(0xFFFFFF, DratanixGL.pixel(DratanixGL.W / 2, DratanixGL.H / 2));
+		// and nothing there without it
+		FoBuild.remove(0);
+		mc.putMap3D();
+		Assert.NotEqual(0xFFFFFF, DratanixGL.pixel(DratanixGL.W / 2, DratanixGL.H / 2));
 	}
 }

@@ -19,6 +19,9 @@ internal partial class MainCanvas : CanvasEx {
     if (m_sbaKey[13] == 1) {
       upSpeed();
     }
+    if (m_sbaKey[17] == 1) {
+      zaimu();
+    }
     // Shift with the wheel changes the speed; the plain wheel zooms below.
     while (Module1.GetKeyState(16) < 0 && m_iMouseWheel > 0) {
       m_iMouseWheel--;

@@ -494,6 +494,7 @@ internal unsafe partial class MainCanvas : CanvasEx
         Form.resize(0);
         Station.resize(0);
         StBuild.resize(0);
+        Station.renewMesh();
         RoadExtend.resize(0);
         Traveler.resize(0);
         Car.resize(0);

@@ -46,6 +46,7 @@ internal partial class MainCanvas : CanvasEx
       execCmdNow(ms);
       return;
     }
+    if (m_bCFunc != 0) { execCFunc(ms); return; }
     int w = m_vWnd.last();
     int r = checkWndKey(w);
     if (r == 0) {

@@ -43,7 +43,12 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iMPOL = new int[1024];
 		m_app.m_lvBuyTrain = new ListViewEx(getDJFont());
 		m_app.m_lvTrainList = new ListViewEx(getDJFont());
+		// no point chosen on the map yet; the date, the time and the function bar shown
+		m_iFY = -1;
+		m_bPutDateTime = 1;
+		m_sba[19] = 1;
 		createWnd();
+
 		loadTrainSpec();
 		Put3D.start(m_texMain[0], new int[0], m_bBuNorNow, 0, m_sba[27]);
 		wm_size();
@@ -133,13 +138,18 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndTitleChoDiaUnit = addCmdWnd(120, 40, new string[] { "ダイヤ単位  5分", "ダイヤ単位 10分", "ダイヤ単位 15分", "ダイヤ単位 30分" });
 		m_iWndTitleChoMeshSize = addCmdWnd(120, 40, new string[] { "メッシュ  50m", "メッシュ 100m", "メッシュ 200m" });
 		m_iWndTitleChoMapSize = addCmdWnd(120, 40, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
-		m_iWndTitleChoTaxPro = addCmdWnd(120, 40, new string[] { "法人税 あり", "法人税 なし" });
-		m_iWndTitleChoTaxCor = addCmdWnd(120, 40, new string[] { "固定資産税 あり", "固定資産税 なし" });
+		m_iWndTitleChoTaxPro = addCmdWnd(120, 40, new string[] { "固定資産税 あり", "固定資産税 なし" });
+		m_iWndTitleChoTaxCor = addCmdWnd(120, 40, new string[] { "法人税 あり", "法人税 なし" });
 		m_iWndTitleChoKuriKes = addCmdWnd(120, 40, new string[] { "繰越欠損 あり", "繰越欠損 なし" });
 		m_iWndTitleChoTimeScale = addCmdWnd(120, 40, new string[] { "時間 1", "時間 2", "時間 3", "時間 4", "時間 5", "時間 6" });
-		m_iWndTitleSonotaA = addCmdWnd(120, 40, new string[] { "ダイヤ単位", "メッシュ", "地図の大きさ", "時間" });
-		m_iWndTitleSonotaB = addCmdWnd(120, 40, new string[] { "法人税", "固定資産税", "繰越欠損" });
-		m_iWndTitleLogin = addPairWnd(120, 40, 60, new string[] { "ID", "               ", "PASS", "               " });
+		m_iWndTitleSonotaA = addCmdWnd(120, 40, new string[] { "開始", "ダイヤ単位", "メッシュ", "地図の大きさ", "時間", "その他" });
+		m_iWndTitleSonotaB = addCmdWnd(120, 40, new string[] { "固定資産税", "法人税", "繰越欠損", "ログイン" });
+		m_iWndTitleLogin = addCmdWnd(120, 40, new string[] { "ID   " + new string(' ', 14), "PASS " + new string(' ', 14) });
+		// the rows of the values startScenario sets: 10 minutes, 100 m, 256x512; time scale 3
+		TUWnd2.m_ia2Pos[m_iWndTitleChoDiaUnit] = 1;
+		TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize] = 1;
+		TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize] = 1;
+		TUWnd2.m_ia2Pos[m_iWndTitleChoTimeScale] = 2;
 		// the command menus of the game
 		m_iWndCmd = addCmdWnd(24, 4, new string[] { "線路", "駅", "列車", "信号", "土地", "建物", "道路", "機能", "情報" });
 		m_iWndCRail = addCmdWnd(24, 60, new string[] { "地上", "高架", "地下", "撤去", "速度変更" });
@@ -154,19 +164,19 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCRoad = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
 		m_iWndCFunc = addCmdWnd(24, 60, new string[] { "ロード", "セーブ", "表示", "決算期間", "画面", "文字", "グリッド", "カーソル", "その他" });
 		m_iWndCInfo = addCmdWnd(24, 60, new string[] { "財務", "資産", "収益", "決算", "列車一覧", "乗客一覧" });
-		m_iWndCFCLoad = addCmdWnd(24, 120, new string[] { "ロード", "地図の合成" });
+		m_iWndCFCLoad = addCmdWnd(24, 120, new string[] { "ロード", "地図の合成", "駅(CSV)", "線路(DXF)" });
 		m_iWndCFCSave = addCmdWnd(24, 120, new string[] { "セーブ" });
-		m_iWndCFCPut = addCmdWnd(24, 120, new string[] { "駅名", "列車名", "列車番号", "日時", "速度別の線路色", "列車別の線路色" });
+		m_iWndCFCPut = addCmdWnd(24, 120, new string[] { "駅名", "待ち客数", "列車番号", "日時", "速度別の線路色", "列車別の線路色" });
 		m_iWndCFCBalance = addCmdWnd(24, 120, new string[] { "日", "月", "期" });
 		m_iWndCFCScreen = addCmdWnd(24, 120, new string[] { "路線図", "地図", "クォータービュー", "クォータービュー(光源)", "3D" });
 		m_iWndCFCFont = addCmdWnd(24, 120, new string[] { "標準", "小", "極小" });
 		m_iWndCFCGrid = addCmdWnd(24, 120, new string[] { "グリッド なし", "グリッド あり", "線路グリッド" });
-		m_iWndCFCCursor = addCmdWnd(24, 120, new string[] { "メッシュ", "座標" });
+		m_iWndCFCCursor = addCmdWnd(24, 120, new string[] { "座標 表示", "座標 なし" });
 		m_iWndCFCEtc = addCmdWnd(24, 120, new string[] { "地形", "初期化", "乗車率", "下絵", "地図の大きさ" });
 		m_iWndCFCGround = addCmdWnd(24, 180, new string[] { "BMP", "XML" });
 		m_iWndCFCInit = addCmdWnd(24, 180, new string[] { "はい", "いいえ" });
 		m_iWndCFCRRate = addCmdWnd(24, 180, new string[] { "表示しない", "表示する" });
-		m_iWndCFCSketch = addCmdWnd(24, 180, new string[] { "なし", "BMP", "CSV", "DXF" });
+		m_iWndCFCSketch = addCmdWnd(24, 180, new string[] { "なし", "BMP", "線路(XML)", "水涯線(XML)" });
 		m_iWndCFCBMP = addCmdWnd(24, 240, new string[] { "8bit", "16bit" });
 		m_iWndCFCB8 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
 		m_iWndCFCB16 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
@@ -286,6 +296,37 @@ unsafe partial class MainCanvas : CanvasEx
 		{
 			execTitle();
 		}
+		else if (m_iState == 18)
+		{
+			execSetup();
+		}
+		else if (m_iState == 19)
+		{
+			// the run-up of a scenario: createScenario returns after each step for its progress
+			createScenario();
+			J_String s = null;
+			IntToJString(ref s, -m_iIdx * 100 / 32, 3, (sbyte)' ');
+			putMsg(new J_String("シナリオ作成中 " + s._toString() + "%"), 3000);
+			m_bRepaint = 1;
+		}
+		else if (m_iState == 20)
+		{
+			startGame_main3();
+			m_bCursorM = 1;
+			m_iMsgWait = 0;
+			m_bRepaint = 1;
+		}
+		else if (m_iState == 21)
+		{
+			execPlay(n < 0 ? 0 : n, f, n >= 0);
+		}
+		// Text from the IME that the open window did not take is dropped (the paint waits while
+		// m_b2IME is set).
+		if (m_b2IME == 3)
+		{
+			m_b2IME = 0;
+			m_bRepaint = 1;
+		}
 		if (n >= 0)
 		{
 			// A button held counts its ms (1 on the press); a release (-1) lasts one frame.
@@ -302,7 +343,9 @@ unsafe partial class MainCanvas : CanvasEx
 	}
 
 	/// <summary>
-	/// State 2, the title: the title menu and the window opened from it (m_vWnd).
+	/// State 2, the title: the title menu and the window opened from it (m_vWnd). The start window
+	/// begins a new game (startScenario, state 18) with the setup menu; つづきから goes on from the
+	/// save (state 20).
 	/// </summary>
 	public void execTitle()
 	{
@@ -317,6 +360,17 @@ unsafe partial class MainCanvas : CanvasEx
 			if (r == 1)
 			{
 				startCmdWnd(m_iWndTitleHajime);
+			}
+			else if (r == 2)
+			{
+				if (loadGameSTK5K8() != 0)
+				{
+					endCmdWnd();
+				}
+				else
+				{
+					putMsg(new J_String("セーブデータがありません"), 3000);
+				}
 			}
 			else if (r == 3)
 			{
@@ -336,32 +390,245 @@ unsafe partial class MainCanvas : CanvasEx
 				m_vWnd.pop();
 				endCmdWnd();
 				startScenario(r == 2 ? 1 : 0);
+				TUWnd2.startCmd(m_iWndTitleSonotaA, 0);
 			}
 		}
 	}
 
 	/// <summary>
-	/// Paints the screen of the state: the title background, the open windows, the quit
-	/// confirmation, and in the game the function bar.
+	/// State 18, the setup of a new game: the setup menu (m_iWndTitleSonotaA, under the windows
+	/// opened from it) starts the game or opens a setting's window; その他 opens the second menu
+	/// (taxes, carry-over, login). A setting's window keeps the chosen row, which is the setting;
+	/// Esc closes a window unchanged, and in the setup menu goes back to the start window.
 	/// </summary>
-	public void execPaint_main()
+	public void execSetup()
 	{
-		if (m_iState == 2)
+		int w = m_vWnd.m_v.Count == 0 ? m_iWndTitleSonotaA : m_vWnd.last();
+		if (w == m_iWndTitleLogin && m_b2IME == 3)
 		{
-			TUWnd2.put(m_iWndTitleBG);
+			setLogin(TUWnd2.m_ia2Pos[w]);
 		}
-		else if (m_iState >= 21)
+		int r = checkWndKey(w);
+		if (r == 0)
 		{
-			// the overview (putMapS), or the view of m_sba[5] (putMap: route map, tile map, 3D)
-			if (m_bPutMap != 0) putMapS(g_g); else putMap(g_g);
+			return;
+		}
+		if (w == m_iWndTitleSonotaA)
+		{
+			if (r < 0)
+			{
+				TUWnd2.endCmd(w);
+				m_iState = 2;
+				startCmdWnd(m_iWndTitleMenu);
+				startCmdWnd(m_iWndTitleHajime);
+			}
+			else if (r == 1)
+			{
+				TUWnd2.endCmd(w);
+				startGame();
+			}
+			else if (r == 6)
+			{
+				startCmdWnd(m_iWndTitleSonotaB);
+			}
+			else
+			{
+				startChoWnd(new int[] { m_iWndTitleChoDiaUnit, m_iWndTitleChoMeshSize, m_iWndTitleChoMapSize, m_iWndTitleChoTimeScale }[r - 2]);
+			}
+		}
+		else if (w == m_iWndTitleSonotaB)
+		{
+			if (r < 0)
+			{
+				endCmdWnd();
+			}
+			else if (r == 4)
+			{
+				setLogin(-1);
+				startCmdWnd(m_iWndTitleLogin);
+			}
+			else
+			{
+				startChoWnd(new int[] { m_iWndTitleChoTaxPro, m_iWndTitleChoTaxCor, m_iWndTitleChoKuriKes }[r - 1]);
+			}
+		}
+		else if (w == m_iWndTitleLogin)
+		{
+			if (r < 0)
+			{
+				endCmdWnd();
+			}
+			else
+			{
+				// wm_timer opens the IME (imeOn) with this text once the key is released.
+				m_sIME.op_Assign(toString(r == 1 ? LoginID : LoginPass));
+				m_b2IME = 1;
+			}
 		}
 		else
 		{
-			TUW_Text.fillRect(0, 0, getWidth(), getHeight(), 0);
+			if (r < 0)
+			{
+				TUWnd2.endCmd(w);
+				TUWnd2.m_ia2Pos[w] = m_iChoPos;
+				m_vWnd.pop();
+			}
+			else
+			{
+				endCmdWnd();
+			}
+		}
+	}
+
+	/// <summary>The row of the setting's window when it opened (Esc puts it back).</summary>
+	public int m_iChoPos;
+
+	/// <summary>The dia units, mesh sizes and map sizes (y, x) of the setting windows' rows.</summary>
+	public static readonly int[] s_iaDiaUnit = { 5, 10, 15, 30 };
+	public static readonly int[] s_iaMeshSize = { 50, 100, 200 };
+	public static readonly int[] s_iaMapSize = { 256, 256, 256, 512, 512, 512, 512, 1024, 1024, 1024 };
+
+	public void startChoWnd(int w)
+	{
+		m_iChoPos = TUWnd2.m_ia2Pos[w];
+		startCmdWnd(w);
+	}
+
+	/// <summary>
+	/// 開始: the settings of the windows' rows (time scale, mesh, map, dia unit, in the order their
+	/// setters read each other), then the new world (startGame_main1: createMap, funds) and its
+	/// tables (startGame_main2: state 19 for a scenario's run-up, else 20).
+	/// </summary>
+	public void startGame()
+	{
+		int p = TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize];
+		m_sba[17] = (sbyte)(TUWnd2.m_ia2Pos[m_iWndTitleChoTimeScale] + 1);
+		setMeshSize(s_iaMeshSize[TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize]]);
+		setMapSize(s_iaMapSize[p * 2], s_iaMapSize[p * 2 + 1]);
+		setDiaUnit(s_iaDiaUnit[TUWnd2.m_ia2Pos[m_iWndTitleChoDiaUnit]]);
+		startGame_main1();
+		startGame_main2();
+	}
+
+	/// <summary>
+	/// The login window: the text the IME gave (m_sIME) becomes the ID (row 0) or the password
+	/// (row 1), kept with saveStat; then (and with i = -1, on opening) the rows show them, the
+	/// password as '*'.
+	/// </summary>
+	public void setLogin(int i)
+	{
+		if (i >= 0)
+		{
+			sbyte[] a = i == 0 ? LoginID : LoginPass;
+			sbyte[] b = m_sIME.getBytes();
+			int n = 0;
+			for (; n < a.Length - 1 && n < b.Length && b[n] != 0; n++)
+			{
+				a[n] = b[n];
+			}
+			for (; n < a.Length; n++)
+			{
+				a[n] = 0;
+			}
+			saveStat();
+			m_b2IME = 0;
+		}
+		TUWnd.setString(m_iWndTitleLogin, 0, new J_String("ID   " + toString(LoginID)._toString().PadRight(14)));
+		TUWnd.setString(m_iWndTitleLogin, 1, new J_String("PASS " + new string('*', m_strlen(LoginPass)).PadRight(14)));
+		m_bRepaint = 1;
+	}
+
+	/// <summary>
+	/// State 21, a frame of play of ms milliseconds and f frames of game time: the world goes on
+	/// (callNextFrame), then the window that has the keys: the train menu, a train's, platform's
+	/// or junction's window, the command menu (execCmd), or else the map's cursor, where Enter
+	/// or a click opens the command menu. A click on the function bar (b: a frame of the host)
+	/// runs its key; the F-keys work in every window.
+	/// </summary>
+	public void execPlay(int ms, int f, bool b)
+	{
+		if (f > 0)
+		{
+			callNextFrame(f);
+		}
+		if (b && isMouseClickL() != 0 && getFuncAreaIndex() >= 0)
+		{
+			clickFuncArea();
+		}
+		if (m_bCTrain != 0)
+		{
+			execCTrain(ms);
+		}
+		else if (m_bTrainCmd != 0)
+		{
+			execTrainCmd();
+		}
+		else if (m_bFormCmd != 0)
+		{
+			execFormCmd();
+		}
+		else if (m_bBunkiCmd != 0)
+		{
+			execBunkiCmd();
+		}
+		else if (m_bCmd != 0)
+		{
+			execCmd();
+		}
+		else
+		{
+			int r = m_bPutMap != 0 ? checkCursorKeyS(ms) : checkCursorKeyM(ms);
+			if (r == 1)
+			{
+				m_bMouseClick = 1;
+				m_bPutMap = 0;
+				m_bCmd = 1;
+				startCmdWnd(m_iWndCmd);
+			}
+		}
+		checkFunctionKey(ms);
+	}
+
+	/// <summary>
+	/// Paints the screen of the state: the title background (with the setup menu in state 18 and
+	/// the progress of a scenario's run-up in 19), or in the game the map of the view, its cursor,
+	/// the date, time and fund windows and the train windows; then the open windows, the message,
+	/// the quit confirmation and the function bar.
+	/// </summary>
+	public void execPaint_main()
+	{
+		if (m_iState >= 21)
+		{
+			// the overview (putMapS), or the view of m_sba[5] (putMap: route map, tile map, 3D)
+			if (m_bPutMap != 0) putMapS(g_g); else putMap(g_g);
+			if (m_bCursorR != 0) putCursorR(g_g); else if (m_bCursorM != 0) putCursorM();
+			if (m_bPutDateTime != 0)
+			{
+				TUWnd2.put(m_iWndDate);
+				TUWnd2.put(m_iWndTime);
+			}
+			if ((m_sba[4] & 3) != 0)
+			{
+				renewWndFundY();
+				TUWnd2.put(m_iWndFund);
+			}
+			putCTrain();
+		}
+		else
+		{
+			TUWnd2.put(m_iWndTitleBG);
+			if (m_iState == 18)
+			{
+				TUWnd2.put(m_iWndTitleSonotaA);
+			}
 		}
 		for (int i = 0; i < m_vWnd.m_v.Count; i++)
 		{
 			TUWnd2.put(m_vWnd.m_v[i]);
+		}
+		if (m_iMsgWait > 0)
+		{
+			TUWnd2.put(m_iWndMsg);
 		}
 		if (m_bCSystem != 0)
 		{
@@ -391,6 +658,16 @@ unsafe partial class MainCanvas : CanvasEx
 		return 0;
 	}
 
+	/// <summary>
+	/// Text entry (wm_timer, m_b2IME 2): there is no IME here, so TUBase.imeOn shows an edit box
+	/// over the window holding s; Enter hands its text to DJCanvas.callbackIME, and so to
+	/// processIMEEvent (m_sIME, m_b2IME 3).
+	/// </summary>
+	public void imeOn(J_String s, int f, int m)
+	{
+		TUBase.imeOn(TULib.toPointerChar(s._toString()), null, DJCanvas.callbackIME);
+	}
+
 	/// <summary>Game frames (at m_sba[22] per second) as thirds of a ms.</summary>
 	public long getTMSFrame(int f)
 	{
@@ -404,5 +681,4 @@ unsafe partial class MainCanvas : CanvasEx
 	}
 
 	// The controller members below are filled by later issues.
-	public void imeOn(J_String s, int f, int m) { }
 }

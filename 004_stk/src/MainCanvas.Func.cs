@@ -291,4 +291,320 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     renewMap();
   }
+
+  //--the functions menu---------------------------------------------
+
+  /// <summary>The file the functions menu chose for a heightmap, a merge or a sketch.</summary>
+  public readonly J_String m_sFile = new J_String();
+  /// <summary>The row (m_iCFuncAskR) of window m_iCFuncAskW asked yes or no, and the file's window shown with it (0: none).</summary>
+  public int m_iCFuncAskW, m_iCFuncAskR, m_iCFuncFileW;
+
+  /// <summary>
+  /// The functions menu (m_iWndCFunc, opened from the command menu), called by execCmd every
+  /// frame while it is open (m_bCFunc): the yes/no asked, else the window on top of m_vWnd. A
+  /// row opens its window (m_iWndCFC*, its flag m_bCFC* set), or does its job: save, load and
+  /// the merge of a saved map, the imports of a file chosen by the file dialog, the map's size,
+  /// and the display options, which the display window (表示) toggles and the others choose.
+  /// Esc closes a window; from the functions menu it goes back to the command menu.
+  /// </summary>
+  public void execCFunc(int ms) {
+    if (m_bYesNo != 0) {
+      int a = checkYesNoKey(0, 0);
+      if (a != 0) {
+        m_vWnd.pop();
+        if (m_iCFuncFileW != 0) {
+          m_vWnd.pop();
+          m_iCFuncFileW = 0;
+        }
+        if (a == 1) {
+          execCFuncYes(m_iCFuncAskW, m_iCFuncAskR);
+        }
+        m_bRepaint = 1;
+      }
+      return;
+    }
+    int w = m_vWnd.last();
+    int r = checkWndKey(w);
+    if (r == 0) {
+      return;
+    }
+    if (r < 0) {
+      endCmdWnd();
+      setCFuncWndFlag(w, 0);
+      return;
+    }
+    int n = 0;
+    if (w == m_iWndCFunc) {
+      n = new int[] { m_iWndCFCLoad, m_iWndCFCSave, m_iWndCFCPut, m_iWndCFCBalance, m_iWndCFCScreen, m_iWndCFCFont, m_iWndCFCGrid, m_iWndCFCCursor, m_iWndCFCEtc }[r - 1];
+    } else if (w == m_iWndCFCLoad) {
+      if (r == 1) {
+        askCFunc(w, r, 0);
+      } else if (r == 2) {
+        n = m_iWndCFCMapExt;
+      } else if (r == 3) {
+        askCFuncFile(w, r, m_sCSV, m_iWndCFCCSV, "CSV", "*.csv");
+      } else {
+        askCFuncFile(w, r, m_sDXF, m_iWndCFCDXF, "DXF", "*.dxf");
+      }
+    } else if (w == m_iWndCFCSave) {
+      askCFunc(w, r, 0);
+    } else if (w == m_iWndCFCInit) {
+      // the window is the yes/no itself
+      if (r == 1) {
+        execCFuncYes(w, r);
+      } else {
+        endCFuncWnd();
+      }
+    } else if (w == m_iWndCFCPut) {
+      // the display options turn on and off; the window stays open
+      if (r == 4) {
+        m_bPutDateTime = (byte)(1 - m_bPutDateTime);
+      } else {
+        // station names, their waiting travelers, train numbers, rail colour by speed, by train
+        int i = new int[] { 9, 13, 7, 0, 14, 12 }[r - 1];
+        m_sba[i] = (sbyte)(m_sba[i] != 0 ? 0 : 1);
+      }
+    } else if (w == m_iWndCFCBalance) {
+      m_sba[CS_PROFIT_OVER] = (sbyte)(r - 1);
+      endCFuncWnd();
+    } else if (w == m_iWndCFCScreen) {
+      if (r == 1) to2DH(); else if (r == 2) to2D(); else if (r == 3) toQV2(); else if (r == 4) toQV3(); else to3D();
+      endCFuncWnd();
+    } else if (w == m_iWndCFCFont) {
+      m_sba[16] = (sbyte)(r - 1);
+      // the windows are laid out again in the font's size
+      wm_size();
+      endCFuncWnd();
+    } else if (w == m_iWndCFCGrid) {
+      if (r == 3) {
+        m_bRailGrid = (byte)(1 - m_bRailGrid);
+      } else {
+        m_sba[11] = (sbyte)(r - 1);
+      }
+      endCFuncWnd();
+    } else if (w == m_iWndCFCCursor) {
+      // the cursor with its coordinates (0), or the mesh cursor alone (2)
+      m_iPutChar = (r - 1) * 2;
+      endCFuncWnd();
+    } else if (w == m_iWndCFCEtc) {
+      n = new int[] { m_iWndCFCGround, m_iWndCFCInit, m_iWndCFCRRate, m_iWndCFCSketch, m_iWndCFCMapSize }[r - 1];
+    } else if (w == m_iWndCFCGround) {
+      if (r == 1) {
+        n = m_iWndCFCBMP;
+      } else {
+        askCFuncFile(w, r, m_sXML, m_iWndCFCXML, "XML", "*.xml");
+      }
+    } else if (w == m_iWndCFCBMP) {
+      askCFuncFile(w, r, m_sFile, r == 1 ? m_iWndCFCB8 : m_iWndCFCB16, "BMP", "*.bmp");
+    } else if (w == m_iWndCFCRRate) {
+      // the trains' labels show their passengers, coloured by the load
+      m_sba[8] = (sbyte)(r - 1);
+      endCFuncWnd();
+    } else if (w == m_iWndCFCSketch) {
+      if (r == 1) {
+        m_bPutSketch = 0;
+        m_bPutSBMP = m_bPutSXMLR = m_bPutSXMLW = 0;
+        endCFuncWnd();
+      } else if (chooseFile(m_sFile, 0, r == 2 ? "BMP" : "XML", r == 2 ? "*.bmp" : "*.xml") != 0) {
+        execCFuncYes(w, r);
+      }
+    } else if (w == m_iWndCFCMapSize) {
+      // the rows' sizes: 256x256, 256x512, 512x512, 512x1024, 1024x1024
+      int dy = (256 << ((r - 1) / 2)) - m_swa[MAP_PIX_Y], dx = (256 << (r / 2)) - m_swa[MAP_PIX_X];
+      if (dy < 0 || dx < 0 || dy + dx == 0) {
+        putMsg(new J_String("地図を小さくはできません"), 3000);
+      } else {
+        askCFunc(w, r, 0);
+      }
+    } else if (w == m_iWndCFCMapExt) {
+      // the saved map is joined above (上へ) or to the right (右へ) of this one
+      if (chooseFile(m_sFile, 0, "SAV", "*.sav") != 0) {
+        execCFuncYes(w, r);
+      }
+    }
+    if (n != 0) {
+      startCmdWnd(n);
+      setCFuncWndFlag(n, 1);
+    }
+    m_bRepaint = 1;
+  }
+
+  /// <summary>The window on top (a choice made) closes, back to the window it came from.</summary>
+  public void endCFuncWnd() {
+    int w = m_vWnd.last();
+    endCmdWnd();
+    setCFuncWndFlag(w, 0);
+  }
+
+  /// <summary>Row r of window w asks yes or no, under the file's window f (0: none).</summary>
+  public void askCFunc(int w, int r, int f) {
+    m_iCFuncAskW = w;
+    m_iCFuncAskR = r;
+    m_iCFuncFileW = f;
+    if (f != 0) {
+      m_vWnd.push(f);
+    }
+    m_vWnd.push(m_iWndYesNo);
+    startWndYesNo();
+  }
+
+  /// <summary>A file chosen through the file dialog into s, shown in window f, then yes or no.</summary>
+  public void askCFuncFile(int w, int r, J_String s, int f, string d, string p) {
+    if (chooseFile(s, f, d, p) != 0) {
+      askCFunc(w, r, f);
+    }
+  }
+
+  /// <summary>
+  /// The file dialog (openFile) for files of pattern p (described by d), starting at s: the
+  /// chosen name goes into s and, shown by its name, into window f's value (text 1; 0: none).
+  /// 0 when cancelled.
+  /// </summary>
+  public byte chooseFile(J_String s, int f, string d, string p) {
+    sbyte[] fn = new sbyte[260];
+    sbyte[] sa = s.getBytes();
+    for (int i = 0; i < sa.Length && sa[i] != 0 && i < fn.Length - 1; i++) {
+      fn[i] = sa[i];
+    }
+    string t = d + "\0" + p + "\0\0";
+    sbyte[] ft = new sbyte[t.Length + 1];
+    for (int i = 0; i < t.Length; i++) {
+      ft[i] = (sbyte)t[i];
+    }
+    fixed (sbyte* pf = fn, pt = ft) {
+      if (openFile(pf, pt, fn.Length, 0, 0) == 0) {
+        return 0;
+      }
+      s.op_Assign(pf);
+    }
+    if (f != 0) {
+      string n = System.IO.Path.GetFileName(s._toString());
+      TUWnd.setString(f, 1, new J_String(n.Length > 30 ? n.Substring(0, 30) : n));
+    }
+    return 1;
+  }
+
+  /// <summary>
+  /// Yes to row r of window w: the job is done, a message tells how it went, and the window of
+  /// the choice closes. A load that is refused keeps the running game; one that is done closes
+  /// the menus and play goes on from the save (state 20, as for a new game).
+  /// </summary>
+  public void execCFuncYes(int w, int r) {
+    J_String m = null;
+    try {
+      if (w == m_iWndCFCLoad && r == 1) {
+        if (loadGameSTK5K8() == 0) {
+          putMsg(new J_String("セーブデータがありません"), 3000);
+          return;
+        }
+        while (m_vWnd.m_v.Count > 0) {
+          setCFuncWndFlag(m_vWnd.last(), 0);
+          endCmdWnd();
+        }
+        m_bCmd = 0;
+        m_bCursorM = 1;
+        putMsg(new J_String("ロードしました"), 3000);
+        return;
+      } else if (w == m_iWndCFCLoad) {
+        if (r == 3) loadStation(m_sCSV._toCP()); else loadRail(m_sDXF._toCP());
+        Rail.renewPutList();
+      } else if (w == m_iWndCFCSave) {
+        saveGameSTK5K8();
+        m = new J_String("セーブしました");
+      } else if (w == m_iWndCFCInit) {
+        // the 3D's ground and buildings are built again
+        clearGroundID();
+        clearDisplayList();
+      } else if (w == m_iWndCFCGround) {
+        loadTopogr(m_sXML._toCP(), 0);
+      } else if (w == m_iWndCFCBMP) {
+        if (r == 1) loadBMP8(m_sFile._toCP()); else loadBMP16(m_sFile._toCP());
+      } else if (w == m_iWndCFCSketch && r == 2) {
+        nsj.InputStream f = new nsj.FileInputStream(m_sFile._toCP());
+        TUBMP b = new TUBMP(f);
+        f.close();
+        if (m_hBMP != null) {
+          Module1.DeleteObject(m_hBMP);
+        }
+        m_hBMP = (HBITMAP__*)Module1.LoadImageA(null, m_sFile._toString(), 0, 0, 0, 0x10);
+        m_iBMPHeight = b.getHeight();
+        m_iBMPWidth = b.getWidth();
+        m_bPutSBMP = (byte)(m_hBMP != null ? 1 : 0);
+        m_bPutSketch = 1;
+      } else if (w == m_iWndCFCSketch) {
+        int[] a = loadSketch(m_sFile._toCP());
+        if (r == 3) {
+          m_iaSketchR = a;
+          m_bPutSXMLR = 1;
+        } else {
+          m_iaSketchW = a;
+          m_bPutSXMLW = 1;
+        }
+        m_bPutSketch = 1;
+      } else if (w == m_iWndCFCMapSize) {
+        extendMap((256 << ((r - 1) / 2)) - m_swa[MAP_PIX_Y], (256 << (r / 2)) - m_swa[MAP_PIX_X]);
+        loadGameProcess();
+      } else if (w == m_iWndCFCMapExt) {
+        margeMap(r == 1 ? 1 : 0, m_sFile._toCP());
+        loadGameProcess();
+      }
+    } catch (Exception e) {
+      putMsg(new J_String(w == m_iWndCFCSave ? "セーブできません" : "読み込めません"), 3000);
+    }
+    if (m != null) {
+      putMsg(m, 3000);
+    }
+    endCFuncWnd();
+    m_bRepaint = 1;
+  }
+
+  /// <summary>The flag that marks window w of the functions menu open.</summary>
+  public void setCFuncWndFlag(int w, int b) {
+    byte c = (byte)b;
+    if (w == m_iWndCFunc) m_bCFunc = b;
+    else if (w == m_iWndCFCLoad) m_bCFCLoad = b;
+    else if (w == m_iWndCFCSave) m_bCFCSave = b;
+    else if (w == m_iWndCFCPut) m_bCFCPut = b;
+    else if (w == m_iWndCFCBalance) m_bCFCBalance = b;
+    else if (w == m_iWndCFCScreen) m_bCFCScreen = b;
+    else if (w == m_iWndCFCFont) m_bCFCFont = b;
+    else if (w == m_iWndCFCGrid) m_bCFCGrid = b;
+    else if (w == m_iWndCFCCursor) m_bCFCCursor = b;
+    else if (w == m_iWndCFCEtc) m_bCFCEtc = b;
+    else if (w == m_iWndCFCGround) m_bCFCGround = c;
+    else if (w == m_iWndCFCInit) m_bCFCInit = c;
+    else if (w == m_iWndCFCRRate) m_bCFCRRate = c;
+    else if (w == m_iWndCFCSketch) m_bCFCSketch = c;
+    else if (w == m_iWndCFCBMP) m_bCFCBMP = c;
+    else if (w == m_iWndCFCMapSize) m_bCFCMapSize = c;
+    else if (w == m_iWndCFCMapExt) m_bCFCMapExt = c;
+    else if (w == m_iWndCmd) m_bCmd = b;
+  }
+
+  /// <summary>
+  /// The lines of a sketch from XML: each &lt;gml:posList&gt; holds points "y x" (metres from the
+  /// map's south-west corner, as the other imports), and each two points after each other make
+  /// a line, as from-y, from-x, to-y, to-x (the form putMap draws).
+  /// </summary>
+  public int[] loadSketch(sbyte* fn) {
+    string s = string.Join(" ", readLines(fn));
+    System.Collections.Generic.List<int> l = new System.Collections.Generic.List<int>();
+    int k = 0;
+    while ((k = s.IndexOf("<gml:posList", k)) >= 0) {
+      k = s.IndexOf('>', k) + 1;
+      int e = s.IndexOf("</gml:posList>", k);
+      if (k <= 0 || e < 0) {
+        break;
+      }
+      string[] p = s.Substring(k, e - k).Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+      for (int i = 0; i + 3 < p.Length; i += 2) {
+        l.Add((int)parseDouble(p[i]));
+        l.Add((int)parseDouble(p[i + 1]));
+        l.Add((int)parseDouble(p[i + 2]));
+        l.Add((int)parseDouble(p[i + 3]));
+      }
+      k = e;
+    }
+    return l.ToArray();
+  }
 }

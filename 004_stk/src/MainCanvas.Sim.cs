@@ -66,16 +66,18 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// Trains that came to their stop point: one that braked to a stop at a platform (m_ac 5) gets
-  /// its arrival recorded, lets off and takes on travelers (the fares are its income) and waits
-  /// until the next slot of the timetable; any other goes on to the next platform (searchForm).
+  /// Trains that came to a point of their run. One braking for a platform (m_ac 5) that came to a
+  /// stop there gets its arrival recorded, lets off and takes on travelers (the fares are its
+  /// income) and waits until the next slot of the timetable; at the last platform before the end
+  /// of its line it turns back. One cruising (m_ac 4) that reached the point to brake for a
+  /// platform it stops at starts braking; any other goes on to the next platform (searchForm).
   /// </summary>
   public void arriveTrain() {
     for (int i = 0; i < Train.size(); i++) {
       if (Train.isArrange(i) == 0 || Train.m_SP[i] < 0)
         continue;
       int fi = Train.m_NF[i];
-      if (fi >= 0 && Train.m_SP[i] == 0 && Train.m_ac[i] == 5) {
+      if (fi >= 0 && Train.m_ac[i] == 5 && (Train.m_SP[i] == 0 || Train.m_NP[i] <= 0)) {
         Train.m_NP[i] = 0;
         Train.m_ac[i] = 0;
         Train.m_iNextCount[i] = 0;
@@ -87,10 +89,18 @@ internal partial class MainCanvas : CanvasEx {
         }
         int u = Sub.getFrame_di(1);
         Train.m_SP[i] = -(u - Sub.getDTDay() % u);
+        if (Form.searchIndex_rib(Train.getRI(i, 0), fi) < 0)
+          Train.reverse(i, 0);
         if (i == m_iTrainIdx)
           m_bPutTrainStC = 0;
       } else if (Train.m_NP[i] <= 0) {
-        Train.searchForm(i);
+        Train.m_iNextCount[i] = 0;
+        if (fi >= 0 && Train.m_ac[i] == 4 && Form.getDD(fi, Train.m_di[i]) != 0 && FoBuild.getFormTotalLength(fi) >= Train.length_cm(i)) {
+          Train.searchForm_setNP(i, fi);
+          Train.searchForm_checkBD(i, 0);
+        } else {
+          Train.searchForm(i);
+        }
       }
     }
   }
@@ -205,6 +215,29 @@ internal partial class MainCanvas : CanvasEx {
     setFundValue(m_iWndAccount, 5, l);
     setFundValue(m_iWndAccount, 7, t);
     setFundValue(m_iWndAccount, 9, l - t);
+    m_bRepaint = 1;
+  }
+
+  /// <summary>
+  /// Choice r (from 1) of the information menu (m_iWndCInfo): the fund window shown whole, the
+  /// status (assets and income), or the account of the last term; the last two are shown for 20 s
+  /// as at the end of a term (wm_timer counts m_iAccountWait down).
+  /// </summary>
+  public void execCInfo(int r) {
+    if (r == 1) {
+      m_sba[4] = 3;
+      renewWndFundY();
+      setFund();
+    } else if (r == 2 || r == 3) {
+      putStatus();
+      m_bCStatus = 1;
+      m_bAccount = 0;
+      m_iAccountWait = 20000;
+    } else if (r == 4) {
+      m_bCStatus = 1;
+      m_bAccount = 1;
+      m_iAccountWait = 20000;
+    }
     m_bRepaint = 1;
   }
 
@@ -367,10 +400,17 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// Paints the open information windows: the choice window, a station's info, a traveler's or
-  /// a car's route.
+  /// Paints the open information windows: the status or the account of the term, the choice
+  /// window, a station's info, a traveler's or a car's route.
   /// </summary>
   public void putInfoWnd() {
+    if (m_bAccount != 0) {
+      TUWnd2.put(m_iWndAccount);
+    } else if (m_bCStatus != 0 && m_iAccountWait > 0) {
+      TUWnd.m_iaY[m_iWndIncome] = TUWnd.m_iaY[m_iWndAssets] + TUWnd.m_iaW[m_iWndAssets];
+      TUWnd2.put(m_iWndAssets);
+      TUWnd2.put(m_iWndIncome);
+    }
     if (m_bWndChoice != 0)
       TUWnd2.put(m_iWndChoice);
     if (m_bStation != 0)

@@ -131,23 +131,26 @@ internal partial class MainCanvas : CanvasEx
       if (l == 0) {
         continue;
       }
-      float dy = (ty - fy) * m_swa[6] / 3 / l;
-      float dx = (tx - fx) * m_swa[6] / 3 / l;
-      float s = 1.5f;
+      float uy = (ty - fy) / l;
+      float ux = (tx - fx) / l;
+      float a = m_swa[6] / 3.0f;
+      float b = m_swa[6] / 2.0f;
       if (FoBuild.isYard(fb) != 0) {
-        dy = dy / 3;
-        dx = dx / 3;
-        s = 1;
+        a = a / 3;
+        b = b / 3;
       }
-      int fz = Rail.getZ(ri, (int)fy, (int)fx) + 1;
-      int tz = Rail.getZ(ri, (int)ty, (int)tx) + 1;
+      // from a - b / 2 to a + b / 2 across the rail, a little over it
+      float n0 = a - b / 2;
+      float n1 = a + b / 2;
+      int fz = Rail.getZ(ri, (int)fy, (int)fx) + 5;
+      int tz = Rail.getZ(ri, (int)ty, (int)tx) + 5;
       PrimitiveEx pr = new PrimitiveEx(4, 1024, 1);
       pr.getColorArray()[0] = FoBuild.isYard(fb) != 0 ? 0x999999 : 0xFFFFFF;
       int[] va = pr.getVertexArray();
-      va[0] = (int)(fx + dx / 2);  va[1] = (int)(fy - dy / 2);  va[2] = fz;
-      va[3] = (int)(tx + dx / 2);  va[4] = (int)(ty - dy / 2);  va[5] = tz;
-      va[6] = (int)(tx + dx * s);  va[7] = (int)(ty - dy * s);  va[8] = tz;
-      va[9] = (int)(fx + dx * s);  va[10] = (int)(fy - dy * s); va[11] = fz;
+      va[0] = (int)(fx - uy * n0);  va[1] = (int)(fy + ux * n0);  va[2] = fz;
+      va[3] = (int)(tx - uy * n0);  va[4] = (int)(ty + ux * n0);  va[5] = tz;
+      va[6] = (int)(tx - uy * n1);  va[7] = (int)(ty + ux * n1);  va[8] = tz;
+      va[9] = (int)(fx - uy * n1);  va[10] = (int)(fy + ux * n1); va[11] = fz;
       renderObject3D(pr, null);
     }
   }

@@ -26,15 +26,15 @@ internal class RoadCross {
 		s_ci[(my * Sub.s_iMX + mx) * 2 + slot] = ci;
 	}
 	/// <summary>
-	/// A road crossing tile chosen at random, or null when the map has none.
+	/// A road tile chosen at random, or null when the map has none.
 	/// </summary>
 	public static RoadCross rnd() {
 		int		n = 0;
-		for(int i = MapBase.m_my * MapBase.m_mx - 1; i >= 0; i--) if(Map.isRoadCross(MapBase.m_aTyp[i]) != 0) n++;
+		for(int i = MapBase.m_my * MapBase.m_mx - 1; i >= 0; i--) if(Map.isRoad(MapBase.m_aTyp[i]) != 0) n++;
 		if(n == 0) return null;
 		n = Sub.RND_get(n);
 		for(int i = MapBase.m_my * MapBase.m_mx - 1; i >= 0; i--)
-			if(Map.isRoadCross(MapBase.m_aTyp[i]) != 0 && n-- == 0) return new RoadCross(i / MapBase.m_mx, i % MapBase.m_mx);
+			if(Map.isRoad(MapBase.m_aTyp[i]) != 0 && n-- == 0) return new RoadCross(i / MapBase.m_mx, i % MapBase.m_mx);
 		return null;
 	}
 }

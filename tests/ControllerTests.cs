@@ -1,0 +1,239 @@
+using Xunit;
+using jp.sytelio.free.stk;
+
+/// <summary>
+/// MainCanvas's controller from the title to play: the start window and the setup windows by
+/// keys and by mouse, Esc going back a window, a scenario's run-up, the login's text entry, and
+/// the first frames of play. Each test boots a new canvas as the host does.
+/// </summary>
+[Collection("stk")]
+public class ControllerTests
+{
+	const int ESC = 1, ENTER = 28, UP = 328, DOWN = 336, RIGHT = 333;
+
+	/// <summary>A new canvas, the host's first screen, ticked to the title (state 2).</summary>
+	static MainCanvas title()
+	{
+		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
+		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
+		TUScreen.s_vStack.Clear();
+		TUScreen.s_vCurrent = null;
+		TUScreen.s_bClose = 0;
+		stk5k8a app = new stk5k8a();
+		stk5k8a.s_o = app;
+		IApplication._wm_size(480, 640);
+		MainCanvas mc = new MainCanvas(app);
+		DJCanvas.m_this = mc;
+		CanvasEx.s_ce = mc;
+		mc.initKey();
+		mc.scanKey(1000);
+		mc._wm_size(480, 640);
+		TUScreen.pushCurrent(mc);
+		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
+		{
+			mc.wm_timer();
+		}
+		Assert.Equal(2, mc.m_iState);
+		return mc;
+	}
+
+	/// <summary>Holds a key for one frame and releases it for the next.</summary>
+	static void press(MainCanvas mc, int scan, int times = 1)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Activity.m_sbaKey[scan] = 1;
+			mc.wm_timer_main(16, 1);
+			Activity.m_sbaKey[scan] = 0;
+			mc.wm_timer_main(16, 1);
+		}
+	}
+
+	/// <summary>
+	/// The host's mouse on row i of window w: the pointer moves there (a frame), then a left
+	/// press and release there (a frame).
+	/// </summary>
+	static void click(MainCanvas mc, int w, int i)
+	{
+		int h = TUWnd.getText(w, i);
+		nstu.TUBase.m_iMouseY = TUWnd.m_iaY[w] + TUW_Text.m_iaY[h] + TUW_Text.m_iaW[h] / 2;
+		nstu.TUBase.m_iMouseX = TUWnd.m_iaX[w] + TUW_Text.m_iaX[h] + TUW_Text.m_iaV[h] / 2;
+		stk5k8a.s_o.wm_MouseMove();
+		mc.wm_timer_main(16, 1);
+		stk5k8a.s_o.wm_LButtonDown();
+		stk5k8a.s_o.wm_LButtonUp();
+		mc.wm_timer_main(16, 1);
+	}
+
+	/// <summary>Frames until play (state 21), as many as a scenario's run-up takes.</summary>
+	static void toPlay(MainCanvas mc)
+	{
+		for (int i = 0; i < 100 && mc.m_iState < 21; i++)
+		{
+			mc.wm_timer_main(16, 0);
+		}
+		Assert.Equal(21, mc.m_iState);
+		Assert.Empty(mc.m_vWnd.m_v);
+	}
+
+	[Fact]
+	public void NewGameThroughTheSetupWindowsByKeysReachesPlayWithTheChosenMap()
+	{
+		MainCanvas mc = title();
+		press(mc, ENTER);
+		press(mc, ENTER);
+		Assert.Equal(18, mc.m_iState);
+		// the setup menu: メッシュ -> 200 m, 地図の大きさ -> 256x256, ダイヤ単位 -> 15 minutes
+		press(mc, DOWN, 2);
+		press(mc, ENTER);
+		Assert.Equal(mc.m_iWndTitleChoMeshSize, mc.m_vWnd.last());
+		press(mc, DOWN);
+		press(mc, ENTER);
+		Assert.Empty(mc.m_vWnd.m_v);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		press(mc, UP);
+		press(mc, ENTER);
+		press(mc, UP, 2);
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		// up to 開始
+		press(mc, UP);
+		press(mc, ENTER);
+		toPlay(mc);
+		Assert.Equal(256, mc.m_swa[0]);
+		Assert.Equal(256, mc.m_swa[1]);
+		Assert.Equal(200, mc.m_swa[6]);
+		Assert.Equal(15, mc.m_sba[24]);
+		Assert.Equal(3, mc.m_sba[17]);
+		Assert.Equal(256, MapBase.m_my);
+		// a normal map has its towns, no station yet, and the funds of its area
+		Assert.True(Building.size() > 0);
+		Assert.Equal(0, Station.size());
+		Assert.Equal(Map.getArea() / 65536L * 1000000L, mc.m_la[TUDef.MAT_FUND]);
+		Assert.Equal(1, mc.m_bCursorM);
+	}
+
+	[Fact]
+	public void FlatMapByMouseClicksHasNoTownsAndTenTimesTheFunds()
+	{
+		MainCanvas mc = title();
+		// the first row is chosen already: one click decides it
+		click(mc, mc.m_iWndTitleMenu, 0);
+		Assert.Equal(mc.m_iWndTitleHajime, mc.m_vWnd.last());
+		click(mc, mc.m_iWndTitleHajime, 2);
+		Assert.Equal(18, mc.m_iState);
+		Assert.Equal(2, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
+		click(mc, mc.m_iWndTitleSonotaA, 0);
+		toPlay(mc);
+		Assert.Equal(0, Building.size());
+		Assert.Equal(Map.getArea() / 65536L * 10000000L, mc.m_la[TUDef.MAT_FUND]);
+	}
+
+	[Fact]
+	public void EscGoesBackAWindowAndLeavesTheSettingAsItWas()
+	{
+		MainCanvas mc = title();
+		press(mc, ENTER);
+		press(mc, ENTER);
+		// ダイヤ単位: the cursor moves to 30 minutes, Esc closes the window unchanged
+		press(mc, DOWN);
+		press(mc, ENTER);
+		press(mc, DOWN, 2);
+		Assert.Equal(3, TUWnd2.m_ia2Pos[mc.m_iWndTitleChoDiaUnit]);
+		press(mc, ESC);
+		Assert.Empty(mc.m_vWnd.m_v);
+		Assert.Equal(1, TUWnd2.m_ia2Pos[mc.m_iWndTitleChoDiaUnit]);
+		Assert.Equal(18, mc.m_iState);
+		// その他 and back
+		press(mc, UP, 2);
+		press(mc, ENTER);
+		Assert.Equal(mc.m_iWndTitleSonotaB, mc.m_vWnd.last());
+		press(mc, ESC);
+		Assert.Empty(mc.m_vWnd.m_v);
+		// Esc in the setup menu is back in the start window, with the title menu beneath
+		press(mc, ESC);
+		Assert.Equal(2, mc.m_iState);
+		Assert.Equal(mc.m_iWndTitleHajime, mc.m_vWnd.last());
+		Assert.Equal(2, mc.m_vWnd.m_v.Count);
+		press(mc, ENTER);
+		Assert.Equal(18, mc.m_iState);
+	}
+
+	[Fact]
+	public void AScenarioRunsUpDayByDayShowingItsProgress()
+	{
+		MainCanvas mc = title();
+		// the scenario's line gets a train of the first spec, which is behind plugin flag 64
+		mc.Plugin[0] = 64;
+		TrainSpec.resize(0);
+		mc.loadTrainSpec();
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		Assert.Equal(1, mc.m_sba[6]);
+		press(mc, ENTER);
+		Assert.Equal(19, mc.m_iState);
+		Assert.True(Rail.size() > 0);
+		Assert.Equal(1, Train.size());
+		// the first frame of the run-up shows 0%; each one after runs a day of the 32 to the start
+		Assert.Equal(0, mc.m_iIdx);
+		Assert.Equal(468503998L - 32 * 5184000L, mc.m_la[0]);
+		long t = mc.m_la[0];
+		mc.wm_timer_main(16, 0);
+		Assert.Equal(t + 5184000L, mc.m_la[0]);
+		Assert.Equal(19, mc.m_iState);
+		Assert.EndsWith("  3%", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndMsg, 0)]));
+	}
+
+	[Fact]
+	public unsafe void LoginTakesTheTextOfTheIMEAndKeepsIt()
+	{
+		MainCanvas mc = title();
+		press(mc, ENTER);
+		press(mc, ENTER);
+		// その他 -> ログイン -> ID
+		press(mc, UP);
+		press(mc, ENTER);
+		press(mc, UP);
+		press(mc, ENTER);
+		Assert.Equal(mc.m_iWndTitleLogin, mc.m_vWnd.last());
+		press(mc, ENTER);
+		Assert.Equal(1, MainCanvas.m_b2IME);
+		// the tick of the host opens the text entry once Enter is up; its text comes back
+		mc.wm_timer();
+		Assert.Equal(2, MainCanvas.m_b2IME);
+		sbyte* s = stackalloc sbyte[4];
+		s[0] = (sbyte)'a'; s[1] = (sbyte)'b'; s[2] = (sbyte)'c'; s[3] = 0;
+		DJCanvas.callbackIME(s);
+		mc.wm_timer_main(16, 1);
+		Assert.Equal(0, MainCanvas.m_b2IME);
+		Assert.Equal("abc", mc.toString(mc.LoginID)._toString());
+		Assert.Equal("ID   abc", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndTitleLogin, 0)]).TrimEnd());
+		// saveStat: the version byte, then the ID (its length, then each char)
+		nsj.DataInputStream dis = mc.openSavedataInput(0);
+		Assert.Equal(1, dis.readByte());
+		dis.close();
+		// text that no window takes is dropped, so the paint goes on
+		press(mc, ESC);
+		MainCanvas.m_b2IME = 3;
+		mc.wm_timer_main(16, 1);
+		Assert.Equal(0, MainCanvas.m_b2IME);
+	}
+
+	[Fact]
+	public void InPlayTheCursorMovesAndEnterOpensTheCommandMenu()
+	{
+		MainCanvas mc = title();
+		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
+		press(mc, ENTER, 3);
+		toPlay(mc);
+		int x = mc.m_swa[5];
+		press(mc, RIGHT);
+		Assert.Equal(x + 1, mc.m_swa[5]);
+		press(mc, ENTER);
+		Assert.Equal(1, mc.m_bCmd);
+		Assert.Equal(mc.m_iWndCmd, mc.m_vWnd.last());
+	}
+}
