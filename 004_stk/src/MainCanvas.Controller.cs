@@ -135,16 +135,17 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndTitleBG = TUWnd2.add(0, 0, -1, -1, 0x204080);
 		m_iWndTitleMenu = addCmdWnd(280, 200, new string[] { "はじめから", "つづきから", "終了" });
 		m_iWndTitleHajime = addCmdWnd(300, 240, new string[] { "ノーマル", "シナリオ", "平地" });
-		m_iWndTitleChoDiaUnit = addCmdWnd(120, 40, new string[] { "ダイヤ単位  5分", "ダイヤ単位 10分", "ダイヤ単位 15分", "ダイヤ単位 30分" });
-		m_iWndTitleChoMeshSize = addCmdWnd(120, 40, new string[] { "メッシュ  50m", "メッシュ 100m", "メッシュ 200m" });
-		m_iWndTitleChoMapSize = addCmdWnd(120, 40, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
-		m_iWndTitleChoTaxPro = addCmdWnd(120, 40, new string[] { "固定資産税 あり", "固定資産税 なし" });
-		m_iWndTitleChoTaxCor = addCmdWnd(120, 40, new string[] { "法人税 あり", "法人税 なし" });
-		m_iWndTitleChoKuriKes = addCmdWnd(120, 40, new string[] { "繰越欠損 あり", "繰越欠損 なし" });
-		m_iWndTitleChoTimeScale = addCmdWnd(120, 40, new string[] { "時間 1", "時間 2", "時間 3", "時間 4", "時間 5", "時間 6" });
+		// the setup menu at the left, the windows it opens beside it, the second menu's below that
+		m_iWndTitleChoDiaUnit = addCmdWnd(120, 200, new string[] { "ダイヤ単位  5分", "ダイヤ単位 10分", "ダイヤ単位 15分", "ダイヤ単位 30分" });
+		m_iWndTitleChoMeshSize = addCmdWnd(120, 200, new string[] { "メッシュ  50m", "メッシュ 100m", "メッシュ 200m" });
+		m_iWndTitleChoMapSize = addCmdWnd(120, 200, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
+		m_iWndTitleChoTaxPro = addCmdWnd(290, 200, new string[] { "固定資産税 あり", "固定資産税 なし" });
+		m_iWndTitleChoTaxCor = addCmdWnd(290, 200, new string[] { "法人税 あり", "法人税 なし" });
+		m_iWndTitleChoKuriKes = addCmdWnd(290, 200, new string[] { "繰越欠損 あり", "繰越欠損 なし" });
+		m_iWndTitleChoTimeScale = addCmdWnd(120, 200, new string[] { "時間 1", "時間 2", "時間 3", "時間 4", "時間 5", "時間 6" });
 		m_iWndTitleSonotaA = addCmdWnd(120, 40, new string[] { "開始", "ダイヤ単位", "メッシュ", "地図の大きさ", "時間", "その他" });
-		m_iWndTitleSonotaB = addCmdWnd(120, 40, new string[] { "固定資産税", "法人税", "繰越欠損", "ログイン" });
-		m_iWndTitleLogin = addCmdWnd(120, 40, new string[] { "ID   " + new string(' ', 14), "PASS " + new string(' ', 14) });
+		m_iWndTitleSonotaB = addCmdWnd(120, 200, new string[] { "固定資産税", "法人税", "繰越欠損", "ログイン" });
+		m_iWndTitleLogin = addCmdWnd(290, 200, new string[] { "ID   " + new string(' ', 14), "PASS " + new string(' ', 14) });
 		// the rows of the values startScenario sets: 10 minutes, 100 m, 256x512; time scale 3
 		TUWnd2.m_ia2Pos[m_iWndTitleChoDiaUnit] = 1;
 		TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize] = 1;
@@ -198,7 +199,7 @@ unsafe partial class MainCanvas : CanvasEx
 		TUWnd2.addText(m_iWndRailTyp, 2 | 0x2000, 16 | 0x2000, 0xFFFFFF, -1, new J_String("速度    "));
 		m_iWndDate = addTextWnd(0, 0, -1, blankRows(1, 9));
 		m_iWndFund = addPairWnd(400, 0, 116, new string[] { "資金               ", "             ", "資産               ", "             ", "前日利益           ", "             ", "本日利益           ", "             ", "本日収益           ", "             ", "本日費用           ", "             " });
-		m_iWndTime = addTextWnd(0, 100, -1, blankRows(1, 10));
+		m_iWndTime = addTextWnd(0, 84 | 0x2000, -1, blankRows(1, 10));
 		m_iWndMsg = addTextWnd(40, 0, -1, blankRows(1, 40));
 		m_iWndCoordinateM = addTextWnd(0, 0, -1, blankRows(1, 12));
 		m_iWndCoordinateR = addTextWnd(0, 0, -1, blankRows(1, 20));

@@ -25,6 +25,7 @@ internal partial class MainCanvas : CanvasEx {
       return;
     while (cnt > 0) {
       arriveTrain();
+      long h = m_la[0] / 216000L;
       int n = advanceTrain_nextCount(cnt);
       cnt -= n;
       if (f == 0) {
@@ -42,11 +43,10 @@ internal partial class MainCanvas : CanvasEx {
         addFund(-e, 1, 1);
       }
       int d = m_iBeforeDay;
-      int h = m_iBeforeHour;
       putDT();
       if (d != 0 && d != m_iBeforeDay)
         Station.nextDay();
-      if (h != m_iBeforeHour) {
+      if (h != m_la[0] / 216000L) {
         develop();
         renewDestination(0);
       }
@@ -110,8 +110,6 @@ internal partial class MainCanvas : CanvasEx {
   /// to 5), else on foot and by train. Returns how many started (0 when the table is full).
   /// </summary>
   public int createTraveler(int di, int p) {
-    if (p > TUDef.MAX_SHORT)
-      p = TUDef.MAX_SHORT;
     byte car = 0;
     for (int j = 0; j < 8 && Destination.isEndTransfer(di, j) == 0; j++) {
       int t = Destination.getTransferTyp(di, j);
@@ -157,9 +155,7 @@ internal partial class MainCanvas : CanvasEx {
   /// term) the last and the current profit, the income and the costs.
   /// </summary>
   public void setFund() {
-    int p = m_sba[CS_PROFIT_OVER];
-    if (p < 0 || p > 2)
-      p = 2;
+    int p = m_sba[CS_PROFIT_OVER] == PO_DAY ? 0 : m_sba[CS_PROFIT_OVER] == PO_MONTH ? 1 : 2;
     putBalanceName();
     setFundValue(m_iWndFund, 1, m_la[TUDef.MAT_FUND]);
     setFundValue(m_iWndFund, 3, getAssets());
@@ -247,8 +243,6 @@ internal partial class MainCanvas : CanvasEx {
   /// (getInfoB) with its passengers of last and this month, and the groups waiting there.
   /// </summary>
   public void putStationState(int wnd, int st) {
-    if (Station.isValid(st) == 0)
-      return;
     TUWnd.setString(wnd, 0, Station.getName(st));
     TUWnd.setString(m_iWndStationInfoA, 0, Station.getInfoA(st), 0, 6);
     TUWnd.setString(m_iWndStationInfoA, 1, "先月 " + Station.m_PLM[st] + "人");
@@ -267,12 +261,10 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// Platform m_iIdx: its station and number, its length and its value.
+  /// Platform m_iIdx: its station and number, its length, and whether trains stop there now.
   /// </summary>
   public void putFormState() {
     int fi = m_iIdx;
-    if (Form.isValid(fi) == 0)
-      return;
     TUWnd.setString(m_iWndFormState, 0, new string(Station.getName_Form(fi).toCharArray()) + " " + (Form.m_no[fi] + 1) + "番線");
     TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(fi) / 100 + "m");
     TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(fi, Sub.getDiaIndex()) != 0 ? "あり" : "なし"));
@@ -305,7 +297,7 @@ internal partial class MainCanvas : CanvasEx {
   public byte openChoiceWnd(int my, int mx, int ry, int rx) {
     int[] ai;
     int i;
-    createChoiceWnd(TUBase.m_iMouseY * 480 / getHeight(), TUBase.m_iMouseX * 480 / getHeight());
+    createChoiceWnd(TUBase.m_iMouseY * 480 / getHeight(), TUBase.m_iMouseX * 480 / getWidth());
     m_iaChoiceWnd = new int[0];
     ai = Train.searchIndex_myx(my, mx);
     for (i = 0; i < ai.Length; i++)
