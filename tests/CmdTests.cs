@@ -77,7 +77,11 @@ public class CmdTests
 		foreach (int r in rows)
 		{
 			int w = mc.m_vWnd.last();
-			while (TUWnd2.m_ia2Pos[w] != r) press(mc, DOWN);
+			for (int i = 0; TUWnd2.m_ia2Pos[w] != r; i++)
+			{
+				Assert.True(i < 16, "the menu does not move");
+				press(mc, DOWN);
+			}
 			press(mc, ENTER);
 		}
 	}
@@ -128,6 +132,12 @@ public class CmdTests
 	public void RailIsLaidThroughTheMenuAndItsConfirmationForItsCost()
 	{
 		MainCanvas mc = play();
+		// the train menu, opened and closed, leaves its last command in m_iCmdNow
+		choose(mc, 2);
+		Assert.Equal(1, mc.m_bCTrain);
+		press(mc, ESC);
+		Assert.Equal(0, mc.m_bCTrain);
+		mc.m_iCmdNow = MainCanvas.CMD_BUY_TRAIN;
 		// 線路 > 地上 > 線路
 		choose(mc, 0, 0, 0);
 		Assert.Equal(MainCanvas.CMD_RAIL, mc.m_iCmdNow);

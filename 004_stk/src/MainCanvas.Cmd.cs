@@ -37,16 +37,13 @@ internal partial class MainCanvas : CanvasEx
     int ms = 1000 / m_sba[22];
     if (m_bCTrain != 0) {
       execCTrain(ms);
-      if (m_bCTrain == 0) {
-        m_iCmdNow = 0;
-      }
       return;
     }
-    if (m_iCmdNow != 0) {
+    // a command of this menu at work (the train menu's leave m_iCmdNow set, not its cost window)
+    if (m_bCCost != 0) {
       execCmdNow(ms);
       return;
     }
-    if (m_bCFunc != 0) { execCFunc(ms); return; }
     int w = m_vWnd.last();
     int r = checkWndKey(w);
     if (r == 0) {
