@@ -3,8 +3,8 @@ using jp.sytelio.free.stk;
 
 /// <summary>
 /// The command menu and construction through MainCanvas in a started game: keys (and clicks) go
-/// in as the play state passes them to execCmd; the menu opens as the play state opens it (Enter
-/// or a click on the map). Rail, stations and platforms, signals, land, buildings and roads are
+/// in through the play state's frame (wm_timer_main), which opens the menu on Enter on the map
+/// and passes the keys to execCmd while it is open. Rail, stations and platforms, signals, land, buildings and roads are
 /// built through the menu and the yes/no before money is spent, and refused without the funds or
 /// on a site that does not allow them.
 /// </summary>
@@ -47,16 +47,17 @@ public class CmdTests
 		mc.startGame_main2();
 		mc.startGame_main3();
 		Assert.Equal(21, mc.m_iState);
-		// the command menu, as the play state opens it
-		mc.m_bCmd = 1;
-		mc.startCmdWnd(mc.m_iWndCmd);
+		// Enter on the map opens the command menu
+		press(mc, ENTER);
+		Assert.Equal(1, mc.m_bCmd);
+		Assert.Equal(mc.m_iWndCmd, mc.m_vWnd.last());
 		return mc;
 	}
 
+	/// <summary>A frame of the play state (wm_timer_main: the keys scanned, execPlay), no game time.</summary>
 	static void frame(MainCanvas mc)
 	{
-		mc.scanKey(16);
-		mc.execCmd();
+		mc.wm_timer_main(16, 0);
 	}
 
 	/// <summary>Holds a key for one frame and releases it for the next.</summary>

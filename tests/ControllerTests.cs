@@ -201,9 +201,13 @@ public class ControllerTests
 		Assert.Equal(mc.m_iWndTitleLogin, mc.m_vWnd.last());
 		press(mc, ENTER);
 		Assert.Equal(1, MainCanvas.m_b2IME);
-		// the tick of the host opens the text entry once Enter is up; its text comes back
+		// the tick of the host opens the text entry once Enter is up (there is no window to put
+		// its edit box on here); its text comes back
+		void* w = nstu.TUBase.s_hWnd;
+		nstu.TUBase.s_hWnd = null;
 		mc.wm_timer();
 		Assert.Equal(2, MainCanvas.m_b2IME);
+		nstu.TUBase.s_hWnd = w;
 		sbyte* s = stackalloc sbyte[4];
 		s[0] = (sbyte)'a'; s[1] = (sbyte)'b'; s[2] = (sbyte)'c'; s[3] = 0;
 		DJCanvas.callbackIME(s);
@@ -215,15 +219,22 @@ public class ControllerTests
 		nsj.DataInputStream dis = mc.openSavedataInput(0);
 		Assert.Equal(1, dis.readByte());
 		dis.close();
-		// text that no window takes is dropped, so the paint goes on
+		// Japanese text comes through as typed (the edit box hands it as UTF-8); text that no
+		// window takes is dropped, so the paint goes on
 		press(mc, ESC);
-		MainCanvas.m_b2IME = 3;
+		byte[] u = System.Text.Encoding.UTF8.GetBytes("東京\0");
+		fixed (byte* p = u)
+		{
+			DJCanvas.callbackIME((sbyte*)p);
+		}
+		Assert.Equal("東京", MainCanvas.m_sIME._toString());
+		Assert.Equal(3, MainCanvas.m_b2IME);
 		mc.wm_timer_main(16, 1);
 		Assert.Equal(0, MainCanvas.m_b2IME);
 	}
 
 	[Fact]
-	public void InPlayTheCursorMovesAndEnterOpensTheCommandMenu()
+	public void InPlayTheCursorMovesAClickOffersWhatStandsThereAndEnterOpensTheCommandMenu()
 	{
 		MainCanvas mc = title();
 		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
@@ -232,8 +243,75 @@ public class ControllerTests
 		int x = mc.m_swa[5];
 		press(mc, RIGHT);
 		Assert.Equal(x + 1, mc.m_swa[5]);
+		// a station at the cursor: a click on the map (the quarter view picks the cursor's cell)
+		// opens the choice window, and Esc closes it
+		Assert.True(mc.constructStation(0, mc.m_swa[4], mc.m_swa[5], 0) >= 0);
+		click(mc, mc.m_iWndDate, 0);
+		Assert.Equal(1, mc.m_bWndChoice);
+		Assert.Equal(0, mc.m_bCmd);
+		press(mc, ESC);
+		Assert.Equal(0, mc.m_bWndChoice);
 		press(mc, ENTER);
 		Assert.Equal(1, mc.m_bCmd);
 		Assert.Equal(mc.m_iWndCmd, mc.m_vWnd.last());
+		press(mc, ESC);
+		Assert.Equal(0, mc.m_bCmd);
+		// where nothing stands a click opens the command menu too
+		press(mc, RIGHT);
+		click(mc, mc.m_iWndDate, 0);
+		Assert.Equal(0, mc.m_bWndChoice);
+		Assert.Equal(1, mc.m_bCmd);
+	}
+
+	[Fact]
+	public void ContinueWithoutASaveStaysOnTheTitleAndSaysSo()
+	{
+		System.IO.File.Delete(nsj.Connector.s_sDataDir + "Storage/" + MainCanvas.SAVE_FILE);
+		MainCanvas mc = title();
+		press(mc, DOWN);
+		press(mc, ENTER);
+		Assert.Equal(2, mc.m_iState);
+		Assert.Equal(mc.m_iWndTitleMenu, mc.m_vWnd.last());
+		Assert.True(mc.m_iMsgWait > 0);
+		Assert.Equal("セーブデータがありません", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndMsg, 0)]));
+	}
+
+	/// <summary>
+	/// The screens of the start painted through GL (paint -> execPaint_main): the title's
+	/// background, the setup menu with a setting's window over it, and play.
+	/// </summary>
+	[Fact]
+	public unsafe void TheTitleTheSetupAndPlayPaint()
+	{
+		nsj.Connector.s_sResDir = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
+		DratanixGL.get();
+		MainCanvas mc = title();
+		IApplication._wm_size(DratanixGL.H, DratanixGL.W);
+		mc._wm_size(DratanixGL.H, DratanixGL.W);
+		mc.wm_size();
+		paint(mc);
+		Assert.Equal(0x204080, DratanixGL.pixel(2, 2));
+		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
+		press(mc, ENTER, 2);
+		press(mc, DOWN, 3);
+		press(mc, ENTER);
+		Assert.Equal(mc.m_iWndTitleChoMapSize, mc.m_vWnd.last());
+		paint(mc);
+		// the chosen row of the setting's window is drawn white
+		int h = TUWnd.getText(mc.m_iWndTitleChoMapSize, 1);
+		Assert.Equal(0xFFFFFF, DratanixGL.pixel(TUWnd.m_iaX[mc.m_iWndTitleChoMapSize] + TUW_Text.m_iaX[h] + 1, TUWnd.m_iaY[mc.m_iWndTitleChoMapSize] + TUW_Text.m_iaY[h] + 1));
+		press(mc, ESC);
+		press(mc, UP, 3);
+		press(mc, ENTER);
+		toPlay(mc);
+		paint(mc);
+		Assert.NotEqual(0x204080, DratanixGL.pixel(2, 2));
+	}
+
+	static void paint(MainCanvas mc)
+	{
+		mc.prePaint();
+		mc.paint(Activity.s_gl);
+		Assert.Equal(0, mc.m_bPaint);
 	}
 }

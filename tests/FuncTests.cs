@@ -194,6 +194,22 @@ public class FuncTests
 	}
 
 	[Fact]
+	public void AnImportWhoseFileCannotBeReadSaysSoAndTheGameGoesOn()
+	{
+		MainCanvas mc = started();
+		int st = StBuild.size();
+		// 機能 → ロード, then yes to 駅(CSV) for a file the dialog gave that is gone
+		menu(mc, 7, 0);
+		mc.m_sCSV.op_Assign(Path.Combine(Path.GetTempPath(), "stk_none_" + Guid.NewGuid().ToString("N") + ".csv"));
+		mc.execCFuncYes(mc.m_iWndCFCLoad, 3);
+		Assert.Equal("読み込めません", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndMsg, 0)]).Trim());
+		Assert.Equal(st, StBuild.size());
+		Assert.Equal(21, mc.m_iState);
+		Assert.Equal(0, mc.m_bCFCLoad);
+		Assert.Equal(mc.m_iWndCFunc, mc.m_vWnd.last());
+	}
+
+	[Fact]
 	public void DisplayOptionsChosenInTheirWindowsChangeWhatTheyName()
 	{
 		MainCanvas mc = started();

@@ -83,27 +83,38 @@ public class SimTests
 		Assert.Equal(80, mc.m_sdwa[6]);
 	}
 
-	[Fact]
-	public void TheFramesRunATrainToTheNextPlatformWhereItStopsAndTurnsBackAtTheEnd()
+	/// <summary>The rail's row, its ends and the two platforms along it (map units, 100 to a mesh).</summary>
+	const int Y = 14850, X0 = 10050, X1 = 35050, AF = 11050, AT = 16050, BF = 25050, BT = 30050;
+
+	/// <summary>
+	/// A line: rail along row Y with platforms A and B on it, and a train of two cars of the
+	/// shipped spec (behind its plugin flag, as a test's own call sets it) placed on A heading
+	/// for B, as the train menu places it, to leave at A's next slot.
+	/// </summary>
+	static int line(MainCanvas mc, out int foA, out int foB)
 	{
-		MainCanvas mc = play();
-		// rail along row Y with platforms A and B on it, and a train of two cars bought
-		const int Y = 14850, X0 = 10050, X1 = 35050, AF = 11050, AT = 16050, BF = 25050, BT = 30050;
 		mc.addRail(0, 9, Y, X0, Y, X1);
 		int fa = mc.constructFoBuild(0, Y, AF, Y, AT);
 		int fb = mc.constructFoBuild(0, Y, BF, Y, BT);
-		Assert.True(fa >= 0 && fb >= 0, "fa " + fa + " fb " + fb + " rails " + Rail.size());
-		int foA = FoBuild.m_fo[fa];
-		int foB = FoBuild.m_fo[fb];
+		foA = FoBuild.m_fo[fa];
+		foB = FoBuild.m_fo[fb];
 		mc.Plugin[0] = 64;
 		TrainSpec.resize(0);
 		mc.loadTrainSpec();
 		Form.m_DD[foA * Sub.getDiaCount() + Sub.getDiaIndex() + 1] = 35;
 		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
 		int ti = Train.toIndex(0);
-		// placed on A heading for B, as the train menu places it
 		int ri = Rail.getAll_RYX(Y, (AF + AT) / 2)[0];
 		Train.haichi(ti, Rail.getZ(ri, Y, (AF + AT) / 2), Y, (AF + AT) / 2, Rail.getVectorY(ri), Rail.getVectorX(ri));
+		return ti;
+	}
+
+	[Fact]
+	public void TheFramesRunATrainToTheNextPlatformWhereItStopsAndTurnsBackAtTheEnd()
+	{
+		MainCanvas mc = play();
+		int foA, foB;
+		int ti = line(mc, out foA, out foB);
 		// it leaves A at the start slot and stops at B, its arrival recorded
 		for (int i = 0; i < 100 && (Train.m_NF[ti] != foB || Train.m_SP[ti] >= 0); i++)
 		{
@@ -120,6 +131,35 @@ public class SimTests
 		}
 		Assert.Equal(foA, Train.m_NF[ti]);
 		Assert.True(Train.getRX(ti, 0) > AF && Train.getRX(ti, 0) < AT);
+	}
+
+	[Fact]
+	public void TravelersFromTheHousesAtAToTheOfficesAtBRideTheTrainAndPayTheirFares()
+	{
+		MainCanvas mc = play();
+		int foA, foB;
+		int ti = line(mc, out foA, out foB);
+		// the first day of the train records its timetable (its test run)
+		for (int i = 0; i < 3000 && Train.isTestRun(ti) != 0; i++)
+		{
+			mc.callNextFrame(600);
+		}
+		Assert.Equal(1, Train.isService(ti));
+		// houses beside A and offices beside B, too far apart to walk
+		for (int k = 0; k < 4; k++)
+		{
+			mc.constructBuilding(150, 130 + k, 30, -1);
+			mc.constructBuilding(150, 270 + k, 42, -1);
+		}
+		long fund = mc.m_la[1];
+		for (int i = 0; i < 400 && mc.m_la[1] <= fund; i++)
+		{
+			mc.m_iWaitPassenger = 0;
+			mc.callNextFrame(600);
+		}
+		// they boarded at A, and got off at B paying more than the train's running costs
+		Assert.True(Station.m_PTM[Form.m_st[foA]] > 0);
+		Assert.True(mc.m_la[1] > fund);
 	}
 
 	[Fact]

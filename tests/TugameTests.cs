@@ -237,9 +237,7 @@ public class TugameTests
         sp.setXY(2, 3);
         sp.setSpeed(1, 0);
         map.add(sp);
-        // A sprite of a chip is centred on its position too.
-        TU2DSprite chip = new TU2DSprite(new TUImageChip(16, 16, TUColor.create(new[] { unchecked((int)RED), unchecked((int)GREEN) }))).setIndex(1);
-        uint[] px = new uint[8];
+        uint[] px = new uint[6];
         gl.paint(() =>
         {
             map.draw(0, 0);
@@ -247,9 +245,6 @@ public class TugameTests
             px[1] = gl.m_panel.getPixel(24, 8);
             px[2] = gl.m_panel.getPixel(40, 24);
             px[3] = gl.m_panel.getPixel(32, 48);
-            chip.draw(150, 100);
-            px[6] = gl.m_panel.getPixel(143, 93);
-            px[7] = gl.m_panel.getPixel(157, 107);
         });
         Assert.False(map.wmTimer());
         gl.paint(() =>
@@ -258,7 +253,7 @@ public class TugameTests
             px[4] = gl.m_panel.getPixel(32, 48);
             px[5] = gl.m_panel.getPixel(48, 48);
         });
-        Assert.Equal(new[] { TugameGL.CLEAR, GREEN, RED, WHITE, TugameGL.CLEAR, WHITE, GREEN, GREEN }, px);
+        Assert.Equal(new[] { TugameGL.CLEAR, GREEN, RED, WHITE, TugameGL.CLEAR, WHITE }, px);
         Assert.Equal(-1, map.getTypei(9, 0));
         Assert.Equal(1, map.search(0, 0, new[] { 1 }, 2));
     }

@@ -644,7 +644,7 @@ public class TUImage : TU2DDraw {
         return result;
     }
 }
-public class TUImageChip : TU2DTransform, TU2DSize {
+public class TUImageChip : TU2DTransform {
     private TUImage m_tui;
     private TUImage[] m_tuia;
     private int m_width;
@@ -736,13 +736,6 @@ public class TUImageChip : TU2DTransform, TU2DSize {
     public int getWidth() {
         int width = this.m_width;
         return width;
-    }
-    // The tile size, so sprites and panels can centre and anchor a chip.
-    float TU2DSize.getHeight() {
-        return this.getHeight();
-    }
-    float TU2DSize.getWidth() {
-        return this.getWidth();
     }
     public TUImage getImage(int idx) {
         if (this.m_tuia[idx] == null) {

@@ -30,13 +30,18 @@ internal partial class MainCanvas : CanvasEx
 
   /// <summary>
   /// The command menu, called every frame of the play state while it is open (m_bCmd): the train
-  /// menu (execCTrain) or the command at work, else the menu on top of m_vWnd. Esc closes a menu.
+  /// menu (execCTrain), the functions menu (execCFunc) or the command at work, else the menu on
+  /// top of m_vWnd; a choice of the information menu goes to execCInfo. Esc closes a menu.
   /// </summary>
   public void execCmd()
   {
     int ms = 1000 / m_sba[22];
     if (m_bCTrain != 0) {
       execCTrain(ms);
+      return;
+    }
+    if (m_bCFunc != 0) {
+      execCFunc(ms);
       return;
     }
     // a command of this menu at work (the train menu's leave m_iCmdNow set, not its cost window)
@@ -91,6 +96,8 @@ internal partial class MainCanvas : CanvasEx
       startCmd(6000 + r * 10, 0);
     } else if (w == m_iWndCRoad) {
       startCmd(7000 + r * 10, 0);
+    } else if (w == m_iWndCInfo) {
+      execCInfo(r);
     }
   }
 

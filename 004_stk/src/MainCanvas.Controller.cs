@@ -542,9 +542,11 @@ unsafe partial class MainCanvas : CanvasEx
 	/// <summary>
 	/// State 21, a frame of play of ms milliseconds and f frames of game time: the world goes on
 	/// (callNextFrame), then the window that has the keys: the train menu, a train's, platform's
-	/// or junction's window, the command menu (execCmd), or else the map's cursor, where Enter
-	/// or a click opens the command menu. A click on the function bar (b: a frame of the host)
-	/// runs its key; the F-keys work in every window.
+	/// or junction's window, the command menu (execCmd), the choice window and the station's,
+	/// traveler's or car's info, or else the map's cursor, where a click on something there opens
+	/// the choice window and Enter or another click the command menu. A click on the function bar
+	/// (b: a frame of the host) runs its key; the F-keys work in every window (the overview's
+	/// cursor, checkCursorKeyS, reads them itself).
 	/// </summary>
 	public void execPlay(int ms, int f, bool b)
 	{
@@ -576,16 +578,35 @@ unsafe partial class MainCanvas : CanvasEx
 		{
 			execCmd();
 		}
-		else
+		else if (m_bWndChoice != 0)
 		{
-			int r = m_bPutMap != 0 ? checkCursorKeyS(ms) : checkCursorKeyM(ms);
-			if (r == 1)
+			execChoice();
+		}
+		else if (m_bStation != 0)
+		{
+			execStation();
+		}
+		else if (m_bTravelerCmd != 0 || m_bCarCmd != 0)
+		{
+			execTravelerCmd();
+		}
+		else if (m_bPutMap != 0)
+		{
+			if (checkCursorKeyS(ms) != 0)
 			{
-				m_bMouseClick = 1;
 				m_bPutMap = 0;
+				m_bRepaint = 1;
+			}
+			return;
+		}
+		else if (checkCursorKeyM(ms) == 1)
+		{
+			if (isMouseClickL() == 0 || openChoiceWnd(m_swa[4], m_swa[5], m_sdwa[13], m_sdwa[14]) == 0)
+			{
 				m_bCmd = 1;
 				startCmdWnd(m_iWndCmd);
 			}
+			m_bMouseClick = 1;
 		}
 		checkFunctionKey(ms);
 	}
@@ -614,6 +635,7 @@ unsafe partial class MainCanvas : CanvasEx
 				TUWnd2.put(m_iWndFund);
 			}
 			putCTrain();
+			putInfoWnd();
 		}
 		else
 		{

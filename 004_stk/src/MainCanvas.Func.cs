@@ -167,7 +167,11 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     ofd.Filter = s;
     ofd.FileName = new string(fn);
-    if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK) {
+    // the game's window owns the dialog and has the keys again after it (hwndOwner on Windows)
+    System.Windows.Forms.Form o = System.Windows.Forms.Control.FromHandle((IntPtr)Activity.s_hWnd) as System.Windows.Forms.Form;
+    System.Windows.Forms.DialogResult r = ofd.ShowDialog(o);
+    o.Focus();
+    if (r != System.Windows.Forms.DialogResult.OK) {
       return 0;
     }
     byte[] b = System.Text.Encoding.Default.GetBytes(ofd.FileName);

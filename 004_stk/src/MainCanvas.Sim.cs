@@ -82,6 +82,7 @@ internal partial class MainCanvas : CanvasEx {
         Train.m_ac[i] = 0;
         Train.m_iNextCount[i] = 0;
         Train.arrive(i, getDiaRecordTime(), fi);
+        Train.m_lLastMS[i] = m_la[0];
         if (Train.isTestRun(i) == 0) {
           int[] ai = Traveler.trainGetOff(i);
           addExpense(i, -ai[0] * EXPENSE_UNIT);

@@ -683,7 +683,7 @@ unsafe partial class MainCanvas : CanvasEx
         return b;
     }
 
-    public override void processIMEEvent(sbyte* s) { m_sIME.op_Assign(s); m_b2IME = 3; }
+    public override void processIMEEvent(sbyte* s) { m_sIME.op_Assign(new string(s)); m_b2IME = 3; }
 
     public DJFont m_fontS;
     public DJFont m_fontM;

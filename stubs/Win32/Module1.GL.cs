@@ -34,7 +34,6 @@ public static unsafe partial class Module1
     public const int GL_CLAMP_TO_EDGE = 0x812F;
 
     [DllImport("opengl32.dll")] public static extern void glAlphaFunc(uint func, float reference);
-    [DllImport("opengl32.dll")] public static extern void glBegin(uint mode);
     [DllImport("opengl32.dll")] public static extern void glBindBuffer(uint target, uint buffer);
     [DllImport("opengl32.dll")] public static extern void glBindTexture(uint target, uint texture);
     [DllImport("opengl32.dll")] public static extern void glBlendFunc(uint sfactor, uint dfactor);
@@ -46,9 +45,7 @@ public static unsafe partial class Module1
     [DllImport("opengl32.dll")] public static extern void glClearDepth(double depth);
     [DllImport("opengl32.dll")] public static extern void glClearStencil(int s);
     [DllImport("opengl32.dll")] public static extern void glColor3f(float red, float green, float blue);
-    [DllImport("opengl32.dll")] public static extern void glColor3ub(byte red, byte green, byte blue);
     [DllImport("opengl32.dll")] public static extern void glColor4f(float red, float green, float blue, float alpha);
-    [DllImport("opengl32.dll")] public static extern void glColor4ub(byte red, byte green, byte blue, byte alpha);
     [DllImport("opengl32.dll")] public static extern void glColorMaterial(uint face, uint mode);
     [DllImport("opengl32.dll")] public static extern void glColorPointer(int size, uint type, int stride, void* pointer);
     [DllImport("opengl32.dll")] public static extern void glCullFace(uint mode);
@@ -63,7 +60,6 @@ public static unsafe partial class Module1
     [DllImport("opengl32.dll")] public static extern void glDrawPixels(int width, int height, uint format, uint type, void* pixels);
     [DllImport("opengl32.dll")] public static extern void glEnable(uint cap);
     [DllImport("opengl32.dll")] public static extern void glEnableClientState(uint array);
-    [DllImport("opengl32.dll")] public static extern void glEnd();
     [DllImport("opengl32.dll")] public static extern void glEndList();
     [DllImport("opengl32.dll")] public static extern void glFlush();
     [DllImport("opengl32.dll")] public static extern void glFogf(uint pname, float param);
@@ -73,34 +69,23 @@ public static unsafe partial class Module1
     [DllImport("opengl32.dll")] public static extern void glGenBuffers(int n, uint* buffers);
     [DllImport("opengl32.dll")] public static extern uint glGenLists(int range);
     [DllImport("opengl32.dll")] public static extern void glGenTextures(int n, uint* textures);
-    [DllImport("opengl32.dll")] public static extern void glGetFloatv(uint pname, float* parameters);
-    [DllImport("opengl32.dll")] public static extern void glGetIntegerv(uint pname, int* parameters);
     [DllImport("opengl32.dll")] public static extern void glHint(uint target, uint mode);
-    [DllImport("opengl32.dll")] public static extern void glLightf(uint light, uint pname, float param);
     [DllImport("opengl32.dll")] public static extern void glLightfv(uint light, uint pname, float* parameters);
     [DllImport("opengl32.dll")] public static extern void glLineWidth(float width);
     [DllImport("opengl32.dll")] public static extern void glLoadIdentity();
-    [DllImport("opengl32.dll")] public static extern void glLoadMatrixf(float* m);
-    [DllImport("opengl32.dll")] public static extern void glMaterialf(uint face, uint pname, float param);
     [DllImport("opengl32.dll")] public static extern void glMaterialfv(uint face, uint pname, float* parameters);
     [DllImport("opengl32.dll")] public static extern void glMatrixMode(uint mode);
-    [DllImport("opengl32.dll")] public static extern void glMultMatrixf(float* m);
     [DllImport("opengl32.dll")] public static extern void glNewList(uint list, uint mode);
     [DllImport("opengl32.dll")] public static extern void glNormal3f(float nx, float ny, float nz);
     [DllImport("opengl32.dll")] public static extern void glNormalPointer(uint type, int stride, void* pointer);
     [DllImport("opengl32.dll")] public static extern void glOrtho(double left, double right, double bottom, double top, double zNear, double zFar);
-    [DllImport("opengl32.dll")] public static extern void glPixelStorei(uint pname, int param);
     [DllImport("opengl32.dll")] public static extern void glPixelTransferi(uint pname, int param);
-    [DllImport("opengl32.dll")] public static extern void glPolygonOffset(float factor, float units);
     [DllImport("opengl32.dll")] public static extern void glPopMatrix();
     [DllImport("opengl32.dll")] public static extern void glPushMatrix();
     [DllImport("opengl32.dll")] public static extern void glRasterPos2f(float x, float y);
     [DllImport("opengl32.dll")] public static extern void glReadPixels(int x, int y, int width, int height, uint format, uint type, void* pixels);
     [DllImport("opengl32.dll")] public static extern void glRotatef(float angle, float x, float y, float z);
     [DllImport("opengl32.dll")] public static extern void glScalef(float x, float y, float z);
-    [DllImport("opengl32.dll")] public static extern void glScissor(int x, int y, int width, int height);
-    [DllImport("opengl32.dll")] public static extern void glShadeModel(uint mode);
-    [DllImport("opengl32.dll")] public static extern void glTexCoord2f(float s, float t);
     [DllImport("opengl32.dll")] public static extern void glTexCoordPointer(int size, uint type, int stride, void* pointer);
     [DllImport("opengl32.dll")] public static extern void glTexEnvf(uint target, uint pname, float param);
     [DllImport("opengl32.dll")] public static extern void glTexImage2D(uint target, int level, int internalformat, int width, int height, int border, uint format, uint type, void* pixels);
@@ -108,12 +93,9 @@ public static unsafe partial class Module1
     [DllImport("opengl32.dll")] public static extern void glTexParameteri(uint target, uint pname, int param);
     [DllImport("opengl32.dll")] public static extern void glTexSubImage2D(uint target, int level, int xoffset, int yoffset, int width, int height, uint format, uint type, void* pixels);
     [DllImport("opengl32.dll")] public static extern void glTranslatef(float x, float y, float z);
-    [DllImport("opengl32.dll")] public static extern void glVertex2f(float x, float y);
-    [DllImport("opengl32.dll")] public static extern void glVertex3f(float x, float y, float z);
     [DllImport("opengl32.dll")] public static extern void glVertexPointer(int size, uint type, int stride, void* pointer);
     [DllImport("opengl32.dll")] public static extern void glViewport(int x, int y, int width, int height);
 
-    [DllImport("glu32.dll")] public static extern int gluBuild2DMipmaps(uint target, int components, int width, int height, uint format, uint type, void* data);
     [DllImport("glu32.dll")] public static extern void gluLookAt(double eyex, double eyey, double eyez, double centerx, double centery, double centerz, double upx, double upy, double upz);
     [DllImport("glu32.dll")] public static extern void gluOrtho2D(double left, double right, double bottom, double top);
     [DllImport("glu32.dll")] public static extern void gluPerspective(double fovy, double aspect, double zNear, double zFar);

@@ -1,4 +1,4 @@
-// Stand-in for the Windows API: WGL (wglCreateContext, wglMakeCurrent, wglDeleteContext, wglGetCurrentDC),
+// Stand-in for the Windows API: WGL (wglCreateContext, wglMakeCurrent, wglGetCurrentDC),
 // GetDC/ReleaseDC of user32 and SwapBuffers of gdi32, done through GLX on the control's X11 window
 // (under Mono, Control.Handle is the X window id). A DC from GetDC stands for its window; a context
 // remembers the window it was made for, so a DC the stand-in did not hand out draws to that window.
@@ -99,19 +99,6 @@ public static unsafe partial class Module1
         lock (s_xlock) return glXMakeCurrent(dpy, hWnd, rc.m_ctx);
     }
 
-    public static int wglDeleteContext(HGLRC__* hGLRC)
-    {
-        GLRC rc = freeHandle(hGLRC) as GLRC;
-        if (rc == null) return 0;
-        IntPtr dpy = display();
-        lock (s_xlock)
-        {
-            if (glXGetCurrentContext() == rc.m_ctx) glXMakeCurrent(dpy, IntPtr.Zero, IntPtr.Zero);
-            glXDestroyContext(dpy, rc.m_ctx);
-        }
-        return 1;
-    }
-
     public static HDC__* wglGetCurrentDC()
     {
         return (HDC__*)s_hCurrentDC;
@@ -137,8 +124,6 @@ public static unsafe partial class Module1
     [DllImport("libX11.so.6")] private static extern int XFree(IntPtr data);
     [DllImport("libGL.so.1")] private static extern IntPtr glXCreateContext(IntPtr dpy, IntPtr vis, IntPtr share, int direct);
     [DllImport("libGL.so.1")] private static extern int glXMakeCurrent(IntPtr dpy, IntPtr drawable, IntPtr ctx);
-    [DllImport("libGL.so.1")] private static extern void glXDestroyContext(IntPtr dpy, IntPtr ctx);
     [DllImport("libGL.so.1")] private static extern void glXSwapBuffers(IntPtr dpy, IntPtr drawable);
-    [DllImport("libGL.so.1")] private static extern IntPtr glXGetCurrentContext();
     [DllImport("libGL.so.1")] private static extern IntPtr glXGetCurrentDrawable();
 }

@@ -285,14 +285,7 @@ namespace nstu{
 		public static int[] reduction(int[] v){
 			int g = 0;
 			for(int i = 0;i < v.Length;i++){
-				int a = TUJLib.abs(v[i]);
-				int b = g;
-				while(b != 0){
-					int t = a % b;
-					a = b;
-					b = t;
-				}
-				g = a;
+				g = TUJLib.getGCD(v[i],g);
 			}
 			if(g > 1){
 				for(int i = 0;i < v.Length;i++){

@@ -39,11 +39,6 @@ namespace jp.sytelio.free.stk
 			}
 		}
 
-		public static byte isValid(int ri)
-		{
-			return (byte)((ri >= 0 && ri < size() && m_sw[ri * 5] != -1) ? 1 : 0);
-		}
-
 		public static int getFY(int ri)
 		{
 			return m_sw[ri * 5];
