@@ -44,7 +44,8 @@ internal partial class MainCanvas : CanvasEx
       execCFunc(ms);
       return;
     }
-    // a command of this menu at work (the train menu's leave m_iCmdNow set, not its cost window)
+    // a command of this menu at work (the train menu's commands leave m_iCmdNow set, but open no
+    // cost window)
     if (m_bCCost != 0) {
       execCmdNow(ms);
       return;

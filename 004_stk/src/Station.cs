@@ -231,15 +231,10 @@ internal unsafe class Station
         return jjs;
     }
 
-	/// <summary>
-	/// The name in slot n of m_sName, up to its zero byte.
-	/// </summary>
 	public static J_String getName(int n)
     {
-        int i = 0;
-        while (i < 18 && m_sName[n * 18 + i] != 0)
-            i++;
-        J_String jjs = new J_String(m_sName, n * 18, i);
+        sbyte* cp = stackalloc sbyte[19];
+        J_String jjs = new J_String(getNamecp(cp, n));
         return jjs;
     }
 

@@ -210,23 +210,19 @@ public static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Calls lpTimeProc on a pool thread after uDelay ms, once (TIME_ONESHOT, 0) or every uDelay ms
-    /// (TIME_PERIODIC, 1). Returns the timer's id.
+    /// Calls lpTimeProc once on a pool thread after uDelay ms (TIME_ONESHOT, the only kind the
+    /// parts ask for). Returns the timer's id.
     /// </summary>
     public static uint timeSetEvent(uint uDelay, uint uResolution, LPTIMECALLBACK lpTimeProc, uint dwUser, uint fuEvent)
     {
         lock (s_timers)
         {
             uint id = s_iNextTimer++;
-            bool periodic = (fuEvent & 1) != 0;
             s_timers[id] = new System.Threading.Timer(delegate(object o)
             {
-                if (!periodic)
-                {
-                    lock (s_timers) s_timers.Remove(id);
-                }
+                lock (s_timers) s_timers.Remove(id);
                 lpTimeProc(id, 0, dwUser, 0, 0);
-            }, null, (int)uDelay, periodic ? (int)uDelay : Timeout.Infinite);
+            }, null, (int)uDelay, Timeout.Infinite);
             return id;
         }
     }
