@@ -62,11 +62,7 @@ namespace jp.sytelio.free.stk {
 
 		public static int getVY4(int d4) { return (d4 == 1 ? 1 : d4 == 3 ? -1 : 0); }
 		public static int getVX4(int d4) { return (d4 == 0 ? 1 : d4 == 2 ? -1 : 0); }
-		public static int[] RtoM(int y, int x) {
-			int[]	a = new int[2];
-			a[0] = y / Map.m_ms;	a[1] = x / Map.m_ms;
-			return a;
-		}
+		public static int[] RtoM(int y, int x) { return new int[] { Map.RtoM(y), Map.RtoM(x) }; }
 
 		public static int RND_get(int n) { return s_rnd.Next(n); }
 		/// <summary>
@@ -82,11 +78,7 @@ namespace jp.sytelio.free.stk {
 			return a;
 		}
 
-		public static int getKeta(int n) {
-			int		k = 1;
-			for(n = (n < 0 ? -n : n); n >= 10; n /= 10) k++;
-			return k;
-		}
+		public static int getKeta(int n) { return TUJLib.getKeta(n); }
 		/// <summary>
 		/// Writes v right-aligned in w chars from p, filling the front with pad; only the last w
 		/// digits of a longer number fit.
