@@ -702,6 +702,4 @@ unsafe partial class MainCanvas : CanvasEx
 	{
 		return f * 60 / m_sba[22];
 	}
-
-	// The controller members below are filled by later issues.
 }

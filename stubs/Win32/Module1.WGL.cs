@@ -96,7 +96,27 @@ public static unsafe partial class Module1
         DC dc = getHandle(hDC) as DC;
         IntPtr hWnd = dc != null && dc.m_hWnd != IntPtr.Zero ? dc.m_hWnd : rc.m_hWnd;
         s_hCurrentDC = hDC;
+        fitClientSize(dpy, hWnd);
         lock (s_xlock) return glXMakeCurrent(dpy, hWnd, rc.m_ctx);
+    }
+
+    /// <summary>
+    /// WGL draws to the window's client area, and GL counts rows from the drawable's bottom. With no
+    /// window manager, Mono gives a form's client X window the form's outer size (648x507 for a
+    /// 640x480 client area, in a 640x480 outer X window), so the window is sized to its client area.
+    /// </summary>
+    private static void fitClientSize(IntPtr dpy, IntPtr hWnd)
+    {
+        System.Windows.Forms.Control c = System.Windows.Forms.Control.FromHandle(hWnd);
+        if (c == null) return;
+        System.Drawing.Size size = c.ClientSize;
+        byte* attr = stackalloc byte[256];
+        lock (s_xlock)
+        {
+            // XWindowAttributes: x, y, width, height, ...
+            if (size.Width > 0 && size.Height > 0 && XGetWindowAttributes(dpy, hWnd, attr) != 0 && (*(int*)(attr + 8) != size.Width || *(int*)(attr + 12) != size.Height))
+                XResizeWindow(dpy, hWnd, (uint)size.Width, (uint)size.Height);
+        }
     }
 
     public static HDC__* wglGetCurrentDC()
@@ -119,6 +139,7 @@ public static unsafe partial class Module1
 
     [DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
     [DllImport("libX11.so.6")] private static extern int XGetWindowAttributes(IntPtr dpy, IntPtr w, byte* attr);
+    [DllImport("libX11.so.6")] private static extern int XResizeWindow(IntPtr dpy, IntPtr w, uint width, uint height);
     [DllImport("libX11.so.6")] private static extern IntPtr XVisualIDFromVisual(IntPtr visual);
     [DllImport("libX11.so.6")] private static extern IntPtr XGetVisualInfo(IntPtr dpy, IntPtr mask, byte* tmpl, int* n);
     [DllImport("libX11.so.6")] private static extern int XFree(IntPtr data);

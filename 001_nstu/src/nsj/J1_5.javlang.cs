@@ -120,8 +120,6 @@ namespace nsj
 	{
 		private global::System.Runtime.InteropServices.GCHandle m_ghVertex;
 		private global::System.Runtime.InteropServices.GCHandle m_ghTexCoord;
-		private global::System.Runtime.InteropServices.GCHandle m_ghNormal;
-		private global::System.Runtime.InteropServices.GCHandle m_ghColor;
 
 		public void glBindTexture(int target, int texture)
 		{
@@ -136,11 +134,6 @@ namespace nsj
 		public void glColor4f(float red, float green, float blue, float alpha)
 		{
 			global::Module1.glColor4f(red, green, blue, alpha);
-		}
-
-		public unsafe void glColorPointer(int size, int type, int stride, float[] pointer)
-		{
-			global::Module1.glColorPointer(size, (uint)type, stride, ByteBuffer._pin(ref m_ghColor, pointer));
 		}
 
 		public unsafe void glColorPointer(int size, int type, int stride, Buffer pointer)
@@ -220,11 +213,6 @@ namespace nsj
 		public void glLoadIdentity()
 		{
 			global::Module1.glLoadIdentity();
-		}
-
-		public unsafe void glNormalPointer(int type, int stride, float[] pointer)
-		{
-			global::Module1.glNormalPointer((uint)type, stride, ByteBuffer._pin(ref m_ghNormal, pointer));
 		}
 
 		public unsafe void glNormalPointer(int type, int stride, Buffer pointer)

@@ -21,42 +21,13 @@ namespace nstu
 		}
 
 		/// <summary>
-		/// Draws 3-component vertices, with normals (3), texture coordinates (2) and colours (3)
-		/// where they are not null. The arrays it turned on are turned off again.
+		/// Draws 3-component vertices and turns the vertex array off again. Every caller passes
+		/// null for the normals (np), texture coordinates (tp) and colours (cp).
 		/// </summary>
 		public static void  drawArrays(int mode, float[] vp, float[] np, float[] tp, float[] cp)
 		{
-			m_gl.glVertexPointer(3, nsj.GL.GL_FLOAT, 0, vp);
-			m_gl.glEnableClientState(nsj.GL.GL_VERTEX_ARRAY);
-			if (np != null)
-			{
-				m_gl.glNormalPointer(nsj.GL.GL_FLOAT, 0, np);
-				m_gl.glEnableClientState(nsj.GL.GL_NORMAL_ARRAY);
-			}
-			if (tp != null)
-			{
-				m_gl.glTexCoordPointer(2, nsj.GL.GL_FLOAT, 0, tp);
-				m_gl.glEnableClientState(nsj.GL.GL_TEXTURE_COORD_ARRAY);
-			}
-			if (cp != null)
-			{
-				m_gl.glColorPointer(3, nsj.GL.GL_FLOAT, 0, cp);
-				m_gl.glEnableClientState(nsj.GL.GL_COLOR_ARRAY);
-			}
-			m_gl.glDrawArrays(mode, 0, vp.Length / 3);
+			drawArrays(mode, 0, vp.Length / 3, 3, vp);
 			m_gl.glDisableClientState(nsj.GL.GL_VERTEX_ARRAY);
-			if (np != null)
-			{
-				m_gl.glDisableClientState(nsj.GL.GL_NORMAL_ARRAY);
-			}
-			if (tp != null)
-			{
-				m_gl.glDisableClientState(nsj.GL.GL_TEXTURE_COORD_ARRAY);
-			}
-			if (cp != null)
-			{
-				m_gl.glDisableClientState(nsj.GL.GL_COLOR_ARRAY);
-			}
 		}
 
 		public static void  m_glMaterialfv(int rgb)
