@@ -18,35 +18,8 @@ public class CmdTests
 	/// <summary>A new game on the flat map (the start window's third choice), in play.</summary>
 	static MainCanvas play()
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		TUScreen.s_vStack.Clear();
-		TUScreen.s_vCurrent = null;
-		TUScreen.s_bClose = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		TUScreen.pushCurrent(mc);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
-		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
 		// the text drawing of the previews goes where the first paint sets it
-		mc.s_tug.m_g = mc.getGraphics();
-		TUW_Text.m_tug = mc.s_tug;
-		mc.startScenario(0);
-		mc.m_sba[17] = 3;
-		mc.startGame_main1();
-		mc.startGame_main2();
-		mc.startGame_main3();
-		Assert.Equal(21, mc.m_iState);
+		MainCanvas mc = GameHelper.play(true);
 		// Enter on the map opens the command menu
 		press(mc, ENTER);
 		Assert.Equal(1, mc.m_bCmd);

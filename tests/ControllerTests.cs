@@ -14,39 +14,15 @@ public class ControllerTests
 	/// <summary>A new canvas, the host's first screen, ticked to the title (state 2).</summary>
 	static MainCanvas title()
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		TUScreen.s_vStack.Clear();
-		TUScreen.s_vCurrent = null;
-		TUScreen.s_bClose = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		TUScreen.pushCurrent(mc);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
+		MainCanvas mc = GameHelper.boot(true);
 		Assert.Equal(2, mc.m_iState);
 		return mc;
 	}
 
-	/// <summary>Holds a key for one frame and releases it for the next.</summary>
+	/// <summary>GameHelper.press of one key, times over.</summary>
 	static void press(MainCanvas mc, int scan, int times = 1)
 	{
-		for (int i = 0; i < times; i++)
-		{
-			Activity.m_sbaKey[scan] = 1;
-			mc.wm_timer_main(16, 1);
-			Activity.m_sbaKey[scan] = 0;
-			mc.wm_timer_main(16, 1);
-		}
+		for (int i = 0; i < times; i++) GameHelper.press(mc, scan);
 	}
 
 	/// <summary>
@@ -82,7 +58,14 @@ public class ControllerTests
 		MainCanvas mc = title();
 		press(mc, ENTER);
 		press(mc, ENTER);
+		// startScenario: the setup state, a 256x512 map of 100-unit meshes (the ground tiles
+		// that boot allocated take the new mesh size)
 		Assert.Equal(18, mc.m_iState);
+		Assert.Equal(256, mc.m_swa[0]);
+		Assert.Equal(512, mc.m_swa[1]);
+		Assert.Equal(100, mc.m_swa[6]);
+		Assert.Equal(0, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
+		Assert.Empty(mc.m_vWnd.m_v);
 		// the setup menu: メッシュ -> 200 m, 地図の大きさ -> 256x256, ダイヤ単位 -> 15 minutes
 		press(mc, DOWN, 2);
 		press(mc, ENTER);
@@ -166,9 +149,7 @@ public class ControllerTests
 	{
 		MainCanvas mc = title();
 		// the scenario's line gets a train of the first spec, which is behind plugin flag 64
-		mc.Plugin[0] = 64;
-		TrainSpec.resize(0);
-		mc.loadTrainSpec();
+		GameHelper.loadSpec(mc);
 		press(mc, ENTER);
 		press(mc, DOWN);
 		press(mc, ENTER);

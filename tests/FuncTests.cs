@@ -15,21 +15,7 @@ public class FuncTests
 	/// <summary>A new canvas booted to the title, as the program starts.</summary>
 	static MainCanvas booted()
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
+		MainCanvas mc = GameHelper.boot(false);
 		Assert.Equal(2, mc.m_iState);
 		return mc;
 	}
@@ -41,13 +27,7 @@ public class FuncTests
 	static MainCanvas started()
 	{
 		MainCanvas mc = booted();
-		foreach (int k in new int[] { ENTER, DOWN, DOWN, ENTER })
-		{
-			Activity.m_sbaKey[k] = 1;
-			mc.wm_timer_main(16, 1);
-			Activity.m_sbaKey[k] = 0;
-			mc.wm_timer_main(16, 1);
-		}
+		GameHelper.press(mc, ENTER, DOWN, DOWN, ENTER);
 		Assert.Equal(18, mc.m_iState);
 		Assert.Equal(2, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
 		// the time scale the setup starts with
@@ -152,13 +132,7 @@ public class FuncTests
 
 			// the program started again: the title's つづきから
 			mc = booted();
-			foreach (int k in new int[] { DOWN, ENTER })
-			{
-				Activity.m_sbaKey[k] = 1;
-				mc.wm_timer_main(16, 1);
-				Activity.m_sbaKey[k] = 0;
-				mc.wm_timer_main(16, 1);
-			}
+			GameHelper.press(mc, DOWN, ENTER);
 			// play begins (state 20, then 21 on the next frame) as after a new game's setup
 			Assert.Equal(21, mc.m_iState);
 			Assert.Empty(mc.m_vWnd.m_v);
@@ -258,9 +232,7 @@ public class FuncTests
 		MainCanvas mc = started();
 		build(mc, 40);
 		// a train of two cars (the spec behind plugin flag 64, as a test's own call loads it)
-		mc.Plugin[0] = 64;
-		TrainSpec.resize(0);
-		mc.loadTrainSpec();
+		GameHelper.loadSpec(mc);
 		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
 		short[] trains = (short[])Train.m_n.Clone();
 		sbyte[] cars = Train.getAry_rc();

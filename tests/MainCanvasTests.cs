@@ -1,5 +1,6 @@
 using Xunit;
 using J_String = nsj.String;
+using static GameHelper;
 
 /// <summary>
 /// MainCanvas's controller: boot to the title, the title menu, the quit confirmation, the frame
@@ -16,35 +17,10 @@ public class MainCanvasTests
 	/// </summary>
 	static MainCanvas title()
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
+		MainCanvas mc = GameHelper.boot(false);
 		Assert.Equal(2, mc.m_iState);
 		Assert.Equal(mc.m_iWndTitleMenu, mc.m_vWnd.last());
 		return mc;
-	}
-
-	/// <summary>
-	/// Holds a key for one frame and releases it for the next.
-	/// </summary>
-	static void press(MainCanvas mc, int scan)
-	{
-		Activity.m_sbaKey[scan] = 1;
-		mc.wm_timer_main(16, 1);
-		Activity.m_sbaKey[scan] = 0;
-		mc.wm_timer_main(16, 1);
 	}
 
 	[Fact]
@@ -70,22 +46,6 @@ public class MainCanvasTests
 		press(mc, ESC);
 		Assert.Equal(mc.m_iWndTitleMenu, mc.m_vWnd.last());
 		Assert.Equal(2, mc.m_iState);
-	}
-
-	[Fact]
-	public void ChoosingNormalInTheStartWindowStartsANewGame()
-	{
-		MainCanvas mc = title();
-		press(mc, ENTER);
-		press(mc, ENTER);
-		// startScenario: the setup state, a 256x512 map of 100-unit meshes (the ground tiles
-		// that boot allocated take the new mesh size)
-		Assert.Equal(18, mc.m_iState);
-		Assert.Equal(256, mc.m_swa[0]);
-		Assert.Equal(512, mc.m_swa[1]);
-		Assert.Equal(100, mc.m_swa[6]);
-		Assert.Equal(0, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
-		Assert.Empty(mc.m_vWnd.m_v);
 	}
 
 	[Fact]

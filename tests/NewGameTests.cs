@@ -16,32 +16,12 @@ public class NewGameTests
 	/// <summary>A new canvas booted to the title, "はじめから" and the start window's choice c.</summary>
 	static MainCanvas title(int c)
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
+		MainCanvas mc = GameHelper.boot(false);
 		int[] keys = new int[c + 2];
 		keys[0] = ENTER;
 		for (int i = 1; i <= c; i++) keys[i] = DOWN;
 		keys[c + 1] = ENTER;
-		foreach (int k in keys)
-		{
-			Activity.m_sbaKey[k] = 1;
-			mc.wm_timer_main(16, 1);
-			Activity.m_sbaKey[k] = 0;
-			mc.wm_timer_main(16, 1);
-		}
+		GameHelper.press(mc, keys);
 		Assert.Equal(18, mc.m_iState);
 		Assert.Equal(c, TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime]);
 		return mc;

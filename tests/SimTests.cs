@@ -1,5 +1,6 @@
 using Xunit;
 using jp.sytelio.free.stk;
+using static GameHelper;
 
 /// <summary>
 /// The simulation in a started game: the clock and the calendar (nextFrame, putDT), the time
@@ -12,43 +13,6 @@ public class SimTests
 	const int F1 = 59, F2 = 60, F3 = 61, F7 = 65, ENTER = 28;
 	/// <summary>Ticks of one game day.</summary>
 	const int DAY = 5184000;
-
-	/// <summary>
-	/// A canvas booted to the title, then a new game on a flat map as the title's windows start it:
-	/// 256x512 cells of 100-unit meshes, time scale 3, play (state 21).
-	/// </summary>
-	static MainCanvas play()
-	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		TUScreen.s_vStack.Clear();
-		TUScreen.s_vCurrent = null;
-		TUScreen.s_bClose = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		TUScreen.pushCurrent(mc);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
-		// the title's start window on its third choice, a flat map
-		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
-		mc.startScenario(0);
-		// the time scale the setup window chooses
-		mc.m_sba[17] = 3;
-		mc.startGame_main1();
-		mc.startGame_main2();
-		mc.startGame_main3();
-		Assert.Equal(21, mc.m_iState);
-		return mc;
-	}
 
 	static string text(int wnd, int i)
 	{
@@ -98,9 +62,7 @@ public class SimTests
 		int fb = mc.constructFoBuild(0, Y, BF, Y, BT);
 		foA = FoBuild.m_fo[fa];
 		foB = FoBuild.m_fo[fb];
-		mc.Plugin[0] = 64;
-		TrainSpec.resize(0);
-		mc.loadTrainSpec();
+		loadSpec(mc);
 		Form.m_DD[foA * Sub.getDiaCount() + Sub.getDiaIndex() + 1] = 35;
 		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
 		int ti = Train.toIndex(0);

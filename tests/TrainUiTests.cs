@@ -23,33 +23,7 @@ public class TrainUiTests
 	/// </summary>
 	static MainCanvas play(out int foA, out int foB)
 	{
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		TUScreen.s_vStack.Clear();
-		TUScreen.s_vCurrent = null;
-		TUScreen.s_bClose = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(480, 640);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(480, 640);
-		TUScreen.pushCurrent(mc);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
-		TUWnd2.m_ia2Pos[mc.m_iWndTitleHajime] = 2;
-		mc.startScenario(0);
-		// the time scale the setup window sets
-		mc.m_sba[17] = 3;
-		mc.startGame_main1();
-		mc.startGame_main2();
-		mc.startGame_main3();
-		Assert.Equal(21, mc.m_iState);
+		MainCanvas mc = GameHelper.play();
 		mc.addRail(0, 9, Y, X0, Y, X1);
 		int fa = mc.constructFoBuild(0, Y, AF, Y, AT);
 		int fb = mc.constructFoBuild(0, Y, BF, Y, BT);
@@ -65,9 +39,7 @@ public class TrainUiTests
 	/// <summary>The train spec behind plugin flag 64, as a test's own call loads it.</summary>
 	static void loadSpec(MainCanvas mc)
 	{
-		mc.Plugin[0] = 64;
-		TrainSpec.resize(0);
-		mc.loadTrainSpec();
+		GameHelper.loadSpec(mc);
 		Assert.Equal(1, TrainSpec.size());
 	}
 

@@ -58,9 +58,9 @@ public class Graphics_GL : Graphics {
 	}
 	
 	public override unsafe void unlock (byte a) {
-		// The frame is flushed and then presented on the current window DC.
+		// The frame is flushed; the window's paint (TUPanelOGL.OnPaint) presents it after the
+		// listener returns.
 		Module1.glFlush ();
-        Module1.SwapBuffers(Module1.wglGetCurrentDC());
 		this.m_iDSCnt = -2000;
 		return;
 	}
