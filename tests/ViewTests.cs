@@ -9,51 +9,17 @@ using Xunit;
 [Collection("stk")]
 public class ViewTests
 {
-	const int ENTER = 28, DOWN = 336, UP = 328, RIGHT = 333;
+	const int UP = 328, RIGHT = 333;
 	const int F4 = 62, F5 = 63, F6 = 64, F8 = 66, F9 = 67, F10 = 68, F11 = 87;
 
-	static void press(MainCanvas mc, int scan)
-	{
-		Activity.m_sbaKey[scan] = 1;
-		mc.wm_timer_main(16, 1);
-		Activity.m_sbaKey[scan] = 0;
-		mc.wm_timer_main(16, 1);
-	}
-
 	/// <summary>
-	/// A new game on the flat map of the title's start window, through the title menu and the game
-	/// start (startGame_main1 to 3), in play (state 21) with the view centred on the map.
+	/// A new game on a flat map in play (GameHelper.play), drawn into the tests' GL window, with
+	/// the building meshes of res/ (Put3D.init).
 	/// </summary>
 	static unsafe MainCanvas started()
 	{
-		nsj.Connector.s_sResDir = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "res") + "/";
 		DratanixGL.get();
-		for (int i = 0; i < Activity.m_sbaKey.Length; i++) Activity.m_sbaKey[i] = 0;
-		nstu.TUBase.m_iMouseL = nstu.TUBase.m_iMouseR = nstu.TUBase.m_iMouseM = 0;
-		stk5k8a app = new stk5k8a();
-		stk5k8a.s_o = app;
-		IApplication._wm_size(DratanixGL.H, DratanixGL.W);
-		MainCanvas mc = new MainCanvas(app);
-		DJCanvas.m_this = mc;
-		CanvasEx.s_ce = mc;
-		mc.initKey();
-		mc.scanKey(1000);
-		mc._wm_size(DratanixGL.H, DratanixGL.W);
-		for (int i = 0; i < 3 && mc.m_iState < 2; i++)
-		{
-			mc.wm_timer();
-		}
-		press(mc, ENTER);
-		press(mc, DOWN);
-		press(mc, DOWN);
-		press(mc, ENTER);
-		Assert.Equal(18, mc.m_iState);
-		mc.startGame_main1();
-		mc.startGame_main2();
-		mc.createScenario();
-		mc.startGame_main3();
-		Assert.Equal(21, mc.m_iState);
-		return mc;
+		return GameHelper.play();
 	}
 
 	/// <summary>Holds a key for one frame of play and lets it go for a long one.</summary>
@@ -176,8 +142,7 @@ public class ViewTests
 		MainCanvas mc = started();
 		// a train of two 2000-long cars with its head at 8000 on a rail from 1000 to 9000
 		ModelTrainTests.layRail(2, 1000, 1000, 1000, 9000);
-		TrainSpec.resize(0);
-		TrainSpec.load(new string[] { "T0000000" });
+		GameHelper.loadSpec(mc);
 		int ti = Train.add(0, 0, 2, 0);
 		Assert.Equal(1, Train.setRail(ti, 1000, 8000, 0, 8000));
 		mc.m_iTrainIdx = ti;

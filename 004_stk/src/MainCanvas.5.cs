@@ -219,7 +219,7 @@ partial class MainCanvas : CanvasEx {
 			this.createMap_building(uar1[iny * 2], uar1[iny * 2 + 1]);
 		}
 		// Picks a random road tile and a tile beside it until 288 buildings exist. Only empty,
-		// shore or forest tiles next to a road take one.
+		// shore or forest tiles next to a road take one. This never ends if no such tile is left.
 		while (this.m_iIdx < 288)
 		{
 			roadCross = RoadCross.rnd();

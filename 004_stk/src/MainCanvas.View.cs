@@ -35,7 +35,7 @@ internal partial class MainCanvas : CanvasEx
     Module1.glDisable(Module1.GL_CULL_FACE);
     byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_carView != null ? 1 : 0);
     if (follow != 0) {
-      setPerspectiveView(1.0f, 32767.0f, w, h, 48.0f);
+      setPerspectiveView(10.0f, 32767.0f, w, h, 48.0f);
       float d = m_iVR;
       if (m_iTrainView > 0) {
         d += Train.getAngleYX360(m_iTrainIdx, 0);
@@ -51,7 +51,7 @@ internal partial class MainCanvas : CanvasEx
       float lx = get3DPosX();
       float l = (float)nsj.Math.sqrt((double)ly * ly + (double)lx * lx + (double)m_iVA * m_iVA);
       if (v == 4) {
-        setPerspectiveView(1.0f, 32767.0f, w, h, 48.0f);
+        setPerspectiveView(10.0f, 32767.0f, w, h, 48.0f);
         l = l / (m_swa[2] * 90);
       } else {
         // the shorter side shows as many cells as the tile map at this zoom
