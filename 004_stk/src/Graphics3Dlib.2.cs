@@ -5,7 +5,7 @@ internal partial class Graphics3Dlib
 {
 	public static void m_glColor3f(int rgb)
 	{
-		Module1.glColor3f((rgb >> 16 & 255) / 255.0f, (rgb >> 8 & 255) / 255.0f, (rgb & 255) / 255.0f);
+		nstu.TUOGL.setColorRGB(rgb);
 	}
 
 	/// <summary>
@@ -13,6 +13,6 @@ internal partial class Graphics3Dlib
 	/// </summary>
 	public static void m_glColor4f(int rgb, float transparency)
 	{
-		Module1.glColor4f((rgb >> 16 & 255) / 255.0f, (rgb >> 8 & 255) / 255.0f, (rgb & 255) / 255.0f, transparency / 100.0f);
+		nstu.TUOGL.setColorRGB(rgb, (int)(transparency * 255 / 100));
 	}
 }

@@ -157,7 +157,7 @@ partial class MainCanvas : CanvasEx {
 	m_iPutTrainStC=fo;
 
 	s=Station.getName(Form.m_st[fo]);
-	TUWnd.aib(m_iWndTrainStateC,0,s);
+	TUWnd.setString(m_iWndTrainStateC,0,s);
 
 	int y=6;
 	// On narrow screens (under 18 characters wide) the label is raised by 13 sixths of a line per

@@ -909,6 +909,9 @@ internal partial class MainCanvas : CanvasEx
 		m_la[(int) 16] = m_la[(int) 18];
 		m_sdwa[(int) 13] = m_swa[4] * m_swa[6];
 		m_sdwa[(int) 14] = m_swa[5] * m_swa[6];
+		// the flat maps' view centre, as checkCursorKeyM takes it from m_la[15]/m_la[16]
+		m_sdwa[(int) 15] = (int) (m_la[(int) 15] / 1000L);
+		m_sdwa[(int) 16] = (int) (m_la[(int) 16] / 1000L);
 		if (CanvasEx.m_sbaKey[(int) 4] == 1 || isMouseClickL() != 0)
 		{
 			int iResult = 1;

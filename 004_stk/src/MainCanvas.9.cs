@@ -525,7 +525,7 @@ public void putTravelerPrm() {
 			}
 			break;
 		}
-		TUWnd.aib( m_iWndTravelerPrm, i, Station.getName( j ) );
+		TUWnd.setString( m_iWndTravelerPrm, i, Station.getName( j ) );
 	}
 }
 public void putCarPrm() {

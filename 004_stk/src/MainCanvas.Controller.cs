@@ -47,6 +47,8 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iFY = -1;
 		m_bPutDateTime = 1;
 		m_sba[19] = 1;
+		// the map's cursor mode, in which a drag of the left button scrolls the map (checkCursorKeyM/R)
+		m_bCursorMap = 1;
 		createWnd();
 
 		loadTrainSpec();
@@ -203,7 +205,6 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndMsg = addTextWnd(40, 0, -1, blankRows(1, 40));
 		m_iWndCoordinateM = addTextWnd(0, 0, -1, blankRows(1, 12));
 		m_iWndCoordinateR = addTextWnd(0, 0, -1, blankRows(1, 20));
-		m_iWndCoordinateH = addTextWnd(0, 0, -1, blankRows(1, 20));
 		// timetables (dia) of points and platforms
 		m_iWndPointCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "分岐切替" });
 		m_iWndBunkiDia = addCmdWnd(24, 4, new string[] { "直進", "分岐" });
@@ -212,7 +213,6 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndFormState = addTextWnd(24, 120, 0x000000, blankRows(3, 24));
 		m_iWndFormAssets = addPairWnd(24, 120, 96, new string[] { "価値", "             " });
 		m_iWndForm_p = addTextWnd(60, 120, 0x000000, blankRows(2, 24));
-		m_iWndDiaLines = addCmdWnd(24, 120, new string[] { "4行", "8行", "12行", "24行" });
 		// stations
 		m_iWndStationName = addTextWnd(24, 4, 0x000000, blankRows(1, 18));
 		m_iWndStationInfoA = addTextWnd(50, 4, 0x000000, blankRows(4, 24));
@@ -225,20 +225,15 @@ unsafe partial class MainCanvas : CanvasEx
 		// trains, travelers and cars
 		m_iWndTrainCmd = addCmdWnd(24, 4, new string[] { "追従", "乗客", "売却" });
 		m_iWndTrainPrm = addPairWnd(24, 120, 72, new string[] { "名前", "                ", "速度", "          ", "乗客", "          ", "収入", "             " });
-		m_iWndTrainNameA = addTextWnd(24, 120, 0x000000, blankRows(1, 24));
 		m_iWndTravelerCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
 		m_iWndTravelerPrm = addTextWnd(60, 4, 0x000000, blankRows(7, 24));
 		m_iWndCarCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
 		m_iWndCarPrm = addTextWnd(60, 4, 0x000000, blankRows(8, 24));
-		m_iWndTrainState = addTextWnd(24, 120, 0x000000, blankRows(2, 24));
-		m_iWndTrainStateB = addTextWnd(24, 120, 0x000000, blankRows(2, 24));
 		m_iWndTrainStateC = addTextWnd(0, 0, -1, blankRows(1, 18));
 		m_iWndTrainPassenger = addTextWnd(60, 120, 0x000000, blankRows(8, 24));
-		m_iWndDriveStateA = addPairWnd(24, 300, 60, new string[] { "速度", "          ", "ノッチ", "     " });
 		m_iWndDiaM = TUWnd2.add(240, 0, -1, -1, 0x000020);
 		m_iWndDiaTime = addTextWnd(220, 4, 0x000000, new string[] { "     ", " ", "     " });
 		m_iWndCost = addPairWnd(380, 0, 116, new string[] { "費用               ", "             " });
-		m_iWndRank = addTextWnd(24, 300, 0x000000, blankRows(1, 16));
 		// yes and no side by side (checkYesNoKey moves between them with left and right)
 		m_iWndYesNo = TUWnd2.add(264, 200, (13 + 4) | 0x2000, 84 | 0x2000, 0);
 		TUWnd2.m_iaF[m_iWndYesNo] = 0xFFFFFF;
@@ -264,8 +259,6 @@ unsafe partial class MainCanvas : CanvasEx
 			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, (4 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("◀"));
 			TUWnd2.addText(m_iWndBuyTrainPrm, (i * 13 + 2) | 0x2000, (7 * 12 + 2) | 0x2000, 0xFFFFFF, -1, new J_String("▶"));
 		}
-		m_iWndBuyTrOld = addTextWnd(24, 240, 0x000000, blankRows(4, 24));
-		m_iWndEntryCmd = addCmdWnd(24, 4, new string[] { "登録", "取消" });
 	}
 
 	/// <summary>
@@ -544,12 +537,13 @@ unsafe partial class MainCanvas : CanvasEx
 	/// (callNextFrame), then the window that has the keys: the train menu, a train's, platform's
 	/// or junction's window, the command menu (execCmd), the choice window and the station's,
 	/// traveler's or car's info, or else the map's cursor, where a click on something there opens
-	/// the choice window and Enter or another click the command menu. A click on the function bar
-	/// (b: a frame of the host) runs its key; the F-keys work in every window (the overview's
-	/// cursor, checkCursorKeyS, reads them itself).
+	/// the choice window, Enter or another click the command menu and a cancel the overview. A
+	/// click on the function bar (b: a frame of the host) runs its key; the F-keys work in every
+	/// window (the overview's cursor, checkCursorKeyS, reads them itself).
 	/// </summary>
 	public void execPlay(int ms, int f, bool b)
 	{
+		int k;
 		if (f > 0)
 		{
 			callNextFrame(f);
@@ -599,7 +593,13 @@ unsafe partial class MainCanvas : CanvasEx
 			}
 			return;
 		}
-		else if (checkCursorKeyM(ms) == 1)
+		else if ((k = checkCursorKeyM(ms)) < 0)
+		{
+			// a cancel on the map opens the overview (putMapS) until a key of checkCursorKeyS closes it
+			m_bPutMap = 1;
+			m_bRepaint = 1;
+		}
+		else if (k == 1)
 		{
 			if (isMouseClickL() == 0 || openChoiceWnd(m_swa[4], m_swa[5], m_sdwa[13], m_sdwa[14]) == 0)
 			{
@@ -621,9 +621,14 @@ unsafe partial class MainCanvas : CanvasEx
 	{
 		if (m_iState >= 21)
 		{
-			// the overview (putMapS), or the view of m_sba[5] (putMap: route map, tile map, 3D)
-			if (m_bPutMap != 0) putMapS(g_g); else putMap(g_g);
-			if (m_bCursorR != 0) putCursorR(g_g); else if (m_bCursorM != 0) putCursorM();
+			// the overview (putMapS, with its own frame of the view), or the view of m_sba[5] (putMap:
+			// route map, tile map, 3D) and its cursor
+			if (m_bPutMap != 0) putMapS(g_g);
+			else
+			{
+				putMap(g_g);
+				if (m_bCursorR != 0) putCursorR(g_g); else if (m_bCursorM != 0) putCursorM();
+			}
 			if (m_bPutDateTime != 0)
 			{
 				TUWnd2.put(m_iWndDate);
@@ -660,7 +665,10 @@ unsafe partial class MainCanvas : CanvasEx
 		}
 		if (m_iState >= 21 && isPutFunc() != 0)
 		{
+			// the bar is getFuncHeight() high, two lines of the tiny font
+			setFontTiny();
 			TUBtnMgr.put();
+			setFontStandard();
 		}
 	}
 

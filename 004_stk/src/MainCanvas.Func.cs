@@ -476,7 +476,7 @@ internal unsafe partial class MainCanvas : CanvasEx
       ft[i] = (sbyte)t[i];
     }
     fixed (sbyte* pf = fn, pt = ft) {
-      if (openFile(pf, pt, fn.Length, 0, 0) == 0) {
+      if (openFile(pf, pt) == 0) {
         return 0;
       }
       s.op_Assign(pf);

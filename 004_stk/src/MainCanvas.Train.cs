@@ -238,7 +238,7 @@ internal partial class MainCanvas : CanvasEx
       execSellTrain();
       return;
     }
-    if (m_vWnd.last() != m_iWndTrainCmd) {
+    if (m_vWnd.m_v.Count == 0 || m_vWnd.last() != m_iWndTrainCmd) {
       startCmdWnd(m_iWndTrainCmd);
     }
     int r = checkWndKey(m_iWndTrainCmd);
@@ -281,7 +281,7 @@ internal partial class MainCanvas : CanvasEx
     if (Train.isValid(ti) == 0) {
       return;
     }
-    TUWnd.aib(m_iWndTrainPrm, 1, Train.getJName(ti, 16));
+    TUWnd.setString(m_iWndTrainPrm, 1, Train.getJName(ti, 16));
     int sp = Train.m_SP[ti] < 0 ? 0 : Train.m_SP[ti] * 4 / Train.m_timesc;
     TUWnd.setString(m_iWndTrainPrm, 3, new J_String(IntToString(sp, 4, " ") + "km/h"));
     TUWnd.setString(m_iWndTrainPrm, 5, new J_String(IntToString(Train.getTakeP(ti), 4, " ") + "/" + Train.getCapacity(ti)));

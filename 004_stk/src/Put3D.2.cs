@@ -36,13 +36,8 @@ internal partial class Put3D
   /// <summary>
   /// Sets the lit material (ambient and diffuse) to 0xRRGGBB with the given alpha.
   /// </summary>
-  public static unsafe void m_glMaterialfv(int rgb, float alpha)
+  public static void m_glMaterialfv(int rgb, float alpha)
   {
-    float* c = stackalloc float[4];
-    c[0] = (rgb >> 16 & 255) / 255.0f;
-    c[1] = (rgb >> 8 & 255) / 255.0f;
-    c[2] = (rgb & 255) / 255.0f;
-    c[3] = alpha;
-    Module1.glMaterialfv(OpenGL.GL_FRONT_AND_BACK, OpenGL.GL_AMBIENT_AND_DIFFUSE, c);
+    TUOGL.m_glMaterialfv(rgb, alpha);
   }
 }

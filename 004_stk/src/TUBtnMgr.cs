@@ -41,7 +41,7 @@ class TUBtnMgr
 	}
 	/// <summary>
 	/// Draws every button: a dark box with a grey frame, the key name in yellow and the label in
-	/// white after it.
+	/// white on the line below it.
 	/// </summary>
 	internal static void put()
 	{
@@ -54,7 +54,7 @@ class TUBtnMgr
 			TUW_Text.drawRect(b.m_iX, b.m_iY, b.m_iW - 1, b.m_iH - 1);
 			int y = b.m_iY + TUW_Text.m_tug.m_iAscent;
 			TUW_Text.drawStringML(b.m_sKey.ToCharArray(), b.m_iX + 2, y, b.m_iW, b.m_iH, 0xffff00);
-			TUW_Text.drawStringML(b.m_sLabel.ToCharArray(), b.m_iX + 2 + TUW_Text.m_tug.m_f.getHeight() * (b.m_sKey.Length + 1) / 2, y, b.m_iW, b.m_iH, 0xffffff);
+			TUW_Text.drawStringML(b.m_sLabel.ToCharArray(), b.m_iX + 2, y + TUW_Text.m_tug.m_f.getHeight(), b.m_iW, b.m_iH, 0xffffff);
 		}
 	}
 }

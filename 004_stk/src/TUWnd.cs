@@ -139,10 +139,6 @@ internal static void setY(int n, int y)
 	{
 		TUW_Text.setString(getText(n, i), s);
 	}
-	internal static void aib(int n, int i, J_String s)
-	{
-		setString(n, i, s);
-	}
 	internal static void setTextBC(int n, int i, int c)
 	{
 		TUW_Text.setBC(getText(n, i), c);

@@ -723,8 +723,8 @@ internal partial class Train : JObject
 	}
 
 	/// <summary>
-	/// The name bytes of train n up to the first zero, at most m of them, one byte value per char
-	/// as J_String keeps them; empty for no train (n -1), as the train list asks it of every number.
+	/// The name bytes (Shift-JIS) of train n up to the first zero, at most m of them; empty for no
+	/// train (n -1), as the train list asks it of every number.
 	/// </summary>
 	public static J_String getJName(int n, int m)
 	{
@@ -1235,7 +1235,6 @@ internal partial class Train : JObject
 			int num2 = getMaxSP_um(i) - num;
 			if (num2 < 0)
 			{
-				num2 = 0;
 				m_SP[i] = getMaxSP_um(i);
 				num = m_SP[i];
 				if (m_ac[i] == 4)
@@ -1248,6 +1247,9 @@ internal partial class Train : JObject
 				{
 					searchForm_checkBD(i, 1);
 				}
+				// the room of the state found, so a train sent back to accelerating (3) is not
+				// taken as cruising
+				num2 = getMaxSP_um(i) - num;
 			}
 			// The step cannot exceed the shorter of the distance to the stop point and the
 			// distance on the current rail; if either is zero, a zero tick count is returned at

@@ -383,22 +383,12 @@ internal class Train_rs
 	}
 
 	/// <summary>
-	/// The lowest speed limit of the rails under the cars.
+	/// The speed limit of the rail under the front of the cars: it changes only where the front
+	/// crosses onto another rail, where a step of Train.researchNextCount ends.
 	/// </summary>
 	public static int getRailMaxSP_km(int rs)
 	{
-		int v = int.MaxValue;
-		for (int r = rs; r != -1; r = m_ac[r * 2 + 1])
-		{
-			for (int i = r * 2; i <= r * 2 + 1; i++)
-			{
-				if (m_ari[i] >= 0 && Rail.getMaxSP_km(m_ari[i]) < v)
-				{
-					v = Rail.getMaxSP_km(m_ari[i]);
-				}
-			}
-		}
-		return v;
+		return (m_ari[rs * 2] >= 0) ? Rail.getMaxSP_km(m_ari[rs * 2]) : int.MaxValue;
 	}
 
 	/// <summary>

@@ -1,8 +1,10 @@
 namespace nsj
 {
 	/// <summary>
-	/// The members of String that the game (004) calls: C strings (sbyte*, one byte per char, ended
-	/// by 0) in and out, byte-array slices, and .NET strings where a String is expected.
+	/// The members of String that the game (004) calls: C strings (sbyte*, Shift-JIS bytes ended by
+	/// 0) in and out, byte-array slices, and .NET strings where a String is expected. The chars are
+	/// text, as String(string) and the windows (TUW_Text) take them; the bytes are Shift-JIS, as
+	/// getBytes (nstu.TULib) makes them.
 	/// </summary>
 	public partial class String
 	{
@@ -12,8 +14,8 @@ namespace nsj
 		}
 
 		/// <summary>
-		/// count bytes of value from offset, each byte one char; count is clamped as in
-		/// String(char[], int, int).
+		/// count Shift-JIS bytes of value from offset; count is clamped as in String(char[], int,
+		/// int).
 		/// </summary>
 		public String(sbyte[] value, int offset, int count)
 		{
@@ -25,11 +27,7 @@ namespace nsj
 			{
 				count = 0;
 			}
-			m_ca = new char[count];
-			for (int i = 0; i < count; i++)
-			{
-				m_ca[i] = (char)(byte)value[offset + i];
-			}
+			m_ca = nstu.TULib.s_sjis.GetChars((byte[])(global::System.Array)value, offset, count);
 		}
 
 		[global::System.Runtime.CompilerServices.SpecialName]
@@ -40,11 +38,7 @@ namespace nsj
 			{
 				n++;
 			}
-			m_ca = new char[n];
-			for (int i = 0; i < n; i++)
-			{
-				m_ca[i] = (char)(byte)s[i];
-			}
+			m_ca = new string(s, 0, n, nstu.TULib.s_sjis).ToCharArray();
 		}
 
 		[global::System.Runtime.CompilerServices.SpecialName]
@@ -64,8 +58,8 @@ namespace nsj
 		}
 
 		/// <summary>
-		/// The text as a C string (one byte per char, ended by 0). The buffer is unmanaged and is
-		/// kept until the next call on this String.
+		/// The text as a C string (Shift-JIS, ended by 0). The buffer is unmanaged and is kept until
+		/// the next call on this String.
 		/// </summary>
 		public unsafe sbyte* _toCP()
 		{
@@ -78,13 +72,14 @@ namespace nsj
 			{
 				n++;
 			}
-			m_pCP = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(n + 1);
+			sbyte[] b = nstu.TULib.toSByteArray(new string(m_ca, 0, n));
+			m_pCP = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(b.Length + 1);
 			sbyte* p = (sbyte*)m_pCP.ToPointer();
-			for (int i = 0; i < n; i++)
+			for (int i = 0; i < b.Length; i++)
 			{
-				p[i] = (sbyte)m_ca[i];
+				p[i] = b[i];
 			}
-			p[n] = 0;
+			p[b.Length] = 0;
 			return p;
 		}
 		private global::System.IntPtr m_pCP;

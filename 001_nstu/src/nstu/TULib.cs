@@ -13,8 +13,7 @@ namespace nstu
 		public static Encoding s_sjis = Encoding.GetEncoding(932);
 
 		/// <summary>
-		/// A char up to 0xFF is already a byte (nsj.String keeps Shift-JIS that way) and stays as
-		/// it is; a wider char is encoded in Shift-JIS.
+		/// A char up to 0xFF stays one byte as it is; a wider char is encoded in Shift-JIS.
 		/// </summary>
 		public static sbyte[] toSByteArray(string s)
 		{

@@ -256,13 +256,16 @@ namespace nstu
 				}
 				bmp.UnlockBits(bd);
 				int h = TUBase.s_getHeight();
+				// A raster position below the window is invalid and draws nothing, so the rows that
+				// fall below it are left out.
+				int cut = System.Math.Max(0, y + sz.Height - h);
 				global::Module1.glDisable(global::Module1.GL_TEXTURE_2D);
 				global::Module1.glDisable(global::Module1.GL_LIGHTING);
 				TUOGL.setBlend(TUOGL.TRUE);
-				global::Module1.glRasterPos2f(x, h - y - sz.Height);
+				global::Module1.glRasterPos2f(x, h - y - sz.Height + cut);
 				fixed (byte* p = ba)
 				{
-					global::Module1.glDrawPixels(sz.Width, sz.Height, nsj.GL.GL_BGRA_EXT, nsj.GL.GL_UNSIGNED_BYTE, p);
+					global::Module1.glDrawPixels(sz.Width, sz.Height - cut, nsj.GL.GL_BGRA_EXT, nsj.GL.GL_UNSIGNED_BYTE, p + cut * sz.Width * 4);
 				}
 				TUOGL.setBlend(TUOGL.FALSE);
 			}
