@@ -289,6 +289,31 @@ public class ControllerTests
 		Assert.NotEqual(0x204080, DratanixGL.pixel(2, 2));
 	}
 
+	[Fact]
+	public void CorporateTaxChosenOffInTheSetupBooksNoTaxAtTheYearEnd()
+	{
+		MainCanvas mc = title();
+		click(mc, mc.m_iWndTitleMenu, 0);
+		click(mc, mc.m_iWndTitleHajime, 2);
+		// その他 -> 法人税 -> なし, back to the setup menu and 開始
+		click(mc, mc.m_iWndTitleSonotaA, 5);
+		click(mc, mc.m_iWndTitleSonotaB, 1);
+		click(mc, mc.m_iWndTitleChoTaxCor, 1);
+		Assert.Equal(mc.m_iWndTitleSonotaB, mc.m_vWnd.last());
+		press(mc, ESC);
+		click(mc, mc.m_iWndTitleSonotaA, 0);
+		toPlay(mc);
+		// a profit of 100000 in the term is booked whole, with no tax due in May
+		mc.addFund(100000, 1, 1);
+		for (int i = 0; i < 366 && mc.m_bCStatus == 0; i++)
+		{
+			mc.nextFrame(5184000, 1);
+		}
+		Assert.Equal(1, mc.m_bCStatus);
+		Assert.Equal(0, mc.m_la[13]);
+		Assert.Equal(mc.LongToFundString(100000, 13), new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndAccount, 9)]));
+	}
+
 	static void paint(MainCanvas mc)
 	{
 		mc.prePaint();

@@ -201,11 +201,12 @@ internal partial class MainCanvas : CanvasEx {
 
   /// <summary>
   /// The account at the end of the term (month 3): sales, costs, the operating profit, the tax on
-  /// it (kept in m_la[13] and paid when month 5 ends) and the profit after tax.
+  /// it (kept in m_la[13] and paid when month 5 ends; none when the setup chose 法人税 なし, row 1
+  /// of m_iWndTitleChoTaxCor, read as startScenario reads m_iWndTitleHajime) and the profit after tax.
   /// </summary>
   public void putAccount() {
     long l = m_la[TUDef.MAT_SALES] - m_la[TUDef.MAT_PURCHASE];
-    long t = l > 0 ? l * TAX_RATE / 100 : 0;
+    long t = l > 0 && TUWnd2.m_ia2Pos[m_iWndTitleChoTaxCor] == 0 ? l * TAX_RATE / 100 : 0;
     m_la[13] = t;
     setFundValue(m_iWndAccount, 1, m_la[TUDef.MAT_SALES]);
     setFundValue(m_iWndAccount, 3, m_la[TUDef.MAT_PURCHASE]);
