@@ -9,7 +9,7 @@ using Xunit;
 [Collection("stk")]
 public class ViewTests
 {
-	const int UP = 328, RIGHT = 333;
+	const int UP = 328, RIGHT = 333, ESC = 1, ENTER = 28;
 	const int F4 = 62, F5 = 63, F6 = 64, F8 = 66, F9 = 67, F10 = 68, F11 = 87;
 
 	/// <summary>
@@ -133,6 +133,58 @@ public class ViewTests
 		fkey(mc, RIGHT);
 		Assert.True(mc.m_la[15] != ly || mc.m_la[16] != lx);
 		Assert.Equal(mc.m_la[15] / 1000, mc.m_sdwa[15]);
+		paint(mc);
+	}
+
+	[Fact]
+	public void EscOnTheMapOpensTheOverviewItsKeysPageTheViewAndEnterClosesIt()
+	{
+		MainCanvas mc = started();
+		for (int i = 0; i < 4; i++) fkey(mc, F6);
+		Assert.Equal(1, mc.m_sba[5]);
+		fkey(mc, ESC);
+		Assert.Equal(1, mc.m_bPutMap);
+		// no menu opens beside it, and it paints (putMapS)
+		Assert.Equal(0, mc.m_bCmd);
+		paint(mc);
+		// a cursor key moves the view by half a screen and one cell, and the flat map's view
+		// centre (m_sdwa[15]) with it
+		short y = mc.m_swa[4];
+		fkey(mc, UP);
+		Assert.Equal(y + mc.getPutSizeY() / 2 + 1, mc.m_swa[4]);
+		Assert.Equal(mc.m_swa[4] * mc.m_swa[6], mc.m_sdwa[15]);
+		fkey(mc, ENTER);
+		Assert.Equal(0, mc.m_bPutMap);
+		Assert.Equal(0, mc.m_bCmd);
+		// the same press does not open it again, and the map is painted once more
+		mc.wm_timer_main(16, 0);
+		Assert.Equal(0, mc.m_bPutMap);
+		paint(mc);
+	}
+
+	[Fact]
+	public void ADragOfTheLeftButtonScrollsTheFlatMapAndIsNoClick()
+	{
+		MainCanvas mc = started();
+		for (int i = 0; i < 4; i++) fkey(mc, F6);
+		int sy = mc.m_sdwa[15], sx = mc.m_sdwa[16];
+		nstu.TUBase.m_iMouseY = 200;
+		nstu.TUBase.m_iMouseX = 300;
+		stk5k8a.s_o.wm_LButtonDown();
+		mc.wm_timer_main(16, 0);
+		// 40 px down and 60 px to the right: the map follows the pointer
+		nstu.TUBase.m_iMouseY = 240;
+		nstu.TUBase.m_iMouseX = 360;
+		stk5k8a.s_o.wm_MouseMove();
+		mc.wm_timer_main(16, 0);
+		Assert.Equal(sy + 40 * mc.m_swa[6] / mc.m_iBlockSize, mc.m_sdwa[15]);
+		Assert.Equal(sx - 60 * mc.m_swa[6] / mc.m_iBlockSize, mc.m_sdwa[16]);
+		// let go away from the press: not a click, so neither a menu nor the choice window opens
+		stk5k8a.s_o.wm_LButtonUp();
+		mc.wm_timer_main(16, 0);
+		Assert.Equal(0, mc.m_bCmd);
+		Assert.Equal(0, mc.m_bWndChoice);
+		Assert.Equal(sy + 40 * mc.m_swa[6] / mc.m_iBlockSize, mc.m_sdwa[15]);
 		paint(mc);
 	}
 
