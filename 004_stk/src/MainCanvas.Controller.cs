@@ -654,6 +654,10 @@ unsafe partial class MainCanvas : CanvasEx
 		{
 			TUWnd2.put(m_vWnd.m_v[i]);
 		}
+		if (m_bYesNo != 0 && m_bCSystem == 0)
+		{
+			TUWnd2.put(m_iWndYesNo);
+		}
 		if (m_iMsgWait > 0)
 		{
 			TUWnd2.put(m_iWndMsg);

@@ -315,7 +315,6 @@ internal unsafe partial class MainCanvas : CanvasEx
     if (m_bYesNo != 0) {
       int a = checkYesNoKey(0, 0);
       if (a != 0) {
-        m_vWnd.pop();
         if (m_iCFuncFileW != 0) {
           m_vWnd.pop();
           m_iCFuncFileW = 0;
@@ -448,7 +447,6 @@ internal unsafe partial class MainCanvas : CanvasEx
     if (f != 0) {
       m_vWnd.push(f);
     }
-    m_vWnd.push(m_iWndYesNo);
     startWndYesNo();
   }
 

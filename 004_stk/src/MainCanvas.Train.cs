@@ -314,9 +314,6 @@ internal partial class MainCanvas : CanvasEx
         TUWnd2.put(m_iWndTrainPassenger);
       }
     }
-    if (m_bYesNo != 0 && m_bCSystem == 0) {
-      TUWnd2.put(m_iWndYesNo);
-    }
     if (m_bPutTrainStC != 0 && m_bTrainLock != 0) {
       TUWnd2.put(m_iWndTrainStateC);
     }
