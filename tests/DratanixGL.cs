@@ -37,6 +37,19 @@ public static unsafe class DratanixGL
     }
 
     /// <summary>The pixel at (x, y) from the top-left, as 0xRRGGBB.</summary>
+    /// <summary>The screens' 2D text path (TUW_Text over TUGrph) on the program's GL Graphics, in a font of size.</summary>
+    public static Graphics_GL screenText(int size)
+    {
+        get();
+        dratanix.Graphics.s_bOGL = 1;
+        TUGrph tug = new TUGrph();
+        tug.m_g = Activity.s_gl;
+        tug.setFont(dratanix.Font.getFont(0, size));
+        TUW_Text.m_tug = tug;
+        TUW_Text.s_bGL = false;
+        return Activity.s_gl;
+    }
+
     public static int pixel(int x, int y)
     {
         byte* p = stackalloc byte[4];

@@ -11,14 +11,7 @@ public unsafe class FuncBarTests
     [Fact]
     public void BarButtonShowsKeyNameAndLabelBelowItAtTheWindowBottom()
     {
-        DratanixGL.get();
-        Graphics.s_bOGL = 1;
-        Graphics_GL g = Activity.s_gl;
-        TUGrph tug = new TUGrph();
-        tug.m_g = g;
-        tug.setFont(Font.getFont(0, 18));
-        TUW_Text.m_tug = tug;
-        TUW_Text.s_bGL = false;
+        Graphics_GL g = DratanixGL.screenText(18);
         int top = DratanixGL.H - 36;
         TUBtnMgr.init(1);
         TUBtnMgr.setString(0, "F1", "停止");

@@ -11,14 +11,7 @@ public unsafe class RenderTests
     [Fact]
     public void TUW_Text_drawsRectTextAndPolygonInTheirColoursOnTheGLGraphics()
     {
-        DratanixGL.get();
-        Graphics.s_bOGL = 1;
-        Graphics_GL g = Activity.s_gl;
-        TUGrph tug = new TUGrph();
-        tug.m_g = g;
-        tug.setFont(Font.getFont(0, 16));
-        TUW_Text.m_tug = tug;
-        TUW_Text.s_bGL = false;
+        Graphics_GL g = DratanixGL.screenText(16);
         g.@lock();
         // The title's background and a menu line, as TUWnd2.put draws them.
         TUW_Text.fillRect(0, 0, DratanixGL.W, DratanixGL.H, 0x204080);
@@ -29,8 +22,8 @@ public unsafe class RenderTests
         Assert.Equal(0x204080, DratanixGL.pixel(5, 5));
         Assert.Equal(0xFF0000, DratanixGL.pixel(190, 190));
         int lit = 0;
-        for (int x = 10; x < 10 + tug.m_f.getBBoxWidth("WWW"); x++)
-            for (int y = 100; y < 100 + tug.m_f.getHeight(); y++)
+        for (int x = 10; x < 10 + TUW_Text.m_tug.m_f.getBBoxWidth("WWW"); x++)
+            for (int y = 100; y < 100 + TUW_Text.m_tug.m_f.getHeight(); y++)
                 if (DratanixGL.pixel(x, y) != 0x204080) lit++;
         Assert.True(lit > 10);
         g.unlock(0);
