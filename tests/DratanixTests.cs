@@ -35,7 +35,7 @@ public unsafe class DratanixTests
         g.fillRect(10, 20, 30, 40);
         g.drawLineOfRGB(100, 50, 200, 50, Graphics.getColorOfRGB(0, 255, 0));
         g.setColor(Graphics.getColorOfRGB(255, 255, 255));
-        g.drawString("WWW", 10, 100);
+        g.drawString("WWW", 10, 100 + g.m_font.getAscent());
         // Graphics colours are COLORREF and y runs down from the top, as on the GDI back end.
         Assert.Equal(RED, DratanixGL.pixel(25, 40));
         Assert.Equal(RED, DratanixGL.pixel(10, 20));
@@ -81,6 +81,23 @@ public unsafe class DratanixTests
         Assert.Equal(4, IApplicationEx.getDJFont(1).getHeight());
         Assert.Equal(0, IApplicationEx.getBBoxWidth(null, 12));
         Assert.Equal(IApplicationEx.getDJFont(16).getBBoxWidth("ab"), IApplicationEx.getBBoxWidth("ab", 16));
+    }
+
+    [Fact]
+    public void Graphics_drawStringSetsTextOnTheBaselineItIsGiven()
+    {
+        Graphics g = lockGL();
+        g.setFont(Font.getFont(0, 24));
+        g.setColor(Graphics.getColorOfRGB(255, 255, 255));
+        g.drawString("H", 10, 100);
+        // The H stands on y = 100: its ink is above it, give or take the drawing's rounding.
+        int top = 0, bottom = 0;
+        for (int y = 130; y >= 60; y--)
+            for (int x = 10; x < 30; x++)
+                if (DratanixGL.pixel(x, y) != BLACK) { top = y; if (bottom == 0) bottom = y; }
+        g.unlock(0);
+        Assert.InRange(top, 80, 88);
+        Assert.InRange(bottom, 98, 102);
     }
 
     [Fact]
@@ -385,5 +402,41 @@ public unsafe class DratanixTests
         t.start();
         Assert.True(l.m_e.WaitOne(5000));
         Assert.Same(t, l.m_src);
+    }
+
+    class Ticks : TimerListener
+    {
+        public int m_n;
+        public void timerExpired(dratanix.Timer source) { Interlocked.Increment(ref m_n); }
+    }
+
+    [Fact]
+    public void Timer_repeatsUntilStopped()
+    {
+        dratanix.Timer t = new dratanix.Timer();
+        Ticks l = new Ticks();
+        t.setListener(l);
+        t.setTime(10);
+        t.setRepeat(1);
+        t.start();
+        for (int i = 0; i < 300 && l.m_n < 3; i++) Thread.Sleep(10);
+        t.stop();
+        Thread.Sleep(50);
+        int n = l.m_n;
+        Thread.Sleep(100);
+        Assert.True(n >= 3, "expiries: " + n);
+        Assert.Equal(n, l.m_n);
+    }
+
+    [Fact]
+    public void PalettedImage_fromABmpFileOrItsBytesHasTheBitmapsSize()
+    {
+        sbyte[] data = new nstu.TUBMP(12, 5, 8).m_bb._array();
+        string path = Path.GetTempFileName();
+        System.IO.File.WriteAllBytes(path, (byte[])(Array)data);
+        PalettedImage f = PalettedImage.createPalettedImage(path);
+        System.IO.File.Delete(path);
+        PalettedImage m = PalettedImage.createPalettedImage(data);
+        Assert.Equal(new[] { 12, 5, 12, 5 }, new[] { f.getWidth(), f.getHeight(), m.getWidth(), m.getHeight() });
     }
 }

@@ -103,6 +103,16 @@ public class TugameTests
         Assert.Throws<InvalidCastException>(() => fb.put(0, bb, 0));
     }
 
+    [Fact]
+    public void ListRemoveAllRemovesEveryItemOfTheCollection()
+    {
+        TUList<int> l = new TUList<int>();
+        l.addAll(new[] { 1, 2, 3, 2 });
+        Assert.True(l.removeAll(new[] { 2, 5 }));
+        Assert.Equal(new[] { 1, 3 }, l);
+        Assert.False(l.removeAll(new[] { 7 }));
+    }
+
     // ---- key pad
 
     [Fact]
@@ -256,6 +266,26 @@ public class TugameTests
         Assert.Equal(new[] { TugameGL.CLEAR, GREEN, RED, WHITE, TugameGL.CLEAR, WHITE }, px);
         Assert.Equal(-1, map.getTypei(9, 0));
         Assert.Equal(1, map.search(0, 0, new[] { 1 }, 2));
+    }
+
+    [Fact]
+    public void PanelDrawsEllipsesFilledAndOutlined()
+    {
+        TugameGL gl = TugameGL.get();
+        uint[] px = new uint[6];
+        gl.paint(() =>
+        {
+            gl.m_panel.draw(new TU2DEllipse(10, 10, 40, 20).setFill(true), 100, 50);
+            gl.m_panel.draw(new TU2DEllipse(0, 0, 40, 40).setStroke(3), 20, 60);
+            px[0] = gl.m_panel.getPixel(130, 70);
+            px[1] = gl.m_panel.getPixel(112, 70);
+            px[2] = gl.m_panel.getPixel(112, 62);
+            px[3] = gl.m_panel.getPixel(40, 80);
+            px[4] = gl.m_panel.getPixel(40, 61);
+            px[5] = gl.m_panel.getPixel(22, 62);
+        });
+        // Inside, then outside the ellipse in its box's corner; the outline leaves its middle clear.
+        Assert.Equal(new[] { WHITE, WHITE, TugameGL.CLEAR, TugameGL.CLEAR, WHITE, TugameGL.CLEAR }, px);
     }
 
     [Fact]

@@ -38,7 +38,9 @@ namespace dratanix {
         
         // メソッド : [nsj.doc (@brief = "フォントの描画の Y 方向の描画開始位置を取得します。"),nsj.doc (@return = "フォントの描画の Y 方向の描画開始位置")] public int getAscent();
         public int getAscent() {
-            int R = 0;
+            // The ascent of the face the text is drawn with (see getBBoxWidth) at m_iSize pixels.
+            global::System.Drawing.FontFamily ff = global::System.Drawing.FontFamily.GenericSansSerif;
+            int R = ((this.m_iSize * ff.GetCellAscent(global::System.Drawing.FontStyle.Regular)) / ff.GetEmHeight(global::System.Drawing.FontStyle.Regular));
             return R;
         }
         

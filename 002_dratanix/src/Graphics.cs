@@ -377,7 +377,8 @@ str1 = (sbyte*)p.ToPointer();
 drawString(str1, x, y);
 }
 public virtual unsafe void drawString (sbyte * str, int x, int y) {
-drawStringOfRGB(str, x, y, m_iColor);
+// y is the baseline, as in DoJa; the text is drawn from its top, an ascent above it.
+drawStringOfRGB(str, x, y - m_font.getAscent(), m_iColor);
 }
 unsafe public void drawStringOfRGB(string str, int x, int y, int rgb, Font f) {
 drawStringOfRGB(nstu.TULib.toPointerChar(str), x, y, rgb, f);
@@ -748,10 +749,11 @@ unsafe public void start() {
 		nsj.lib.PostMessageA(nstu.TUBase.getHWND(), nsj.WindowsMessage.WM_TIMER,
 		0, 0);
 	} else {
-		// Requests 1 ms timer resolution before setting a one-shot event.
+		// Requests 1 ms timer resolution before setting the event: periodic (TIME_PERIODIC, 1)
+		// when m_repeat is set, else one-shot.
 		nsj.lib.timeBeginPeriod(1);
 		s_o = this;
-		nsj.lib.timeSetEvent(m_time, 0, s_lpTimeProc, 0, 0);
+		m_uiID = nsj.lib.timeSetEvent(m_time, 0, s_lpTimeProc, 0, m_repeat != 0 ? 1u : 0u);
 	}
 }
 static Timer(){

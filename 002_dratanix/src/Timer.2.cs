@@ -11,6 +11,13 @@ namespace dratanix
 		/// callback runs on its own thread.
 		/// </summary>
 		public static LPTIMECALLBACK s_lpTimeProc = _timeProc;
+		/// <summary>
+		/// The id of the event start() set.
+		/// </summary>
+		public uint m_uiID;
+		public void stop() {
+			nsj.lib.timeKillEvent(m_uiID);
+		}
 		public static void _timeProc(uint uTimerID, uint uMsg, uint dwUser, uint dw1, uint dw2) {
 			s_o.m_listener.timerExpired(s_o);
 		}

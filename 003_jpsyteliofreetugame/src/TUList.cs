@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace jp.sytelio.free.tugame
 {
     /// <summary>
-    /// List with lower-case method names; removeAll removes nothing and always returns false.
+    /// List with lower-case method names; removeAll removes every item of the collection and tells
+    /// whether any was removed.
     /// </summary>
     [System.Reflection.DefaultMember("Item")]
     public class TUList<T> : List<T>
@@ -42,6 +43,8 @@ namespace jp.sytelio.free.tugame
         public bool removeAll(IEnumerable<T> collection)
         {
             bool bRet = false;
+            List<T> c = new List<T>(collection);
+            bRet = base.RemoveAll(c.Contains) > 0;
             return bRet;
         }
 

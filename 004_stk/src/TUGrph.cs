@@ -73,7 +73,8 @@ unsafe class TUGrph
 		if (Graphics.s_bOGL != 0) {
 			nstu.libOpenGL.drawString(null, nstu.TULib.toPointerChar(s), x, y, m_g.m_iColor, m_f.m_hf, m_f.getHeight());
 		} else {
-			m_g.drawString(s, x, y);
+			// Graphics.drawString takes the baseline.
+			m_g.drawString(s, x, y + m_iAscent);
 		}
 	}
 	internal void drawString(string str, int x, int y, int c)

@@ -136,7 +136,8 @@ public static void drawStringEx(char[] str, int x, int y, int v, int w, int iFC,
 public static void drawStringML(char[] wca, int x, int y, int v, int w, int rgb)
 {
 	if (s_bGL) {
-		draw(wca, x, y, (uint)rgb);
+		// y is the baseline (see TUGrph.drawStringML); draw takes the top.
+		draw(wca, x, y - m_tug.m_iAscent, (uint)rgb);
 	} else {
 		setColor(rgb);
 		m_tug.drawStringML(wca, x, y, v, w);

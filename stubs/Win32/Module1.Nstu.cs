@@ -57,6 +57,47 @@ public static unsafe partial class Module1
         return newHandle(new Bitmap(Math.Max(cx, 1), Math.Max(cy, 1)));
     }
 
+    /// <summary>
+    /// A bitmap from an uncompressed DIB (CBM_INIT, DIB_RGB_COLORS): the BITMAPINFO with its colour
+    /// table and the bits are put back together as a BMP file for System.Drawing to read.
+    /// </summary>
+    public static void* CreateDIBitmap(void* hdc, void* pbmih, uint flInit, void* pjBits, void* pbmi, uint iUsage)
+    {
+        int* bih = (int*)pbmi;
+        int bits = ((short*)pbmi)[7];
+        // biClrUsed colours, else 2^bits up to 8 bits; BI_BITFIELDS (3) has three masks instead.
+        int head = bih[0] + 4 * (bih[8] != 0 ? bih[8] : bits <= 8 ? 1 << bits : bih[4] == 3 ? 3 : 0);
+        int size = (bih[1] * bits + 31) / 32 * 4 * Math.Abs(bih[2]);
+        byte[] bmp = new byte[14 + head + size];
+        bmp[0] = (byte)'B';
+        bmp[1] = (byte)'M';
+        BitConverter.GetBytes(bmp.Length).CopyTo(bmp, 2);
+        BitConverter.GetBytes(14 + head).CopyTo(bmp, 10);
+        Marshal.Copy((IntPtr)pbmi, bmp, 14, head);
+        Marshal.Copy((IntPtr)pjBits, bmp, 14 + head, size);
+        return newHandle(new Bitmap(new System.IO.MemoryStream(bmp)));
+    }
+
+    /// <summary>
+    /// For a bitmap, fills the BITMAP: type 0, width, height, bytes a row, 1 plane, bits a pixel and
+    /// a null bits pointer (its last field). 0 for other handles.
+    /// </summary>
+    public static int GetObjectA(void* h, int c, void* pv)
+    {
+        Bitmap b = getHandle(h) as Bitmap;
+        if (b == null) return 0;
+        int bits = Image.GetPixelFormatSize(b.PixelFormat);
+        int* p = (int*)pv;
+        p[0] = 0;
+        p[1] = b.Width;
+        p[2] = b.Height;
+        p[3] = (b.Width * bits + 15) / 16 * 2;
+        ((ushort*)pv)[8] = 1;
+        ((ushort*)pv)[9] = (ushort)bits;
+        *(void**)((byte*)pv + c - sizeof(void*)) = null;
+        return c;
+    }
+
     public static void* CreatePen(int iStyle, int cWidth, uint color)
     {
         return newHandle(new Pen(colorOf(color), Math.Max(cWidth, 1)));
@@ -210,21 +251,35 @@ public static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Calls lpTimeProc once on a pool thread after uDelay ms (TIME_ONESHOT, the only kind the
-    /// parts ask for). Returns the timer's id.
+    /// Calls lpTimeProc on a pool thread after uDelay ms: once (TIME_ONESHOT), or every uDelay ms
+    /// until timeKillEvent when fuEvent has TIME_PERIODIC (1). Returns the timer's id.
     /// </summary>
     public static uint timeSetEvent(uint uDelay, uint uResolution, LPTIMECALLBACK lpTimeProc, uint dwUser, uint fuEvent)
     {
+        bool periodic = (fuEvent & 1) != 0;
         lock (s_timers)
         {
             uint id = s_iNextTimer++;
             s_timers[id] = new System.Threading.Timer(delegate(object o)
             {
-                lock (s_timers) s_timers.Remove(id);
+                if (!periodic) lock (s_timers) s_timers.Remove(id);
                 lpTimeProc(id, 0, dwUser, 0, 0);
-            }, null, (int)uDelay, Timeout.Infinite);
+            }, null, (int)uDelay, periodic ? (int)uDelay : Timeout.Infinite);
             return id;
         }
+    }
+
+    /// <summary>Stops the timer; 0, or MMSYSERR_INVALPARAM (11) for an id that is not running.</summary>
+    public static uint timeKillEvent(uint uTimerID)
+    {
+        System.Threading.Timer t;
+        lock (s_timers)
+        {
+            if (!s_timers.TryGetValue(uTimerID, out t)) return 11;
+            s_timers.Remove(uTimerID);
+        }
+        t.Dispose();
+        return 0;
     }
 
     // ---- opengl32 ----

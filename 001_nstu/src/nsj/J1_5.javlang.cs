@@ -76,6 +76,12 @@ namespace nsj
 			return r;
 		}
 
+		public static uint timeKillEvent(uint uTimerID)
+		{
+			uint r = global::Module1.timeKillEvent(uTimerID);
+			return r;
+		}
+
 		public static void gluPerspective(double fovy, double aspect, double zNear, double zFar)
 		{
 			global::Module1.gluPerspective(fovy, aspect, zNear, zFar);
