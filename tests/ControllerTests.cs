@@ -169,6 +169,45 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void AScenarioWithoutTrainsSaysSoAndStaysInTheSetup()
+	{
+		MainCanvas mc = title();
+		TrainSpec.resize(0);
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		press(mc, ENTER);
+		Assert.Equal(18, mc.m_iState);
+		Assert.True(mc.m_iMsgWait > 0);
+		Assert.Equal("購入できる列車がありません", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndMsg, 0)]));
+		// the setup menu goes on: Esc is back in the start window
+		press(mc, ESC);
+		Assert.Equal(2, mc.m_iState);
+	}
+
+	[Fact]
+	public void AScenarioAtThirtyMinutesFillsTheDepotsFortyEightSlots()
+	{
+		MainCanvas mc = title();
+		GameHelper.loadSpec(mc);
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		// ダイヤ単位 -> 30 minutes, then 開始
+		press(mc, DOWN);
+		press(mc, ENTER);
+		press(mc, DOWN, 2);
+		press(mc, ENTER);
+		press(mc, UP);
+		press(mc, ENTER);
+		Assert.Equal(19, mc.m_iState);
+		Assert.Equal(48, Sub.getDiaCount());
+		int d = FoBuild.m_fo[FoBuild.size() - 1] * 48;
+		Assert.Equal(33, Form.m_DD[d + 23]);
+		Assert.Equal(1, Form.m_DD[d + 47]);
+	}
+
+	[Fact]
 	public unsafe void LoginTakesTheTextOfTheIMEAndKeepsIt()
 	{
 		MainCanvas mc = title();
@@ -212,6 +251,27 @@ public class ControllerTests
 		Assert.Equal(3, MainCanvas.m_b2IME);
 		mc.wm_timer_main(16, 1);
 		Assert.Equal(0, MainCanvas.m_b2IME);
+	}
+
+	[Fact]
+	public void TheNextBootReadsBackTheLoginThatSaveStatKept()
+	{
+		MainCanvas mc = title();
+		mc.Plugin[0] = 64;
+		mc.m_sba[20] = 7;
+		// the login window's ID, then its password, each kept by saveStat
+		MainCanvas.m_sIME.op_Assign(new nsj.String("id"));
+		mc.setLogin(0);
+		MainCanvas.m_sIME.op_Assign(new nsj.String("pw"));
+		mc.setLogin(1);
+		mc = title();
+		Assert.Equal("id", mc.toString(mc.LoginID)._toString());
+		Assert.Equal("pw", mc.toString(mc.LoginPass)._toString());
+		Assert.Equal(7, mc.m_sba[20]);
+		// the add-on bytes are read past, not applied
+		Assert.Equal(0, mc.isPlugin(64));
+		mc.setLogin(-1);
+		Assert.Equal("ID   id", new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndTitleLogin, 0)]).TrimEnd());
 	}
 
 	[Fact]

@@ -289,6 +289,24 @@ partial class MainCanvas : CanvasEx
 		return (byte)TUDef.TRUE;
 	}
 
+	//--loadStat-------------------------------------------------------
+	// saveStatの読み戻し(起動時)。プラグイン情報は読み飛ばす(追加は認証サービスのみ)
+	public void loadStat()
+	{
+		DataInputStream dis=openSavedata_0();
+		if(dis==null)
+			return;
+		try {
+			m_sbVer=dis.readByte();					// ver
+			readDIS(dis,LoginID);						// ログインID
+			readDIS(dis,LoginPass);						// パスワード
+			readDIS(dis,new sbyte[Plugin.Length]);		// プラグイン(適用しない)
+			m_sba[20]=dis.readByte();
+		} catch(Exception e){
+		}
+		dis.close();
+	}
+
 	//--savegame_main-------------------------------------------------
 
 	public void saveGameSTK5K8()

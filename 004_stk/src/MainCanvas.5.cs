@@ -339,12 +339,12 @@ partial class MainCanvas : CanvasEx {
 		}
 		int foI2 = this.constructFoBuild(1, y, offset + dy2 + (int)this.m_swa[6] * 208 * dy, y, offset - dy2 + (int)this.m_swa[6] * 208 * dy);
 		int indx2 = (int)FoBuild.m_fo[foI2];
-		// The depot timetable has 144 slots. Every 24th slot except the last is set to 33 and all
-		// others to 1.
-		for (int i = 0; i < 144; i++)
+		// The depot timetable has Sub.getDiaCount() slots. Every 24th slot except the last is set
+		// to 33 and all others to 1.
+		for (int i = 0; i < Sub.getDiaCount(); i++)
 		{
 			int set = 1;
-			if (i % 24 == 23 && i != 143)
+			if (i % 24 == 23 && i != Sub.getDiaCount() - 1)
 			{
 				set = 33;
 			}

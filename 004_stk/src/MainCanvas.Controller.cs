@@ -10,8 +10,8 @@ unsafe partial class MainCanvas : CanvasEx
 {
 	/// <summary>
 	/// State 0. Waits (returns 0) until the canvas has a size for the fonts; then allocates the
-	/// caches and tables that nothing else allocates, creates every window, loads the train specs,
-	/// starts Put3D and opens the title menu.
+	/// caches and tables that nothing else allocates, creates every window, reads back the login
+	/// (loadStat), loads the train specs, starts Put3D and opens the title menu.
 	/// </summary>
 	public byte boot()
 	{
@@ -50,6 +50,7 @@ unsafe partial class MainCanvas : CanvasEx
 		// the map's cursor mode, in which a drag of the left button scrolls the map (checkCursorKeyM/R)
 		m_bCursorMap = 1;
 		createWnd();
+		loadStat();
 
 		loadTrainSpec();
 		Put3D.start(m_texMain[0], new int[0], m_bBuNorNow, 0, m_sba[27]);
@@ -415,6 +416,11 @@ unsafe partial class MainCanvas : CanvasEx
 				m_iState = 2;
 				startCmdWnd(m_iWndTitleMenu);
 				startCmdWnd(m_iWndTitleHajime);
+			}
+			else if (r == 1 && m_sba[6] != 0 && TrainSpec.size() == 0)
+			{
+				// a scenario's run-up buys a train (createScenarioMap), as the train purchase does
+				putMsg(new J_String("購入できる列車がありません"), 3000);
 			}
 			else if (r == 1)
 			{
