@@ -44,6 +44,20 @@ public class TrainUiTests
 	}
 
 	/// <summary>
+	/// A train of two cars bought and placed on the platform fo (from f to t on the rail), heading
+	/// east, to leave at the platform's next slot.
+	/// </summary>
+	static int place(MainCanvas mc, int fo, int f, int t)
+	{
+		loadSpec(mc);
+		Form.m_DD[fo * Sub.getDiaCount() + Sub.getDiaIndex() + 1] = 35;
+		Assert.Equal(1, mc.buyTrain_main(0, 2, 0));
+		int ri = Rail.getAll_RYX(Y, (f + t) / 2)[0];
+		Train.haichi(Train.toIndex(0), Rail.getZ(ri, Y, (f + t) / 2), Y, (f + t) / 2, Rail.getVectorY(ri), Rail.getVectorX(ri));
+		return Train.toIndex(0);
+	}
+
+	/// <summary>
 	/// Holds a key for one frame and releases it for the next: a list screen on top gets the
 	/// host's ticks, else the play state passes the keys to h.
 	/// </summary>
@@ -141,6 +155,68 @@ public class TrainUiTests
 	}
 
 	[Fact]
+	public void TrainAtTheEndOfItsRailTurnsBack()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		// placed on B heading for the end of the rail at X1, where no platform is
+		int ti = place(mc, foB, BF, BT);
+		for (int i = 0; i < 100 && Train.getRX(ti, 0) < X1 - 100; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		// it stops there, turns back and stops at B again
+		for (int i = 0; i < 100 && Train.m_SP[ti] >= 0; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.Equal(foB, Train.m_NF[ti]);
+		Assert.True(Train.getRX(ti, 0) < BT);
+	}
+
+	[Fact]
+	public void DrivenTrainRunsAtItsLimitBrakesAndGoesBackToItsTimetable()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		int ti = place(mc, foA, AF, AT);
+		for (int i = 0; i < 60 && Train.m_SP[ti] < 0; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		// 運転: the train list, number 000; the train follows its driver's limit (0 at first)
+		menu(mc, DOWN, DOWN, DOWN, ENTER, ENTER);
+		Assert.Equal(1, mc.m_bDrive);
+		Assert.Equal(ti, mc.m_iTrainIdx);
+		Assert.Equal(1, mc.m_iTrainView);
+		// up raises the limit, and the train runs up to it
+		Activity.m_sbaKey[UP] = 1;
+		for (int i = 0; i < 30; i++) mc.wm_timer_main(16, 0);
+		Activity.m_sbaKey[UP] = 0;
+		int lim = mc.m_iDriveMaxSpeed;
+		Assert.True(lim > 0 && lim < Train.getMaxSP_um(ti));
+		for (int i = 0; i < 5; i++) mc.wm_timer_main(16, 600);
+		Assert.Equal(lim, Train.m_SP[ti]);
+		Assert.Equal(lim, mc.m_iDriveSpeed);
+		// select held brakes it at its spec's braking, to a stop
+		Activity.m_sbaKey[ENTER] = 1;
+		mc.wm_timer_main(16, 0);
+		mc.wm_timer_main(16, 1);
+		Assert.Equal(lim - 4 * Train.getBreaking(ti), Train.m_SP[ti]);
+		for (int i = 0; i < 5; i++) mc.wm_timer_main(16, 600);
+		Assert.Equal(0, Train.m_SP[ti]);
+		Activity.m_sbaKey[ENTER] = 0;
+		// Esc ends driving: it runs for B by its timetable
+		GameHelper.press(mc, ESC);
+		Assert.Equal(0, mc.m_bDrive);
+		for (int i = 0; i < 60 && Train.m_NF[ti] != foB; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.Equal(foB, Train.m_NF[ti]);
+	}
+
+	[Fact]
 	public void TrainListOpensTheInfoAndTheTrainIsSold()
 	{
 		int foA, foB;
@@ -204,6 +280,27 @@ public class TrainUiTests
 		Assert.Equal(0, Bunki.m_sbaDia[n]);
 		foreach (int k in new int[] { ESC }) press(mc, k, mc.execBunkiCmd);
 		Assert.Equal(0, mc.m_bBunkiCmd);
+	}
+
+	[Fact]
+	public void PlatformTimetableIsCopiedOntoAnother()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		int c = Sub.getDiaCount();
+		Form.m_DD[foA * c + 5] = 35;
+		Form.m_DD[foA * c + 6] = 0;
+		// copy (the third row) in A's window, paste (the fourth) in B's
+		mc.m_iaChoiceWnd = new int[] { 2, foA, 2, foB };
+		mc.execChoiceWnd(0);
+		foreach (int k in new int[] { DOWN, DOWN, ENTER, ESC }) press(mc, k, mc.execFormCmd);
+		mc.execChoiceWnd(1);
+		foreach (int k in new int[] { DOWN, DOWN, DOWN, ENTER, ESC }) press(mc, k, mc.execFormCmd);
+		Assert.Equal(0, mc.m_bFormCmd);
+		for (int d = 0; d < c; d++)
+		{
+			Assert.Equal(Form.getDD(foA, d), Form.getDD(foB, d));
+		}
 	}
 
 	[Fact]

@@ -84,6 +84,11 @@ internal partial class MainCanvas : CanvasEx
 				else
 				{
 					int iMax = Train.getMaxSP_um(i);
+					// the driven train (運転): the limit set by its driver, none while it brakes
+					if (m_bDrive != 0 && i == m_iDriveAN)
+					{
+						iMax = (m_iDriveBreak != 0) ? 0 : ((iMax < m_iDriveMaxSpeed) ? iMax : m_iDriveMaxSpeed);
+					}
 					int iNow = iMax - i3;
 					if (iNow < 0)
 					{

@@ -206,9 +206,9 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCoordinateM = addTextWnd(0, 0, -1, blankRows(1, 12));
 		m_iWndCoordinateR = addTextWnd(0, 0, -1, blankRows(1, 20));
 		// timetables (dia) of points and platforms
-		m_iWndPointCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "分岐切替" });
+		m_iWndPointCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "分岐切替", "コピー", "貼り付け" });
 		m_iWndBunkiDia = addCmdWnd(24, 4, new string[] { "直進", "分岐" });
-		m_iWndFormCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "ホーム情報" });
+		m_iWndFormCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "ホーム情報", "コピー", "貼り付け" });
 		m_iWndFormDia = addCmdWnd(24, 4, new string[] { "通過", "停車", "始発" });
 		m_iWndFormState = addTextWnd(24, 120, 0x000000, blankRows(3, 24));
 		m_iWndFormAssets = addPairWnd(24, 120, 96, new string[] { "価値", "             " });
@@ -230,6 +230,7 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCarCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
 		m_iWndCarPrm = addTextWnd(60, 4, 0x000000, blankRows(8, 24));
 		m_iWndTrainStateC = addTextWnd(0, 0, -1, blankRows(1, 18));
+		m_iWndDriveStateA = addPairWnd(24, 120, 72, new string[] { "速度", "          ", "制限", "          " });
 		m_iWndTrainPassenger = addTextWnd(60, 120, 0x000000, blankRows(8, 24));
 		m_iWndDiaM = TUWnd2.add(240, 0, -1, -1, 0x000020);
 		m_iWndDiaTime = addTextWnd(220, 4, 0x000000, new string[] { "     ", " ", "     " });

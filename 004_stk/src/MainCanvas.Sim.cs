@@ -69,7 +69,8 @@ internal partial class MainCanvas : CanvasEx {
   /// Trains that came to a point of their run. One braking for a platform (m_ac 5) that came to a
   /// stop there gets its arrival recorded, lets off and takes on travelers (the fares are its
   /// income) and waits until the next slot of the timetable; at the last platform before the end
-  /// of its line it turns back. One cruising (m_ac 4) that reached the point to brake for a
+  /// of its line it turns back. One whose front came to the end of its rail stops and turns back
+  /// there (Train.reverse). One cruising (m_ac 4) that reached the point to brake for a
   /// platform it stops at starts braking; any other goes on to the next platform (searchForm).
   /// </summary>
   public void arriveTrain() {
@@ -94,6 +95,14 @@ internal partial class MainCanvas : CanvasEx {
           Train.reverse(i, 0);
         if (i == m_iTrainIdx)
           m_bPutTrainStC = 0;
+      } else if (Train_rs.getNextRail(Train.getRI(i, 0)) < 0 && Train.getRP(i, 0) <= 1) {
+        Train.m_iNextCount[i] = 0;
+        Train.reverse(i, 1);
+      } else if (m_bDrive != 0 && i == m_iDriveAN) {
+        // driven (運転): no stop point ahead, braking while m_iDriveBreak is set
+        Train.m_NP[i] = int.MaxValue;
+        Train.m_ac[i] = (sbyte)(m_iDriveBreak != 0 && Train.m_SP[i] > 0 ? 5 : 1);
+        m_iDriveSpeed = Train.m_SP[i];
       } else if (Train.m_NP[i] <= 0) {
         Train.m_iNextCount[i] = 0;
         if (fi >= 0 && Train.m_ac[i] == 4 && Form.getDD(fi, Train.m_di[i]) != 0 && FoBuild.getFormTotalLength(fi) >= Train.length_cm(i)) {

@@ -9,8 +9,8 @@ using J_String = nsj.String;
 /// </summary>
 internal partial class MainCanvas : CanvasEx
 {
-  /// <summary>m_iCmdNow of the train menu's commands: buy, sell, list.</summary>
-  public const int CMD_BUY_TRAIN = 3010, CMD_SELL_TRAIN = 3020, CMD_TRAIN_LIST = 3030;
+  /// <summary>m_iCmdNow of the train menu's commands: buy, sell, list, drive.</summary>
+  public const int CMD_BUY_TRAIN = 3010, CMD_SELL_TRAIN = 3020, CMD_TRAIN_LIST = 3030, CMD_DRIVE_TRAIN = 3040;
 
   /// <summary>
   /// The train menu (m_iWndCTrain, open while m_bCTrain is set), called every frame of the play
@@ -18,11 +18,21 @@ internal partial class MainCanvas : CanvasEx
   /// ListViewEx screen of the train numbers); when it closes the command goes on with the chosen
   /// number: a purchase opens the catalogue of the loaded train specs (m_app.m_lvBuyTrain), then
   /// the window of cars and colour, then places the new train; a sale asks yes or no; the list
-  /// places an unplaced train or opens the train's info. Esc closes the menu.
+  /// places an unplaced train or opens the train's info; drive (運転) drives a placed train
+  /// (checkFunctionKey reads its keys) until Esc. Esc closes the menu.
   /// </summary>
   public void execCTrain(int ms)
   {
-    if (m_bTrain != 0) {
+    if (m_bDrive != 0) {
+      if (isKeyCancel() != 0) {
+        // back to its timetable: it searches its next platform
+        m_bDrive = 0;
+        Train.m_NF[m_iDriveAN] = -1;
+        Train.m_NP[m_iDriveAN] = 0;
+        Train.m_ac[m_iDriveAN] = 0;
+        m_bRepaint = 1;
+      }
+    } else if (m_bTrain != 0) {
       execTrainList();
     } else if (m_bBuyTrain != 0) {
       execBuyTrainList();
@@ -39,7 +49,7 @@ internal partial class MainCanvas : CanvasEx
       if (r < 0) {
         endCmdWnd();
         m_bCTrain = 0;
-      } else if (r > 0 && r < 4) {
+      } else if (r > 0) {
         m_iCmdNow = 3000 + r * 10;
         m_bTrain = 1;
         createTrainList();
@@ -85,6 +95,13 @@ internal partial class MainCanvas : CanvasEx
       m_iTrainIdx = ti;
       putTrainPrm();
       startWndYesNo();
+    } else if (m_iCmdNow == CMD_DRIVE_TRAIN && Train.isNonPlacement(ti) == 0) {
+      // no platform to run for (m_NF -2): searchForm leaves it be
+      m_bDrive = 1;
+      m_iDriveAN = ti;
+      Train.m_NF[ti] = -2;
+      m_iTrainIdx = ti;
+      startTrainView(1);
     } else if (Train.isNonPlacement(ti) != 0) {
       startPutTrain(ti);
     } else {
@@ -285,7 +302,7 @@ internal partial class MainCanvas : CanvasEx
     int sp = Train.m_SP[ti] < 0 ? 0 : Train.m_SP[ti] * 4 / Train.m_timesc;
     TUWnd.setString(m_iWndTrainPrm, 3, new J_String(IntToString(sp, 4, " ") + "km/h"));
     TUWnd.setString(m_iWndTrainPrm, 5, new J_String(IntToString(Train.getTakeP(ti), 4, " ") + "/" + Train.getCapacity(ti)));
-    TUWnd.setString(m_iWndTrainPrm, 7, new J_String(LongToFundString(Train.m_IncomeY[ti], 13)));
+    TUWnd.setString(m_iWndTrainPrm, 7, new J_String(LongToFundString(Train.m_IncomeY[ti] / EXPENSE_UNIT, 13)));
   }
 
   /// <summary>
@@ -317,6 +334,11 @@ internal partial class MainCanvas : CanvasEx
     if (m_bPutTrainStC != 0 && m_bTrainLock != 0) {
       TUWnd2.put(m_iWndTrainStateC);
     }
+    if (m_bDrive != 0) {
+      TUWnd.setString(m_iWndDriveStateA, 1, new J_String(IntToString(m_iDriveSpeed * 4 / Train.m_timesc, 4, " ") + "km/h"));
+      TUWnd.setString(m_iWndDriveStateA, 3, new J_String(IntToString(m_iDriveMaxSpeed * 4 / Train.m_timesc, 4, " ") + "km/h"));
+      TUWnd2.put(m_iWndDriveStateA);
+    }
   }
 
   //--timetables------------------------------------------------------
@@ -334,7 +356,8 @@ internal partial class MainCanvas : CanvasEx
   /// <summary>
   /// A platform's timetable (m_bFormCmd): left and right move the slot; in the setting the window
   /// chooses pass, stop or start (a start is a stop the trains placed there leave from) and Enter
-  /// sets the slot. Esc steps back, and out.
+  /// sets the slot. Copy keeps the day's slots, paste sets them on this platform. Esc steps back,
+  /// and out.
   /// </summary>
   public void execFormCmd()
   {
@@ -350,6 +373,10 @@ internal partial class MainCanvas : CanvasEx
         TUWnd2.startCmd(m_iWndFormDia, d >= 32 ? 2 : d != 0 ? 1 : 0);
       } else if (r == 2) {
         m_iWndForm_p = m_iWndForm_p == m_iWndFormState ? m_iWndFormAssets : m_iWndFormState;
+      } else if (r == 3) {
+        Form.copyDia(m_iIdx, m_sbaDiaForm);
+      } else if (r == 4) {
+        Form.pasteDia(m_iIdx, m_sbaDiaForm);
       }
     } else {
       int r = checkDiaKey(m_iWndFormDia);
@@ -377,7 +404,8 @@ internal partial class MainCanvas : CanvasEx
   /// <summary>
   /// A junction's timetable (m_bBunkiCmd): left and right move the slot; in the setting the window
   /// chooses straight on or the branch, the arrow shows it on the map, and Enter sets the slot.
-  /// The switch command turns the slot shown to the other way. Esc steps back, and out.
+  /// The switch command turns the slot shown to the other way; copy and paste as a platform's.
+  /// Esc steps back, and out.
   /// </summary>
   public void execBunkiCmd()
   {
@@ -394,6 +422,10 @@ internal partial class MainCanvas : CanvasEx
         setArrowPoint();
       } else if (r == 2) {
         Bunki.m_sbaDia[n] = (sbyte)(1 - (Bunki.m_sbaDia[n] & 1));
+      } else if (r == 3) {
+        Bunki.copyDia(m_iIdx, m_sbaDiaBunki);
+      } else if (r == 4) {
+        Bunki.pasteDia(m_iIdx, m_sbaDiaBunki);
       }
     } else {
       int p = TUWnd2.m_ia2Pos[m_iWndBunkiDia];
