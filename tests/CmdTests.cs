@@ -252,11 +252,13 @@ public class CmdTests
 		f = fund(mc);
 		at(mc, Y, 16050);
 		Assert.Equal(1, mc.m_bYesNo);
+		// the cost shown is the cost charged
+		long cost = mc.m_sqwCost;
 		press(mc, ENTER);
 		Assert.Equal(MainCanvas.CMD_FORM, mc.m_iCmdNow);
 		int fo = FoBuild.searchForm_rail(Rail.getAll_RYX(Y, 13050)[0]);
 		Assert.True(fo >= 0);
-		Assert.True(fund(mc) < f);
+		Assert.Equal(f - cost, fund(mc));
 		press(mc, ESC);
 		// 駅名: the IME's text names the station
 		choose(mc, 4);

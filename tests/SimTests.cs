@@ -229,6 +229,33 @@ public class SimTests
 	}
 
 	[Fact]
+	public void TheInformationRowsShowTheAssetsTheIncomeAndTheAccountEachInItsWindow()
+	{
+		const int DOWN = 336;
+		MainCanvas mc = play();
+		// Enter on the map opens the command menu; 情報 is its ninth row
+		press(mc, ENTER, DOWN, DOWN, DOWN, DOWN, DOWN, DOWN, DOWN, DOWN, ENTER);
+		Assert.Equal(mc.m_iWndCInfo, mc.m_vWnd.last());
+		// 財務 資産 収益 決算, each with its job
+		Assert.Equal(4, TUWnd.countText(mc.m_iWndCInfo));
+		press(mc, DOWN, ENTER);
+		Assert.Equal(mc.m_iWndAssets, mc.m_iWndCInfoShow);
+		Assert.Equal(mc.LongToFundString(mc.getAssets(), 13), text(mc.m_iWndAssets, 9));
+		press(mc, DOWN, ENTER);
+		Assert.Equal(mc.m_iWndIncome, mc.m_iWndCInfoShow);
+		// no term has ended yet: a message instead of the account
+		press(mc, DOWN, ENTER);
+		Assert.Equal(0, mc.m_iWndCInfoShow);
+		Assert.True(mc.m_iMsgWait > 0);
+		// the last term's figures once there is one
+		mc.m_sdwa[5] = 5000;
+		mc.m_sdwa[11] = 2000;
+		press(mc, ENTER);
+		Assert.Equal(mc.m_iWndAccount, mc.m_iWndCInfoShow);
+		Assert.Equal(mc.LongToFundString(3000, 13), text(mc.m_iWndAccount, 5));
+	}
+
+	[Fact]
 	public void DebtsAboveTheAssetsAndALossInTheTermBringTheLastCapitalState()
 	{
 		MainCanvas mc = play();
@@ -271,6 +298,17 @@ public class SimTests
 		Assert.Equal(name, text(mc.m_iWndStationName, 0));
 		Assert.Equal("先月 1234人", text(mc.m_iWndStationInfoA, 1));
 		Assert.Equal(new string(Station.getInfoB(si)), text(mc.m_iWndStationInfoB, 0));
+		// 駅名変更: the IME's text names the station, as 駅 > 駅名 does
+		Activity.m_sbaKey[ENTER] = 1;
+		mc.scanKey(16);
+		mc.execStation();
+		Activity.m_sbaKey[ENTER] = 0;
+		mc.scanKey(16);
+		Assert.Equal(1, MainCanvas.m_b2IME);
+		MainCanvas.m_sIME.op_Assign("Test");
+		MainCanvas.m_b2IME = 3;
+		mc.execStation();
+		Assert.Equal("Test", Station.getName(si)._toString());
 		// Esc closes it
 		Activity.m_sbaKey[1] = 1;
 		mc.scanKey(16);

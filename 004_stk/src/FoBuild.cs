@@ -259,9 +259,13 @@ internal class FoBuild {
 	public static int getVectorX(int fb) { fb &= 0x3FFF; return m_tx[fb] - m_fx[fb]; }
 	public static float getAngleYX360f(int fb) { return TUJLib.getAngle(getVectorY(fb), getVectorX(fb)); }
 	/// <summary>
-	/// Building cost: 20 a cm of platform, 10 a cm of yard.
+	/// Building cost, as the command's preview (MainCanvas.renewCostForm) prices the piece: its
+	/// length times 100, a yard's its length.
 	/// </summary>
-	public static int getCost(int fb) { return length_h_cm(fb) * (isYard(fb) != 0 ? 10 : 20); }
+	public static int getCost(int fb) {
+		int n = TUJLib.getLength(m_fz[fb], m_fy[fb], m_fx[fb], m_tz[fb], m_ty[fb], m_tx[fb]);
+		return isYard(fb) != 0 ? n : n * 100;
+	}
 	public static int getValue(int fb, int ym) {
 		fb &= 0x3FFF;
 		return Sub.getAssets(getCost(fb), 40, ym - m_gym[fb]);

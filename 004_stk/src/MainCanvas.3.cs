@@ -259,10 +259,10 @@ internal partial class MainCanvas : CanvasEx {
     if (m_sba[4] == (8 / 2)) {
       e = 1;
     }
-    // Each step is getFontSize() * 13 / 6, so font 12 gives 26 pixels; the cost window sits one
-    // step above the fund window.
-    TUWnd.m_iaY[m_iWndFund] = getMapHeight() - getFontSize() * 13 / 6 * e;
-    TUWnd.m_iaY[m_iWndCost] = getMapHeight() - getFontSize() * 13 / 6 * (e + 1);
+    // Each step is two rows, getFontSize() * 13 / 6, so font 12 gives 26 pixels, above the
+    // window's top margin of a sixth of the font; the cost window sits one step above the fund window.
+    TUWnd.m_iaY[m_iWndFund] = getMapHeight() - getFontSize() * (13 * e + 1) / 6;
+    TUWnd.m_iaY[m_iWndCost] = getMapHeight() - getFontSize() * (13 * (e + 1) + 1) / 6;
   }
 
   public byte execFunctionKey(int i) {

@@ -252,7 +252,7 @@ internal partial class MainCanvas : CanvasEx{
 			g_putCursorM[a] = ')';
 			a++;
 			// Right-aligns "(x,y)", counting each character as half the font size wide.
-			TUWnd.m_iaX[m_iWndCoordinateM] = getWidth() - getFontSize() * a / 2;
+			TUWnd.m_iaX[m_iWndCoordinateM] = getWidth() - getFontSize() * (3 * a + 1) / 6;
 			TUWnd.m_iaY[m_iWndCoordinateM] = getCoordinateY();
 			TUWnd.setString(m_iWndCoordinateM, 0, g_putCursorM, 0, a);
 			TUWnd2.put(m_iWndCoordinateM);
@@ -379,11 +379,12 @@ internal partial class MainCanvas : CanvasEx{
 
 	public int getCoordinateY()
 	{
-		int a = 6;
+		// a line of the font, the text's margin of a sixth of it and a sixth of room below
+		int a = 8;
 		if (getWidth() / getFontSize() < 18) {
 			// On screens narrower than 18 characters the label rises by (m_sba[4]&3)*13 sixths of
-			// the font. With font 12 and a value of 2, it sits 64 px above the map bottom instead
-			// of 12 px.
+			// the font. With font 12 and a value of 2, it sits 68 px above the map bottom instead
+			// of 16 px.
 			a += (m_sba[4] & 3) * 13;
 		}
 		int b = getMapHeight() - getFontSize() * a / 6;

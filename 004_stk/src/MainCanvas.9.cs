@@ -31,6 +31,8 @@ public unsafe void putMsg( sbyte* s, int t ) {
 public void putMsg( J_String s, int t ) {
 	J_String ss = new J_String( s );
 	TUWnd.setString( m_iWndMsg, 0, ss );
+	// the window as wide as the message, on a black ground over the windows
+	TUWnd.m_iaV[ m_iWndMsg ] = ( ss.getBytes().Length * 6 + 6 ) * getFontSize() / 12;
 	m_iMsgWait = t;
 }
 public int getDiaY() {

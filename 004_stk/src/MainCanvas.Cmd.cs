@@ -115,7 +115,10 @@ internal partial class MainCanvas : CanvasEx
     else if (w == m_iWndCPBuild) m_bCPBuild = b;
     else if (w == m_iWndCRoad) m_bCRoad = b;
     else if (w == m_iWndCFunc) m_bCFunc = b;
-    else if (w == m_iWndCInfo) m_bCInfo = b;
+    else if (w == m_iWndCInfo) {
+      m_bCInfo = b;
+      m_iWndCInfoShow = 0;
+    }
   }
 
   /// <summary>
@@ -199,9 +202,6 @@ internal partial class MainCanvas : CanvasEx
   public void execCmdNow(int ms)
   {
     int c = m_iCmdNow;
-    if (m_bRailTyp != 0) {
-      putRailTyp();
-    }
     if (m_bYesNo != 0) {
       int r = checkYesNoKey(0, 0);
       if (r == 1) {
@@ -219,6 +219,10 @@ internal partial class MainCanvas : CanvasEx
       return;
     }
     int k = m_bCursorR != 0 ? checkCursorKeyR(ms) : checkCursorKeyM(ms);
+    // the speed as the cursor keys' '*' and '#' (or a click on an arrow) left it
+    if (m_bRailTyp != 0) {
+      putRailTyp();
+    }
     if (c == CMD_HOUSE || c == CMD_OFFICE) {
       renewCostBuildProp();
     } else if (c == CMD_REMOVE_PROP) {

@@ -135,8 +135,8 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndBG = TUWnd2.add(0, 0, -1, -1, -1);
 		// title and the settings of a new game
 		m_iWndTitleBG = TUWnd2.add(0, 0, -1, -1, 0x204080);
-		m_iWndTitleMenu = addCmdWnd(280, 200, new string[] { "はじめから", "つづきから", "終了" });
-		m_iWndTitleHajime = addCmdWnd(300, 240, new string[] { "ノーマル", "シナリオ", "平地" });
+		m_iWndTitleMenu = addCmdWnd(330, 200, new string[] { "はじめから", "つづきから", "終了" });
+		m_iWndTitleHajime = addCmdWnd(350, 240, new string[] { "ノーマル", "シナリオ", "平地" });
 		// the setup menu at the left, the windows it opens beside it, the second menu's below that
 		m_iWndTitleChoDiaUnit = addCmdWnd(120, 200, new string[] { "ダイヤ単位  5分", "ダイヤ単位 10分", "ダイヤ単位 15分", "ダイヤ単位 30分" });
 		m_iWndTitleChoMeshSize = addCmdWnd(120, 200, new string[] { "メッシュ  50m", "メッシュ 100m", "メッシュ 200m" });
@@ -166,7 +166,7 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCPBuild = addCmdWnd(24, 60, new string[] { "住宅", "事務所", "撤去" });
 		m_iWndCRoad = addCmdWnd(24, 60, new string[] { "建設", "撤去" });
 		m_iWndCFunc = addCmdWnd(24, 60, new string[] { "ロード", "セーブ", "表示", "決算期間", "画面", "文字", "グリッド", "カーソル", "その他" });
-		m_iWndCInfo = addCmdWnd(24, 60, new string[] { "財務", "資産", "収益", "決算", "列車一覧", "乗客一覧" });
+		m_iWndCInfo = addCmdWnd(24, 60, new string[] { "財務", "資産", "収益", "決算" });
 		m_iWndCFCLoad = addCmdWnd(24, 120, new string[] { "ロード", "地図の合成", "駅(CSV)", "線路(DXF)" });
 		m_iWndCFCSave = addCmdWnd(24, 120, new string[] { "セーブ" });
 		m_iWndCFCPut = addCmdWnd(24, 120, new string[] { "駅名", "待ち客数", "列車番号", "日時", "速度別の線路色", "列車別の線路色" });
@@ -181,17 +181,17 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndCFCRRate = addCmdWnd(24, 180, new string[] { "表示しない", "表示する" });
 		m_iWndCFCSketch = addCmdWnd(24, 180, new string[] { "なし", "BMP", "線路(XML)", "水涯線(XML)" });
 		m_iWndCFCBMP = addCmdWnd(24, 240, new string[] { "8bit", "16bit" });
-		m_iWndCFCB8 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
-		m_iWndCFCB16 = addPairWnd(24, 300, 60, new string[] { "ファイル", "                              " });
-		m_iWndCFCCSV = addPairWnd(24, 240, 60, new string[] { "CSV", "                              " });
-		m_iWndCFCDXF = addPairWnd(24, 240, 60, new string[] { "DXF", "                              " });
+		m_iWndCFCB8 = addPairWnd(24, 8, 24, new string[] { "BMP", "                            " });
+		m_iWndCFCB16 = addPairWnd(24, 8, 24, new string[] { "BMP", "                            " });
+		m_iWndCFCCSV = addPairWnd(24, 8, 24, new string[] { "CSV", "                            " });
+		m_iWndCFCDXF = addPairWnd(24, 8, 24, new string[] { "DXF", "                            " });
 		m_iWndCFCMapSize = addCmdWnd(24, 240, new string[] { "256×256", "256×512", "512×512", "512×1024", "1024×1024" });
 		m_iWndCFCMapExt = addCmdWnd(24, 240, new string[] { "上へ拡張", "右へ拡張" });
-		m_iWndCFCXML = addPairWnd(24, 240, 60, new string[] { "XML", "                              " });
+		m_iWndCFCXML = addPairWnd(24, 8, 24, new string[] { "XML", "                            " });
 		// finance
-		m_iWndAssets = addPairWnd(24, 120, 120, new string[] { "列車          ", "             ", "駅            ", "             ", "土地          ", "             ", "設備          ", "             ", "合計          ", "             " });
-		m_iWndIncome = addPairWnd(24, 120, 120, new string[] { "運賃収入      ", "             ", "販売管理費    ", "             ", "減価償却      ", "             ", "利益          ", "             " });
-		m_iWndAccount = addPairWnd(24, 120, 120, new string[] { "売上高        ", "             ", "費用          ", "             ", "営業利益      ", "             ", "税金          ", "             ", "当期利益      ", "             " });
+		m_iWndAssets = addPairWnd(24, 66, 90, new string[] { "列車          ", "             ", "駅            ", "             ", "土地          ", "             ", "設備          ", "             ", "合計          ", "             " });
+		m_iWndIncome = addPairWnd(24, 66, 90, new string[] { "売上          ", "             ", "費用          ", "             ", "利益          ", "             ", "自己資本比率  ", "             " });
+		m_iWndAccount = addPairWnd(24, 66, 90, new string[] { "売上高        ", "             ", "費用          ", "             ", "営業利益      ", "             ", "税金          ", "             ", "当期利益      ", "             " });
 		m_iWndSystem = addTextWnd(200, 160, 0x000000, new string[] { "終了しますか？" });
 		// the rail's speed between the arrows that lower (text 0) and raise (text 1) it
 		m_iWndRailTyp = TUWnd2.add(24, 240, (13 + 4) | 0x2000, 80 | 0x2000, 0);
@@ -202,7 +202,7 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndDate = addTextWnd(0, 0, -1, blankRows(1, 9));
 		m_iWndFund = addPairWnd(400, 0, 116, new string[] { "資金               ", "             ", "資産               ", "             ", "前日利益           ", "             ", "本日利益           ", "             ", "本日収益           ", "             ", "本日費用           ", "             " });
 		m_iWndTime = addTextWnd(0, 84 | 0x2000, -1, blankRows(1, 10));
-		m_iWndMsg = addTextWnd(40, 0, -1, blankRows(1, 40));
+		m_iWndMsg = addTextWnd(40, 0, 0x000000, blankRows(1, 34));
 		m_iWndCoordinateM = addTextWnd(0, 0, -1, blankRows(1, 12));
 		m_iWndCoordinateR = addTextWnd(0, 0, -1, blankRows(1, 20));
 		// timetables (dia) of points and platforms
@@ -210,25 +210,25 @@ unsafe partial class MainCanvas : CanvasEx
 		m_iWndBunkiDia = addCmdWnd(24, 4, new string[] { "直進", "分岐" });
 		m_iWndFormCmd = addCmdWnd(24, 4, new string[] { "ダイヤ設定", "ホーム情報" });
 		m_iWndFormDia = addCmdWnd(24, 4, new string[] { "通過", "停車", "始発" });
-		m_iWndFormState = addTextWnd(24, 120, 0x000000, blankRows(3, 24));
-		m_iWndFormAssets = addPairWnd(24, 120, 96, new string[] { "価値", "             " });
+		m_iWndFormState = addTextWnd(24, 150, 0x000000, blankRows(3, 20));
+		m_iWndFormAssets = addPairWnd(24, 150, 30, new string[] { "価値", "             " });
 		m_iWndForm_p = addTextWnd(60, 120, 0x000000, blankRows(2, 24));
 		// stations
 		m_iWndStationName = addTextWnd(24, 4, 0x000000, blankRows(1, 18));
-		m_iWndStationInfoA = addTextWnd(50, 4, 0x000000, blankRows(4, 24));
-		m_iWndStationInfoB = addTextWnd(50, 200, 0x000000, blankRows(4, 24));
-		m_iWndStationNameS = addTextWnd(24, 4, 0x000000, blankRows(1, 18));
-		m_iWndStationCmd = addCmdWnd(140, 4, new string[] { "駅名変更", "待ち客", "ホーム" });
-		m_iWndStationWait = addTextWnd(140, 120, 0x000000, blankRows(8, 24));
-		m_iWndStationState = addTextWnd(50, 4, 0x000000, blankRows(4, 24));
+		m_iWndStationInfoA = addTextWnd(78, 4, 0x000000, blankRows(3, 14));
+		m_iWndStationInfoB = addTextWnd(24, 262, 0x000000, blankRows(1, 12));
+		m_iWndStationNameS = addTextWnd(160, 4, 0x000000, blankRows(1, 18));
+		m_iWndStationCmd = addCmdWnd(210, 4, new string[] { "駅名変更", "待ち客", "ホーム" });
+		m_iWndStationWait = addTextWnd(78, 210, 0x000000, blankRows(8, 18));
+		m_iWndStationState = addTextWnd(78, 210, 0x000000, blankRows(4, 18));
 		m_iWndStation_p = addTextWnd(110, 4, 0x000000, blankRows(2, 24));
 		// trains, travelers and cars
 		m_iWndTrainCmd = addCmdWnd(24, 4, new string[] { "追従", "乗客", "売却" });
-		m_iWndTrainPrm = addPairWnd(24, 120, 72, new string[] { "名前", "                ", "速度", "          ", "乗客", "          ", "収入", "             " });
-		m_iWndTravelerCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
-		m_iWndTravelerPrm = addTextWnd(60, 4, 0x000000, blankRows(7, 24));
-		m_iWndCarCmd = addCmdWnd(24, 4, new string[] { "追従", "経路" });
-		m_iWndCarPrm = addTextWnd(60, 4, 0x000000, blankRows(8, 24));
+		m_iWndTrainPrm = addPairWnd(24, 120, 30, new string[] { "名前", "                ", "速度", "          ", "乗客", "          ", "収入", "             " });
+		m_iWndTravelerCmd = addCmdWnd(24, 4, new string[] { "追従" });
+		m_iWndTravelerPrm = addTextWnd(76, 4, 0x000000, blankRows(7, 24));
+		m_iWndCarCmd = addCmdWnd(24, 4, new string[] { "追従" });
+		m_iWndCarPrm = addTextWnd(76, 4, 0x000000, blankRows(8, 24));
 		m_iWndTrainStateC = addTextWnd(0, 0, -1, blankRows(1, 18));
 		m_iWndTrainPassenger = addTextWnd(60, 120, 0x000000, blankRows(8, 24));
 		m_iWndDiaM = TUWnd2.add(240, 0, -1, -1, 0x000020);

@@ -369,6 +369,7 @@ internal unsafe partial class MainCanvas : CanvasEx
       }
     } else if (w == m_iWndCFCBalance) {
       m_sba[CS_PROFIT_OVER] = (sbyte)(r - 1);
+      setFund();
       endCFuncWnd();
     } else if (w == m_iWndCFCScreen) {
       if (r == 1) to2DH(); else if (r == 2) to2D(); else if (r == 3) toQV2(); else if (r == 4) toQV3(); else to3D();
@@ -481,7 +482,7 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     if (f != 0) {
       string n = System.IO.Path.GetFileName(s._toString());
-      TUWnd.setString(f, 1, new J_String(n.Length > 30 ? n.Substring(0, 30) : n));
+      TUWnd.setString(f, 1, new J_String(n.Length > 28 ? n.Substring(0, 28) : n));
     }
     return 1;
   }

@@ -185,10 +185,6 @@ internal partial class MainCanvas : CanvasEx {
     setFundValue(m_iWndAssets, 5, m_lAssetsL);
     setFundValue(m_iWndAssets, 7, m_lAssetsE);
     setFundValue(m_iWndAssets, 9, getAssets());
-    TUWnd.setString(m_iWndIncome, 0, "売上          ");
-    TUWnd.setString(m_iWndIncome, 2, "費用          ");
-    TUWnd.setString(m_iWndIncome, 4, "利益          ");
-    TUWnd.setString(m_iWndIncome, 6, "自己資本比率  ");
     setFundValue(m_iWndIncome, 1, m_la[TUDef.MAT_SALES]);
     setFundValue(m_iWndIncome, 3, m_la[TUDef.MAT_PURCHASE]);
     setFundValue(m_iWndIncome, 5, l);
@@ -200,41 +196,51 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// The account at the end of the term (month 3): sales, costs, the operating profit, the tax on
-  /// it (kept in m_la[13] and paid when month 5 ends; none when the setup chose 法人税 なし, row 1
-  /// of m_iWndTitleChoTaxCor, read as startScenario reads m_iWndTitleHajime) and the profit after tax.
+  /// The account at the end of the term (month 3): the tax on the year's taxable profit (kept in
+  /// m_la[13] and paid when month 5 ends; none when the setup chose 法人税 なし, row 1 of
+  /// m_iWndTitleChoTaxCor, read as startScenario reads m_iWndTitleHajime), then its window.
   /// </summary>
   public void putAccount() {
     long l = m_la[TUDef.MAT_SALES] - m_la[TUDef.MAT_PURCHASE];
-    long t = l > 0 && TUWnd2.m_ia2Pos[m_iWndTitleChoTaxCor] == 0 ? l * TAX_RATE / 100 : 0;
-    m_la[13] = t;
-    setFundValue(m_iWndAccount, 1, m_la[TUDef.MAT_SALES]);
-    setFundValue(m_iWndAccount, 3, m_la[TUDef.MAT_PURCHASE]);
-    setFundValue(m_iWndAccount, 5, l);
-    setFundValue(m_iWndAccount, 7, t);
-    setFundValue(m_iWndAccount, 9, l - t);
-    m_bRepaint = 1;
+    m_la[13] = l > 0 && TUWnd2.m_ia2Pos[m_iWndTitleChoTaxCor] == 0 ? l * TAX_RATE / 100 : 0;
+    putAccountValue();
   }
 
   /// <summary>
-  /// Choice r (from 1) of the information menu (m_iWndCInfo): the fund window shown whole, the
-  /// status (assets and income), or the account of the last term; the last two are shown for 20 s
-  /// as at the end of a term (wm_timer counts m_iAccountWait down).
+  /// The account window from the last term's figures, as the saved game keeps them: its income
+  /// (m_sdwa[5]) and costs (m_sdwa[11]), as the fund window's 前期 rows show them, the operating
+  /// profit, the tax (m_la[13]) and the profit after tax.
+  /// </summary>
+  public void putAccountValue() {
+    long l = (long)m_sdwa[5] - m_sdwa[11];
+    setFundValue(m_iWndAccount, 1, m_sdwa[5]);
+    setFundValue(m_iWndAccount, 3, m_sdwa[11]);
+    setFundValue(m_iWndAccount, 5, l);
+    setFundValue(m_iWndAccount, 7, m_la[13]);
+    setFundValue(m_iWndAccount, 9, l - m_la[13]);
+    m_bRepaint = 1;
+  }
+
+  /// <summary>The window of the information menu's row shown below the menu while it is open (0: none).</summary>
+  public int m_iWndCInfoShow;
+
+  /// <summary>
+  /// Choice r (from 1) of the information menu (m_iWndCInfo): the fund window shown whole, or
+  /// below the menu the assets, the income of the year, or the account of the last term (a
+  /// message when no term has ended yet).
   /// </summary>
   public void execCInfo(int r) {
     if (r == 1) {
       m_sba[4] = 3;
       renewWndFundY();
       setFund();
-    } else if (r == 2 || r == 3) {
+    } else if (r == 4 && m_sdwa[5] == 0 && m_sdwa[11] == 0) {
+      m_iWndCInfoShow = 0;
+      putMsg(new J_String("決算はまだありません"), 3000);
+    } else {
       putStatus();
-      m_bCStatus = 1;
-      m_bAccount = 0;
-      m_iAccountWait = 20000;
-    } else if (r == 4) {
-      m_bCStatus = 1;
-      m_bAccount = 1;
-      m_iAccountWait = 20000;
+      putAccountValue();
+      m_iWndCInfoShow = new int[] { m_iWndAssets, m_iWndIncome, m_iWndAccount }[r - 2];
     }
     m_bRepaint = 1;
   }
@@ -270,6 +276,7 @@ internal partial class MainCanvas : CanvasEx {
     TUWnd.setString(m_iWndFormState, 0, new string(Station.getName_Form(fi).toCharArray()) + " " + (Form.m_no[fi] + 1) + "番線");
     TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(fi) / 100 + "m");
     TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(fi, Sub.getDiaIndex()) != 0 ? "あり" : "なし"));
+    setFundValue(m_iWndFormAssets, 1, FoBuild.getValue_fi(fi, getYM()));
   }
 
   /// <summary>
@@ -283,7 +290,7 @@ internal partial class MainCanvas : CanvasEx {
     a[n++] = ',';
     n = IntToJString(a, n, m_sdwa[CL_My], 1, '0');
     a[n++] = ')';
-    TUWnd.m_iaX[m_iWndCoordinateR] = getWidth() - getFontSize() * n / 2;
+    TUWnd.m_iaX[m_iWndCoordinateR] = getWidth() - getFontSize() * (3 * n + 1) / 6;
     TUWnd.m_iaY[m_iWndCoordinateR] = getCoordinateY();
     TUWnd.setString(m_iWndCoordinateR, 0, a, 0, n);
     TUWnd2.put(m_iWndCoordinateR);
@@ -324,6 +331,9 @@ internal partial class MainCanvas : CanvasEx {
       m_iWndChoice = 0;
       return 0;
     }
+    // left of or above the pointer where it would run off the map
+    TUWnd.m_iaX[m_iWndChoice] = System.Math.Min(TUWnd.m_iaX[m_iWndChoice], getWidth() - TUWnd.m_iaV[m_iWndChoice]);
+    TUWnd.m_iaY[m_iWndChoice] = System.Math.Min(TUWnd.m_iaY[m_iWndChoice], getMapHeight() - TUWnd.m_iaW[m_iWndChoice]);
     TUWnd2.startCmd(m_iWndChoice);
     m_bWndChoice = 1;
     m_bRepaint = 1;
@@ -350,15 +360,24 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// A frame of the station's info (m_bStation, station m_iIdx): its waiting groups or its
-  /// platforms in the lower window; Esc closes.
+  /// A frame of the station's info (m_bStation, station m_iIdx): its new name through the IME,
+  /// as 駅 > 駅名 takes it, its waiting groups or its platforms in the lower window; Esc closes.
   /// </summary>
   public void execStation() {
+    if (m_b2IME == 3) {
+      Station.setName(m_iIdx, m_sIME);
+      m_b2IME = 0;
+      m_bRepaint = 1;
+      return;
+    }
     int r = checkWndKey(m_iWndStationCmd);
     if (r < 0) {
       TUWnd2.endCmd(m_iWndStationCmd);
       m_bStation = 0;
       m_bCursorM = 1;
+    } else if (r == 1) {
+      m_sIME.op_Assign(Station.getName(m_iIdx));
+      m_b2IME = 1;
     } else if (r == 2) {
       m_iWndStation_p = m_iWndStationWait;
     } else if (r == 3) {
@@ -386,7 +405,7 @@ internal partial class MainCanvas : CanvasEx {
       else
         startCarView();
     }
-    if (r != 0 && r != 2) {
+    if (r != 0) {
       m_bTravelerCmd = 0;
       m_bCarCmd = 0;
       m_bCursorM = 1;
@@ -394,16 +413,24 @@ internal partial class MainCanvas : CanvasEx {
   }
 
   /// <summary>
-  /// Paints the open information windows: the status or the account of the term, the choice
-  /// window, a station's info, a traveler's or a car's route.
+  /// Paints the open information windows: the status or the account of the term at the top, the
+  /// window of the information menu's row below the menu, the choice window, a station's info, a
+  /// traveler's or a car's route.
   /// </summary>
   public void putInfoWnd() {
+    int y = TUWnd.m_iaY[m_iWndCInfo];
     if (m_bAccount != 0) {
+      TUWnd.m_iaY[m_iWndAccount] = y;
       TUWnd2.put(m_iWndAccount);
     } else if (m_bCStatus != 0 && m_iAccountWait > 0) {
-      TUWnd.m_iaY[m_iWndIncome] = TUWnd.m_iaY[m_iWndAssets] + TUWnd.m_iaW[m_iWndAssets];
+      TUWnd.m_iaY[m_iWndAssets] = y;
+      TUWnd.m_iaY[m_iWndIncome] = y + TUWnd.m_iaW[m_iWndAssets];
       TUWnd2.put(m_iWndAssets);
       TUWnd2.put(m_iWndIncome);
+    }
+    if (m_bCInfo != 0 && m_iWndCInfoShow != 0) {
+      TUWnd.m_iaY[m_iWndCInfoShow] = y + TUWnd.m_iaW[m_iWndCInfo];
+      TUWnd2.put(m_iWndCInfoShow);
     }
     if (m_bWndChoice != 0)
       TUWnd2.put(m_iWndChoice);
