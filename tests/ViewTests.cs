@@ -137,6 +137,28 @@ public class ViewTests
 	}
 
 	[Fact]
+	public void TheTileMapWithTheGridIsDrawnWholeUpToTheFunctionBar()
+	{
+		MainCanvas mc = started();
+		for (int i = 0; i < 4; i++) fkey(mc, F6);
+		// the grid on (機能 → グリッド → グリッド あり), F5 out to blocks of 7 to 10 pixels and the view
+		// moved onto the map by the overview's keys: every cell on the screen is a rectangle of its own
+		mc.m_sba[11] = 1;
+		while (mc.m_iBlockSize > 10) fkey(mc, F5);
+		Assert.True(mc.m_iBlockSize > 6);
+		fkey(mc, ESC);
+		fkey(mc, UP);
+		fkey(mc, RIGHT);
+		fkey(mc, ENTER);
+		paint(mc);
+		// the function bar's buttons, filled last of the thousands of rectangles of the frame
+		int y = (mc.getFuncY() + 4) * DratanixGL.H / mc.getHeight(), bar = 0;
+		for (int x = 0; x < DratanixGL.W; x++)
+			if (DratanixGL.pixel(x, y) == 0x202020) bar++;
+		Assert.True(bar > DratanixGL.W / 2);
+	}
+
+	[Fact]
 	public void EscOnTheMapOpensTheOverviewItsKeysPageTheViewAndEnterClosesIt()
 	{
 		MainCanvas mc = started();

@@ -7,8 +7,9 @@ public class Graphics_GL : Graphics {
 	public static void initOGL () {
 		Module1.glMatrixMode (Module1.GL_PROJECTION);
 		Module1.glLoadIdentity ();
-		// The origin is bottom-left, so callers flip y against s_iHeight.
-		Module1.glOrtho (0, TUBase.s_iWidth, 0, TUBase.s_iHeight, 0.0d, 32767.0d);
+		// The origin is bottom-left, so callers flip y against s_iHeight. The near plane lies past
+		// any z the draw counter (m_iDSCnt, up from -2000) reaches in a frame, so no draw is clipped.
+		Module1.glOrtho (0, TUBase.s_iWidth, 0, TUBase.s_iHeight, -2147483647.0d, 32767.0d);
 		Module1.glMatrixMode (Module1.GL_MODELVIEW);
 		Module1.glLoadIdentity ();
 		return;

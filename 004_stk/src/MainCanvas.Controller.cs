@@ -621,9 +621,14 @@ unsafe partial class MainCanvas : CanvasEx
 	{
 		if (m_iState >= 21)
 		{
-			// the overview (putMapS, with its own frame of the view), or the view of m_sba[5] (putMap:
-			// route map, tile map, 3D) and its cursor
-			if (m_bPutMap != 0) putMapS(g_g);
+			// the overview (putMapS, with its own frame of the view; flat, so its colours go to the
+			// Graphics even after a 3D frame), or the view of m_sba[5] (putMap: route map, tile map,
+			// 3D) and its cursor
+			if (m_bPutMap != 0)
+			{
+				TUW_Text.s_bGL = false;
+				putMapS(g_g);
+			}
 			else
 			{
 				putMap(g_g);

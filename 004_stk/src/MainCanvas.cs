@@ -137,7 +137,8 @@ unsafe partial class MainCanvas : CanvasEx
 	public int m_iRailSpd;
 	public int m_iArrowY;
 	public int m_iArrowX;
-	public int m_iArrowR;
+	// -1: no train's heading is being chosen, so the rail commands draw no arrow (putCTrain).
+	public int m_iArrowR = -1;
 	public int m_bCmd;
 	public int m_bCCost;
 	public int m_bCRail;
