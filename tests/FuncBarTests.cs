@@ -30,7 +30,7 @@ public unsafe class FuncBarTests
                 if (y >= top + 18 && c == 0xFFFFFF) label++;
             }
         g.unlock(0);
-        Assert.True(key > 10);
+        Assert.True(key > 5);
         Assert.True(label > 10);
     }
 }

@@ -39,7 +39,7 @@ namespace dratanix {
         // メソッド : [nsj.doc (@brief = "フォントの描画の Y 方向の描画開始位置を取得します。"),nsj.doc (@return = "フォントの描画の Y 方向の描画開始位置")] public int getAscent();
         public int getAscent() {
             // The ascent of the face the text is drawn with (see getBBoxWidth) at m_iSize pixels.
-            global::System.Drawing.FontFamily ff = global::System.Drawing.FontFamily.GenericSansSerif;
+            global::System.Drawing.FontFamily ff = new global::System.Drawing.FontFamily("IPAGothic");
             int R = ((this.m_iSize * ff.GetCellAscent(global::System.Drawing.FontStyle.Regular)) / ff.GetEmHeight(global::System.Drawing.FontStyle.Regular));
             return R;
         }
@@ -309,12 +309,12 @@ namespace dratanix {
         
         // メソッド : public int getBBoxWidth(string str);
         public int getBBoxWidth(string str) {
-            // Measured as the text is drawn (nstu.libGDI and nstu.libOpenGL): the sans-serif face
+            // Measured as the text is drawn (nstu.libGDI and nstu.libOpenGL): the gothic face
             // at m_iSize pixels, without padding.
             int R;
             using (global::System.Drawing.Bitmap b = new global::System.Drawing.Bitmap(1, 1))
             using (global::System.Drawing.Graphics g = global::System.Drawing.Graphics.FromImage(b))
-            using (global::System.Drawing.Font f = new global::System.Drawing.Font(global::System.Drawing.FontFamily.GenericSansSerif, this.m_iSize, global::System.Drawing.GraphicsUnit.Pixel)) {
+            using (global::System.Drawing.Font f = new global::System.Drawing.Font(new global::System.Drawing.FontFamily("IPAGothic"), this.m_iSize, global::System.Drawing.GraphicsUnit.Pixel)) {
                 R = ((int)(global::System.Math.Ceiling(g.MeasureString(str, f, global::System.Drawing.PointF.Empty, global::System.Drawing.StringFormat.GenericTypographic).Width)));
             }
             return R;

@@ -108,7 +108,8 @@ public static unsafe partial class Module1
         return newHandle(new SolidBrush(colorOf(color)));
     }
 
-    /// <summary>A face that is not installed gives the generic sans-serif face.</summary>
+    /// <summary>A face that is not installed (MS Gothic) gives IPAGothic, a gothic face whose half-width
+    /// characters are half the font size wide, as the parts lay their text out.</summary>
     public static HFONT__* CreateFontA(int cHeight, int cWidth, int cEscapement, int cOrientation, int cWeight, uint bItalic, uint bUnderline, uint bStrikeOut, uint iCharSet, uint iOutPrecision, uint iClipPrecision, uint iQuality, uint iPitchAndFamily, string pszFaceName)
     {
         FontFamily ff;
@@ -118,7 +119,7 @@ public static unsafe partial class Module1
         }
         catch (ArgumentException)
         {
-            ff = FontFamily.GenericSansSerif;
+            ff = new FontFamily("IPAGothic");
         }
         FontStyle fs = (cWeight >= 700 ? FontStyle.Bold : FontStyle.Regular) | (bItalic != 0 ? FontStyle.Italic : FontStyle.Regular);
         return (HFONT__*)newHandle(new Font(ff, Math.Max(Math.Abs(cHeight), 1), fs, GraphicsUnit.Pixel));

@@ -227,7 +227,7 @@ namespace nstu
 			System.Drawing.Font f = s_font;
 			if (f == null || (int)f.Size != size)
 			{
-				f = s_font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, size, System.Drawing.GraphicsUnit.Pixel);
+				f = s_font = new System.Drawing.Font(new System.Drawing.FontFamily("IPAGothic"), size, System.Drawing.GraphicsUnit.Pixel);
 			}
 			System.Drawing.Size sz;
 			using (System.Drawing.Bitmap b1 = new System.Drawing.Bitmap(1, 1))
