@@ -102,7 +102,7 @@ public class SimTests
 		int foA, foB;
 		int ti = line(mc, out foA, out foB);
 		// the first day of the train records its timetable (its test run)
-		for (int i = 0; i < 3000 && Train.isTestRun(ti) != 0; i++)
+		for (int i = 0; i < 12000 && Train.isTestRun(ti) != 0; i++)
 		{
 			mc.callNextFrame(600);
 		}

@@ -175,6 +175,29 @@ public class TrainUiTests
 	}
 
 	[Fact]
+	public void TrainStopsAtAPlatformOnItsWayAndGoesOn()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		// a third platform between A and B (their slots are stops): placed on A, the train stops
+		// there and goes on to B
+		int fm = mc.constructFoBuild(0, Y, AT + 2000, Y, BF - 2000);
+		int foM = FoBuild.m_fo[fm];
+		int ti = place(mc, foA, AF, AT);
+		for (int i = 0; i < 100 && (Train.m_NF[ti] != foM || Train.m_SP[ti] >= 0); i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.Equal(foM, Train.m_NF[ti]);
+		Assert.True(Train.m_SP[ti] < 0);
+		for (int i = 0; i < 100 && Train.m_NF[ti] != foB; i++)
+		{
+			mc.nextFrame(3600, 1);
+		}
+		Assert.Equal(foB, Train.m_NF[ti]);
+	}
+
+	[Fact]
 	public void DrivenTrainRunsAtItsLimitBrakesAndGoesBackToItsTimetable()
 	{
 		int foA, foB;

@@ -68,8 +68,8 @@ internal partial class MainCanvas : CanvasEx {
   /// <summary>
   /// Trains that came to a point of their run. One braking for a platform (m_ac 5) that came to a
   /// stop there gets its arrival recorded, lets off and takes on travelers (the fares are its
-  /// income) and waits until the next slot of the timetable; at the last platform before the end
-  /// of its line it turns back. One whose front came to the end of its rail stops and turns back
+  /// income) and waits until the next slot of the timetable; where its line ends at the platform
+  /// (no rail ahead) it turns back. One whose front came to the end of its rail stops and turns back
   /// there (Train.reverse). One cruising (m_ac 4) that reached the point to brake for a
   /// platform it stops at starts braking; any other goes on to the next platform (searchForm).
   /// </summary>
@@ -91,7 +91,7 @@ internal partial class MainCanvas : CanvasEx {
         }
         int u = Sub.getFrame_di(1);
         Train.m_SP[i] = -(u - Sub.getDTDay() % u);
-        if (Form.searchIndex_rib(Train.getRI(i, 0), fi) < 0)
+        if (Train_rs.getNextRail(Train.getRI(i, 0)) < 0)
           Train.reverse(i, 0);
         if (i == m_iTrainIdx)
           m_bPutTrainStC = 0;
