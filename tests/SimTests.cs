@@ -86,7 +86,7 @@ public class SimTests
 		Assert.True(Train.m_SP[ti] < 0);
 		Assert.True(Train.getRX(ti, 0) > BF && Train.getRX(ti, 0) < BT);
 		Assert.Equal(1, Train.m_DiaIdx[ti]);
-		// B is the last platform: it turns back and stops at A again
+		// B is the last platform: it runs on to the end of the rail, turns back there and stops at A again
 		for (int i = 0; i < 100 && (Train.m_NF[ti] != foA || Train.m_SP[ti] >= 0); i++)
 		{
 			mc.callNextFrame(900);
