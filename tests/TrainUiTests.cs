@@ -327,6 +327,18 @@ public class TrainUiTests
 	}
 
 	[Fact]
+	public void WindowOfCarsAndColourHoldsThePriceWithinItsFrame()
+	{
+		int foA, foB;
+		MainCanvas mc = play(out foA, out foB);
+		loadSpec(mc);
+		menu(mc, ENTER, ENTER, ENTER);
+		Assert.Equal(1, mc.m_bBuyTrainPrm);
+		int w = mc.m_iWndBuyTrainPrm, h = TUWnd.getText(w, 11);
+		Assert.True(TUW_Text.m_iaX[h] + TUW_Text.m_iaV[h] <= TUWnd.m_iaV[w]);
+	}
+
+	[Fact]
 	public void PurchaseAndPlacementAreRefusedWhenTheGameDoesNotAllowThem()
 	{
 		int foA, foB;

@@ -242,8 +242,8 @@ unsafe partial class MainCanvas : CanvasEx
 		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 8 | 0x2000, 0xFFFFFF, 0, new J_String("はい"));
 		TUWnd2.addText(m_iWndYesNo, 2 | 0x2000, 42 | 0x2000, 0xFFFFFF, 0, new J_String("いいえ"));
 		// buying a train: rows 0-3 cars and R, G, B with their arrows at columns 4 and 7, rows 4
-		// and 5 decide and cancel; 6 is the colour sample and 11 the price.
-		m_iWndBuyTrainPrm = TUWnd2.add(120, 120, (6 * 13 + 4) | 0x2000, 100 | 0x2000, 0);
+		// and 5 decide and cancel; 6 is the colour sample and 11 the price (13 half-width characters).
+		m_iWndBuyTrainPrm = TUWnd2.add(120, 120, (6 * 13 + 4) | 0x2000, (4 * 12 + 2 + 13 * 6 + 2) | 0x2000, 0);
 		TUWnd2.m_iaF[m_iWndBuyTrainPrm] = 0xFFFFFF;
 		string[] sa = { "両数", "赤", "緑", "青", "決定", "取消" };
 		for (i = 0; i < 6; i++)
