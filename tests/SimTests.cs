@@ -182,9 +182,12 @@ public class SimTests
 		MainCanvas mc = play();
 		Assert.True(mc.constructStation(0, 110, 210, 0) >= 0);
 		mc.nextFrame(DAY - (int)(mc.m_la[0] % DAY) + 60, 1);
-		// F7 raises the fund window by two rows at a time (three steps, the fourth hides it)
+		// F7 raises the fund window by two rows at a time (three steps, the fourth hides it), and
+		// shows it at once, also while the time stands still
+		mc.m_bRepaint = 0;
 		key(mc, F7);
 		Assert.Equal(1, mc.m_sba[4]);
+		Assert.Equal(1, mc.m_bRepaint);
 		int y = TUWnd.m_iaY[mc.m_iWndFund];
 		key(mc, F7);
 		Assert.Equal(y - mc.getFontSize() * 13 / 6, TUWnd.m_iaY[mc.m_iWndFund]);

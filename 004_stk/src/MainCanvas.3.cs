@@ -21,6 +21,7 @@ internal partial class MainCanvas : CanvasEx {
     }
     if (m_sbaKey[17] == 1) {
       zaimu();
+      m_bRepaint = 1;
     }
     // Shift with the wheel changes the speed; the plain wheel zooms below.
     while (Module1.GetKeyState(16) < 0 && m_iMouseWheel > 0) {
