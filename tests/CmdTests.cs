@@ -219,12 +219,19 @@ public class CmdTests
 		Assert.Equal(0, mc.m_bCursorR);
 		atM(mc, Y / 100 - 1, X0 / 100);
 		f = fund(mc);
+		// the cost shown as the cursor moves (after the paint's preview, putCursorM) is the cost charged
+		mc.m_swa[4] = (short)(Y / 100 + 1);
+		mc.m_swa[5] = (short)(X1 / 100);
+		mc.selectRegion(mc.m_iFY, mc.m_iFX, mc.m_swa[4], mc.m_swa[5], -10);
+		frame(mc);
+		string shown = new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]);
 		atM(mc, Y / 100 + 1, X1 / 100);
 		Assert.Equal(1, mc.m_bYesNo);
 		press(mc, ENTER);
 		Assert.Equal(0, Rail.isValid(ra[0]));
 		Assert.Empty(Rail.getAll_RYX(Y, (X0 + X1) / 2));
 		Assert.True(fund(mc) < f);
+		Assert.Equal(mc.LongToFundString(f - fund(mc), 13), shown);
 	}
 
 	[Fact]

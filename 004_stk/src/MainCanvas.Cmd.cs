@@ -236,6 +236,15 @@ internal partial class MainCanvas : CanvasEx
     } else if (m_iFY != -1 && c == CMD_REMOVE_FORM) {
       renewCostRForm();
       setWndCost(m_sqwCost);
+    } else if (m_iFY != -1 && c == CMD_REMOVE_RAIL) {
+      // the rails of the region, found again only when the cursor moves (m_iNY/m_iNX, as
+      // renewCostBuildProp does)
+      if (m_swa[4] != m_iNY || m_swa[5] != m_iNX) {
+        m_iNY = m_swa[4];
+        m_iNX = m_swa[5];
+        m_iaRailList = TUJLib.arrayadd(getRailListM(0, 1), getRailListM(1, 1)) ?? new int[0];
+        setWndCost(getRemoveRailCost());
+      }
     } else if (m_iFY != -1 && m_bCursorM != 0) {
       // the region or the line as the paint's preview (putCursorM) priced it
       setWndCost(m_sqwCost);
@@ -246,6 +255,7 @@ internal partial class MainCanvas : CanvasEx
         return;
       }
       m_iFY = -1;
+      m_iNY = -1;
       if (c == CMD_FORM + 1 || c == CMD_YARD + 1) {
         m_iCmdNow--;
       }
@@ -318,7 +328,7 @@ internal partial class MainCanvas : CanvasEx
       if (m_iaRailList.Length == 0) {
         putMsg(new J_String("線路がありません"), 3000);
       } else {
-        askCmd(m_iaRailList.Length / 5 * 20);
+        askCmd(getRemoveRailCost());
       }
     } else if (c == CMD_STATION || c == CMD_SUBWAY) {
       long l = StBuild.getCost(c == CMD_SUBWAY ? 1 : 0);
@@ -391,6 +401,20 @@ internal partial class MainCanvas : CanvasEx
         askCmd(m_sqwCost);
       }
     }
+  }
+
+  /// <summary>The cost of removing the rails of m_iaRailList: 20 a rail, each once, as removeRail charges.</summary>
+  public long getRemoveRailCost()
+  {
+    long l = 0;
+    for (int i = 0; i < m_iaRailList.Length; i += 5) {
+      int j = 0;
+      while (m_iaRailList[j] != m_iaRailList[i]) {
+        j += 5;
+      }
+      l += j == i ? 20 : 0;
+    }
+    return l;
   }
 
   /// <summary>
