@@ -276,9 +276,11 @@ public class CmdTests
 		frame(mc);
 		Assert.Equal("Test", Station.getName(st[0])._toString());
 		press(mc, ESC);
-		// ホーム撤去, between the platform's ends
+		// ホーム撤去, between the platform's ends (not from an end to a point within it)
 		choose(mc, 6);
 		at(mc, Y, 11050);
+		at(mc, Y, 13050);
+		Assert.Equal(0, mc.m_bYesNo);
 		at(mc, Y, 16050);
 		Assert.Equal(1, mc.m_bYesNo);
 		press(mc, ENTER);

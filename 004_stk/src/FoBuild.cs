@@ -149,9 +149,13 @@ internal class FoBuild {
 		return a;
 	}
 	/// <summary>
-	/// Pieces whose line passes through y,x.
+	/// Pieces with an end at y,x (renewCostRForm's terminals: a piece is removed between its ends).
 	/// </summary>
-	public static int[] getAll_RYX(int y, int x) { return searchIndex(-1, y, x); }
+	public static int[] getAll_RYX(int y, int x) {
+		int[]	a = new int[0];
+		for(int i = size() - 1; i >= 0; i--) if(isValid(i) != 0 && ((m_fy[i] == y && m_fx[i] == x) || (m_ty[i] == y && m_tx[i] == x))) a = TUJLib.aht(a, i);
+		return a;
+	}
 	/// <summary>
 	/// Pieces on tile my,mx with a height in lo..hi.
 	/// </summary>
