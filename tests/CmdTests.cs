@@ -341,11 +341,19 @@ public class CmdTests
 		choose(mc, 1);
 		atM(mc, 50, 50);
 		f = fund(mc);
+		// what the sale brings in, shown (negative) as the cursor moves and when asked
+		mc.m_swa[4] = 51;
+		mc.m_swa[5] = 52;
+		mc.selectRegion(mc.m_iFY, mc.m_iFX, mc.m_swa[4], mc.m_swa[5], -2);
+		frame(mc);
+		string shown = new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]);
 		atM(mc, 51, 52);
 		Assert.Equal(1, mc.m_bYesNo);
+		Assert.Equal(shown, new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]));
 		long v = mc.m_sqwCost;
 		press(mc, ENTER);
 		Assert.Equal(f + v * 95 / 100, fund(mc));
+		Assert.Equal(mc.LongToFundString(f - fund(mc), 13), shown);
 		Assert.Equal(3, mc.getMapTyp(50, 50));
 	}
 

@@ -246,8 +246,8 @@ internal partial class MainCanvas : CanvasEx
         setWndCost(getRemoveRailCost());
       }
     } else if (m_iFY != -1 && m_bCursorM != 0) {
-      // the region or the line as the paint's preview (putCursorM) priced it
-      setWndCost(m_sqwCost);
+      // the region or the line as the paint's preview (putCursorM) priced it; a sale as execCmdClick asks it
+      setWndCost(c == CMD_SELL_TOCHI ? -(m_sqwCost * 95L / 100L) : m_sqwCost);
     }
     if (k < 0) {
       if (m_iFY == -1) {
@@ -378,8 +378,8 @@ internal partial class MainCanvas : CanvasEx
       if (m_sqwCost == 0) {
         putMsg(new J_String(c == CMD_BUY_TOCHI ? "購入できる土地がありません" : "売却できる土地がありません"), 3000);
       } else {
-        // a sale shows what it brings in as a negative cost
-        askCmd(c == CMD_BUY_TOCHI ? m_sqwCost : -m_sqwCost);
+        // a sale shows what it brings in (95% of the value, as sellTochi pays) as a negative cost
+        askCmd(c == CMD_BUY_TOCHI ? m_sqwCost : -(m_sqwCost * 95L / 100L));
       }
     } else if (c == CMD_HOUSE || c == CMD_OFFICE) {
       if (m_sqwCost <= 0) {
