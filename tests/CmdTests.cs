@@ -219,12 +219,19 @@ public class CmdTests
 		Assert.Equal(0, mc.m_bCursorR);
 		atM(mc, Y / 100 - 1, X0 / 100);
 		f = fund(mc);
+		// the cost shown as the cursor moves (after the paint's preview, putCursorM) is the cost charged
+		mc.m_swa[4] = (short)(Y / 100 + 1);
+		mc.m_swa[5] = (short)(X1 / 100);
+		mc.selectRegion(mc.m_iFY, mc.m_iFX, mc.m_swa[4], mc.m_swa[5], -10);
+		frame(mc);
+		string shown = new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]);
 		atM(mc, Y / 100 + 1, X1 / 100);
 		Assert.Equal(1, mc.m_bYesNo);
 		press(mc, ENTER);
 		Assert.Equal(0, Rail.isValid(ra[0]));
 		Assert.Empty(Rail.getAll_RYX(Y, (X0 + X1) / 2));
 		Assert.True(fund(mc) < f);
+		Assert.Equal(mc.LongToFundString(f - fund(mc), 13), shown);
 	}
 
 	[Fact]
@@ -269,9 +276,11 @@ public class CmdTests
 		frame(mc);
 		Assert.Equal("Test", Station.getName(st[0])._toString());
 		press(mc, ESC);
-		// ホーム撤去, between the platform's ends
+		// ホーム撤去, between the platform's ends (not from an end to a point within it)
 		choose(mc, 6);
 		at(mc, Y, 11050);
+		at(mc, Y, 13050);
+		Assert.Equal(0, mc.m_bYesNo);
 		at(mc, Y, 16050);
 		Assert.Equal(1, mc.m_bYesNo);
 		press(mc, ENTER);
@@ -332,11 +341,19 @@ public class CmdTests
 		choose(mc, 1);
 		atM(mc, 50, 50);
 		f = fund(mc);
+		// what the sale brings in, shown (negative) as the cursor moves and when asked
+		mc.m_swa[4] = 51;
+		mc.m_swa[5] = 52;
+		mc.selectRegion(mc.m_iFY, mc.m_iFX, mc.m_swa[4], mc.m_swa[5], -2);
+		frame(mc);
+		string shown = new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]);
 		atM(mc, 51, 52);
 		Assert.Equal(1, mc.m_bYesNo);
+		Assert.Equal(shown, new string(TUW_Text.m_ca[TUWnd.getText(mc.m_iWndCost, 1)]));
 		long v = mc.m_sqwCost;
 		press(mc, ENTER);
 		Assert.Equal(f + v * 95 / 100, fund(mc));
+		Assert.Equal(mc.LongToFundString(f - fund(mc), 13), shown);
 		Assert.Equal(3, mc.getMapTyp(50, 50));
 	}
 
