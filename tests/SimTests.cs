@@ -114,12 +114,12 @@ public class SimTests
 			mc.constructBuilding(150, 270 + k, 42, -1);
 		}
 		long fund = mc.m_la[1];
-		for (int i = 0; i < 400 && mc.m_la[1] <= fund; i++)
+		for (int i = 0; i < 400 && (mc.m_la[1] <= fund || Station.m_PTM[Form.m_st[foA]] == 0); i++)
 		{
 			mc.m_iWaitPassenger = 0;
 			mc.callNextFrame(600);
 		}
-		// they boarded at A, and got off at B paying more than the train's running costs
+		// they boarded at A, and the fares of their rides paid more than the train's running costs
 		Assert.True(Station.m_PTM[Form.m_st[foA]] > 0);
 		Assert.True(mc.m_la[1] > fund);
 	}

@@ -13,7 +13,7 @@ public class TrainUiTests
 	const int ESC = 1, ENTER = 28, UP = 328, DOWN = 336, LEFT = 331, RIGHT = 333;
 	/// <summary>
 	/// The rail's row, its ends, and the two platforms along it (map units, 100 to a mesh), each
-	/// long enough for the two cars of 2000 that the shipped spec has.
+	/// long enough for two cars of the shipped spec.
 	/// </summary>
 	const int Y = 12850, X0 = 10050, X1 = 35050, AF = 11050, AT = 16050, BF = 25050, BT = 30050;
 
@@ -161,11 +161,11 @@ public class TrainUiTests
 		MainCanvas mc = play(out foA, out foB);
 		// placed on B heading for the end of the rail at X1, where no platform is
 		int ti = place(mc, foB, BF, BT);
-		for (int i = 0; i < 100 && Train.getRX(ti, 0) < X1 - 100; i++)
+		for (int i = 0; i < 100 && Train.getRX(ti, 0) > Train.getRX(ti, 1); i++)
 		{
 			mc.nextFrame(3600, 1);
 		}
-		// it stops there, turns back and stops at B again
+		// it stopped there and turned back (its front now the west end), and stops at B again
 		for (int i = 0; i < 100 && Train.m_SP[ti] >= 0; i++)
 		{
 			mc.nextFrame(3600, 1);

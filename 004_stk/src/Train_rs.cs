@@ -206,8 +206,8 @@ internal class Train_rs
 
 	/// <summary>
 	/// Puts the front of car rs onto rail rb, carrying over the distance it ran past the end of its
-	/// rail, and takes rb's block for train ti. Returns 0 and moves nothing when another train
-	/// holds that block.
+	/// rail, and takes rb's block for train ti; the front's place is renewed there (the game's
+	/// moveRail reads it). Returns 0 and moves nothing when another train holds that block.
 	/// </summary>
 	public static byte moveRail(int ti, int rs, int rb)
 	{
@@ -218,6 +218,7 @@ internal class Train_rs
 		}
 		m_ari[rs * 2] = rb;
 		m_arp[rs * 2] += Rail.length_um(rb);
+		renewRZYX(rs);
 		if (hs >= 0 && Heisoku.m_ti[hs] != ti)
 		{
 			Heisoku.m_ti[hs] = (short)ti;
