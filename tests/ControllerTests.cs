@@ -169,6 +169,32 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void TheScenarioTrainStopsAtItsStationsAndItsFaresRaiseTheFunds()
+	{
+		MainCanvas mc = title();
+		GameHelper.loadSpec(mc);
+		press(mc, ENTER);
+		press(mc, DOWN);
+		press(mc, ENTER);
+		press(mc, ENTER);
+		// placed at the first platform, it runs the line and ends its first-day test run in the run-up
+		for (int i = 0; i < 40 && mc.m_iState == 19; i++)
+		{
+			mc.wm_timer_main(16, 0);
+		}
+		Assert.Equal(0, Train.isTestRun(0));
+		mc.wm_timer_main(16, 0);
+		Assert.Equal(21, mc.m_iState);
+		long fund = mc.m_la[1];
+		for (int i = 0; i < 1000 && mc.m_la[1] <= fund; i++)
+		{
+			mc.m_iWaitPassenger = 0;
+			mc.callNextFrame(900);
+		}
+		Assert.True(mc.m_la[1] > fund);
+	}
+
+	[Fact]
 	public void AScenarioWithoutTrainsSaysSoAndStaysInTheSetup()
 	{
 		MainCanvas mc = title();

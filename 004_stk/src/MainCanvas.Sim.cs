@@ -71,7 +71,8 @@ internal partial class MainCanvas : CanvasEx {
   /// income) and waits until the next slot of the timetable; where its line ends at the platform
   /// (no rail ahead) it turns back. One whose front came to the end of its rail stops and turns back
   /// there (Train.reverse). One cruising (m_ac 4) that reached the point to brake for a
-  /// platform it stops at starts braking; any other goes on to the next platform (searchForm).
+  /// platform it stops at, or still accelerating (m_ac 3) that reached its stop point there,
+  /// starts braking; any other goes on to the next platform (searchForm).
   /// </summary>
   public void arriveTrain() {
     for (int i = 0; i < Train.size(); i++) {
@@ -105,7 +106,7 @@ internal partial class MainCanvas : CanvasEx {
         m_iDriveSpeed = Train.m_SP[i];
       } else if (Train.m_NP[i] <= 0) {
         Train.m_iNextCount[i] = 0;
-        if (fi >= 0 && Train.m_ac[i] == 4 && Form.getDD(fi, Train.m_di[i]) != 0 && FoBuild.getFormTotalLength(fi) >= Train.length_cm(i)) {
+        if (fi >= 0 && (Train.m_ac[i] == 3 || Train.m_ac[i] == 4) && Form.getDD(fi, Train.m_di[i]) != 0 && FoBuild.getFormTotalLength(fi) >= Train.length_cm(i)) {
           Train.searchForm_setNP(i, fi);
           Train.searchForm_checkBD(i, 0);
         } else {
