@@ -427,4 +427,27 @@ public class FuncTests
 			Directory.Delete(dir, true);
 		}
 	}
+
+	[Fact]
+	public unsafe void TheReturnThatOpensTheFileDialogIsUpAfterIt()
+	{
+		MainCanvas mc = started();
+		System.Windows.Forms.Form w = new System.Windows.Forms.Form();
+		w.Show();
+		HWND__* h = Activity.s_hWnd;
+		Activity.s_hWnd = (HWND__*)w.Handle.ToPointer();
+		// the dialog is cancelled as soon as it shows; the Return's release went to it
+		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+		t.Interval = 300;
+		System.Collections.Generic.List<System.Windows.Forms.Form> l = new System.Collections.Generic.List<System.Windows.Forms.Form>();
+		foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms) l.Add(f);
+		t.Tick += (s, e) => { foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms) if (!l.Contains(f)) { f.Close(); break; } };
+		t.Start();
+		Activity.m_sbaKey[ENTER] = 1;
+		Assert.Equal(0, mc.chooseFile(new nsj.String(), 0, "CSV", "*.csv"));
+		t.Stop();
+		w.Close();
+		Activity.s_hWnd = h;
+		Assert.Equal(0, Activity.m_sbaKey[ENTER]);
+	}
 }

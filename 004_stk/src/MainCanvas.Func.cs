@@ -171,6 +171,8 @@ internal unsafe partial class MainCanvas : CanvasEx
     System.Windows.Forms.Form o = System.Windows.Forms.Control.FromHandle((IntPtr)Activity.s_hWnd) as System.Windows.Forms.Form;
     System.Windows.Forms.DialogResult r = ofd.ShowDialog(o);
     o.Focus();
+    // the keys held as it opened (the Return that chose the row) were released in the dialog
+    System.Array.Clear(Activity.m_sbaKey, 0, Activity.m_sbaKey.Length);
     if (r != System.Windows.Forms.DialogResult.OK) {
       return 0;
     }
