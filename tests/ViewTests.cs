@@ -160,6 +160,31 @@ public class ViewTests
 	}
 
 	[Fact]
+	public unsafe void TheSketchBitmapIsDrawnUnderTheTileMap()
+	{
+		MainCanvas mc = started();
+		// the window's DC, as the host hands it to the GDI Graphics
+		Activity.s_g.setHDC(DratanixGL.get());
+		for (int i = 0; i < 4; i++) fkey(mc, F6);
+		Assert.Equal(1, mc.m_sba[5]);
+		// 機能 → その他 → 下絵 → BMP with a red picture chosen: the part of the map on the screen shows it
+		string f = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sketch.bmp");
+		using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(512, 512))
+		{
+			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b)) g.Clear(System.Drawing.Color.Red);
+			b.Save(f, System.Drawing.Imaging.ImageFormat.Bmp);
+		}
+		mc.m_sFile.op_Assign(new nsj.String(f));
+		mc.execCFuncYes(mc.m_iWndCFCSketch, 2);
+		paint(mc);
+		int red = 0;
+		for (int y = 0; y < DratanixGL.H; y += 4)
+			for (int x = 0; x < DratanixGL.W; x += 4)
+				if (DratanixGL.pixel(x, y) == 0xFF0000) red++;
+		Assert.True(red > DratanixGL.W * DratanixGL.H / 16 / 8);
+	}
+
+	[Fact]
 	public void EscOnTheMapOpensTheOverviewItsKeysPageTheViewAndEnterClosesIt()
 	{
 		MainCanvas mc = started();

@@ -22,7 +22,10 @@ internal class StkHost : TUGameWF, TUPanelListener
         Module1.g_hRC = host.m_panel.m_hGLRC;
         HWND__* hWnd = (HWND__*)host.m_panel.Handle.ToPointer();
         // Activity's static fields set GL state as they are made, so the context is current then.
-        Module1.wglMakeCurrent(Module1.GetDC(hWnd), Module1.g_hRC);
+        // The window's DC is the GDI Graphics' too (the sketch BMP is copied onto it).
+        HDC__* hDC = Module1.GetDC(hWnd);
+        Module1.wglMakeCurrent(hDC, Module1.g_hRC);
+        Activity.s_g.setHDC(hDC);
         dratanix.Graphics.s_bOGL = 1;
         Activity.s_hWnd = hWnd;
         nstu.TUBase.s_hWnd = hWnd;

@@ -59,6 +59,7 @@ public static unsafe partial class Module1
     [DllImport("opengl32.dll")] public static extern void glDrawElements(uint mode, int count, uint type, void* indices);
     [DllImport("opengl32.dll")] public static extern void glDrawPixels(int width, int height, uint format, uint type, void* pixels);
     [DllImport("opengl32.dll")] public static extern void glEnable(uint cap);
+    [DllImport("opengl32.dll")] public static extern void glWindowPos2i(int x, int y);
     [DllImport("opengl32.dll")] public static extern void glEnableClientState(uint array);
     [DllImport("opengl32.dll")] public static extern void glEndList();
     [DllImport("opengl32.dll")] public static extern void glFlush();

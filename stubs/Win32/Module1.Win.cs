@@ -114,6 +114,8 @@ public static unsafe partial class Module1
 
     /// <summary>
     /// Copies the source DC's bitmap, stretched, to the destination DC's bitmap or window (SRCCOPY).
+    /// A window GL draws to (the current drawable) gets it in its GL frame, which the next
+    /// SwapBuffers shows: drawn there with GDI, the frame would cover it.
     /// </summary>
     public static int StretchBlt(void* hdcDest, int x, int y, int w, int h, void* hdcSrc, int xSrc, int ySrc, int wSrc, int hSrc, uint rop)
     {
@@ -124,11 +126,28 @@ public static unsafe partial class Module1
         Bitmap bmpDst = getHandle(dst.m_hBitmap) as Bitmap;
         Control c = bmpDst != null ? null : Control.FromHandle(dst.m_hWnd);
         if (bmpDst == null && c == null) return 0;
-        using (System.Drawing.Graphics g = bmpDst != null ? System.Drawing.Graphics.FromImage(bmpDst) : c.CreateGraphics())
+        // for GL the part inside the window, drawn into a bitmap of its own
+        bool gl = c != null && glXGetCurrentDrawable() == dst.m_hWnd;
+        Rectangle r = gl ? Rectangle.Intersect(new Rectangle(x, y, w, h), c.ClientRectangle) : Rectangle.Empty;
+        if (gl && r.IsEmpty) return 1;
+        Bitmap part = gl ? new Bitmap(r.Width, r.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb) : bmpDst;
+        using (System.Drawing.Graphics g = part != null ? System.Drawing.Graphics.FromImage(part) : c.CreateGraphics())
         {
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
             g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
-            g.DrawImage(bmp, new Rectangle(x, y, w, h), xSrc, ySrc, wSrc, hSrc, GraphicsUnit.Pixel);
+            g.DrawImage(bmp, new Rectangle(x - r.X, y - r.Y, w, h), xSrc, ySrc, wSrc, hSrc, GraphicsUnit.Pixel);
+        }
+        if (gl)
+        {
+            System.Drawing.Imaging.BitmapData bd = part.LockBits(new Rectangle(0, 0, r.Width, r.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            // GL's rows run from the bottom
+            byte[] a = new byte[r.Width * 4 * r.Height];
+            for (int i = 0; i < r.Height; i++)
+                Marshal.Copy(bd.Scan0 + bd.Stride * i, a, r.Width * 4 * (r.Height - 1 - i), r.Width * 4);
+            part.UnlockBits(bd);
+            part.Dispose();
+            glWindowPos2i(r.X, c.ClientSize.Height - r.Bottom);
+            fixed (byte* p = a) glDrawPixels(r.Width, r.Height, 0x80E1 /* GL_BGRA */, 0x1401 /* GL_UNSIGNED_BYTE */, p);
         }
         return 1;
     }
