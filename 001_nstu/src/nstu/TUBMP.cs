@@ -263,7 +263,7 @@ namespace nstu
 			
 			// リダイレクト テーブル用
 			wa = new int[256];
-			for (i = 0; i < tb.getClrUsed(); i++)
+			for (i = 0; i < tb.getClrUsedCount(); i++)
 			{
 				wa[i] = getPaletteCode(tb.getPaletteBGRA(i));
 			}
