@@ -32,6 +32,7 @@ namespace nstu
 			vp.put(y1);
 			vp.put(x2);
 			vp.put(y2);
+			vp.position(0);
 			drawArrays(1, 0, 2, 2, nsj.GL.GL_FLOAT, 0, vp, argb);
 		}
 		public static nsj.ByteBuffer[] s_bba = new nsj.ByteBuffer[1];
