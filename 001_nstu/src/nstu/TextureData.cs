@@ -107,7 +107,10 @@ namespace nstu
 			if (height != tb.getHeight() || width != tb.getWidth())
 			{
 				nbits = new sbyte[height * width * bytes];
-				nsj.System.arraycopy(bits, 0, nbits, 0, tb.getWidth() * tb.getHeight() * bytes);
+				for (y = 0; y < tb.getHeight(); y++)
+				{
+					nsj.System.arraycopy(bits, y * tb.m_ls, nbits, y * width * bytes, tb.getWidth() * bytes);
+				}
 				buffer = nsj.ByteBuffer.wrap(nbits);
 			}
 			else
