@@ -27,9 +27,9 @@ namespace dratanix {
             // degrees.
             float R = ((float)((nsj.Math.atan2(b, a) * 180) / 3.141592653589793));
             if ((R < 0)) {
-                // Negative angles are shifted by 180, not 360, so results lie in 0 to 180; for
-                // example -90 becomes 90, which folds opposite directions together.
-                R = (R + 180);
+                // Negative angles are shifted by 360, so results lie in 0 to 360; for
+                // example -90 becomes 270.
+                R = (R + 360);
             }
             float R2 = R;
             return R2;
