@@ -297,11 +297,12 @@ public unsafe class DratanixTests
             fdi.close();
             fe.close();
 
-            // Writing again starts the file over.
+            // Read-write keeps what the file holds: the byte written replaces the first one only.
             fe = fo.createFile(name).open(dratanix.File.MODE_READ_WRITE);
             fe.openDataOutput().writeByte(7);
             fe.close();
-            Assert.Equal(new byte[] { 7 }, System.IO.File.ReadAllBytes(path));
+            raw[0] = 7;
+            Assert.Equal(raw, System.IO.File.ReadAllBytes(path));
         }
         finally
         {

@@ -54,9 +54,9 @@ namespace dratanix {
                 }
                 else {
                     // Any mode other than read-only or write-only is treated as read-write, and it
-                    // also truncates.
+                    // keeps existing content, creating the file if it does not exist.
                     dwDesiered = (GENERIC_READ | GENERIC_WRITE);
-                    dwCreationDisposition = 2;
+                    dwCreationDisposition = 4;
                 }
             }
             FileEntity r = new FileEntity(m_sFileName, dwDesiered, dwCreationDisposition);
