@@ -148,14 +148,14 @@ namespace dratanix {
         
         // メソッド : static unsafe[nsj.doc (@brief = "デストラクタ")] public void _delete(dratanix.Font f);
         public static unsafe void _delete(dratanix.Font f) {
-            // The handle is freed but not set to null, so the object must not be disposed
-            // afterward.
+            // The handle is freed and set to null, so a later Dispose does not free it again.
             global::Module1.DeleteObject(f.m_hf);
+            f.m_hf = null;
         }
         
         // メソッド : [nsj.doc (@brief = "指定のフォント サイズのフォント オブジェクトを取得します。"),nsj.doc (@param = "fontSize [IN] フォント サイズ"),nsj.doc (@return = "指定のフォント サイズのフォント オブジェクト")] public static dratanix.Font _getFont(int fontSize);
         public static dratanix.Font _getFont(int fontSize) {
-            dratanix.Font tfont = dratanix.Font.getFont(fontSize);
+            dratanix.Font tfont = dratanix.Font.getFont(dratanix.Font.FACE_SYSTEM, fontSize);
             dratanix.Font R = tfont;
             return R;
         }
@@ -209,9 +209,8 @@ namespace dratanix {
         // メソッド : [nsj.doc (@brief = "コピー コンストラクタ"),nsj.doc (@param = "obj [IN] コピー元のオブジェクト")] public void Font(dratanix.Font obj);
         public unsafe Font(dratanix.Font obj) {
             this.m_iSize = obj.m_iSize;
-            // The handle is shared, not duplicated, so disposing either object frees the font for
-            // both.
-            this.m_hf = obj.m_hf;
+            // A separate handle of the same size is made, so each object owns its own font.
+            this.m_hf = ((obj.m_hf != null) ? ((global::HFONT__*)(nstu.libGDI.createHFont(this.m_iSize, 0))) : null);
         }
         
         // メソッド : public void Font(int type, int wi, int he);
@@ -272,9 +271,10 @@ namespace dratanix {
         public unsafe void op_Assign(dratanix.Font f) {
             try {
                 this.m_iSize = f.m_iSize;
-                // The handle is taken from f and then f is disposed, which deletes that same
-                // handle, so this object is left with a freed handle.
+                // The handle is taken from f and cleared there, so disposing f leaves this
+                // object's handle intact.
                 this.m_hf = f.m_hf;
+                f.m_hf = null;
             }
             finally {
                 if ((f != null)) {
