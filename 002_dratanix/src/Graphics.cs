@@ -262,7 +262,7 @@ public byte _drawArrays(Primitive pr) {
 	// colours.
 	if (pr.m_iBlendMode != 0) {
 		nstu.TUOGL.setBlend(nstu.TUOGL.TRUE);
-		_m_glColor4f(pr.m_color[0], pr.m_fTransparency);
+		_m_glColor4f(pr.m_color == null ? 0xffffff : pr.m_color[0], pr.m_fTransparency);
 		nstu.TUOGL.drawArraysCF(pr._getMode(),
 		pr.getVertexArray(),
 		pr.getNormalArray_f(),
@@ -375,6 +375,7 @@ sbyte* str1;
 System.IntPtr p = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(str);
 str1 = (sbyte*)p.ToPointer();
 drawString(str1, x, y);
+System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
 }
 public virtual unsafe void drawString (sbyte * str, int x, int y) {
 // y is the baseline, as in DoJa; the text is drawn from its top, an ascent above it.
@@ -477,8 +478,8 @@ unsafe public void _deleteDCC() {
 	if (m_hDCC == null) {
 		return;
 	}
-	nstu.lib.DeleteObject(m_hBMP);
 	nstu.lib.DeleteDC(m_hDCC);
+	nstu.lib.DeleteObject(m_hBMP);
 	m_hDCC = null;
 }
 unsafe public void * _getDC() {
@@ -493,7 +494,7 @@ unsafe public void setHDC(void * hDC) {
 static Graphics(){
 	YELLOW = 0xffff00;
 	WHITE = 0xffffff;
-	GREEN = 0xff0000;
+	GREEN = 0xff00;
 	BLUE = 0xff;
 }
 #line default
