@@ -245,7 +245,7 @@ namespace dratanix
 				int mult;
 				if ((m_iPrimitiveType & 3) != 0)
 				{
-					mult = 3;
+					mult = (m_iPrimitiveType == 2) ? 2 : 3;
 				}
 				else
 				{
