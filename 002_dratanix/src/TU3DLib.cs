@@ -73,8 +73,7 @@ public class TU3DLib : nsj.Object {
       return;
     }
     s_tra.setIdentity();
-    // z is not used; the model is placed at depth 0.
-    s_tra.translate(x, y, 0);
+    s_tra.translate(x, y, z);
     render(tm, s_tra, nor);
   }
   //! 座標，オブジェクト自身回転指定して描画
@@ -83,7 +82,7 @@ public class TU3DLib : nsj.Object {
       return;
     }
     s_tra.setIdentity();
-    s_tra.translate(x, y, 0);
+    s_tra.translate(x, y, z);
     s_tra.rotate(rx, ry, rz, a);
     render(tm, s_tra, nor);
   }
