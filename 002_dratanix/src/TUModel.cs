@@ -389,7 +389,7 @@ public class TUModel : nsj.Object {
     }
 
     TU3DBuf t3 = m_t3d[3];
-    if(t3==null || m_en==null) {
+    if(t3==null || m_en==null || m_ec==null) {
       return;
     }
 
@@ -415,10 +415,10 @@ public class TUModel : nsj.Object {
 
       for(ielement=0; ielement<counts; ielement++) {
 	vta = new Vector3D();
-	// Each triangle's normal is read from the first of its 9 stored floats and negated before the
-	// dot product with the light direction.
-	vta.set(-rgba[ielement*9+0], -rgba[ielement*9+1],
-	    -rgba[ielement*9+2]);
+	// Each triangle's normal is read from the 3 floats of its first strip vertex and negated before
+	// the dot product with the light direction.
+	vta.set(-rgba[ielement*3+0], -rgba[ielement*3+1],
+	    -rgba[ielement*3+2]);
 	// Back-facing light is clamped to 0, so only ambient remains; e.g. ambient 0.3, directional
 	// 0.7, cos 0.5 gives 0.65.
 	fcos = (float)((vta.dot(s_v3d)<0.0)?0:vta.dot(s_v3d));
@@ -549,17 +549,17 @@ public class TUModel : nsj.Object {
       return;
     }
 
-    for(int idx=0; idx<len/3; idx++) {
-      // idx is scaled inside the loop and also used as the loop counter.
-      idx *= 3;
+    for(int idx=0; idx<m_jv[row].Length/3; idx++) {
+      // i is the float offset of the idx-th strip vertex.
+      int i = idx*3;
       int kk = 0;
       // A single three-value normal is repeated; longer rows give one normal per position.
       if(fna.Length>3) {
-	kk = idx;
+	kk = i;
       }
-      m_en[row][idx+0] = fna[kk+0];
-      m_en[row][idx+1] = fna[kk+1];
-      m_en[row][idx+2] = fna[kk+2];
+      m_en[row][i+0] = fna[kk+0];
+      m_en[row][i+1] = fna[kk+1];
+      m_en[row][i+2] = fna[kk+2];
     }
   }
 
