@@ -75,8 +75,8 @@ namespace jp.sytelio.free.tugame
                     int type = getTypei(getLocationXI() + c, getLocationYI() + r);
                     // Odd rows are pushed right by m_fOddX of a cell and odd columns down by
                     // m_fOddY, which lets staggered layouts share this loop.
-                    float clx = lx + (r & 1) * cw * m_fOddX;
-                    float cly = ry + (c & 1) * ch * m_fOddY;
+                    float clx = lx + ((getLocationYI() + r) & 1) * cw * m_fOddX;
+                    float cly = ry + ((getLocationXI() + c) & 1) * ch * m_fOddY;
                     if (0 <= type && m_tuica != null)
                     {
                         // With m_bs of 10, a cell value of 2051 selects chip 2 (2051 >> 10) and
@@ -88,8 +88,8 @@ namespace jp.sytelio.free.tugame
                         TUGraphicsOGL.setColor((uint)m_tucGrid.getARGB());
                         // The grid is drawn as a strip of width m_fGrid along the right and bottom
                         // edge of each cell.
-                        TUGraphicsOGL.fillRect(clx + cw - m_fGrid, cly, cw, ch - m_fGrid);
-                        TUGraphicsOGL.fillRect(clx, cly + ch - m_fGrid, cw, ch);
+                        TUGraphicsOGL.fillRect(clx + cw - m_fGrid, cly, m_fGrid, ch - m_fGrid);
+                        TUGraphicsOGL.fillRect(clx, cly + ch - m_fGrid, cw, m_fGrid);
                     }
                 }
             }
