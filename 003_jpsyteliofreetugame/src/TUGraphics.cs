@@ -63,7 +63,7 @@ namespace jp.sytelio.free.tugame
             fa = new uint[size];
             for (int y = 0; y < size; y++)
             {
-                for (int x = 0; x < 32; x++)
+                for (int x = 0; x < Math.Min(32, size); x++)
                 {
                     int xc = *(int*)(uip + y * size + x);
                     if (xc != 0)
