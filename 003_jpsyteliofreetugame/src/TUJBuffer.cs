@@ -24,7 +24,7 @@ namespace jp.sytelio.free.tugame
             if (typeof(T) == typeof(float))
                 return 0x1406;
             else if (typeof(T) == typeof(byte))
-                return 0x1400;
+                return 0x1401;
             else if (typeof(T) == typeof(int))
                 return 0x1404;
             else
