@@ -231,7 +231,7 @@ namespace jp.sytelio.free.tugame
         }
 
         /// <summary>
-        /// Updates colours in place when they already exist, so the list is not reallocated.
+        /// Updates colours in place when they already exist; a list cached for a tint is copied first.
         /// </summary>
         public void setColor(uint argb)
         {
@@ -245,6 +245,10 @@ namespace jp.sytelio.free.tugame
             }
             else
             {
+                if (this.m_dColor.ContainsValue(this.m_tlColor))
+                {
+                    this.m_tlColor = new List<byte>(this.m_tlColor);
+                }
                 uint ai = argb >> 24, rgb = argb & 0xffffff;
                 for (int i = 0; i < this.m_tlAlpha.Count; i++)
                 {
