@@ -31,6 +31,7 @@ using System; using System.Collections.Generic; internal class Bunki {
 	/// </summary>
 	public static int add(int z, int y, int x, float d) {
 		int		i = addIndex();
+		if(i < 0) return -1;
 		m_z[i] = (short)z;		m_y[i] = y;		m_x[i] = x;
 		for(int dt = 0; dt < Sub.getDiaCount(); dt++) m_sbaDia[i * Sub.getDiaCount() + dt] = 0;
 
@@ -64,7 +65,7 @@ using System; using System.Collections.Generic; internal class Bunki {
 		// Reuses the first free slot before growing, so indices of live junctions never move.
 		for(i = 0; i < size() && m_y[i] != -1; i++);
 		if(i == size()) {
-			// Returns -1 when full; add does not check for this.
+			// Returns -1 when full.
 			if(i == m_max) return -1;
 			resize(i + 1);
 		}
@@ -219,7 +220,7 @@ using System; using System.Collections.Generic; internal class Bunki {
 		return i;
 	}
 	public static int searchIndexM(int my, int mx) {
-		for(int i = 0; i < size(); i++) if(m_my[i] == my && m_mx[i] == mx) return i;
+		for(int i = 0; i < size(); i++) if(isValid(i) != 0 && m_my[i] == my && m_mx[i] == mx) return i;
 		return -1;
 	}
 	public static int[] searchIndex_myx(int my, int mx) {
