@@ -18,7 +18,7 @@ unsafe class ComLib
 			// Reads at most 1024 bytes in a single call; a longer reply is truncated.
 			int i = d.read(b2);
 			d.close();
-			s2 = new J_String(b2, 0, i);
+			s2 = new J_String(b2, 0, i < 0 ? 0 : i);
 			c.close();
 		}
 		catch(IOException)
