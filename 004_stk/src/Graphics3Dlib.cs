@@ -33,7 +33,7 @@ internal partial class Graphics3Dlib
 			//blend
 			TUOGL.setBlend (1);
 			
-			m_glColor4f (pr.m_color [0], pr.m_fTransparency);
+			m_glColor4f (pr.m_color == null ? 0xffffff : pr.m_color [0], pr.m_fTransparency);
 		} else {
 			if (pr.m_texture != null) {
 				TexCoord = pr.getTexCoordArray_f ();
