@@ -242,6 +242,7 @@ using System; using System.Collections.Generic; internal class Heisoku {
 	public static byte remove(int n) {
 		if(n < 0 || n >= size()) return 0;
 		m_ti[n] = -3;
+		m_bCreateRI = 0;
 		return 1;
 	}
 	public static void renewSignal(int n) {
