@@ -202,13 +202,13 @@ partial class MainCanvas : CanvasEx
 		addFund(-1000L,1,1);	// 広域なので各メッシュでかけるわけにはいかない
 	}
 	public void removeFoBuild_setIdx_main(int my,int mx){
-		// Only cells typed as support buildings are checked, and a cell whose type is already
-		// CS_M_G_BUILD is set to the same type again.
+		// Only cells typed as support buildings are checked, and a cell with no support left is
+		// set back to owned rail land (7, as buyTochi sets).
 		if(getMapTyp(my,mx)!= (sbyte)CS_M_G_BUILD)
 			return;
 		int[] l=FoBuild.getAllM_main(my,mx,0,TUDef.MAX_SHORT);
 		if(l.Length == 0){
-			setMapTyp(my,mx,CS_M_G_BUILD,TUDef.TRUE);
+			setMapTyp(my,mx,7,TUDef.TRUE);
 		}
 	}
 	//--removeStBuild---------------------------------------------------------
@@ -421,6 +421,7 @@ partial class MainCanvas : CanvasEx
 				writeDOSAry(fdo,mtp.sqw);						// long(64bit)
 			}
 		}catch(Exception e){
+			throw;
 		}
 		// When idx is not negative the return value is the resume index; when idx is negative it
 		// is the full byte size.
@@ -448,6 +449,7 @@ partial class MainCanvas : CanvasEx
 				writeDOSAry(dos,mtp.sqw);						// long(64bit)
 			}
 		}catch(Exception e){
+			throw;
 		}
 		return idx>=0?iLength:(iHead + mtp.size());
 	}
