@@ -234,6 +234,10 @@ partial class MainCanvas : CanvasEx {
 
 	//入力の位置にすべての来線を取得する
 	to=FoBuild.getAll_RYX(m_iFY,m_iFX);
+	if(to==null){
+	    m_sqwCost=-1;
+	    return;
+	}
 
 	for(int a=0;a<yp.Length;a++){
 	    for(int b=0;b<to.Length;b++){
@@ -443,7 +447,7 @@ partial class MainCanvas : CanvasEx {
 
 	f=Rail.getAll_StartEnd(m_iFY,m_iFX);
 	t=Rail.getAll_StartEnd(m_sdwa[13],m_sdwa[14]);
-	if(t!=null){
+	if(t!=null&&f!=null){
 	    for(int y=0;y<f.Length;y++){
 	        int n=f[y];
 		for(int x=0;x<t.Length;x++){
