@@ -682,9 +682,9 @@ internal partial class MainCanvas : CanvasEx
                 Destination.m_swaP[is1 * 4 + 3] = (short)(m_swaP[n * 4 + 3] + x);
                 for (i = 0; i < 8; i++)
                 {
-                    // Transfer.size() is read before the Transfer block appends. All eight values
-                    // of each destination get this base.
-                    Destination.m_swaT[is1 * 8 + i] = (short)(m_swaT[n * 8 + i] + Transfer.size());
+                    // Transfer.size() is read before the Transfer block appends. Non-negative values
+                    // of each destination get this base, and negative values are kept.
+                    Destination.m_swaT[is1 * 8 + i] = m_swaT[n * 8 + i] < 0 ? m_swaT[n * 8 + i] : (short)(m_swaT[n * 8 + i] + Transfer.size());
                 }
             }
         }
