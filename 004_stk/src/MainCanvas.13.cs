@@ -63,9 +63,8 @@ internal partial class MainCanvas : CanvasEx {
       int n = m;
       int l = n;
       for (; l >= 0; l--) {
-        // Luminance scaled to the full short range: 0 gives -32768, and 1 gives 32768, which
-        // overflows the short cast.
-        Map.setSLv(j - i, l, (short)(int)(nstu.TUJLib.BT709_RGBtoY(tubmp1.getCode(l, i)) * 65536.0D - 32768.0D));
+        // Luminance scaled to the full short range: 0 gives -32768, and 1 is capped at 32767.
+        Map.setSLv(j - i, l, (short)System.Math.Min((int)(nstu.TUJLib.BT709_RGBtoY(tubmp1.getCode(l, i)) * 65536.0D - 32768.0D), 32767));
       }
     }
     inputStream.close();
