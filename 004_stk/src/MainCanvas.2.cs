@@ -766,11 +766,14 @@ internal partial class MainCanvas : CanvasEx
 		}
 		else
 		{
-			m_lAssetsT += n;
-			// Funds are deducted before Train.add. If the add fails, the money is still spent and
-			// 0 is returned.
-			addFund(- n, (int) 0, (int) 0);
+			// Funds are deducted only after Train.add succeeds. If the add fails, nothing is
+			// charged and 0 is returned.
 			bResult = (byte) (Train.add(num, typ, com, getYM()) < 0?0:((int) 1));
+			if (bResult != 0)
+			{
+				m_lAssetsT += n;
+				addFund(- n, (int) 0, (int) 0);
+			}
 		}
 		return bResult;
 	}
