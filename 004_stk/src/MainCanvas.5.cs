@@ -97,7 +97,8 @@ partial class MainCanvas : CanvasEx {
 						// The height never goes below 80, the flat ground level that
 						// createScenarioMap searches for. Taller tiles are more likely to get type
 						// 6, so forest grows on higher ground.
-						int typ = (80 > highZ - this.RND_get(height)) ? 80 : (highZ - this.RND_get(height));
+						int drop = this.RND_get(height);
+						int typ = (80 > highZ - drop) ? 80 : (highZ - drop);
 						Map.setSLv(iny, ibx, (short)typ);
 						if (this.RND_get(1000) < typ)
 						{
