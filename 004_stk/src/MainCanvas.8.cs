@@ -648,8 +648,11 @@ internal partial class MainCanvas : CanvasEx
                     case 8:
                         {
                             int[] found = Station.searchStIndex_myx(my, mx);
-                            // This relies on searchStIndex_myx finding a station for every type 8
-                            // cell; unlike putMap there is no negative check here.
+                            // As in putMap, a station cell with no station found is left unpainted.
+                            if (found == null || found.Length == 0 || found[0] < 0)
+                            {
+                                break;
+                            }
                             int pd = Math.Min(Station.m_PDH[found[0]], Station.m_PDO[found[0]]);
                             color = pd >= 0 ? 13421772 : pd * 513 + 16777088;
                             break;
