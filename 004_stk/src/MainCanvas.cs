@@ -853,9 +853,12 @@ unsafe partial class MainCanvas : CanvasEx
     /// <returns>整数nの10進数を文字列に変換し、pの値で埋めて文字数を揃える</returns>
     public int IntToJString(char[] wca, int off, int n, int p, [MarshalAs(UnmanagedType.U2)]char c)
     {
-        // The digit count is taken from |n|, so the sign is not counted when padding to p. The
-        // caller must size wca to hold off plus max(p, digits) characters.
+        // The digit count is taken from |n|, so p is reduced by one for a negative n to leave a
+        // column for the sign. The caller must size wca to hold off plus max(p, digits plus sign)
+        // characters.
         int i = getKeta(n);
+        if (n < 0)
+            --p;
         while (i < p)
         {
             wca[off] = c;
@@ -865,11 +868,10 @@ unsafe partial class MainCanvas : CanvasEx
         if (n < 0)
         {
             n = -n;
-            // The minus sign overwrites the last padding character, clamped to index 0, so no
-            // extra slot is used. For n = -42 with p = 4 and c = '0', the output is "0-42". When
-            // there is no padding, the sign lands on wca[off-1] or on wca[0], and that may
-            // overwrite an earlier character.
-            wca[(0 > off - 1 ? 0 : off - 1)] = '-';
+            // The minus sign takes the column after the padding. For n = -42 with p = 4 and
+            // c = '0', the output is "0-42".
+            wca[off] = '-';
+            ++off;
         }
         i = getKeta(n) - 1;
         while (i >= 0)
