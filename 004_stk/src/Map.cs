@@ -132,25 +132,24 @@ class Map : MapBase {
                 new_ma[by * (new_mx + 1) + bx] = m_aSLv[by * (m_mx + 1) + bx];
             }
         }
-        // New tiles to the right and below get type 5 and new corners get height 80. The
-        // bottom-right block is left at 0 for tile types, because neither fill loop reaches it.
+        // New tiles to the right and below get type 5 and new corners get height 80.
         for (int by = 0; by < m_my; by++) {
             for (int bx = m_mx; bx < new_mx; bx++) {
                 new_aTyp[by * new_mx + bx] = 5;
             }
         }
         for (int by = m_my; by < new_my; by++) {
-            for (int bx = 0; bx < m_mx; bx++) {
+            for (int bx = 0; bx < new_mx; bx++) {
                 new_aTyp[by * new_mx + bx] = 5;
             }
         }
         for (int by = 0; by <= m_my; by++) {
-            for (int bx = m_mx; bx <= new_mx; bx++) {
+            for (int bx = m_mx + 1; bx <= new_mx; bx++) {
                 new_ma[by * (new_mx + 1) + bx] = 80;
             }
         }
-        for (int by = m_my; by <= new_my; by++) {
-            for (int bx = 0; bx <= m_mx; bx++) {
+        for (int by = m_my + 1; by <= new_my; by++) {
+            for (int bx = 0; bx <= new_mx; bx++) {
                 new_ma[by * (new_mx + 1) + bx] = 80;
             }
         }
