@@ -1288,7 +1288,11 @@ class Rail
 		// Initial (* 4 + 0) North (* 4 + 1) South (* 4 +2)
 		// Update as the end point is -2
 		renewConnect(n, b);
-		return getConnect(n, b, i);
+		if (m_ia4Con[vl] == -2)
+		{
+			return -1;
+		}
+		return m_ia4Con[vl];
 	}
 
 	public static int getConnect(int nb, int i)
@@ -3121,6 +3125,10 @@ class Rail
 		int[] iaO = null;
 		iaO = new int[1];
 		iaO[0] = (int)searchIndexM(my, mx);
+		if (iaO[0] < 0)
+		{
+			return iaO;
+		}
 		return TUJLib.arrayadd(iaO, searchConnect(iaO[0]));
 	}
 
