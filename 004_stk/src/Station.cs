@@ -109,7 +109,11 @@ internal unsafe class Station
     {
         // A negative st means a new station is created at the building cell.
         if (st < 0)
+        {
             st = add(yard, my, mx);
+            if (st < 0)
+                return -1;
+        }
         int i1 = StBuild.add(my, mx, st, gym);
         if (i1 < 0)
             return i1;
