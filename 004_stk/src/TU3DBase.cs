@@ -40,6 +40,7 @@ internal class TU3DBase : JObject {
 		} catch (nsj.Exception) {
 			// Fallback loads the vertices again and uses per-face colours with the given normal
 			// value.
+			this.m_tc = null;
 			this.create (nstu.TUJLib.readResourceFloatJag (name), nstu.TUJLib.readResourceIntAry (string.Concat(res, "/color.tsv")), no);
 		}
 	}
