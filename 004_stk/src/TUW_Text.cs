@@ -168,7 +168,7 @@ public static void fillPolygon(int[] xPoints, int[] yPoints, int nPoints)
 		iArray = new int[nPoints * 2];
 		for (int i = 0; i < nPoints; i++) {
 			iArray[i * 2] = xPoints[i];
-			iArray[(i * 2) + 1] = yPoints[i];
+			iArray[(i * 2) + 1] = (int)(s_fHeight - yPoints[i]);
 		}
 		// Points are interleaved as x,y pairs for the vertex array call.
 		jp.sytelio.free.tugame.TUGraphicsOGL.drawArraysi(5u, 2, iArray);
@@ -309,6 +309,7 @@ internal static void setX(int n, int x)
 internal static void swapColor(int n)
 {
 	int k;
+	if (m_iaBC[n] == -1) return;
 	k = m_iaFC[n];
 	m_iaFC[n] = m_iaBC[n];
 	m_iaBC[n] = k;
