@@ -58,13 +58,13 @@ internal partial class Train : JObject
 			}
 			i++;
 		}
-		if (i == size())
-		{
-			resize(i + 1);
-		}
 		if (i >= m_max)
 		{
 			return -1;
+		}
+		if (i == size())
+		{
+			resize(i + 1);
 		}
 		obj[i] = new Train(rc, gym);
 		m_n[i] = (short)tn;
@@ -259,7 +259,7 @@ internal partial class Train : JObject
 
 	public static int getStartMS(int n)
 	{
-		return getDiaLe(n, getStartForm(n));
+		return m_aDiaLe[getStartDiaIdx(n)];
 	}
 
 	/// <summary>
@@ -1409,7 +1409,7 @@ internal partial class Train : JObject
 			}
 			if (getDiaLe(n, num2) < 0)
 			{
-				num2 = 0;
+				num2 = -1;
 			}
 			num2 = (num2 + 1) % m_diamax;
 		}
