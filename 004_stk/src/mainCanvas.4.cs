@@ -196,10 +196,10 @@ partial class MainCanvas : CanvasEx {
     public void constructRailMorido(int typ, int spd, int fy, int fx, int ty, int tx) {
         int i;
         constructMorido(fy, fx, ty, tx);
+        int first = Rail.size();
         addRail(typ, spd, fy, fx, ty, tx);
-        // Every rail entry in Rail is added to the assets here, not only the ones this call
-        // created.
-        for (i = 0; i < Rail.size(); i++) {
+        // Only the rail entries that this call created are added to the assets here.
+        for (i = first; i < Rail.size(); i++) {
             long cost = getRailCost(Rail.length_cm(i), (int)Rail.m_spd[i]);
             m_lAssetsE = m_lAssetsE + cost;
         }
