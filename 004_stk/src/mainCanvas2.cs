@@ -538,8 +538,8 @@ internal partial class MainCanvas : CanvasEx
 	                m_la[18] *= num;
 	            }
 
-	            m_la[17] = System.Math.Min(m_la[17], jp.sytelio.free.stk.MapBase.m_my * m_swa[6] * m_swa[6] * 10);
-	            m_la[18] = System.Math.Min(m_la[18], jp.sytelio.free.stk.MapBase.m_mx * m_swa[6] * m_swa[6] * 10);
+	            m_la[17] = System.Math.Min(m_la[17], jp.sytelio.free.stk.MapBase.m_my * m_swa[6] * 1000L);
+	            m_la[18] = System.Math.Min(m_la[18], jp.sytelio.free.stk.MapBase.m_mx * m_swa[6] * 1000L);
 	            m_la[17] = System.Math.Max(m_la[17], 0);
 	            m_la[18] = System.Math.Max(m_la[18], 0);
 
