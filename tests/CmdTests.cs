@@ -266,6 +266,7 @@ public class CmdTests
 		int fo = FoBuild.searchForm_rail(Rail.getAll_RYX(Y, 13050)[0]);
 		Assert.True(fo >= 0);
 		Assert.Equal(f - cost, fund(mc));
+		Assert.Equal(MainCanvas.CS_M_G_BUILD, mc.getMapTyp(Y / 100, 130));
 		press(mc, ESC);
 		// 駅名: the IME's text names the station
 		choose(mc, 4);
@@ -285,6 +286,8 @@ public class CmdTests
 		Assert.Equal(1, mc.m_bYesNo);
 		press(mc, ENTER);
 		Assert.True(FoBuild.searchForm_rail(Rail.getAll_RYX(Y, 13050)[0]) < 0);
+		// the platform's cells are rail land again
+		Assert.Equal(7, mc.getMapTyp(Y / 100, 130));
 		press(mc, ESC);
 		// 駅舎撤去
 		choose(mc, 5);

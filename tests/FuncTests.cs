@@ -346,8 +346,12 @@ public class FuncTests
 		int my = mc.m_swa[0], mx = mc.m_swa[1], ms = mc.m_swa[MainCanvas.MAG];
 		sbyte t = (sbyte)MapBase.getTyp(21, 21);
 		int h = Map.getSLv(10, 10);
+		// heights on the old right and top edges stay
+		Map.setSLv(10, mx, 200);
+		Map.setSLv(my, 10, 300);
 		// "右へ拡張": 256 more columns
 		mc.extendMap(0, 256);
+		Assert.Equal(200, Map.getSLv(10, mx));
 		Assert.Equal(mx + 256, mc.m_swa[1]);
 		Assert.Equal(mx + 256, Sub.s_iMX);
 		Assert.Equal(my, mc.m_swa[0]);
@@ -359,6 +363,7 @@ public class FuncTests
 		mc.extendMap(256, 0);
 		Assert.Equal(my + 256, mc.m_swa[0]);
 		Assert.Equal(my + 256, MapBase.m_my);
+		Assert.Equal(300, Map.getSLv(my, 10));
 	}
 
 	[Fact]
@@ -414,6 +419,10 @@ public class FuncTests
 			fixed (sbyte* p = cp(bmp)) mc.loadBMP8(p);
 			Assert.Equal((short)(int)(nstu.TUJLib.BT709_RGBtoY(0xFFFFFF) * 2560.0 - 1280.0), Map.getSLv(0, 1));
 			Assert.Equal(-1280, Map.getSLv(1, 1));
+			// loadBMP16 spans the whole short range: white is the highest point
+			fixed (sbyte* p = cp(bmp)) mc.loadBMP16(p);
+			Assert.Equal(32767, Map.getSLv(0, 1));
+			Assert.Equal(-32768, Map.getSLv(1, 1));
 
 			// a missing file throws as the other file readers do
 			fixed (sbyte* p = cp(Path.Combine(dir, "none.csv")))

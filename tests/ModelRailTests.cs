@@ -62,6 +62,12 @@ public class ModelRailTests
 		Assert.True(Rail.merge(Z, 500, 1000) >= 0);
 		Assert.Equal(2, Rail.count());
 		Assert.Null(Rail.getAll_StartEnd(Z, 500, 1000));
+
+		// A rail laid on to a meeting of two others, at a sharp angle to both, connects to neither.
+		lay(2, 2000, 1500, 2500, 1500);
+		lay(2, 2000, 1500, 2500, 2000);
+		int a = lay(2, 1600, 2400, 2000, 1500);
+		Assert.Equal(-1, Rail.getConnect(a, 0, 0));
 	}
 
 	[Fact]

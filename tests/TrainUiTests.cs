@@ -359,8 +359,16 @@ public class TrainUiTests
 		Assert.True(Train.toIndex(0) < 0);
 		menu(mc, ESC);
 		Assert.Equal(0, mc.m_bBuyTrainPrm);
-		// with them, the train is bought, but not placed on rail away from a platform
+		// with every train slot taken the purchase fails: nothing is charged and no slot is added
 		mc.m_la[1] = fund;
+		int max = Train.m_max, n = Train.size();
+		Train.m_max = n;
+		buy(mc);
+		Assert.Equal(fund, mc.m_la[1]);
+		Assert.Equal(n, Train.size());
+		menu(mc, ESC);
+		Train.m_max = max;
+		// with them, the train is bought, but not placed on rail away from a platform
 		buy(mc);
 		int ti = Train.toIndex(0);
 		mc.m_sdwa[13] = Y;
