@@ -323,7 +323,7 @@ public class FuncTests
 		int rails = Rail.size(), mx = mc.m_swa[1];
 		fixed (sbyte* p = cp(savePath()))
 		{
-			mc.margeMap(0, p);
+			mc.mergeMap(0, p);
 		}
 		File.Delete(savePath());
 		Assert.Equal(mx * 2, mc.m_swa[1]);

@@ -20,7 +20,7 @@ internal unsafe partial class MainCanvas : CanvasEx
 
   /// <summary>
   /// One segment: a name, its array (an empty one for null) and the type, which is the element
-  /// size (TUDef.SB_INC_A / SW_INC_A would mark a compressed one; margeMap reads the segments
+  /// size (TUDef.SB_INC_A / SW_INC_A would mark a compressed one; mergeMap reads the segments
   /// as they are, so none is).
   /// </summary>
   public MTP getMTP(string n, sbyte[] v) { MTP m = new MTP(); m.m_sName = n; m.sb = v ?? new sbyte[0]; m.m_typ = TUDef.SB_SIZE; return m; }
@@ -29,7 +29,7 @@ internal unsafe partial class MainCanvas : CanvasEx
   public MTP getMTP(string n, long[] v) { MTP m = new MTP(); m.m_sName = n; m.sqw = v ?? new long[0]; m.m_typ = TUDef.SQW_SIZE; return m; }
 
   /// <summary>
-  /// The game as the MTP segments, in setSaveAry's slot order, under the names margeMap looks
+  /// The game as the MTP segments, in setSaveAry's slot order, under the names mergeMap looks
   /// for. The map's slots hold the copies Map.compress made.
   /// </summary>
   public MTP[] getSaveAry() {
@@ -550,7 +550,7 @@ internal unsafe partial class MainCanvas : CanvasEx
         extendMap((256 << ((r - 1) / 2)) - m_swa[MAP_PIX_Y], (256 << (r / 2)) - m_swa[MAP_PIX_X]);
         loadGameProcess();
       } else if (w == m_iWndCFCMapExt) {
-        margeMap(r == 1 ? 1 : 0, m_sFile._toCP());
+        mergeMap(r == 1 ? 1 : 0, m_sFile._toCP());
         loadGameProcess();
       }
     } catch (Exception e) {

@@ -8,7 +8,7 @@ internal partial class MainCanvas : CanvasEx
     /// after the existing entries. Coordinates are shifted by the placement offset, and indices
     /// into other tables are shifted by that table's old size.
     /// </summary>
-    public unsafe void margeMap(int d, sbyte* fn)
+    public unsafe void mergeMap(int d, sbyte* fn)
     {
         int i;
 
