@@ -9,102 +9,102 @@ internal partial class MainCanvas : CanvasEx
 	/// </summary>
 	public int checkCursorKeyM(int ms)
 	{
-	    int num = m_swa[2] * (m_sba[23] + 1);
+	    int stepScale = m_swa[2] * (m_sba[23] + 1);
 
-	    int num7 = 0;
+	    int stepUp = 0;
 	    if (m_sbaKey[0] == 1)
 	    {
-	        num7 = 1;
+	        stepUp = 1;
 	    }
 	    else if (m_swaKey[0] >= 160)
 	    {
 	        // Auto-repeat starts once the hold counter reaches 160, and the step then scales with
 	        // frame time. Example: m_swa[2]=16, m_sba[23]=1 and ms=48 give 32*48/384 = 4.
-	        num7 = num * ms / 384;
+	        stepUp = stepScale * ms / 384;
 	    }
 	    // A set bit 1 in the key state forces a step of at least 1, whatever the timing gave.
-	    num7 = System.Math.Max(num7, (m_sbaKey[0] & 2) >> 1);
+	    stepUp = System.Math.Max(stepUp, (m_sbaKey[0] & 2) >> 1);
 	    // Capped so m_swa[4] ends no higher than m_swa[0]-1. The other three steps are capped the
 	    // same way against 0 and m_swa[1]-1.
-	    num7 = System.Math.Min(num7, m_swa[0] - m_swa[4] - 1);
-	    int num6 = 0;
+	    stepUp = System.Math.Min(stepUp, m_swa[0] - m_swa[4] - 1);
+	    int stepDown = 0;
 	    if (m_sbaKey[1] == 1)
 	    {
-	        num6 = 1;
+	        stepDown = 1;
 	    }
 	    else if (m_swaKey[1] >= 160)
 	    {
-	        num6 = num * ms / 384;
+	        stepDown = stepScale * ms / 384;
 	    }
-	    num6 = System.Math.Max(num6, (m_sbaKey[1] & 2) >> 1);
-	    num6 = System.Math.Min(num6, m_swa[4]);
-	    int num5 = 0;
+	    stepDown = System.Math.Max(stepDown, (m_sbaKey[1] & 2) >> 1);
+	    stepDown = System.Math.Min(stepDown, m_swa[4]);
+	    int stepLeft = 0;
 	    if (m_sbaKey[2] == 1)
 	    {
-	        num5 = 1;
+	        stepLeft = 1;
 	    }
 	    else if (m_swaKey[2] >= 160)
 	    {
-	        num5 = num * ms / 384;
+	        stepLeft = stepScale * ms / 384;
 	    }
-	    num5 = System.Math.Max(num5, (m_sbaKey[2] & 2) >> 1);
-	    num5 = System.Math.Min(num5, m_swa[5]);
-	    int num4 = 0;
+	    stepLeft = System.Math.Max(stepLeft, (m_sbaKey[2] & 2) >> 1);
+	    stepLeft = System.Math.Min(stepLeft, m_swa[5]);
+	    int stepRight = 0;
 	    if (m_sbaKey[3] == 1)
 	    {
-	        num4 = 1;
+	        stepRight = 1;
 	    }
 	    else if (m_swaKey[3] >= 160)
 	    {
-	        num4 = num * ms / 384;
+	        stepRight = stepScale * ms / 384;
 	    }
-	    num4 = System.Math.Max(num4, (m_sbaKey[3] & 2) >> 1);
-	    num4 = System.Math.Min(num4, m_swa[1] - m_swa[5] - 1);
+	    stepRight = System.Math.Max(stepRight, (m_sbaKey[3] & 2) >> 1);
+	    stepRight = System.Math.Min(stepRight, m_swa[1] - m_swa[5] - 1);
 
 	    if (m_sba[5] < 2)
 	    {
-	        if (num7 > 0)
+	        if (stepUp > 0)
 	        {
-	            m_swa[4] += (short)num7;
+	            m_swa[4] += (short)stepUp;
 	            // Inside the edge band the view offset scrolls by the same distance, counted as
 	            // cells times m_swa[6].
 	            if (getCursorY(m_swa[4]) >= getHeight() - getFontSize() - m_iBlockSize)
 	            {
-	                m_sdwa[15] += num7 * m_swa[6];
+	                m_sdwa[15] += stepUp * m_swa[6];
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (num6 > 0)
+	        if (stepDown > 0)
 	        {
-	            m_swa[4] -= (short)num6;
-	            int num9 = m_sba[4] & 3;
+	            m_swa[4] -= (short)stepDown;
+	            int topMargin = m_sba[4] & 3;
 	            // The top margin is two font heights for each step of m_sba[4]&3, which ranges
 	            // from 0 to 3.
-	            num9 *= getFontSize() * 2;
-	            if (getCursorY(m_swa[4]) < num9 + getFontSize())
+	            topMargin *= getFontSize() * 2;
+	            if (getCursorY(m_swa[4]) < topMargin + getFontSize())
 	            {
-	                m_sdwa[15] -= num6 * m_swa[6];
+	                m_sdwa[15] -= stepDown * m_swa[6];
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (num5 > 0)
+	        if (stepLeft > 0)
 	        {
-	            m_swa[5] -= (short)num5;
+	            m_swa[5] -= (short)stepLeft;
 	            if (getCursorX(m_swa[5]) < m_iBlockSize)
 	            {
-	                m_sdwa[16] -= num5 * m_swa[6];
+	                m_sdwa[16] -= stepLeft * m_swa[6];
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (num4 > 0)
+	        if (stepRight > 0)
 	        {
-	            m_swa[5] += (short)num4;
+	            m_swa[5] += (short)stepRight;
 	            if (getCursorX(m_swa[5]) > getWidth() - m_iBlockSize * 2)
 	            {
-	                m_sdwa[16] += num4 * m_swa[6];
+	                m_sdwa[16] += stepRight * m_swa[6];
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
@@ -138,34 +138,34 @@ internal partial class MainCanvas : CanvasEx
 	    }
 	    else
 	    {
-	        int num10 = 0;
-	        int num11 = 0;
+	        int moveY = 0;
+	        int moveX = 0;
 	        // A key moves one whole cell (m_swa[6]*1000 thousandths) split along the view vector.
 	        // The casts truncate toward zero.
-	        int num3 = m_swa[6] * 1000;
-	        int num2 = (int)((double)num3 * get3DVY());
-	        int num1 = (int)((double)num3 * get3DVX());
+	        int cellLength = m_swa[6] * 1000;
+	        int stepY = (int)((double)cellLength * get3DVY());
+	        int stepX = (int)((double)cellLength * get3DVX());
 	        if ((m_sbaKey[0] & 3) != 0)
 	        {
-	            num10 += -num2;
-	            num11 += -num1;
+	            moveY += -stepY;
+	            moveX += -stepX;
 	        }
 	        if ((m_sbaKey[1] & 3) != 0)
 	        {
-	            num10 += num2;
-	            num11 += num1;
+	            moveY += stepY;
+	            moveX += stepX;
 	        }
 	        if ((m_sbaKey[2] & 3) != 0)
 	        {
 	            // Keys 2 and 3 use the vector turned by 90 degrees, so sideways moves stay
 	            // perpendicular to the view.
-	            num10 += -num1;
-	            num11 += num2;
+	            moveY += -stepX;
+	            moveX += stepY;
 	        }
 	        if ((m_sbaKey[3] & 3) != 0)
 	        {
-	            num10 += num1;
-	            num11 += -num2;
+	            moveY += stepX;
+	            moveX += -stepY;
 	        }
 	        if ((m_sbaKey[6] & 3) != 0 && (m_bRailTyp == 0))
 	        {
@@ -182,19 +182,18 @@ internal partial class MainCanvas : CanvasEx
 	            }
 	            m_bRepaint = 1;
 	        }
-	        if ((num10 != 0) || (num11 != 0))
+	        if ((moveY != 0) || (moveX != 0))
 	        {
-	            int num14 = (m_swa[6] * 1000);
-	            m_la[17] += num10;
-	            m_la[18] += num11;
-	            // Snap to the centre of a cell that is num14 thousandths wide. Example:
-	            // num14=10000 and 37200 give 35000. Division truncates toward zero, so any value
-	            // between -num14 and 0 snaps to num14/2 instead of going negative.
-	            m_la[17] = m_la[17] / num14 * num14 + num14 / 2;
-	            m_la[18] = m_la[18] / num14 * num14 + num14 / 2;
+	            m_la[17] += moveY;
+	            m_la[18] += moveX;
+	            // Snap to the centre of a cell that is cellLength thousandths wide. Example:
+	            // cellLength=10000 and 37200 give 35000. Division truncates toward zero, so any value
+	            // between -cellLength and 0 snaps to cellLength/2 instead of going negative.
+	            m_la[17] = m_la[17] / cellLength * cellLength + cellLength / 2;
+	            m_la[18] = m_la[18] / cellLength * cellLength + cellLength / 2;
 
-	            m_la[17] = System.Math.Min(m_la[17], jp.sytelio.free.stk.MapBase.m_my * num14);
-	            m_la[18] = System.Math.Min(m_la[18], jp.sytelio.free.stk.MapBase.m_mx * num14);
+	            m_la[17] = System.Math.Min(m_la[17], jp.sytelio.free.stk.MapBase.m_my * cellLength);
+	            m_la[18] = System.Math.Min(m_la[18], jp.sytelio.free.stk.MapBase.m_mx * cellLength);
 	            m_la[17] = System.Math.Max(m_la[17], 0);
 	            m_la[18] = System.Math.Max(m_la[18], 0);
 
@@ -220,8 +219,8 @@ internal partial class MainCanvas : CanvasEx
 	    }
 	    if (TUBase.m_iMouseL > 1 && 0 != m_bCursorMap && m_sba[5] < 2)
 	    {
-	        int num13;
-	        int num12;
+	        int viewY;
+	        int viewX;
 	        if (Module1.GetKeyState(16) < 0)
 	        {
 	            // The drag offset is recomputed each frame from the offset saved at press time, so
@@ -230,18 +229,18 @@ internal partial class MainCanvas : CanvasEx
 	            // Example: m_swa[6]=10, m_iBlockSize=20 and a 40 px drag give 20, or 100 with
 	            // Shift. Only the X delta is reversed because the cursor's map Y is taken from
 	            // getHeight() minus the mouse Y.
-	            num13 = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * 5) * m_swa[6]) / m_iBlockSize;
-	            num12 = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * 5) * m_swa[6]) / m_iBlockSize;
+	            viewY = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * 5) * m_swa[6]) / m_iBlockSize;
+	            viewX = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * 5) * m_swa[6]) / m_iBlockSize;
 	        }
 	        else
 	        {
-	            num13 = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * m_swa[6]) / m_iBlockSize);
-	            num12 = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * m_swa[6]) / m_iBlockSize);
+	            viewY = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * m_swa[6]) / m_iBlockSize);
+	            viewX = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * m_swa[6]) / m_iBlockSize);
 	        }
-	        if (((m_sdwa[15] != num13) || (m_sdwa[16] != num12)))
+	        if (((m_sdwa[15] != viewY) || (m_sdwa[16] != viewX)))
 	        {
-	            m_sdwa[15] = (num13);
-	            m_sdwa[16] = (num12);
+	            m_sdwa[15] = (viewY);
+	            m_sdwa[16] = (viewX);
 	            m_bRepaint = 1;
 	        }
 	    }
@@ -274,18 +273,18 @@ internal partial class MainCanvas : CanvasEx
 	        }
 	        if (isMouseClickL() != 0)
 	        {
-	            int num8 = TUWnd2.searchTextIndex(m_iWndRailTyp, ((int)(TUBase.m_iMouseY)),
+	            int textIndex = TUWnd2.searchTextIndex(m_iWndRailTyp, ((int)(TUBase.m_iMouseY)),
 	                                              ((int)(TUBase.m_iMouseX)));
 	            // This runs before the confirm test, so a click on the first two entries of the
 	            // rail-type window changes speed and returns 0 instead of confirming.
-	            if (num8 == 0)
+	            if (textIndex == 0)
 	            {
 	                addRailSpd(-1);
 	                m_bRepaint = 1;
 	                return 0;
 	                
 	            }
-	            if (num8 == 1)
+	            if (textIndex == 1)
 	            {
 	                addRailSpd(1);
 	                m_bRepaint = 1;
@@ -315,133 +314,133 @@ internal partial class MainCanvas : CanvasEx
 	/// </summary>
 	public int checkCursorKeyR(int ms)
 	{
-	    int c = m_swa[2] * (m_sba[23] + 1);
-	    int b3 = 0;
+	    int stepScale = m_swa[2] * (m_sba[23] + 1);
+	    int stepUp = 0;
 	    if (m_sbaKey[0] == 1)
 	    {
-	        b3 = 1;
+	        stepUp = 1;
 	    }
 	    else if (m_swaKey[0] >= 160)
 	    {
-	        b3 = c * ms / 384;
+	        stepUp = stepScale * ms / 384;
 	    }
-	    b3 = System.Math.Max(b3, (m_sbaKey[0] & 2) >> 1);
-	    int b2 = 0;
+	    stepUp = System.Math.Max(stepUp, (m_sbaKey[0] & 2) >> 1);
+	    int stepDown = 0;
 	    if (m_sbaKey[1] == 1)
 	    {
-	        b2 = 1;
+	        stepDown = 1;
 	    }
 	    else if (m_swaKey[1] >= 160)
 	    {
-	        b2 = c * ms / 384;
+	        stepDown = stepScale * ms / 384;
 	    }
-	    b2 = System.Math.Max(b2, (m_sbaKey[1] & 2) >> 1);
-	    int b1 = 0;
+	    stepDown = System.Math.Max(stepDown, (m_sbaKey[1] & 2) >> 1);
+	    int stepLeft = 0;
 	    if (m_sbaKey[2] == 1)
 	    {
-	        b1 = 1;
+	        stepLeft = 1;
 	    }
 	    else if (m_swaKey[2] >= 160)
 	    {
-	        b1 = c * ms / 384;
+	        stepLeft = stepScale * ms / 384;
 	    }
-	    b1 = System.Math.Max(b1, (m_sbaKey[2] & 2) >> 1);
-	    int b0 = 0;
+	    stepLeft = System.Math.Max(stepLeft, (m_sbaKey[2] & 2) >> 1);
+	    int stepRight = 0;
 	    if (m_sbaKey[3] == 1)
 	    {
-	        b0 = 1;
+	        stepRight = 1;
 	    }
 	    else if (m_swaKey[3] >= 160)
 	    {
-	        b0 = c * ms / 384;
+	        stepRight = stepScale * ms / 384;
 	    }
-	    b0 = System.Math.Max(b0, (m_sbaKey[3] & 2) >> 1);
+	    stepRight = System.Math.Max(stepRight, (m_sbaKey[3] & 2) >> 1);
 
 	    if (m_sba[5] < 2)
 	    {
-	        int item2 = 0;
-	        int num5 = 0;
+	        int moveY = 0;
+	        int moveX = 0;
 	        // Steps are not pre-capped here. Each move is cut to the distance left, so the cursor
 	        // stops exactly on the maximum or on 0.
-	        if (b3 > 0 && m_sdwa[13] < Map.getRYMax())
+	        if (stepUp > 0 && m_sdwa[13] < Map.getRYMax())
 	        {
-	            item2 = b3 * m_swa[7];
-	            if (item2 < Map.getRYMax() - m_sdwa[13])
+	            moveY = stepUp * m_swa[7];
+	            if (moveY < Map.getRYMax() - m_sdwa[13])
 	            {
-	                item2 = System.Math.Min(item2, Map.getRYMax() - m_sdwa[13]);
+	                moveY = System.Math.Min(moveY, Map.getRYMax() - m_sdwa[13]);
 	            }
 	            else
 	            {
-	                item2 = System.Math.Min(item2, Map.getRYMax() - m_sdwa[13]);
+	                moveY = System.Math.Min(moveY, Map.getRYMax() - m_sdwa[13]);
 	            }
-	            m_sdwa[13] += item2;
+	            m_sdwa[13] += moveY;
 	            if (getSYfromRY(m_sdwa[13]) >= getHeight() - getFontSize() - m_iBlockSize)
 	            {
-	                m_sdwa[15] += item2;
+	                m_sdwa[15] += moveY;
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (b2 > 0 && m_sdwa[13] > 0)
+	        if (stepDown > 0 && m_sdwa[13] > 0)
 	        {
-	            item2 = b2 * m_swa[7];
-	            if (item2 < m_sdwa[13])
+	            moveY = stepDown * m_swa[7];
+	            if (moveY < m_sdwa[13])
 	            {
-	                item2 = System.Math.Min(item2, m_sdwa[13]);
+	                moveY = System.Math.Min(moveY, m_sdwa[13]);
 	            }
 	            else
 	            {
-	                item2 = System.Math.Min(item2, m_sdwa[13]);
+	                moveY = System.Math.Min(moveY, m_sdwa[13]);
 	            }
-	            item2 *= -1;
-	            m_sdwa[13] += item2;
-	            int num = m_sba[4] & 3;
+	            moveY *= -1;
+	            m_sdwa[13] += moveY;
+	            int topMargin = m_sba[4] & 3;
 	            // Multiplying before dividing keeps the 13/12 scale exact enough. Example: font 12
 	            // and a value of 1 give 312/12 = 26.
-	            num *= getFontSize() * 2 * 13;
-	            num /= 12;
-	            if (getSYfromRY(m_sdwa[13]) < num + getFontSize())
+	            topMargin *= getFontSize() * 2 * 13;
+	            topMargin /= 12;
+	            if (getSYfromRY(m_sdwa[13]) < topMargin + getFontSize())
 	            {
-	                m_sdwa[15] += item2;
+	                m_sdwa[15] += moveY;
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (b1 > 0 && m_sdwa[14] > 0)
+	        if (stepLeft > 0 && m_sdwa[14] > 0)
 	        {
-	            num5 = b1 * m_swa[7];
-	            if (num5 < m_sdwa[14])
+	            moveX = stepLeft * m_swa[7];
+	            if (moveX < m_sdwa[14])
 	            {
-	                num5 = System.Math.Min(num5, m_sdwa[14]);
+	                moveX = System.Math.Min(moveX, m_sdwa[14]);
 	            }
 	            else
 	            {
-	                num5 = System.Math.Min(num5, m_sdwa[14]);
+	                moveX = System.Math.Min(moveX, m_sdwa[14]);
 	            }
-	            num5 *= -1;
-	            m_sdwa[14] += num5;
+	            moveX *= -1;
+	            m_sdwa[14] += moveX;
 	            if (getSXfromRX(m_sdwa[14]) < m_iBlockSize)
 	            {
-	                m_sdwa[16] += num5;
+	                m_sdwa[16] += moveX;
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
 	        }
-	        if (b0 > 0 && m_sdwa[14] < Map.getRXMax())
+	        if (stepRight > 0 && m_sdwa[14] < Map.getRXMax())
 	        {
-	            num5 = b0 * m_swa[7];
-	            if (num5 < Map.getRXMax() - m_sdwa[14])
+	            moveX = stepRight * m_swa[7];
+	            if (moveX < Map.getRXMax() - m_sdwa[14])
 	            {
-	                num5 = System.Math.Min(num5, Map.getRXMax() - m_sdwa[14]);
+	                moveX = System.Math.Min(moveX, Map.getRXMax() - m_sdwa[14]);
 	            }
 	            else
 	            {
-	                num5 = System.Math.Min(num5, Map.getRXMax() - m_sdwa[14]);
+	                moveX = System.Math.Min(moveX, Map.getRXMax() - m_sdwa[14]);
 	            }
-	            m_sdwa[14] += num5;
+	            m_sdwa[14] += moveX;
 	            if (getSXfromRX(m_sdwa[14]) > getWidth() - m_iBlockSize * 2)
 	            {
-	                m_sdwa[16] += num5;
+	                m_sdwa[16] += moveX;
 	            }
 	            m_iMsgWait = 0;
 	            m_bRepaint = 1;
@@ -468,7 +467,7 @@ internal partial class MainCanvas : CanvasEx
 	        m_swa[5] = (short)(((int)(((m_sdwa[14]) / m_swa[6]))));
 	        // Only keyboard moves reset the thousandths position, and they put it on the cell's
 	        // lower corner rather than its centre.
-	        if ((item2 != 0) || (num5 != 0))
+	        if ((moveY != 0) || (moveX != 0))
 	        {
 	            m_la[15] = ((m_swa[6] * ((long)m_swa[4])) * 1000L);
 	            m_la[17] = m_la[15];
@@ -478,33 +477,32 @@ internal partial class MainCanvas : CanvasEx
 	    }
 	    else
 	    {
-	        int x;
-	        int y;
-	        x = 0;
-	        y = 0;
-	        int num2 = m_swa[7] * 1000;
-	        int num2_ = num2;
-	        int num10 = (int)(((double)num2_) * get3DVY());
-	        int num9 = (int)((double)num2_ * get3DVX());
+	        int moveY;
+	        int moveX;
+	        moveY = 0;
+	        moveX = 0;
+	        int step = m_swa[7] * 1000;
+	        int stepY = (int)(((double)step) * get3DVY());
+	        int stepX = (int)((double)step * get3DVX());
 	        if ((m_sbaKey[0] & 3) != 0)
 	        {
-	            x += -num10;
-	            y += -num9;
+	            moveY += -stepY;
+	            moveX += -stepX;
 	        }
 	        if ((m_sbaKey[1] & 3) != 0)
 	        {
-	            x += num10;
-	            y += num9;
+	            moveY += stepY;
+	            moveX += stepX;
 	        }
 	        if ((m_sbaKey[2] & 3) != 0)
 	        {
-	            x += -num9;
-	            y += num10;
+	            moveY += -stepX;
+	            moveX += stepY;
 	        }
 	        if ((m_sbaKey[3] & 3) != 0)
 	        {
-	            x += num9;
-	            y += -num10;
+	            moveY += stepX;
+	            moveX += -stepY;
 	        }
 	        if ((m_sbaKey[6] & 3) != 0 && (m_bRailTyp == 0))
 	        {
@@ -519,23 +517,22 @@ internal partial class MainCanvas : CanvasEx
 	            }
 	            m_bRepaint = 1;
 	        }
-	        if ((x != 0) || (y != 0))
+	        if ((moveY != 0) || (moveX != 0))
 	        {
 	            // The old position is truncated to a whole step before the move is added, so it
 	            // stays aligned to m_swa[7]*1000.
-	            m_la[17] = m_la[17] / num2 * num2;
-	            m_la[18] = m_la[18] / num2 * num2;
-	            m_la[17] += x;
-	            m_la[18] += y;
+	            m_la[17] = m_la[17] / step * step;
+	            m_la[18] = m_la[18] / step * step;
+	            m_la[17] += moveY;
+	            m_la[18] += moveX;
 	            // When m_sba[5] is 2 and m_swa[3] % 180 is 0, the sum is truncated again, dropping
 	            // any remainder from the vector casts.
 	            if (m_sba[5] == 2 && 0 == (m_swa[3] % 180))
 	            {
-	                int num = m_swa[7] * 1000;
-	                m_la[17] = m_la[17] / num;
-	                m_la[17] *= num;
-	                m_la[18] = m_la[18] / num;
-	                m_la[18] *= num;
+	                m_la[17] = m_la[17] / step;
+	                m_la[17] *= step;
+	                m_la[18] = m_la[18] / step;
+	                m_la[18] *= step;
 	            }
 
 	            m_la[17] = System.Math.Min(m_la[17], jp.sytelio.free.stk.MapBase.m_my * m_swa[6] * 1000L);
@@ -574,22 +571,22 @@ internal partial class MainCanvas : CanvasEx
 	    }
 	    if (TUBase.m_iMouseL > 1 && 0 != m_bCursorMap && m_sba[5] < 2)
 	    {
-	        int item3;
-	        int item4;
+	        int viewX;
+	        int viewY;
 	        if (Module1.GetKeyState(16) < 0)
 	        {
-	            item4 = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * 5) * m_swa[6]) / m_iBlockSize;
-	            item3 = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * 5) * m_swa[6]) / m_iBlockSize;
+	            viewY = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * 5) * m_swa[6]) / m_iBlockSize;
+	            viewX = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * 5) * m_swa[6]) / m_iBlockSize;
 	        }
 	        else
 	        {
-	            item4 = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * m_swa[6]) / m_iBlockSize);
-	            item3 = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * m_swa[6]) / m_iBlockSize);
+	            viewY = m_iMouseLRCY + (((TUBase.m_iMouseY - m_iMouseLY) * m_swa[6]) / m_iBlockSize);
+	            viewX = m_iMouseLRCX + (((m_iMouseLX - TUBase.m_iMouseX) * m_swa[6]) / m_iBlockSize);
 	        }
-	        if (((m_sdwa[15] != item4) || (m_sdwa[16] != item3)))
+	        if (((m_sdwa[15] != viewY) || (m_sdwa[16] != viewX)))
 	        {
-	            m_sdwa[15] = (item4);
-	            m_sdwa[16] = (item3);
+	            m_sdwa[15] = (viewY);
+	            m_sdwa[16] = (viewX);
 	            m_bRepaint = 1;
 	        }
 	    }
@@ -625,15 +622,15 @@ internal partial class MainCanvas : CanvasEx
 	        }
 	        if (isMouseClickL() != 0)
 	        {
-	            long item = TUWnd2.searchTextIndex(m_iWndRailTyp, TUBase.m_iMouseY,
+	            long textIndex = TUWnd2.searchTextIndex(m_iWndRailTyp, TUBase.m_iMouseY,
 	                                               TUBase.m_iMouseX);
-	            if (item == 0)
+	            if (textIndex == 0)
 	            {
 	                addRailSpd(-1);
 	                m_bRepaint = 1;
 	                return 0;
 	            }
-	            if (item == 1)
+	            if (textIndex == 1)
 	            {
 	                addRailSpd(1);
 	                m_bRepaint = 1;
@@ -660,15 +657,15 @@ internal partial class MainCanvas : CanvasEx
 	/// </summary>
 	public int getMaxSpeed()
 	{
-	    int num;
+	    int speed;
 	    if (isPlugin(17) != 0)
 	    {
-	        num = 22;
+	        speed = 22;
 	    }
 	    else
 	    {
-	        num = 16;
+	        speed = 16;
 	    }
-	    return num;
+	    return speed;
 	}
 }
