@@ -40,11 +40,11 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public double getRXfromSXf(int x)
     {
-        double num = (double)x;
-        num -= (double)getWidth() / 2.0;
-        num = num * (double)m_swa[6] / (double)m_iBlockSize;
+        double rx = (double)x;
+        rx -= (double)getWidth() / 2.0;
+        rx = rx * (double)m_swa[6] / (double)m_iBlockSize;
         // Floating-point version of getRXfromSX, with no truncation, used for the bitmap mapping.
-        double result = num + (double)((decimal)m_sdwa[16]);
+        double result = rx + (double)((decimal)m_sdwa[16]);
         return result;
     }
     public int getRXfromMX(int x)
@@ -76,17 +76,17 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public double getBYfromPY(int y)
     {
-        double value = this.getRYfromPYf(y);
-        // Bitmap Y runs the other way from map Y, so the value is subtracted from the full map
+        double ry = this.getRYfromPYf(y);
+        // Bitmap Y runs the other way from map Y, so ry is subtracted from the full map
         // height before scaling to m_iBMPHeight.
-        double num = (double)((int)m_swa[6] * (int)m_swa[0]) - value;
-        double result = num * (double)m_iBMPHeight / (double)((int)m_swa[6] * (int)m_swa[0]);
+        double flippedRY = (double)((int)m_swa[6] * (int)m_swa[0]) - ry;
+        double result = flippedRY * (double)m_iBMPHeight / (double)((int)m_swa[6] * (int)m_swa[0]);
         return result;
     }
     public double getBXfromSX(int x)
     {
-        double value = this.getRXfromSXf(x);
-        double result = value * (double)m_iBMPWidth / (double)((int)m_swa[6] * (int)m_swa[1]);
+        double rx = this.getRXfromSXf(x);
+        double result = rx * (double)m_iBMPWidth / (double)((int)m_swa[6] * (int)m_swa[1]);
         return result;
     }
     public double getBHfromSH(int h)
@@ -335,13 +335,12 @@ internal unsafe partial class MainCanvas : CanvasEx
     {
         // Distance between two of 8 directions, going the shorter way round: for example 1 and 7
         // give 2, and the result is always 0-4.
-        int num = Math.Abs(v - w);
-        if (num > 4)
+        int diff = Math.Abs(v - w);
+        if (diff > 4)
         {
-            num = 8 - num;
+            diff = 8 - diff;
         }
-        int result = num;
-        return result;
+        return diff;
     }
     public int getVectorDiffFromD(int a, int b)
     {
@@ -373,64 +372,63 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public float getNeiMapValAvg_byx(int by, int bx)
     {
-        int num = 0;
-        int num2 = 0;
+        int sum = 0;
+        int count = 0;
         int mapVal_byx = this.getMapVal_byx(by - 1, bx);
         if (mapVal_byx >= 0)
         {
-            num += mapVal_byx;
-            num2++;
+            sum += mapVal_byx;
+            count++;
         }
         mapVal_byx = this.getMapVal_byx(by, bx - 1);
         if (mapVal_byx >= 0)
         {
-            num += mapVal_byx;
-            num2++;
+            sum += mapVal_byx;
+            count++;
         }
         mapVal_byx = this.getMapVal_byx(by, bx + 1);
         if (mapVal_byx >= 0)
         {
-            num += mapVal_byx;
-            num2++;
+            sum += mapVal_byx;
+            count++;
         }
         mapVal_byx = this.getMapVal_byx(by + 1, bx);
         if (mapVal_byx >= 0)
         {
-            num += mapVal_byx;
-            num2++;
+            sum += mapVal_byx;
+            count++;
         }
         // Off-map neighbors are skipped; if all four are off-map the division is 0/0 and gives
         // NaN.
-        float result = (float)num / (float)num2;
+        float result = (float)sum / (float)count;
         return result;
     }
     public int getNeiMapValMax_byx(int by, int bx)
     {
         // Starts at 0, so the -1 returned for off-map cells never wins, and 0 is the result when
         // every neighbor is missing.
-        int num = 0;
+        int max = 0;
         int mapVal_byx = this.getMapVal_byx(by - 1, bx);
-        if (mapVal_byx > num)
+        if (mapVal_byx > max)
         {
-            num = mapVal_byx;
+            max = mapVal_byx;
         }
         mapVal_byx = this.getMapVal_byx(by, bx - 1);
-        if (mapVal_byx > num)
+        if (mapVal_byx > max)
         {
-            num = mapVal_byx;
+            max = mapVal_byx;
         }
         mapVal_byx = this.getMapVal_byx(by, bx + 1);
-        if (mapVal_byx > num)
+        if (mapVal_byx > max)
         {
-            num = mapVal_byx;
+            max = mapVal_byx;
         }
         mapVal_byx = this.getMapVal_byx(by + 1, bx);
-        if (mapVal_byx > num)
+        if (mapVal_byx > max)
         {
-            num = mapVal_byx;
+            max = mapVal_byx;
         }
-        int result = num;
-        return result;
+        return max;
     }
     public int getNeiMapValMax_myx(int my, int mx)
     {
@@ -452,35 +450,33 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public int getRoadNeighbor(int y, int x)
     {
-        int num = 0;
+        int score = 0;
         int mapTyp = this.getMapTyp(y - 1, x);
         if (isRoad(mapTyp) != 0)
         {
             // A road neighbor adds 2 minus its rank, so higher-ranked roads count less.
-            num += 2 - this.getRoadRank(y - 1, x);
+            score += 2 - this.getRoadRank(y - 1, x);
         }
         mapTyp = this.getMapTyp(y + 1, x);
         if (isRoad(mapTyp) != 0)
         {
-            num += 2 - this.getRoadRank(y + 1, x);
+            score += 2 - this.getRoadRank(y + 1, x);
         }
         mapTyp = this.getMapTyp(y, x - 1);
         if (isRoad(mapTyp) != 0)
         {
-            num += 2 - this.getRoadRank(y, x - 1);
+            score += 2 - this.getRoadRank(y, x - 1);
         }
         mapTyp = this.getMapTyp(y, x + 1);
         if (isRoad(mapTyp) != 0)
         {
-            num += 2 - this.getRoadRank(y, x + 1);
+            score += 2 - this.getRoadRank(y, x + 1);
         }
-        int result = num;
-        return result;
+        return score;
     }
     public int[] getArrowVYX()
     {
-        int[] vector_Len = TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
-        return vector_Len;
+        return TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
     }
     public void startGame_main1()
     {
@@ -501,28 +497,28 @@ internal unsafe partial class MainCanvas : CanvasEx
         Destination.resize(0);
         Transfer.resize(0);
         Route.resize(0);
-        int num = 0;
-        while (num < Bunki.size())
+        int bunkiIdx = 0;
+        while (bunkiIdx < Bunki.size())
         {
-            Bunki.m_y[num] = -1;
-            num++;
+            Bunki.m_y[bunkiIdx] = -1;
+            bunkiIdx++;
         }
-        int num2 = 0;
-        while (num2 < Station.size())
+        int stationIdx = 0;
+        while (stationIdx < Station.size())
         {
-            Station.m_y[num2] = -1;
-            num2++;
+            Station.m_y[stationIdx] = -1;
+            stationIdx++;
         }
-        int num3 = 0;
-        while (num3 < 47)
+        int colorIdx = 0;
+        while (colorIdx < 47)
         {
-            int num4 = num3 % 3;
-            int num5 = (num3 / 3) % 3;
-            int num6 = num3 / 9;
+            int digit0 = colorIdx % 3;
+            int digit1 = (colorIdx / 3) % 3;
+            int digit2 = colorIdx / 9;
             // Builds 47 colors from base-3 digits of the index; each digit subtracts its own step
             // from white (0xFFFFFF), so index 0 is white and darker mixes follow.
-            BuyTrainClr[num3] = 16777215 - num4 * 2236928 - num5 * 2228258 - num6 * 8738;
-            num3++;
+            BuyTrainClr[colorIdx] = 16777215 - digit0 * 2236928 - digit1 * 2228258 - digit2 * 8738;
+            colorIdx++;
         }
         m_lAssetsS = 0L;
         m_lAssetsL = 0L;
@@ -633,33 +629,33 @@ internal unsafe partial class MainCanvas : CanvasEx
         m_lAssetsT = 0L;
         // Every asset total is rebuilt from scratch after loading, using values for the current
         // year-month, so earlier depreciation is not carried over.
-        int num = Train.size() - 1;
-        while (num >= 0)
+        int index = Train.size() - 1;
+        while (index >= 0)
         {
-            if (Train.isValid(num) != 0)
+            if (Train.isValid(index) != 0)
             {
-                m_lAssetsT += Train.getValue(num, this.getYM());
+                m_lAssetsT += Train.getValue(index, this.getYM());
             }
-            num--;
+            index--;
         }
         m_lAssetsS = 0L;
-        num = StBuild.size() - 1;
-        while (num >= 0)
+        index = StBuild.size() - 1;
+        while (index >= 0)
         {
-            if (StBuild.isValid(num) != 0)
+            if (StBuild.isValid(index) != 0)
             {
-                m_lAssetsS += StBuild.obj[num].getValue(this.getYM());
+                m_lAssetsS += StBuild.obj[index].getValue(this.getYM());
             }
-            num--;
+            index--;
         }
-        num = FoBuild.size() - 1;
-        while (num >= 0)
+        index = FoBuild.size() - 1;
+        while (index >= 0)
         {
-            if (FoBuild.isValid(num) != 0)
+            if (FoBuild.isValid(index) != 0)
             {
-                m_lAssetsS += FoBuild.getValue(num, this.getYM());
+                m_lAssetsS += FoBuild.getValue(index, this.getYM());
             }
-            num--;
+            index--;
         }
         m_lAssetsL = 0L;
         for (int i = 0; i < Sub.s_iMY; i++)
@@ -673,14 +669,14 @@ internal unsafe partial class MainCanvas : CanvasEx
             }
         }
         m_lAssetsE = 0L;
-        num = Rail.size() - 1;
-        while (num >= 0)
+        index = Rail.size() - 1;
+        while (index >= 0)
         {
-            if (Rail.isValid(num) != 0)
+            if (Rail.isValid(index) != 0)
             {
-                m_lAssetsE += getRailCost(Rail.length_cm(num), (int)Rail.m_spd[num]);
+                m_lAssetsE += getRailCost(Rail.length_cm(index), (int)Rail.m_spd[index]);
             }
-            num--;
+            index--;
         }
         this.addFund(0L, 1, 1);
         // When an XML terrain source is set, random buildings are scattered first (about one per
@@ -737,32 +733,32 @@ internal unsafe partial class MainCanvas : CanvasEx
     {
         while (true)
         {
-            long num = 468503998L - m_la[0];
-            if (num <= 0L)
+            long remaining = 468503998L - m_la[0];
+            if (remaining <= 0L)
             {
                 break;
             }
             // The index is the number of whole steps left minus 32, so a change of step count
             // drives one repaint per step.
-            int num2 = (int)(num / 5184000L) - 32;
-            if (m_iIdx != num2)
+            int stepIndex = (int)(remaining / 5184000L) - 32;
+            if (m_iIdx != stepIndex)
             {
-                m_iIdx = num2;
+                m_iIdx = stepIndex;
                 this.callPaint();
                 return;
             }
-            long value;
+            long step;
             // The last step is shortened to the remainder so the clock lands exactly on the start
             // tick and does not pass it.
-            if (num < 5184000L)
+            if (remaining < 5184000L)
             {
-                value = num;
+                step = remaining;
             }
             else
             {
-                value = 5184000L;
+                step = 5184000L;
             }
-            this.nextFrame((int)value, 1);
+            this.nextFrame((int)step, 1);
         }
         this.setFund((long)(400000 - (int)m_sba[6] * 300000));
         m_iAccountWait = 0;
@@ -796,35 +792,35 @@ internal unsafe partial class MainCanvas : CanvasEx
         {
             // The diagram row height is the space left below the diagram window divided by the row
             // count, and never less than 7 px; the column width is never less than 2 px.
-            int num = (getHeight() - TUWnd.m_iaY[m_iWndDiaM] - this.getFontSizeSmall()) / m_sba[25];
-            if (num < 7)
+            int rowHeight = (getHeight() - TUWnd.m_iaY[m_iWndDiaM] - this.getFontSizeSmall()) / m_sba[25];
+            if (rowHeight < 7)
             {
-                num = 7;
+                rowHeight = 7;
             }
-            m_iDiaSizeY = num;
-            int num2 = (getWidth() - this.getFontSizeSmall() * 3) / Sub.getDiaColumn();
-            if (num2 < 2)
+            m_iDiaSizeY = rowHeight;
+            int columnWidth = (getWidth() - this.getFontSizeSmall() * 3) / Sub.getDiaColumn();
+            if (columnWidth < 2)
             {
-                num2 = 2;
+                columnWidth = 2;
             }
-            m_iDiaSizeX = num2;
-            int num3;
+            m_iDiaSizeX = columnWidth;
+            int shorter;
             if (getHeight() < getWidth())
             {
-                num3 = getHeight();
+                shorter = getHeight();
             }
             else
             {
-                num3 = getWidth();
+                shorter = getWidth();
             }
-            int num4 = num3;
-            if (num4 == 0)
+            int side = shorter;
+            if (side == 0)
             {
                 result = 0;
             }
             else
             {
-                int iBlockSize = m_iBlockSize;
+                int oldBlockSize = m_iBlockSize;
                 // Zoom level m_swa[2] changes by a, is clamped to at least 1, and is capped at 116
                 // when m_sba[5] > 1; the fog range follows it linearly.
                 m_swa[2] = (short)((int)m_swa[2] + a);
@@ -838,35 +834,35 @@ internal unsafe partial class MainCanvas : CanvasEx
                 }
                 m_fFogStart = m_swa[2] * 20 + 40;
                 m_fFogEnd = m_swa[2] * 280 + 280;
-                int num5;
-                if (1 > num4 / (int)m_swa[0])
+                int fitSize;
+                if (1 > side / (int)m_swa[0])
                 {
-                    num5 = 1;
+                    fitSize = 1;
                 }
                 else
                 {
-                    num5 = num4 / (int)m_swa[0];
+                    fitSize = side / (int)m_swa[0];
                 }
-                int num6 = num5;
+                int minSize = fitSize;
                 // The screen position of point (m_sdwa[13], m_sdwa[14]) is sampled before the
                 // resize, and the center is shifted afterwards, so that point stays fixed on
                 // screen while zooming.
-                int sYfromRY = this.getSYfromRY(m_sdwa[13]);
-                int sXfromRX = this.getSXfromRX(m_sdwa[14]);
-                int num7;
+                int oldSY = this.getSYfromRY(m_sdwa[13]);
+                int oldSX = this.getSXfromRX(m_sdwa[14]);
+                int blockSize;
                 // The block size is 80% of the shorter screen side divided by the zoom, but never
                 // smaller than the side divided by the map rows, so the whole map always fits.
-                if (num4 * 8 / (int)m_swa[2] / 10 > num6)
+                if (side * 8 / (int)m_swa[2] / 10 > minSize)
                 {
-                    num7 = num4 * 8 / (int)m_swa[2] / 10;
+                    blockSize = side * 8 / (int)m_swa[2] / 10;
                 }
                 else
                 {
-                    num7 = num6;
+                    blockSize = minSize;
                 }
-                m_iBlockSize = num7;
-                m_sdwa[15] += (this.getSYfromRY(m_sdwa[13]) - sYfromRY) * (int)m_swa[6] / m_iBlockSize;
-                m_sdwa[16] += (this.getSXfromRX(m_sdwa[14]) - sXfromRX) * (int)m_swa[6] / m_iBlockSize;
+                m_iBlockSize = blockSize;
+                m_sdwa[15] += (this.getSYfromRY(m_sdwa[13]) - oldSY) * (int)m_swa[6] / m_iBlockSize;
+                m_sdwa[16] += (this.getSXfromRX(m_sdwa[14]) - oldSX) * (int)m_swa[6] / m_iBlockSize;
                 m_la[15] = m_sdwa[15] * 1000;
                 m_la[16] = m_sdwa[16] * 1000;
                 if (a > 0)
@@ -875,9 +871,9 @@ internal unsafe partial class MainCanvas : CanvasEx
                 }
                 // Returns 0 when nothing visible changed, except when zooming in at minimum size
                 // or at the 116 cap, where 1 is still returned.
-                if (iBlockSize == m_iBlockSize)
+                if (oldBlockSize == m_iBlockSize)
                 {
-                    if (m_iBlockSize != num6 || a <= 0)
+                    if (m_iBlockSize != minSize || a <= 0)
                     {
                         if ((int)m_swa[2] != 116 || m_sba[5] <= 1)
                         {
@@ -903,8 +899,8 @@ internal unsafe partial class MainCanvas : CanvasEx
     {
         while (true)
         {
-            int num = this.renewDestination_main();
-            if (num != 0 || force == 0)
+            int freed = this.renewDestination_main();
+            if (freed != 0 || force == 0)
             {
                 break;
             }
@@ -912,12 +908,12 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public byte renewDestination_main()
     {
-        int num = Sub.m_iBY * Sub.m_iBX;
-        int num2 = RND_get(num);
-        this.checkMapVal(num2);
-        int fromAr = Block.getDestination(num2, RND_get(2));
+        int blockCount = Sub.m_iBY * Sub.m_iBX;
+        int bi = RND_get(blockCount);
+        this.checkMapVal(bi);
+        int di = Block.getDestination(bi, RND_get(2));
         byte result;
-        if (fromAr < 0)
+        if (di < 0)
         {
             result = 0;
         }
@@ -925,14 +921,14 @@ internal unsafe partial class MainCanvas : CanvasEx
         {
             // A destination still used by a traveler or car is kept, so only idle ones are deleted
             // from both tables.
-            if (Traveler.isUseDestination(fromAr) != 0 || Car.isUseDestination(fromAr) != 0)
+            if (Traveler.isUseDestination(di) != 0 || Car.isUseDestination(di) != 0)
             {
                 result = 0;
             }
             else
             {
-                Destination.del(fromAr);
-                Block.delDestination(fromAr);
+                Destination.del(di);
+                Block.delDestination(di);
                 result = 1;
             }
         }
@@ -958,90 +954,90 @@ internal unsafe partial class MainCanvas : CanvasEx
     /// </summary>
     public void departH(int i, int p)
     {
-        int num = 0;
-        while (num < 4 && p > 0)
+        int pass = 0;
+        while (pass < 4 && p > 0)
         {
-            int num2 = Block.getDestinationH(i);
-            if (num2 < -1)
+            int di = Block.getDestinationH(i);
+            if (di < -1)
             {
-                Block.setDestinationH(i, num2 + 1);
+                Block.setDestinationH(i, di + 1);
                 break;
             }
-            if (num2 < 0)
+            if (di < 0)
             {
-                int num3 = Block.getDestinationIdxH(i);
+                int slot = Block.getDestinationIdxH(i);
                 // Only the first pass may use slot index 3 or more; later passes stop there.
-                if (num > 0 && num3 > 2)
+                if (pass > 0 && slot > 2)
                 {
                     break;
                 }
-                int num4;
-                if (num3 == 3)
+                int target;
+                if (slot == 3)
                 {
-                    num4 = this.rndHouse();
+                    target = this.rndHouse();
                     p = p / 2 + 1;
                 }
                 else
                 {
-                    num4 = this.rndOffice();
+                    target = this.rndOffice();
                 }
-                num2 = this.searchDestinationH(i, this.toBl_Bu(num4));
-                if (num2 < 0)
+                di = this.searchDestinationH(i, this.toBl_Bu(target));
+                if (di < 0)
                 {
-                    byte origin;
-                    if (num3 == 0 && Block.isHouse(i) != 0)
+                    byte force;
+                    if (slot == 0 && Block.isHouse(i) != 0)
                     {
-                        origin = 1;
+                        force = 1;
                     }
                     else
                     {
-                        origin = 0;
+                        force = 0;
                     }
-                    byte keepChatting;
+                    byte car;
                     if (p > 20)
                     {
-                        keepChatting = 1;
+                        car = 1;
                     }
                     else
                     {
-                        keepChatting = 0;
+                        car = 0;
                     }
-                    byte land_office;
-                    if (num3 == 1)
+                    byte walk;
+                    if (slot == 1)
                     {
-                        land_office = 1;
+                        walk = 1;
                     }
                     else
                     {
-                        land_office = 0;
+                        walk = 0;
                     }
-                    num2 = this.createDestination(this.rndHouse(i), num4, land_office, keepChatting, origin);
+                    di = this.createDestination(this.rndHouse(i), target, walk, car, force);
                     // A failed creation stores the error times 8 as a back-off, so the block waits
                     // that many calls before trying again.
-                    if (num2 < 0)
+                    if (di < 0)
                     {
-                        Block.setDestinationH(i, num2 * 8);
+                        Block.setDestinationH(i, di * 8);
                         break;
                     }
-                    Block.setDestinationH(i, num2);
+                    Block.setDestinationH(i, di);
                 }
             }
             else
             {
                 // A stale destination index is unlinked and the loop ends without creating
                 // travelers.
-                if (Destination.isValid(num2) == 0)
+                if (Destination.isValid(di) == 0)
                 {
-                    Block.delDestination(i, num2);
+                    Block.delDestination(i, di);
                     break;
                 }
             }
-            if (Destination.isTrain(num2) == 0)
+            if (Destination.isTrain(di) == 0)
             {
                 p = p / 2 + 1;
             }
-            p = p - this.createTraveler(num2, p);
-            num++;
+            p = p - this.createTraveler(di, p);
+            pass++;
         }
     }
     /// <summary>
@@ -1050,85 +1046,85 @@ internal unsafe partial class MainCanvas : CanvasEx
     /// </summary>
     public void departO(int i, int p)
     {
-        int num = 0;
-        while (num < 8 && p > 0)
+        int pass = 0;
+        while (pass < 8 && p > 0)
         {
-            int num2 = Block.getDestinationO(i);
-            if (num2 < -1)
+            int di = Block.getDestinationO(i);
+            if (di < -1)
             {
-                Block.setDestinationO(i, num2 + 1);
+                Block.setDestinationO(i, di + 1);
                 break;
             }
-            if (num2 < 0)
+            if (di < 0)
             {
-                int num3 = Block.getDestinationIdxO(i);
-                if (num > 0 && num3 > 2)
+                int slot = Block.getDestinationIdxO(i);
+                if (pass > 0 && slot > 2)
                 {
                     break;
                 }
-                int num4;
-                if (num3 == 3)
+                int target;
+                if (slot == 3)
                 {
-                    num4 = this.rndOffice();
+                    target = this.rndOffice();
                     p = p / 2 + 1;
                 }
                 else
                 {
-                    num4 = this.rndHouse();
+                    target = this.rndHouse();
                 }
-                num2 = this.searchDestinationO(i, this.toBl_Bu(num4));
-                if (num2 < 0)
+                di = this.searchDestinationO(i, this.toBl_Bu(target));
+                if (di < 0)
                 {
-                    byte origin;
-                    if (num3 == 0 && Block.isHouse(i) == 0)
+                    byte force;
+                    if (slot == 0 && Block.isHouse(i) == 0)
                     {
-                        origin = 1;
+                        force = 1;
                     }
                     else
                     {
-                        origin = 0;
+                        force = 0;
                     }
-                    byte keepChatting;
+                    byte car;
                     if (p > 20)
                     {
-                        keepChatting = 1;
+                        car = 1;
                     }
                     else
                     {
-                        keepChatting = 0;
+                        car = 0;
                     }
-                    byte land_office;
-                    if (num3 == 1)
+                    byte walk;
+                    if (slot == 1)
                     {
-                        land_office = 1;
+                        walk = 1;
                     }
                     else
                     {
-                        land_office = 0;
+                        walk = 0;
                     }
-                    num2 = this.createDestination(this.rndOffice(i), num4, land_office, keepChatting, origin);
-                    if (num2 < 0)
+                    di = this.createDestination(this.rndOffice(i), target, walk, car, force);
+                    if (di < 0)
                     {
-                        Block.setDestinationO(i, num2 * 8);
+                        Block.setDestinationO(i, di * 8);
                         break;
                     }
-                    Block.setDestinationO(i, num2);
+                    Block.setDestinationO(i, di);
                 }
             }
             else
             {
-                if (Destination.isValid(num2) == 0)
+                if (Destination.isValid(di) == 0)
                 {
-                    Block.delDestination(i, num2);
+                    Block.delDestination(i, di);
                     break;
                 }
             }
-            if (Destination.isTrain(num2) == 0)
+            if (Destination.isTrain(di) == 0)
             {
                 p = p / 2 + 1;
             }
-            p = p - this.createTraveler(num2, p);
-            num++;
+            p = p - this.createTraveler(di, p);
+            pass++;
         }
     }
     /// <summary>
@@ -1137,19 +1133,19 @@ internal unsafe partial class MainCanvas : CanvasEx
     /// </summary>
     public int rndHouse(int bi)
     {
-        int num = 0;
-        int[] array = null;
+        int probe = 0;
+        int[] order = null;
         int bms = Map.m_bms;
-        array = Sub.RND_getAry(bms * bms);
+        order = Sub.RND_getAry(bms * bms);
         int baseY = bi / Sub.m_iBX * Map.m_bms;
-        int num2 = bi % Sub.m_iBX * Map.m_bms;
-        for (num = 0; num < Map.m_bms * Map.m_bms; num++)
+        int baseX = bi % Sub.m_iBX * Map.m_bms;
+        for (probe = 0; probe < Map.m_bms * Map.m_bms; probe++)
         {
-            int num3 = baseY + array[num] / Map.m_bms;
-            int num4 = num2 + array[num] % Map.m_bms;
-            if (Map.isHouse(num3, num4) != 0)
+            int my = baseY + order[probe] / Map.m_bms;
+            int mx = baseX + order[probe] % Map.m_bms;
+            if (Map.isHouse(my, mx) != 0)
             {
-                return Building.searchIndex_myx(num3, num4);
+                return Building.searchIndex_myx(my, mx);
             }
         }
         return -1;
@@ -1161,19 +1157,19 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public int rndOffice(int bi)
     {
-        int num = 0;
-        int[] array = null;
+        int probe = 0;
+        int[] order = null;
         int bms = Map.m_bms;
-        array = Sub.RND_getAry(bms * bms);
+        order = Sub.RND_getAry(bms * bms);
         int baseY = bi / Sub.m_iBX * Map.m_bms;
-        int num2 = bi % Sub.m_iBX * Map.m_bms;
-        for (num = 0; num < Map.m_bms * Map.m_bms; num++)
+        int baseX = bi % Sub.m_iBX * Map.m_bms;
+        for (probe = 0; probe < Map.m_bms * Map.m_bms; probe++)
         {
-            int num3 = baseY + array[num] / Map.m_bms;
-            int num4 = num2 + array[num] % Map.m_bms;
-            if (Map.isOffice(num3, num4) != 0)
+            int my = baseY + order[probe] / Map.m_bms;
+            int mx = baseX + order[probe] % Map.m_bms;
+            if (Map.isOffice(my, mx) != 0)
             {
-                return Building.searchIndex_myx(num3, num4);
+                return Building.searchIndex_myx(my, mx);
             }
         }
         return -1;
@@ -1185,32 +1181,30 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public byte isHouse(int t)
     {
-        byte b;
+        byte result;
         // House types are 28-39 and office types are 40-51, the same ranges the scattered random
         // buildings use.
         if (t >= 28 && t <= 39)
         {
-            b = 1;
+            result = 1;
         }
         else
         {
-            b = 0;
+            result = 0;
         }
-        byte result = b;
         return result;
     }
     public byte isOffice(int t)
     {
-        byte b;
+        byte result;
         if (t >= 40 && t <= 51)
         {
-            b = 1;
+            result = 1;
         }
         else
         {
-            b = 0;
+            result = 0;
         }
-        byte result = b;
         return result;
     }
     public long getMS(long c)
@@ -1238,10 +1232,10 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public byte putDT()
     {
-        int num = 0;
-        int num2 = 0;
-        int num7 = 0;
-        long ms = 0L;
+        int stationIdx = 0;
+        int trainIdx = 0;
+        int stationDepreciation = 0;
+        long trainDepreciation = 0L;
         Calendar calendar = null;
         byte result = 0;
         calendar = this.getCalendar();
@@ -1283,27 +1277,27 @@ internal unsafe partial class MainCanvas : CanvasEx
         }
         if (m_iBeforeMonth != 0 && m_iBeforeMonth != calendar.get(2) + 1)
         {
-            for (num2 = 0; num2 < Train.size(); num2++)
+            for (trainIdx = 0; trainIdx < Train.size(); trainIdx++)
             {
-                if (Train.isValid(num2) != 0)
+                if (Train.isValid(trainIdx) != 0)
                 {
                     // Monthly depreciation is the drop in a train's value from this year-month to
                     // the next; it lowers train assets, is recorded as a negative sales expense
                     // and is added to losses.
-                    ms = Train.getValue(num2, this.getYM()) - Train.getValue(num2, this.getYM() + 1);
-                    m_lAssetsT -= ms;
-                    this.addSalesExpense(-ms);
-                    this.addLoss(ms);
+                    trainDepreciation = Train.getValue(trainIdx, this.getYM()) - Train.getValue(trainIdx, this.getYM() + 1);
+                    m_lAssetsT -= trainDepreciation;
+                    this.addSalesExpense(-trainDepreciation);
+                    this.addLoss(trainDepreciation);
                 }
             }
-            for (num = 0; num < Station.size(); num++)
+            for (stationIdx = 0; stationIdx < Station.size(); stationIdx++)
             {
-                if (Station.isValid(num) != 0)
+                if (Station.isValid(stationIdx) != 0)
                 {
-                    num7 = Station.getValue(num, this.getYM()) - Station.getValue(num, this.getYM() + 1);
-                    m_lAssetsS -= (long)num7;
-                    this.addSalesExpense(-(long)num7);
-                    this.addLoss((long)num7);
+                    stationDepreciation = Station.getValue(stationIdx, this.getYM()) - Station.getValue(stationIdx, this.getYM() + 1);
+                    m_lAssetsS -= (long)stationDepreciation;
+                    this.addSalesExpense(-(long)stationDepreciation);
+                    this.addLoss((long)stationDepreciation);
                 }
             }
             m_sdwa[4] = m_sdwa[1];
@@ -1343,7 +1337,7 @@ internal unsafe partial class MainCanvas : CanvasEx
                 {
                     Train.m_IncomeY[i] = 0L;
                 }
-                long num8 = this.putStatus();
+                long status = this.putStatus();
                 this.putAccount();
                 m_la[11] = 0L;
                 m_la[12] = 0L;
@@ -1360,7 +1354,7 @@ internal unsafe partial class MainCanvas : CanvasEx
                 }
                 result = 1;
                 // Capital state 4 moves to 5 only when the year's status result is negative.
-                if (m_iCapitalState == 4 && num8 < 0L)
+                if (m_iCapitalState == 4 && status < 0L)
                 {
                     m_iCapitalState = 5;
                 }
@@ -1437,13 +1431,13 @@ internal unsafe partial class MainCanvas : CanvasEx
     }
     public void createTimeString(ref J_String a, int h, int m, int s, int ms)
     {
-        J_String varJ_String = null;
-        this.createTimeString(ref varJ_String, h, m, s);
-        varJ_String += ".";
+        J_String timeString = null;
+        this.createTimeString(ref timeString, h, m, s);
+        timeString += ".";
         J_String msString = default(J_String);
         // Only the tenths digit of the milliseconds is printed, for example 870 ms prints as 8.
         this.IntToJString(ref msString, ms / 100, 1, (sbyte)48);
-        varJ_String += msString;
-        a = new J_String(varJ_String);
+        timeString += msString;
+        a = new J_String(timeString);
     }
 }
