@@ -88,15 +88,15 @@ internal partial class Train : JObject
 	public static int addPassenger(int n, int p)
 	{
 		//	◆最大数制限分
-		int num = getCapacity(n) * 255 / 100 - m_iPassenger[n];
-		if (num < p)
+		int room = getCapacity(n) * 255 / 100 - m_iPassenger[n];
+		if (room < p)
 		{
-			p = num;
+			p = room;
 		}
-		num = p;
+		room = p;
 		//	◆積載数積算
-		m_iPassenger[n] += num;
-		return num;
+		m_iPassenger[n] += room;
+		return room;
 	}
 
 	public static byte advance(int ti, int l)
@@ -155,41 +155,41 @@ internal partial class Train : JObject
 		// -1 for the index and -2 for every time mark the timetable as empty, which isTestRun
 		// reads as still recording.
 		m_DiaIdx[n] = -1;
-		for (int num = 0; num < m_diamax; num++)
+		for (int i = 0; i < m_diamax; i++)
 		{
-			m_aDiaAr[n * m_diamax + num] = -2;
-			m_aDiaLe[n * m_diamax + num] = -2;
+			m_aDiaAr[n * m_diamax + i] = -2;
+			m_aDiaLe[n * m_diamax + i] = -2;
 		}
 	}
 
 	public static void clearPassenger()
 	{
-		int num;
-		int num2 = m_iPassenger.Length;
-		if (num2 != size())
+		int i;
+		int length = m_iPassenger.Length;
+		if (length != size())
 		{
 			m_iPassenger = new int[size()];
 		}
 		else
 		{
-			for (num = num2 - 1; num >= 0; num--)
+			for (i = length - 1; i >= 0; i--)
 			{
-				m_iPassenger[num] = 0;
+				m_iPassenger[i] = 0;
 			}
 		}
 	}
 
 	public static int count()
 	{
-		int num = 0;
-		for (int num2 = size() - 1; num2 >= 0; num2--)
+		int validCount = 0;
+		for (int i = size() - 1; i >= 0; i--)
 		{
-			if (isValid(num2) != 0)
+			if (isValid(i) != 0)
 			{
-				num++;
+				validCount++;
 			}
 		}
-		return num;
+		return validCount;
 	}
 
 	public static int getCapacity(int ti)
@@ -209,15 +209,15 @@ internal partial class Train : JObject
 
 	public static int getMaxNo()
 	{
-		int num = 0;
-		for (int num2 = size() - 1; num2 >= 0; num2--)
+		int maxNo = 0;
+		for (int i = size() - 1; i >= 0; i--)
 		{
-			if (isValid(num2) != 0)
+			if (isValid(i) != 0)
 			{
-				num = ((num <= m_n[num2]) ? m_n[num2] : num);
+				maxNo = ((maxNo <= m_n[i]) ? m_n[i] : maxNo);
 			}
 		}
-		return num;
+		return maxNo;
 	}
 
 	public static int getRE(int i)
@@ -239,12 +239,12 @@ internal partial class Train : JObject
 	/// <returns></returns>
 	public static int getStartDiaIdx(int n)
 	{
-		int num = m_DiaIdx[n] - 1;
-		if (num < 0)
+		int diaIdx = m_DiaIdx[n] - 1;
+		if (diaIdx < 0)
 		{
-			num = getDiaSize(n) - 1;
+			diaIdx = getDiaSize(n) - 1;
 		}
-		return n * m_diamax + num;
+		return n * m_diamax + diaIdx;
 	}
 
 	public static int getStartForm(int n)
@@ -269,12 +269,12 @@ internal partial class Train : JObject
 	public static byte isTestRun(int n)
 	{
 		byte result = 0;
-		int num = m_DiaIdx[n];
-		if (num < 0 || num >= m_diamax - 1)
+		int diaIdx = m_DiaIdx[n];
+		if (diaIdx < 0 || diaIdx >= m_diamax - 1)
 		{
 			result = 1;
 		}
-		else if (m_aDiaLe[n * m_diamax + num + 1] == -2)
+		else if (m_aDiaLe[n * m_diamax + diaIdx + 1] == -2)
 		{
 			result = 1;
 		}
@@ -293,8 +293,7 @@ internal partial class Train : JObject
 
 	public static byte isStopStation(int n)
 	{
-		byte b = (byte)((m_SP[n] < 0 && m_NP[n] == 0 && m_NF[n] >= 0) ? 1 : 0);
-		return b;
+		return (byte)((m_SP[n] < 0 && m_NP[n] == 0 && m_NF[n] >= 0) ? 1 : 0);
 	}
 
 	/// <summary>
@@ -303,33 +302,33 @@ internal partial class Train : JObject
 	/// </summary>
 	public static int getDiaIdx2(int n)
 	{
-		int num = m_DiaIdx[n] * 2;
-		if (isStopStation(n) == 0 && num > 0)
+		int diaIdx2 = m_DiaIdx[n] * 2;
+		if (isStopStation(n) == 0 && diaIdx2 > 0)
 		{
-			num++;
+			diaIdx2++;
 		}
-		return num;
+		return diaIdx2;
 	}
 
 	public static int getDiaMin2(int n, int d2)
 	{
-		int num;
-		int num2 = n * m_diamax;
+		int ticks;
+		int start = n * m_diamax;
 		if (d2 % 2 == 0)
 		{
-			num = m_aDiaAr[num2 + d2 / 2];
+			ticks = m_aDiaAr[start + d2 / 2];
 		}
 		else
 		{
-			num = m_aDiaLe[num2 + d2 / 2];
+			ticks = m_aDiaLe[start + d2 / 2];
 		}
-		if (num >= 0)
+		if (ticks >= 0)
 		{
 			// Ticks converted to minutes of the day: the count holds 60 ticks per second, and
 			// modulo 1440 wraps at midnight.
-			return num / 60 / 60 % 1440;
+			return ticks / 60 / 60 % 1440;
 		}
-		return num;
+		return ticks;
 	}
 
 	public static byte isConnect(int st0, int st1)
@@ -338,12 +337,12 @@ internal partial class Train : JObject
 		{
 			return 0;
 		}
-		byte b = 0;
-		for (int num = size() - 1; num >= 0; num--)
+		byte result = 0;
+		for (int i = size() - 1; i >= 0; i--)
 		{
-			b = (byte)((uint)b | (uint)isConnect(num, st0, st1));
+			result = (byte)((uint)result | (uint)isConnect(i, st0, st1));
 		}
-		return b;
+		return result;
 	}
 
 	public static byte isConnect(int n, int st0, int st1)
@@ -356,28 +355,28 @@ internal partial class Train : JObject
 		{
 			return 0;
 		}
-		byte b = 0;
-		byte b2 = 0;
-		int num = n * m_diamax;
-		for (int i = 0; i < m_diamax && m_aDiaLe[num + i] >= 0; i++)
+		byte hasSt0 = 0;
+		byte hasSt1 = 0;
+		int start = n * m_diamax;
+		for (int i = 0; i < m_diamax && m_aDiaLe[start + i] >= 0; i++)
 		{
-			int num2 = Form.m_st[m_aDiaFo[num + i]];
-			b |= (byte)((num2 == st0) ? 1 : 0);
-			b2 |= (byte)((num2 == st1) ? 1 : 0);
+			int st = Form.m_st[m_aDiaFo[start + i]];
+			hasSt0 |= (byte)((st == st0) ? 1 : 0);
+			hasSt1 |= (byte)((st == st1) ? 1 : 0);
 		}
-		return (byte)((uint)b & (uint)b2);
+		return (byte)((uint)hasSt0 & (uint)hasSt1);
 	}
 
 	/// <summary>
-	/// Breadth-first search over stations joined by any train in service, at most seven hops; array
+	/// Breadth-first search over stations joined by any train in service, at most seven hops; levels
 	/// holds the hop level of each station and zero for unvisited.
 	/// </summary>
 	public static int[] searchRoute(int f, int t)
 	{
 		//	◆初期配列
-		int num = Station.size();
-		int[] array = new int[num];
-		array[f] = 1;
+		int stationCount = Station.size();
+		int[] levels = new int[stationCount];
+		levels[f] = 1;
 		int result_n = 1;
 		int i;
 		for (i = 1; i < 8; i++)
@@ -387,45 +386,45 @@ internal partial class Train : JObject
 				break;
 			}
 			result_n = 0;
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < stationCount; j++)
 			{
-				if (array[j] != i)
+				if (levels[j] != i)
 				{
 					continue;
 				}
-				for (int k = 0; k < num; k++)
+				for (int k = 0; k < stationCount; k++)
 				{
-					if (array[k] > 0)
+					if (levels[k] > 0)
 					{
 						continue;
 					}
 					if (isConnect(j, k) != 0)
 					{
-						array[k] = i + 1;
+						levels[k] = i + 1;
 						result_n = 1;
 						if (k == t)
 						{
 							//	◆終着駅への経路検索
-							int[] array2 = new int[i + 1];
-							array2[i] = t | 0x4000;
-							int num3 = t;
-							for (int num2 = i; num2 > 0; num2--)
+							int[] route = new int[i + 1];
+							route[i] = t | 0x4000;
+							int st = t;
+							for (int hop = i; hop > 0; hop--)
 							{
-								for (int l = 0; l < num; l++)
+								for (int l = 0; l < stationCount; l++)
 								{
-									if (array[l] != num2)
+									if (levels[l] != hop)
 									{
 										continue;
 									}
-									if (isConnect(num3, l) != 0)
+									if (isConnect(st, l) != 0)
 									{
-										num3 = l;
-										array2[num2 - 1] = l | 0x4000;
+										st = l;
+										route[hop - 1] = l | 0x4000;
 										break;
 									}
 								}
 							}
-							return array2;
+							return route;
 						}
 					}
 				}
@@ -442,47 +441,47 @@ internal partial class Train : JObject
 			return 1;
 		}
 		//	◆始発と終着
-		int num = n * m_diamax;
+		int start = n * m_diamax;
 		// A leave count earlier than the first recorded leave has wrapped round the week, so one
 		// week of 5184000 ticks per day times seven is added.
-		if (cnt < m_aDiaLe[num])
+		if (cnt < m_aDiaLe[start])
 		{
 			cnt += 5184000 * 7;
 		}
-		int num4 = cnt % 5184000;
+		int timeOfDay = cnt % 5184000;
 		if (m_DiaIdx[n] < 0)
 		{
 			m_DiaIdx[n] = 0;
 		}
-		int num2 = num + m_DiaIdx[n];
+		int cur = start + m_DiaIdx[n];
 		//	◆現在の駅「出」はm_DiaIdx[n]=0であるから、駅「着」はm_DiaIdx[n]-1
 		for (int i = 0; i < m_DiaIdx[n] - 1; i++)
 		{
 			// Looks for an earlier entry with the same arrive form, leave form and time of day;
 			// finding one means the recorded timetable has closed into a loop.
-			if (m_aDiaFo[num + i] != m_aDiaFo[num2 - 1] || m_aDiaFo[num + i + 1] != m_aDiaFo[num2] || m_aDiaLe[num + i + 1] % 5184000 != num4)
+			if (m_aDiaFo[start + i] != m_aDiaFo[cur - 1] || m_aDiaFo[start + i + 1] != m_aDiaFo[cur] || m_aDiaLe[start + i + 1] % 5184000 != timeOfDay)
 			{
 				continue;
 			}
 			//	◆過去のダイヤとの交通。過去ダイヤの消去
 			//	◆状況の整理
-			int num3 = m_DiaIdx[n] - i;
-			for (int j = 0; j < num3; j++)
+			int loopLength = m_DiaIdx[n] - i;
+			for (int j = 0; j < loopLength; j++)
 			{
-				m_aDiaFo[num + j] = m_aDiaFo[num + j + i + 1];
-				m_aDiaAr[num + j] = m_aDiaAr[num + j + i + 1];
-				m_aDiaLe[num + j] = m_aDiaLe[num + j + i + 1];
+				m_aDiaFo[start + j] = m_aDiaFo[start + j + i + 1];
+				m_aDiaAr[start + j] = m_aDiaAr[start + j + i + 1];
+				m_aDiaLe[start + j] = m_aDiaLe[start + j + i + 1];
 			}
-			m_aDiaLe[num + num3] = -1;
-			m_aDiaLe[num + num3 - 1] = -1;
+			m_aDiaLe[start + loopLength] = -1;
+			m_aDiaLe[start + loopLength - 1] = -1;
 			//	◆開始時間と駅ロング調整
-			m_aDiaAr[num] = m_aDiaAr[num + num3 + i];
+			m_aDiaAr[start] = m_aDiaAr[start + loopLength + i];
 			m_DiaIdx[n] = 0;
 			return 1;
 		}
-		m_aDiaLe[num2] = cnt;
+		m_aDiaLe[cur] = cnt;
 		//	◆過去のダイヤとの交通。終了
-		if (cnt - m_aDiaLe[num] >= 5184000 * 7)
+		if (cnt - m_aDiaLe[start] >= 5184000 * 7)
 		{
 			return 0;
 		}
@@ -491,10 +490,10 @@ internal partial class Train : JObject
 
 	public static int getDiaSize(int n)
 	{
-		int num = n * m_diamax;
+		int start = n * m_diamax;
 		for (int i = 0; i < m_diamax; i++)
 		{
-			if (m_aDiaLe[num + i] < 0)
+			if (m_aDiaLe[start + i] < 0)
 			{
 				return i;
 			}
@@ -534,14 +533,14 @@ internal partial class Train : JObject
 	public static int getAcceleration(int n)
 	{
 		//	◆事前整理
-		int num = TrainSpec.getAcceleration(m_Typ[n]) / Sub.s_iTSDenominator;
-		num /= 2;
-		num *= 2;
-		if (num == 0)
+		int acceleration = TrainSpec.getAcceleration(m_Typ[n]) / Sub.s_iTSDenominator;
+		acceleration /= 2;
+		acceleration *= 2;
+		if (acceleration == 0)
 		{
-			num = 2;
+			acceleration = 2;
 		}
-		return num;
+		return acceleration;
 	}
 
 	/// <summary>
@@ -554,14 +553,14 @@ internal partial class Train : JObject
 	public static int getBreaking(int n)
 	{
 		//	◆事前整理
-		int num = TrainSpec.getBreaking(m_Typ[n]) / Sub.s_iTSDenominator;
-		num /= 2;
-		num *= 2;
-		if (num == 0)
+		int braking = TrainSpec.getBreaking(m_Typ[n]) / Sub.s_iTSDenominator;
+		braking /= 2;
+		braking *= 2;
+		if (braking == 0)
 		{
-			num = 2;
+			braking = 2;
 		}
-		return num;
+		return braking;
 	}
 
 	/// <summary>
@@ -575,12 +574,12 @@ internal partial class Train : JObject
 	public static long getArriveDT(int n, int i)
 	{
 		// Offset from the current arrival, wrapped into one day, added to the last absolute time.
-		int num = getDiaAr(n, i) - getDiaAr(n);
-		while (num < 0)
+		int offset = getDiaAr(n, i) - getDiaAr(n);
+		while (offset < 0)
 		{
-			num += 5184000;
+			offset += 5184000;
 		}
-		return m_lLastMS[n] + num;
+		return m_lLastMS[n] + offset;
 	}
 
 	public static int getAngleYX360(int ti, int n)
@@ -651,12 +650,12 @@ internal partial class Train : JObject
 
 	public static int getLastDiaAr(int n)
 	{
-		int num = m_DiaIdx[n];
-		if (num < 0)
+		int diaIdx = m_DiaIdx[n];
+		if (diaIdx < 0)
 		{
-			num = getDiaSize(n) - 1;
+			diaIdx = getDiaSize(n) - 1;
 		}
-		return getDiaAr(n, num);
+		return getDiaAr(n, diaIdx);
 	}
 
 	public static int getDiaLe(int n, int i)
@@ -683,9 +682,9 @@ internal partial class Train : JObject
 		}
 		// The limit is the lowest of the train's top speed, the rail limit and the signal limit,
 		// scaled by m_timesc / 4 to per-tick units.
-		int num = ((getMaxSP_km(n) >= Train_rs.getRailMaxSP_km(obj[n].m_rs)) ? Train_rs.getRailMaxSP_km(obj[n].m_rs) : getMaxSP_km(n));
-		int num2 = ((num >= getSignalSPkm(n)) ? getSignalSPkm(n) : ((getMaxSP_km(n) >= Train_rs.getRailMaxSP_km(obj[n].m_rs)) ? Train_rs.getRailMaxSP_km(obj[n].m_rs) : getMaxSP_km(n)));
-		return num2 * m_timesc / 4;
+		int speedKm = ((getMaxSP_km(n) >= Train_rs.getRailMaxSP_km(obj[n].m_rs)) ? Train_rs.getRailMaxSP_km(obj[n].m_rs) : getMaxSP_km(n));
+		int limitKm = ((speedKm >= getSignalSPkm(n)) ? getSignalSPkm(n) : ((getMaxSP_km(n) >= Train_rs.getRailMaxSP_km(obj[n].m_rs)) ? Train_rs.getRailMaxSP_km(obj[n].m_rs) : getMaxSP_km(n)));
+		return limitKm * m_timesc / 4;
 	}
 
 	public static int getSignalSPkm(int i)
@@ -710,11 +709,11 @@ internal partial class Train : JObject
 	public static int[] getMYX(int n, int p)
 	{
 		//	◆図形単位のメモリ長分の余り捨て
-		int[] array = null;
-		array = getRYX(n, p);
-		array[0] /= Map.m_ms;
-		array[1] /= Map.m_ms;
-		return array;
+		int[] yx = null;
+		yx = getRYX(n, p);
+		yx[0] /= Map.m_ms;
+		yx[1] /= Map.m_ms;
+		return yx;
 	}
 
 	public static string getName(int n, int m)
@@ -749,12 +748,12 @@ internal partial class Train : JObject
 	{
 		// Number of days covered by the timetable, counted from one; a negative span wraps across
 		// the week.
-		int num = (getDiaLe_Last(ti) - getDiaLe(ti, 0)) / 5184000;
-		if (num < 0)
+		int days = (getDiaLe_Last(ti) - getDiaLe(ti, 0)) / 5184000;
+		if (days < 0)
 		{
-			num += 7;
+			days += 7;
 		}
-		return num + 1;
+		return days + 1;
 	}
 
 	public static int getRI(int ti, int p)
@@ -786,24 +785,24 @@ internal partial class Train : JObject
 	/// <returns>The seat.</returns>
 	public float[] getSeat(byte ed)
 	{
-		float[] array = null;
-		float[] array2 = null;
+		float[] seat = null;
+		float[] neighbour = null;
 		if (ed != 0)
 		{
-			int num = m_rc * 2;
-			array = getRZYXf(num - 1);
-			array2 = getRZYXf(num - 2);
+			int pointCount = m_rc * 2;
+			seat = getRZYXf(pointCount - 1);
+			neighbour = getRZYXf(pointCount - 2);
 		}
 		else
 		{
-			array = getRZYXf(0);
-			array2 = getRZYXf(1);
+			seat = getRZYXf(0);
+			neighbour = getRZYXf(1);
 		}
 		// The seat point lies 1/64 of the way from the end point towards its neighbour.
-		array[0] = (float)((array[0] * 63.0 + array2[0]) / 64.0);
-		array[1] = (float)((array[1] * 63.0 + array2[1]) / 64.0);
-		array[2] = (float)((array[2] * 63.0 + array2[2]) / 64.0);
-		return array;
+		seat[0] = (float)((seat[0] * 63.0 + neighbour[0]) / 64.0);
+		seat[1] = (float)((seat[1] * 63.0 + neighbour[1]) / 64.0);
+		seat[2] = (float)((seat[2] * 63.0 + neighbour[2]) / 64.0);
+		return seat;
 	}
 
 	public float[] getRZYXf(int p)
@@ -913,16 +912,16 @@ internal partial class Train : JObject
 	public static void haichi(int n, int z, int y, int x, int w, int v)
 	{
 		setRailb(n, z, y, x, w, v, 1);
-		int num = Form.searchIndex(z, y, x);
-		int num2 = Form.getStartDiaIndex(num) + 1;
+		int fi = Form.searchIndex(z, y, x);
+		int wait = Form.getStartDiaIndex(fi) + 1;
 		m_ac[n] = 0;
 		m_NP[n] = 0;
-		m_NF[n] = (short)num;
-		num2 += Sub.getDiaCount();
-		num2 = Sub.getFrame_di(num2);
-		num2 -= Sub.getDTDay();
-		num2 %= 5184000;
-		m_SP[n] = -num2;
+		m_NF[n] = (short)fi;
+		wait += Sub.getDiaCount();
+		wait = Sub.getFrame_di(wait);
+		wait -= Sub.getDTDay();
+		wait %= 5184000;
+		m_SP[n] = -wait;
 	}
 
 	public static byte isArrange(int n)
@@ -1004,11 +1003,11 @@ internal partial class Train : JObject
 
 	public static byte moveRail(int ti, int rb)
 	{
-		int num = Train_rs.getRI(obj[ti].m_rs, 0);
-		int num2 = Rail.getSignalSP(rb ^ 0x40000000);
-		if (num2 < 0)
+		int prevRi = Train_rs.getRI(obj[ti].m_rs, 0);
+		int signal = Rail.getSignalSP(rb ^ 0x40000000);
+		if (signal < 0)
 		{
-			num2 = 100;
+			signal = 100;
 		}
 		if (Train_rs.moveRail(ti, obj[ti].m_rs, rb) == 0)
 		{
@@ -1016,9 +1015,9 @@ internal partial class Train : JObject
 			m_SP[ti] = -60;
 			return 0;
 		}
-		if (Rail.getHS(num) != Rail.getHS(rb))
+		if (Rail.getHS(prevRi) != Rail.getHS(rb))
 		{
-			m_Signal[ti] = (sbyte)num2;
+			m_Signal[ti] = (sbyte)signal;
 		}
 		searchForm(ti);
 		return 1;
@@ -1161,12 +1160,12 @@ internal partial class Train : JObject
 
 	public static void resize(int n)
 	{
-		Train[] array = new Train[n];
+		Train[] trains = new Train[n];
 		if (n > 0 && obj != null)
 		{
-			JSystem.arraycopy(obj, 0, array, 0, (n < obj.Length) ? n : obj.Length);
+			JSystem.arraycopy(obj, 0, trains, 0, (n < obj.Length) ? n : obj.Length);
 		}
-		obj = array;
+		obj = trains;
 		m_n = TUJLib.arrayresize(m_n, n, -1);
 		m_re = TUJLib.arrayresize(m_re, n);
 		m_NF = TUJLib.arrayresize(m_NF, n);
@@ -1224,19 +1223,19 @@ internal partial class Train : JObject
 				cnt = ((cnt >= m_iNextCount[i]) ? m_iNextCount[i] : cnt);
 				continue;
 			}
-			int num = m_SP[i];
-			if (num < 0)
+			int speed = m_SP[i];
+			if (speed < 0)
 			{
-				cnt = ((-num >= cnt) ? cnt : (-num));
+				cnt = ((-speed >= cnt) ? cnt : (-speed));
 				continue;
 			}
-			// num2 is the speed still to gain; a negative value means the train is over its limit,
-			// so speed is clamped and the accelerate or cruise state is re-evaluated.
-			int num2 = getMaxSP_um(i) - num;
-			if (num2 < 0)
+			// speedRoom is the speed still to gain; a negative value means the train is over its
+			// limit, so speed is clamped and the accelerate or cruise state is re-evaluated.
+			int speedRoom = getMaxSP_um(i) - speed;
+			if (speedRoom < 0)
 			{
 				m_SP[i] = getMaxSP_um(i);
-				num = m_SP[i];
+				speed = m_SP[i];
 				if (m_ac[i] == 4)
 				{
 					m_NF[i] = -1;
@@ -1249,77 +1248,77 @@ internal partial class Train : JObject
 				}
 				// the room of the state found, so a train sent back to accelerating (3) is not
 				// taken as cruising
-				num2 = getMaxSP_um(i) - num;
+				speedRoom = getMaxSP_um(i) - speed;
 			}
 			// The step cannot exceed the shorter of the distance to the stop point and the
 			// distance on the current rail; if either is zero, a zero tick count is returned at
 			// once.
-			int num3 = ((Train_rs.m_arp[obj[i].m_rs * 2] >= m_NP[i]) ? m_NP[i] : Train_rs.m_arp[obj[i].m_rs * 2]);
-			if (num3 <= 0)
+			int dist = ((Train_rs.m_arp[obj[i].m_rs * 2] >= m_NP[i]) ? m_NP[i] : Train_rs.m_arp[obj[i].m_rs * 2]);
+			if (dist <= 0)
 			{
 				return 0;
 			}
-			int num4;
+			int accel;
 			if (m_ac[i] == 5)
 			{
-				int num5 = getBreaking(i);
+				int braking = getBreaking(i);
 				// Braking ends when speed reaches zero, which takes speed divided by deceleration
 				// ticks.
-				cnt = ((num / num5 < cnt) ? (num / num5) : cnt);
-				num4 = -num5;
+				cnt = ((speed / braking < cnt) ? (speed / braking) : cnt);
+				accel = -braking;
 			}
 			else
 			{
-				if (num2 == 0)
+				if (speedRoom == 0)
 				{
 					// Cruise time is rounded up, for example 10 distance units at speed 3 gives 4
 					// ticks, not 3.
-					int val = num3 / num;
-					if (val * num != num3)
+					int cruiseTicks = dist / speed;
+					if (cruiseTicks * speed != dist)
 					{
-						val += 1;
+						cruiseTicks += 1;
 					}
-					cnt = ((cnt <= val) ? cnt : val);
-					if (val < int.MaxValue)
+					cnt = ((cnt <= cruiseTicks) ? cnt : cruiseTicks);
+					if (cruiseTicks < int.MaxValue)
 					{
-						m_iNextCount[i] = val;
+						m_iNextCount[i] = cruiseTicks;
 					}
 					continue;
 				}
-				int num6 = getAcceleration(i);
-				int num7 = num2 / num6;
-				if (num7 * num6 != num2)
+				int acceleration = getAcceleration(i);
+				int accelTicks = speedRoom / acceleration;
+				if (accelTicks * acceleration != speedRoom)
 				{
-					num7 += 1;
+					accelTicks += 1;
 				}
-				cnt = ((cnt <= num7) ? cnt : num7);
-				num4 = num6;
+				cnt = ((cnt <= accelTicks) ? cnt : accelTicks);
+				accel = acceleration;
 			}
 			// Kinematics: after t ticks at acceleration a from speed v the squared speed is (v +
 			// a*t)^2, and reaching the remaining distance d needs v^2 + 2*a*d; comparing the two
-			// tells whether the train covers num3 within cnt ticks.
-			long num8 = (long)num3 * 2L * (long)num4 + (long)num * (long)num;
-			long num9 = cnt * num4 + num;
+			// tells whether the train covers dist within cnt ticks.
+			long sqTarget = (long)dist * 2L * (long)accel + (long)speed * (long)speed;
+			long sqSpeed = cnt * accel + speed;
 			//	◆ (ra * t)' = ra * t^2 + 2vat + v^2
-			num9 *= num9;
+			sqSpeed *= sqSpeed;
 			// If the distance is not reached within cnt (accelerating) or the train is still
 			// moving after cnt (braking), cnt stays as it is and no exact count is stored.
-			if ((num4 >= 0 && num9 <= num8) || (num4 < 0 && num9 > num8))
+			if ((accel >= 0 && sqSpeed <= sqTarget) || (accel < 0 && sqSpeed > sqTarget))
 			{
 				continue;
 			}
 			// Solves v + a*t = sqrt(v^2 + 2ad) for t, rounded up so the train never stops short of
 			// the target in the chosen step.
-			int num10 = TUJLib.sqrti_sqw_up(num8) - num;
-			int val2 = num10 / num4;
-			if (val2 * num4 != num10)
+			int speedGain = TUJLib.sqrti_sqw_up(sqTarget) - speed;
+			int ticks = speedGain / accel;
+			if (ticks * accel != speedGain)
 			{
-				val2 += 1;
+				ticks += 1;
 			}
-			cnt = ((cnt <= val2) ? cnt : val2);
+			cnt = ((cnt <= ticks) ? cnt : ticks);
 			// The result is clamped to at least one tick so the simulation always advances.
 			cnt = ((1 <= cnt) ? cnt : 1);
-			m_iNextCount[i] = val2;
+			m_iNextCount[i] = ticks;
 		}
 		return (cnt >= 0) ? cnt : 1;
 	}
@@ -1330,11 +1329,11 @@ internal partial class Train : JObject
 	/// </summary>
 	public static byte reverse(int ti, byte sf)
 	{
-		int num = Train_rs.reverse(obj[ti].m_rs, ti, getSpecLength(ti));
-		short num2 = m_re[ti];
+		int head = Train_rs.reverse(obj[ti].m_rs, ti, getSpecLength(ti));
+		short re = m_re[ti];
 		m_re[ti] = obj[ti].m_rs;
-		obj[ti].m_rs = num2;
-		if (Train_rs.getRailPos(num, 0) < 0)
+		obj[ti].m_rs = re;
+		if (Train_rs.getRailPos(head, 0) < 0)
 		{
 			//	◆blockの場合
 			return 0;
@@ -1361,8 +1360,8 @@ internal partial class Train : JObject
 	public static int[] searchLeaveSt(int si)
 	{
 		//	◆必要駅が出のものを検索する。☆現在配置中のみ検索
-		int[] array = null;
-		array = new int[0];
+		int[] trains = null;
+		trains = new int[0];
 		for (int i = 0; i < size(); i++)
 		{
 			if (isService(i) == 0)
@@ -1376,10 +1375,10 @@ internal partial class Train : JObject
 			//	◆発車準備で停車している場合、以下
 			if (m_NP[i] <= 0 && m_SP[i] == 0)
 			{
-				array = TUJLib.aht(array, i);
+				trains = TUJLib.aht(trains, i);
 			}
 		}
-		return array;
+		return trains;
 	}
 
 	/// <summary>
@@ -1388,15 +1387,15 @@ internal partial class Train : JObject
 	/// </summary>
 	public static int searchTimeRequired(int n, int fs, int ts)
 	{
-		int num = m_DiaIdx[n];
-		if (getDiaSt(n, num) != fs)
+		int startIdx = m_DiaIdx[n];
+		if (getDiaSt(n, startIdx) != fs)
 		{
 			return int.MaxValue;
 		}
-		int num2 = num + 1;
-		while (num2 != num)
+		int idx = startIdx + 1;
+		while (idx != startIdx)
 		{
-			int diaSt = getDiaSt(n, num2);
+			int diaSt = getDiaSt(n, idx);
 			if (diaSt == fs)
 			{
 				return int.MaxValue;
@@ -1404,14 +1403,14 @@ internal partial class Train : JObject
 			//	◆到着駅発見で、必要時間を返す
 			if (diaSt == ts)
 			{
-				int num3 = getDiaAr(n, num2) + 5184000 - getDiaLe(n, num);
-				return num3 % 5184000;
+				int ticks = getDiaAr(n, idx) + 5184000 - getDiaLe(n, startIdx);
+				return ticks % 5184000;
 			}
-			if (getDiaLe(n, num2) < 0)
+			if (getDiaLe(n, idx) < 0)
 			{
-				num2 = -1;
+				idx = -1;
 			}
-			num2 = (num2 + 1) % m_diamax;
+			idx = (idx + 1) % m_diamax;
 		}
 		return int.MaxValue;
 	}
@@ -1426,30 +1425,30 @@ internal partial class Train : JObject
 		{
 			return 0L;
 		}
-		int num = m_DiaIdx[n];
+		int fromIdx = m_DiaIdx[n];
 		if (m_SP[n] > 0)
 		{
-			num++;
+			fromIdx++;
 		}
-		while (getDiaSt(n, num) != fs)
+		while (getDiaSt(n, fromIdx) != fs)
 		{
-			num = (num + 1) % m_diamax;
-			if (num == m_DiaIdx[n])
+			fromIdx = (fromIdx + 1) % m_diamax;
+			if (fromIdx == m_DiaIdx[n])
 			{
 				return 0L;
 			}
-			if (getDiaLe(n, num) < 0)
+			if (getDiaLe(n, fromIdx) < 0)
 			{
-				num = 0;
+				fromIdx = 0;
 			}
-			if (num == m_DiaIdx[n])
+			if (fromIdx == m_DiaIdx[n])
 			{
 				return 0L;
 			}
 		}
-		long num2 = 0L;
-		int num3 = 0;
-		int i = num;
+		long rotation = 0L;
+		int fsAgain = 0;
+		int i = fromIdx;
 		while (true)
 		{
 			i = (i + 1) % m_diamax;
@@ -1461,24 +1460,24 @@ internal partial class Train : JObject
 			// rotation period is added.
 			if (i == m_DiaIdx[n])
 			{
-				num2 = (long)getRotationDay(n) * 5184000L;
+				rotation = (long)getRotationDay(n) * 5184000L;
 			}
-			if (num == i)
+			if (fromIdx == i)
 			{
 				return 0L;
 			}
 			int diaSt = getDiaSt(n, i);
 			if (diaSt == ts)
 			{
-				if (num3 != 0)
+				if (fsAgain != 0)
 				{
 					return -1L;
 				}
-				return getArriveDT(n, i) + num2;
+				return getArriveDT(n, i) + rotation;
 			}
 			if (diaSt == fs)
 			{
-				num3 = 1;
+				fsAgain = 1;
 			}
 		}
 	}
@@ -1491,20 +1490,20 @@ internal partial class Train : JObject
 	{
 		//	◆ts駅へ早いもの検索
 		int result = -2;
-		long num = 0L;
-		for (int num2 = size() - 1; num2 >= 0; num2--)
+		long earliest = 0L;
+		for (int i = size() - 1; i >= 0; i--)
 		{
-			long num3 = searchArrive(num2, fs, ts);
-			if (num3 == -1)
+			long arrival = searchArrive(i, fs, ts);
+			if (arrival == -1)
 			{
 				result = -1;
 			}
-			else if (num > num3 || num == 0L)
+			else if (earliest > arrival || earliest == 0L)
 			{
-				if (num3 > 0)
+				if (arrival > 0)
 				{
-					num = num3;
-					result = num2;
+					earliest = arrival;
+					result = i;
 				}
 			}
 		}
@@ -1527,9 +1526,9 @@ internal partial class Train : JObject
 			return;
 		}
 		//	◆探索
-		int num = Form.searchIndex_rib(getRI(ti, 0), m_NF[ti]);
-		m_NF[ti] = (short)num;
-		if (num < 0)
+		int fi = Form.searchIndex_rib(getRI(ti, 0), m_NF[ti]);
+		m_NF[ti] = (short)fi;
+		if (fi < 0)
 		{
 			// With no form ahead, the target is the end of the current rail.
 			m_NP[ti] = Rail.length_um(getRI(ti, 0));
@@ -1537,8 +1536,8 @@ internal partial class Train : JObject
 		}
 		int diaIndex = Sub.getDiaIndex();
 		m_di[ti] = (short)diaIndex;
-		searchForm_setNP(ti, num);
-		if (Form.getDD(num, diaIndex) != 0 && FoBuild.getFormTotalLength(num) >= length_cm(ti))
+		searchForm_setNP(ti, fi);
+		if (Form.getDD(fi, diaIndex) != 0 && FoBuild.getFormTotalLength(fi) >= length_cm(ti))
 		{
 			searchForm_checkBD(ti, 1);
 		}
@@ -1588,19 +1587,19 @@ internal partial class Train : JObject
 
 	public static void setAS4R()
 	{
-		for (int num = size() - 1; num >= 0; num--)
+		for (int i = size() - 1; i >= 0; i--)
 		{
-			if (isValid(num) == 0)
+			if (isValid(i) == 0)
 			{
 				continue;
 			}
-			if (isArrange(num) != 0)
+			if (isArrange(i) != 0)
 			{
-				Train_rs.setAS4R(obj[num].m_rs, getSpecLength(num));
+				Train_rs.setAS4R(obj[i].m_rs, getSpecLength(i));
 			}
 			else
 			{
-				Train_rs.eraseAS4R(obj[num].m_rs);
+				Train_rs.eraseAS4R(obj[i].m_rs);
 			}
 		}
 	}
@@ -1622,28 +1621,28 @@ internal partial class Train : JObject
 
 	public static int[] searchIndex_myx(int my, int mx)
 	{
-		int num = 0;
-		int[] array = null;
-		array = Train_rs.searchIndex_myx(my, mx);
-		while (num < array.Length)
+		int i = 0;
+		int[] indices = null;
+		indices = Train_rs.searchIndex_myx(my, mx);
+		while (i < indices.Length)
 		{
-			array[num] = fromTRS(array[num]);
-			num++;
+			indices[i] = fromTRS(indices[i]);
+			i++;
 		}
-		return TUJLib.eraseRepeat(array);
+		return TUJLib.eraseRepeat(indices);
 	}
 
 	public static int[] searchIndex_syx(int sy, int sx)
 	{
-		int num = 0;
-		int[] array = null;
-		array = Train_rs.searchIndex_syx(sy, sx);
-		while (num < array.Length)
+		int i = 0;
+		int[] indices = null;
+		indices = Train_rs.searchIndex_syx(sy, sx);
+		while (i < indices.Length)
 		{
-			array[num] = fromTRS(array[num]);
-			num++;
+			indices[i] = fromTRS(indices[i]);
+			i++;
 		}
-		return TUJLib.eraseRepeat(array);
+		return TUJLib.eraseRepeat(indices);
 	}
 
 	public static int searchIndex_rs(int st)
@@ -1703,9 +1702,9 @@ internal partial class Train : JObject
 			{
 				continue;
 			}
-			for (int num = obj[i].m_rs; num != -1; num = Train_rs.m_ac[num * 2 + 1])
+			for (int rs = obj[i].m_rs; rs != -1; rs = Train_rs.m_ac[rs * 2 + 1])
 			{
-				if ((Train_rs.m_ari[num * 2] & 0x3FFFFFFF) == rn || (Train_rs.m_ari[num * 2 + 1] & 0x3FFFFFFF) == rn)
+				if ((Train_rs.m_ari[rs * 2] & 0x3FFFFFFF) == rn || (Train_rs.m_ari[rs * 2 + 1] & 0x3FFFFFFF) == rn)
 				{
 					setNonPlacement(i);
 				}
@@ -1751,8 +1750,8 @@ internal partial class Train : JObject
 		{
 			return 0;
 		}
-		int num = obj[n].m_rs * 2;
-		return setRailb(n, (Train_rs.m_ay[num] + Train_rs.m_ay[num + 1]) / 2, (Train_rs.m_ax[num] + Train_rs.m_ax[num + 1]) / 2, Train_rs.m_ari[num], 0);
+		int p = obj[n].m_rs * 2;
+		return setRailb(n, (Train_rs.m_ay[p] + Train_rs.m_ay[p + 1]) / 2, (Train_rs.m_ax[p] + Train_rs.m_ax[p + 1]) / 2, Train_rs.m_ari[p], 0);
 	}
 
 	public static byte setRailb(int n, int y, int x, int rb, byte center)
@@ -1761,8 +1760,8 @@ internal partial class Train : JObject
 		{
 			return 0;
 		}
-		int num = rb & 0x3FFFFFFF;
-		Heisoku.setTI_Rail(num, n);
+		int ri = rb & 0x3FFFFFFF;
+		Heisoku.setTI_Rail(ri, n);
 		Train_rs.setTrain(obj[n].m_rs, getSpecLength(n), rb, y, x, center);
 		m_SP[n] = 0;
 		m_ac[n] = 0;
@@ -1796,28 +1795,28 @@ internal partial class Train : JObject
 
 	public static sbyte[] getAry_rc()
 	{
-		int num = 0;
-		sbyte[] array = null;
-		array = new sbyte[obj.Length];
-		while (num < obj.Length)
+		int i = 0;
+		sbyte[] result = null;
+		result = new sbyte[obj.Length];
+		while (i < obj.Length)
 		{
-			array[num] = obj[num].m_rc;
-			num++;
+			result[i] = obj[i].m_rc;
+			i++;
 		}
-		return array;
+		return result;
 	}
 
 	public static short[] getAry_rs()
 	{
-		int num = 0;
-		short[] array = null;
-		array = new short[obj.Length];
-		while (num < obj.Length)
+		int i = 0;
+		short[] result = null;
+		result = new short[obj.Length];
+		while (i < obj.Length)
 		{
-			array[num] = obj[num].m_rs;
-			num++;
+			result[i] = obj[i].m_rs;
+			i++;
 		}
-		return array;
+		return result;
 	}
 
 	public static void setAry(int size)
