@@ -17,28 +17,28 @@ public class TUPanelOGL : TUPanelWF {
     public float m_y;
     protected static float s_fScale = 1f;
     public TUPanelOGL(TUPanelListener tupl, int width, int height) {
-        bool b = false;
+        bool succeeded = false;
         try {
             init(tupl);
             this.setClientSize(width, height);
-            b = true;
+            succeeded = true;
         }
         finally {
             // When init or sizing throws, the partially built control is disposed before the
             // exception leaves the constructor.
-            if (!b) {
+            if (!succeeded) {
                 base.Dispose(true);
             }
         }
     }
     public TUPanelOGL(TUPanelListener tupl) {
-        bool b = false;
+        bool succeeded = false;
         try {
             init(tupl);
-            b = true;
+            succeeded = true;
         }
         finally {
-            if (!b) {
+            if (!succeeded) {
                 base.Dispose(true);
             }
         }
@@ -61,9 +61,9 @@ public class TUPanelOGL : TUPanelWF {
         // The context is made current on the window's DC only for the duration of the paint, then
         // released at the end, with the DC, so no context stays bound between paints.
         HWND__* hWnd = (HWND__*)((System.Windows.Forms.Control)this).Handle.ToPointer();
-        HDC__* num = Module1.GetDC(hWnd);
-        this.m_hDC = (System.IntPtr)num;
-        Module1.wglMakeCurrent(num, this.m_hGLRC);
+        HDC__* hDC = Module1.GetDC(hWnd);
+        this.m_hDC = (System.IntPtr)hDC;
+        Module1.wglMakeCurrent(hDC, this.m_hGLRC);
         Module1.glViewport(0, 0, ((System.Windows.Forms.Control)this).ClientSize.Width, ((System.Windows.Forms.Control)this).ClientSize.Height);
         this.clear();
         this.ortho();
@@ -79,9 +79,9 @@ public class TUPanelOGL : TUPanelWF {
         this.m_y = 0;
         this.m_tupl.wmPaint();
         Module1.glFlush();
-        Module1.SwapBuffers(num);
-        Module1.wglMakeCurrent(num, null);
-        Module1.ReleaseDC(hWnd, num);
+        Module1.SwapBuffers(hDC);
+        Module1.wglMakeCurrent(hDC, null);
+        Module1.ReleaseDC(hWnd, hDC);
     }
     protected void clear() {
         // Clearing is skipped until setClear is called, so earlier frame contents are kept.
@@ -117,13 +117,13 @@ public class TUPanelOGL : TUPanelWF {
             // Aspect mode keeps the larger units-per-pixel ratio, so the requested area fits
             // wholly and the other axis grows. e.g. ortho 320x240 in a 640x240 panel gives height
             // 240 and width 640.
-            float num = TUPanelOGL.s_fOrthoH / (float)this.getHeightp();
-            float num2 = TUPanelOGL.s_fOrthoW / (float)this.getWidthp();
-            if (num >= num2) {
+            float unitsPerPixelH = TUPanelOGL.s_fOrthoH / (float)this.getHeightp();
+            float unitsPerPixelW = TUPanelOGL.s_fOrthoW / (float)this.getWidthp();
+            if (unitsPerPixelH >= unitsPerPixelW) {
                 result = TUPanelOGL.s_fOrthoH;
             }
             else {
-                result = (float)this.getHeightp() * num2;
+                result = (float)this.getHeightp() * unitsPerPixelW;
             }
         }
         return result;
@@ -134,24 +134,23 @@ public class TUPanelOGL : TUPanelWF {
             result = TUPanelOGL.s_fOrthoW;
         }
         else {
-            float num = TUPanelOGL.s_fOrthoH / (float)this.getHeightp();
-            float num2 = TUPanelOGL.s_fOrthoW / (float)this.getWidthp();
-            if (num <= num2) {
+            float unitsPerPixelH = TUPanelOGL.s_fOrthoH / (float)this.getHeightp();
+            float unitsPerPixelW = TUPanelOGL.s_fOrthoW / (float)this.getWidthp();
+            if (unitsPerPixelH <= unitsPerPixelW) {
                 result = TUPanelOGL.s_fOrthoW;
             }
             else {
-                result = (float)this.getWidthp() * num;
+                result = (float)this.getWidthp() * unitsPerPixelH;
             }
         }
         return result;
     }
     public uint getPixel(int x, int y) {
-        int x2 = x;
         // OpenGL counts rows from the bottom, so y is flipped; e.g. height 480 and y 0 read row
         // 479.
-        int y2 = this.getHeightp() - y - 1;
-        uint integer = TUGraphicsOGL.getPixel(x2, y2);
-        return integer;
+        int flippedY = this.getHeightp() - y - 1;
+        uint argb = TUGraphicsOGL.getPixel(x, flippedY);
+        return argb;
     }
     public static void setAspectRatio(bool b) {
         TUPanelOGL.s_bAspectRatio = b;
@@ -161,14 +160,14 @@ public class TUPanelOGL : TUPanelWF {
             // Resolution mode keeps the fixed resolution along the axis that is scaled less and
             // extends the other axis. e.g. 320x240 in an 800x480 panel: factors 2.5 and 2, so
             // height is 240 and width 400.
-            float num = (float)((System.Windows.Forms.Control)this).ClientSize.Width / (float)TUPanelOGL.s_iResolutionW;
-            float num2 = (float)((System.Windows.Forms.Control)this).ClientSize.Height / (float)TUPanelOGL.s_iResolutionH;
-            if (num < num2) {
+            float factorW = (float)((System.Windows.Forms.Control)this).ClientSize.Width / (float)TUPanelOGL.s_iResolutionW;
+            float factorH = (float)((System.Windows.Forms.Control)this).ClientSize.Height / (float)TUPanelOGL.s_iResolutionH;
+            if (factorW < factorH) {
                 TUPanelOGL.s_fWidth = TUPanelOGL.s_iResolutionW;
-                TUPanelOGL.s_fHeight = (float)((System.Windows.Forms.Control)this).ClientSize.Height / num;
+                TUPanelOGL.s_fHeight = (float)((System.Windows.Forms.Control)this).ClientSize.Height / factorW;
             }
             else {
-                TUPanelOGL.s_fWidth = (float)((System.Windows.Forms.Control)this).ClientSize.Width / num2;
+                TUPanelOGL.s_fWidth = (float)((System.Windows.Forms.Control)this).ClientSize.Width / factorH;
                 TUPanelOGL.s_fHeight = TUPanelOGL.s_iResolutionH;
             }
         }
@@ -204,11 +203,11 @@ public class TUPanelOGL : TUPanelWF {
     public static void ortho3D() {
         Module1.glMatrixMode(5889);
         Module1.glLoadIdentity();
-        float num = (float)((double)TUPanelOGL.s_fWidth / (double)TUPanelOGL.s_fScale / 2.0);
-        float num2 = (float)((double)TUPanelOGL.s_fHeight / (double)TUPanelOGL.s_fScale / 2.0);
+        float halfW = (float)((double)TUPanelOGL.s_fWidth / (double)TUPanelOGL.s_fScale / 2.0);
+        float halfH = (float)((double)TUPanelOGL.s_fHeight / (double)TUPanelOGL.s_fScale / 2.0);
         // Centered origin with depth test and back-face culling enabled, unlike the 2D mode, which
         // turns both off.
-        Module1.glOrtho(-num, num, -num2, num2, -32768.0, 65536.0);
+        Module1.glOrtho(-halfW, halfW, -halfH, halfH, -32768.0, 65536.0);
         Module1.glMatrixMode(5888);
         Module1.glLoadIdentity();
         Module1.glEnable(2929);
@@ -246,20 +245,20 @@ public class TUKey {
         // negative values count ticks since release (-1 on release, down to -128), and the count
         // resets to 0 after -128.
         for (int i = TUKey.s_sbaKey.Length - 1; i >= 0; --i) {
-            sbyte b = TUKey.s_sbaKey[i];
-            if (b > ((sbyte)0)) {
-                if (b != ((sbyte)127)) {
+            sbyte count = TUKey.s_sbaKey[i];
+            if (count > ((sbyte)0)) {
+                if (count != ((sbyte)127)) {
                     TUKey.s_sbaKey[i] = (sbyte)(TUKey.s_sbaKey[i] + 1);
                     continue;
                 }
                 continue;
             }
-            if (b >= ((sbyte)0)) {
+            if (count >= ((sbyte)0)) {
                 continue;
             }
             // Once -128 is reached the next tick clears the slot to 0; without this check,
             // decrementing would wrap the sbyte around to +127 and read as held.
-            if (b == ((sbyte)-128)) {
+            if (count == ((sbyte)-128)) {
                 TUKey.s_sbaKey[i] = 0;
             }
             else {
@@ -284,12 +283,12 @@ public class TUKey {
 }
 public class TUKeyPad : TUKey {
     public static int getAngle8() {
-        int num = 0;
-        int[] array = null;
+        int mask = 0;
+        int[] angles = null;
         // Indexed by a 4-bit mask (1 right, 2 up, 4 left, 8 down), giving eight directions 0 to 7
         // counterclockwise from right. -1 means none, or right+left, or up+down; a third key
         // cancels its opposite, e.g. right+up+left (7) gives 2.
-        array = new int[]
+        angles = new int[]
         {
             -1,
             0,
@@ -309,18 +308,18 @@ public class TUKeyPad : TUKey {
             -1
         };
         if (TUKeyPad.isRight()) {
-            num |= 1;
+            mask |= 1;
         }
         if (TUKeyPad.isUp()) {
-            num |= 2;
+            mask |= 2;
         }
         if (TUKeyPad.isLeft()) {
-            num |= 4;
+            mask |= 4;
         }
         if (TUKeyPad.isDown()) {
-            num |= 8;
+            mask |= 8;
         }
-        int result = array[num];
+        int result = angles[mask];
         return result;
     }
     public static sbyte getA() {
@@ -439,13 +438,13 @@ public class TUImage : TU2DDraw {
     public TUImage() {
     }
     public static TUImage[] create(string[] fname) {
-        TUImage[] array = null;
-        int num = fname.Length;
-        array = new TUImage[num];
-        for (int i = 0; i < num; ++i) {
-            array[i] = new TUImage(fname[i]);
+        TUImage[] images = null;
+        int count = fname.Length;
+        images = new TUImage[count];
+        for (int i = 0; i < count; ++i) {
+            images[i] = new TUImage(fname[i]);
         }
-        TUImage[] result = array;
+        TUImage[] result = images;
         return result;
     }
     /// <summary>
@@ -454,36 +453,36 @@ public class TUImage : TU2DDraw {
     /// recolored or checked against argbTarget.
     /// </summary>
     public void fill(float x, float y, uint argbFill, uint argbTarget) {
-        bool flag = true;
-        bool[] array = null;
-        array = new bool[this.getWidth() * this.getHeight()];
+        bool changed = true;
+        bool[] visited = null;
+        visited = new bool[this.getWidth() * this.getHeight()];
         // Throws IndexOutOfRangeException when (x, y) is outside the image, because getIndex
         // returns -1 there.
-        array[this.getIndex(x, y)] = true;
-        int num = (int)x;
-        int num2 = (int)y;
-        int num3 = (int)x;
-        int num4 = (int)y;
-        while (flag) {
-            flag = false;
-            for (int i = num2; i <= num4; ++i) {
-                for (int j = num; j <= num3; ++j) {
+        visited[this.getIndex(x, y)] = true;
+        int left = (int)x;
+        int top = (int)y;
+        int right = (int)x;
+        int bottom = (int)y;
+        while (changed) {
+            changed = false;
+            for (int i = top; i <= bottom; ++i) {
+                for (int j = left; j <= right; ++j) {
                     int index = this.getIndex((float)j, (float)i);
                     // Cells outside the image return -1 and are skipped, so the window may grow
                     // past the edges without error.
-                    if (index < 0 || !array[index]) {
+                    if (index < 0 || !visited[index]) {
                         continue;
                     }
-                    flag |= this.fill_sub(array, j - 1, i, argbFill, argbTarget);
-                    flag |= this.fill_sub(array, j + 1, i, argbFill, argbTarget);
-                    flag |= this.fill_sub(array, j, i - 1, argbFill, argbTarget);
-                    flag |= this.fill_sub(array, j, i + 1, argbFill, argbTarget);
+                    changed |= this.fill_sub(visited, j - 1, i, argbFill, argbTarget);
+                    changed |= this.fill_sub(visited, j + 1, i, argbFill, argbTarget);
+                    changed |= this.fill_sub(visited, j, i - 1, argbFill, argbTarget);
+                    changed |= this.fill_sub(visited, j, i + 1, argbFill, argbTarget);
                 }
             }
-            --num;
-            ++num3;
-            --num2;
-            ++num4;
+            --left;
+            ++right;
+            --top;
+            ++bottom;
         }
     }
     /// <summary>
@@ -525,15 +524,15 @@ public class TUImage : TU2DDraw {
         return result;
     }
     public int getIndex(float x, float y) {
-        int x2 = (int)x;
-        int y2 = (int)y;
+        int col = (int)x;
+        int row = (int)y;
         int result;
-        if (x2 < 0 || y2 < 0 || x2 >= this.getWidth() || y2 >= this.getHeight()) {
+        if (col < 0 || row < 0 || col >= this.getWidth() || row >= this.getHeight()) {
             result = -1;
         }
         else {
             // Row-major index, e.g. width 10 and (3, 2) give 2*10+3 = 23.
-            result = y2 * this.getWidth() + x2;
+            result = row * this.getWidth() + col;
         }
         return result;
     }
@@ -574,71 +573,71 @@ public class TUImage : TU2DDraw {
     public void setLine(float x1, float y1, float x2, float y2, uint argb) {
         this.setPixel(x1, y1, argb);
         this.setPixel(x2, y2, argb);
-        float num;
+        float spanX;
         if ((double)x1 - (double)x2 < 0.0) {
-            num = (float)(-((double)x1 - (double)x2));
+            spanX = (float)(-((double)x1 - (double)x2));
         }
         else {
-            num = (float)((double)x1 - (double)x2);
+            spanX = (float)((double)x1 - (double)x2);
         }
-        float num2;
+        float spanY;
         if ((double)y1 - (double)y2 < 0.0) {
-            num2 = (float)(-((double)y1 - (double)y2));
+            spanY = (float)(-((double)y1 - (double)y2));
         }
         else {
-            num2 = (float)((double)y1 - (double)y2);
+            spanY = (float)((double)y1 - (double)y2);
         }
         // Swapping the endpoints makes the stepped coordinate increase, so the loop always runs
         // forward.
-        if (num < num2) {
+        if (spanX < spanY) {
             if ((double)y2 < (double)y1) {
-                float num3 = y1;
+                float swap = y1;
                 y1 = y2;
-                y2 = num3;
-                num3 = x1;
+                y2 = swap;
+                swap = x1;
                 x1 = x2;
-                x2 = num3;
+                x2 = swap;
             }
-            float num4 = (float)((double)x2 - (double)x1);
-            float num5 = (float)((double)y2 - (double)y1);
-            // Sampling starts at the pixel center (truncated start + 0.5), and num5 cannot be zero
+            float dx = (float)((double)x2 - (double)x1);
+            float dy = (float)((double)y2 - (double)y1);
+            // Sampling starts at the pixel center (truncated start + 0.5), and dy cannot be zero
             // here because the longer axis has a nonzero span. When both endpoints coincide the
             // other branch runs, and its loop still starts at x1+0.5, past x2, so only the
             // endpoints are drawn.
-            for (float num3 = (float)((float)(int)y1 + 0.5); (double)num3 <= (double)y2; num3 = (float)((double)num3 + 1.0)) {
-                this.setPixel((float)((double)x1 + (double)num4 * ((double)num3 - (double)y1) / (double)num5), num3, argb);
+            for (float y = (float)((float)(int)y1 + 0.5); (double)y <= (double)y2; y = (float)((double)y + 1.0)) {
+                this.setPixel((float)((double)x1 + (double)dx * ((double)y - (double)y1) / (double)dy), y, argb);
             }
         }
         else {
             if ((double)x2 < (double)x1) {
-                float num3 = y1;
+                float swap = y1;
                 y1 = y2;
-                y2 = num3;
-                num3 = x1;
+                y2 = swap;
+                swap = x1;
                 x1 = x2;
-                x2 = num3;
+                x2 = swap;
             }
-            float num5 = (float)((double)x2 - (double)x1);
-            float num4 = (float)((double)y2 - (double)y1);
-            for (float num3 = (float)((float)(int)x1 + 0.5); (double)num3 <= (double)x2; num3 = (float)((double)num3 + 1.0)) {
-                this.setPixel(num3, (float)((double)y1 + (double)num4 * ((double)num3 - (double)x1) / (double)num5), argb);
+            float dx = (float)((double)x2 - (double)x1);
+            float dy = (float)((double)y2 - (double)y1);
+            for (float x = (float)((float)(int)x1 + 0.5); (double)x <= (double)x2; x = (float)((double)x + 1.0)) {
+                this.setPixel(x, (float)((double)y1 + (double)dy * ((double)x - (double)x1) / (double)dx), argb);
             }
         }
     }
     public bool setPixel(float x, float y, uint argb) {
-        int x2 = (int)x;
-        int y2 = (int)y;
+        int col = (int)x;
+        int row = (int)y;
         bool result;
         // Coordinates are truncated toward zero, so -0.5 becomes 0 and is drawn; out-of-range
         // points are dropped and false is returned.
-        if (x2 < 0 || y2 < 0 || x2 >= this.getWidth() || y2 >= this.getHeight()) {
+        if (col < 0 || row < 0 || col >= this.getWidth() || row >= this.getHeight()) {
             result = false;
         }
         else {
             // The unsigned ARGB is reinterpreted as an int bit for bit, so alpha sits in the top
             // byte.
             System.Drawing.Color color = System.Drawing.Color.FromArgb((int)argb);
-            this.m_bmp.SetPixel(x2, y2, color);
+            this.m_bmp.SetPixel(col, row, color);
             result = true;
         }
         return result;
@@ -682,13 +681,13 @@ public class TUImageChip : TU2DTransform {
         return result;
     }
     public static TUImageChip[] create(TUImage[] tuia, int width, int height) {
-        TUImageChip[] array = null;
-        int num = tuia.Length;
-        array = new TUImageChip[num];
-        for (int i = 0; i < num; ++i) {
-            array[i] = new TUImageChip(tuia[i], width, height);
+        TUImageChip[] chips = null;
+        int count = tuia.Length;
+        chips = new TUImageChip[count];
+        for (int i = 0; i < count; ++i) {
+            chips[i] = new TUImageChip(tuia[i], width, height);
         }
-        TUImageChip[] result = array;
+        TUImageChip[] result = chips;
         return result;
     }
     public static TUImageChip[] create(string[] fna, int width, int height) {
@@ -696,21 +695,21 @@ public class TUImageChip : TU2DTransform {
         return result;
     }
     public static TUImageChip[] create(TUCSV csv) {
-        TUImageChip[] array = null;
-        array = new TUImageChip[csv.row()];
-        for (int i = 0; i < array.Length; ++i) {
-            array[i] = TUImageChip.create(csv, i);
+        TUImageChip[] chips = null;
+        chips = new TUImageChip[csv.row()];
+        for (int i = 0; i < chips.Length; ++i) {
+            chips[i] = TUImageChip.create(csv, i);
         }
-        TUImageChip[] result = array;
+        TUImageChip[] result = chips;
         return result;
     }
     public static TUImageChip[] create(string[][] arg) {
-        TUImageChip[] array = null;
-        array = new TUImageChip[arg.Length];
+        TUImageChip[] chips = null;
+        chips = new TUImageChip[arg.Length];
         for (int i = 0; i < arg.Length; ++i) {
-            array[i] = TUImageChip.create(arg[i]);
+            chips[i] = TUImageChip.create(arg[i]);
         }
-        TUImageChip[] result = array;
+        TUImageChip[] result = chips;
         return result;
     }
     public static TUImageChip create(TUCSV csv, int row) {
@@ -722,9 +721,9 @@ public class TUImageChip : TU2DTransform {
         return result;
     }
     public void draw(int idx, float x, float y) {
-        float x2 = (float)((double)this.m_x + (double)x);
-        float y2 = (float)((double)this.m_y + (double)y);
-        this.getImage(idx).draw(x2, y2);
+        float drawX = (float)((double)this.m_x + (double)x);
+        float drawY = (float)((double)this.m_y + (double)y);
+        this.getImage(idx).draw(drawX, drawY);
     }
     public override void draw(float x, float y) {
         this.draw(this.m_idx, x, y);
@@ -742,9 +741,9 @@ public class TUImageChip : TU2DTransform {
             // Tiles are numbered left to right, then top to bottom, and cut lazily on first use.
             // e.g. a 100-wide sheet with 32-wide tiles has 3 columns, so idx 4 is at column 1, row
             // 1. Leftover edge pixels are never used.
-            int num = idx % this.column();
-            int num2 = idx / this.column();
-            this.m_tuia[idx] = this.m_tui.getSubimage(num * this.m_width, num2 * this.m_height, this.m_width, this.m_height);
+            int tileX = idx % this.column();
+            int tileY = idx / this.column();
+            this.m_tuia[idx] = this.m_tui.getSubimage(tileX * this.m_width, tileY * this.m_height, this.m_width, this.m_height);
         }
         TUImage result = this.m_tuia[idx];
         return result;
@@ -774,25 +773,24 @@ public class TUImageChip : TU2DTransform {
         }
     }
     public void set(TUColor[] tuca) {
-        TU2DShape tu2DShape = null;
+        TU2DShape shape = null;
         // All tiles share one filled rectangle shape of the tile size and differ only by color.
-        tu2DShape = new TU2DRect(this.m_width, this.m_height).setFill(true);
+        shape = new TU2DRect(this.m_width, this.m_height).setFill(true);
         for (int i = 0; i < tuca.Length; ++i) {
             if (this.m_tuia[i] == null) {
                 this.m_tuia[i] = new TUImage();
             }
-            this.m_tuia[i].set(tu2DShape, tuca[i]);
+            this.m_tuia[i].set(shape, tuca[i]);
         }
     }
     public int setIndex(int idx) {
-        int idx2 = this.m_idx;
+        int previous = this.m_idx;
         // The first test is true for every idx >= 0, so any non-negative index is accepted without
         // a bound check; the previous index is returned.
         if (idx >= 0 || this.column() * this.row() < idx) {
             this.m_idx = idx;
         }
-        int result = idx2;
-        return result;
+        return previous;
     }
 }
 }
