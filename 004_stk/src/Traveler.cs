@@ -60,38 +60,38 @@ class Traveler : JObject
 	
 	public static int add(int di, int ft, int np)
 	{
-		int i;
+		int result;
 		if (di < 0)
 		{
-			i = -1;
+			result = -1;
 		}
 		else
 		{
-			int i2 = Traveler.getNewIndex();
-			if (i2 < 0)
+			int newIndex = Traveler.getNewIndex();
+			if (newIndex < 0)
 			{
-				i = -2;
+				result = -2;
 			}
 			else
 			{
-				Traveler.obj[i2] = new Traveler(di, ft, np);
-				i = i2;
+				Traveler.obj[newIndex] = new Traveler(di, ft, np);
+				result = newIndex;
 			}
 		}
-		return i;
+		return result;
 	}
 
 	public static int count()
 	{
-		int num = 0;
+		int validCount = 0;
 		for (int i = Traveler.size() - 1; i >= 0; i--)
 		{
 			if (Traveler.obj[i].isValid() != 0)
 			{
-				num++;
+				validCount++;
 			}
 		}
-		return num;
+		return validCount;
 	}
 
 	public static int getMerge(int i)
@@ -139,14 +139,14 @@ class Traveler : JObject
 		// int.MinValue marks the waiting state; it must be set before the station records the
 		// group.
 		Traveler.obj[idx].m_sdwC = int.MinValue;
-		int i = Station.addRideWaiting(st, idx);
-		float num = (float)((float)Sub.RND_get(4096) / 4096.0);
-		float angleYX = (float)(FoBuild.getAngleYX360f(i) * Math.PI / 180.0);
+		int fb = Station.addRideWaiting(st, idx);
+		float along = (float)((float)Sub.RND_get(4096) / 4096.0);
+		float angleYX = (float)(FoBuild.getAngleYX360f(fb) * Math.PI / 180.0);
 		// The position is a random point along the platform vector, pushed sideways 22 to 46 units
 		// by the platform angle, and raised 12 units in z.
-		Traveler.obj[idx].m_x = (int)((float)FoBuild.m_fx[i] + (double)(float)FoBuild.getVectorX(i) * (double)num + Math.Sin((double)angleYX) * (Sub.RND_get(25) + 22));
-		Traveler.obj[idx].m_y = (int)((float)FoBuild.m_fy[i] + (double)(float)FoBuild.getVectorY(i) * (double)num - Math.Cos((double)angleYX) * (Sub.RND_get(25) + 22));
-		Traveler.obj[idx].m_z = (int)((float)FoBuild.m_fz[i] + (double)(float)FoBuild.getVectorZ(i) * (double)num + 12.0);
+		Traveler.obj[idx].m_x = (int)((float)FoBuild.m_fx[fb] + (double)(float)FoBuild.getVectorX(fb) * (double)along + Math.Sin((double)angleYX) * (Sub.RND_get(25) + 22));
+		Traveler.obj[idx].m_y = (int)((float)FoBuild.m_fy[fb] + (double)(float)FoBuild.getVectorY(fb) * (double)along - Math.Cos((double)angleYX) * (Sub.RND_get(25) + 22));
+		Traveler.obj[idx].m_z = (int)((float)FoBuild.m_fz[fb] + (double)(float)FoBuild.getVectorZ(fb) * (double)along + 12.0);
 	}
 
 	public static void advance(int ac)
@@ -230,19 +230,19 @@ class Traveler : JObject
 
 	public static int[] getTakeTrainList(int ti)
 	{
-		int[] array = null;
-		array = new int[0];
+		int[] riding = null;
+		riding = new int[0];
 		for (int i = 0; i < Traveler.size(); i++)
 		{
 			if (Destination.isTrain((int)Traveler.obj[i].m_swDI, (int)Traveler.obj[i].m_sbDTI) != 0)
 			{
 				if (Traveler.obj[i].m_sdwC == -1 - ti)
 				{
-					array = TUJLib.aht(array, i);
+					riding = TUJLib.aht(riding, i);
 				}
 			}
 		}
-		return array;
+		return riding;
 	}
 
 	public static int getRouteStation(int i)
@@ -302,32 +302,30 @@ class Traveler : JObject
 
 	public static int[] getStationWaitingList(int si)
 	{
-		int[] array = null;
-		int[] array2 = null;
-		int[] array3 = null;
-		array = new int[Station.size()];
+		int[] people = null;
+		int[] pairs = null;
+		people = new int[Station.size()];
 		for (int i = Traveler.size() - 1; i >= 0; i--)
 		{
 			if (Traveler.isStation(i, si) != 0)
 			{
 				// Route values carry the station in the low 14 bits (& 16383); station indexes are
 				// kept in 0..16383.
-				array[Traveler.obj[i].getRouteEnd() & 16383] += (int)Traveler.obj[i].m_swNP;
+				people[Traveler.obj[i].getRouteEnd() & 16383] += (int)Traveler.obj[i].m_swNP;
 			}
 		}
-		array2 = new int[Station.size() * 2];
-		int num = 0;
+		pairs = new int[Station.size() * 2];
+		int length = 0;
 		for (int i = 0; i < Station.size(); i++)
 		{
-			if (array[i] > 0)
+			if (people[i] > 0)
 			{
-				array2[num++] = i;
-				array2[num++] = array[i];
+				pairs[length++] = i;
+				pairs[length++] = people[i];
 			}
 		}
-		array3 = TUJLib.arrayresize(array2, num);
 		// Pairs of (destination station, people), sorted by the second column.
-		return TUJLib.sortAry(array3, 2, 1, 1);
+		return TUJLib.sortAry(TUJLib.arrayresize(pairs, length), 2, 1, 1);
 	}
 
 	public static void init()
@@ -425,16 +423,16 @@ class Traveler : JObject
 		{
 			if (Traveler.isValid(i) != 0 && Traveler.obj[i].m_sdwC == -2147483648)
 			{
-				int num = Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI);
+				int route = Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI);
 				// A negative route means the waiting step has no station left, so the destination
 				// is dropped instead.
-				if (num < 0)
+				if (route < 0)
 				{
 					Destination.del((int)Traveler.obj[i].m_swDI);
 				}
 				else
 				{
-					Traveler.addRideWaiting(num & 16383, i);
+					Traveler.addRideWaiting(route & 16383, i);
 				}
 			}
 		}
@@ -447,10 +445,10 @@ class Traveler : JObject
 		{
 			// For riding groups m_sdwC = -1 - ti, so this gives back ti. Waiting (int.MinValue)
 			// and walking values fall outside 0..Train.size()-1 and are skipped.
-			int num = -Traveler.obj[i].m_sdwC - 1;
-			if (num >= 0 && num < Train.size())
+			int ti = -Traveler.obj[i].m_sdwC - 1;
+			if (ti >= 0 && ti < Train.size())
 			{
-				Train.addPassenger(num, (int)Traveler.obj[i].m_swNP);
+				Train.addPassenger(ti, (int)Traveler.obj[i].m_swNP);
 			}
 		}
 	}
@@ -476,171 +474,171 @@ class Traveler : JObject
 
 	public static int[] takeTrain(int ti)
 	{
-		int[] array = null;
-		array = new int[3];
-		int i = Form.m_st[(int)Train.m_NF[ti]];
-		int num;
-		int num2;
-		int num3;
-		int num4;
+		int[] boarded = null;
+		boarded = new int[3];
+		int station = Form.m_st[(int)Train.m_NF[ti]];
+		int i;
+		int seated;
+		int waitStation;
+		int remainder;
 
-		for (num = Traveler.size() - 1; num >= 0; num--)
+		for (i = Traveler.size() - 1; i >= 0; i--)
 		{
-			if (Traveler.obj[num].isValid() != 0)
+			if (Traveler.obj[i].isValid() != 0)
 			{
-				if (Traveler.isRideWaiting(num))
+				if (Traveler.isRideWaiting(i))
 				{
-					num3 = (int)Traveler.obj[num].getRoute((int)Traveler.obj[num].m_sbTRI) & 16383;
-					if (num3 == i)
+					waitStation = (int)Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI) & 16383;
+					if (waitStation == station)
 					{
-						int sauon_ti = (int)Traveler.obj[num].getRoute((int)Traveler.obj[num].m_sbTRI + 1) & 16383;
+						int sauon_ti = (int)Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI + 1) & 16383;
 						
-						int kantan_ti = Train.searchFirstArrive(num3, sauon_ti);
+						int kantan_ti = Train.searchFirstArrive(waitStation, sauon_ti);
 						// -2 from the search ends this destination and flags a renew pass through
 						// s_bRenew.
 						if (kantan_ti == -2)
 						{
-							Destination.del((int)Traveler.obj[num].m_swDI);
+							Destination.del((int)Traveler.obj[i].m_swDI);
 							Traveler.s_bRenew = 1;
 						}
 						else if (kantan_ti == ti)
 						{
-							num2 = Train.addPassenger(ti, (int)Traveler.obj[num].m_swNP);
-							if (num2 == 0)
+							seated = Train.addPassenger(ti, (int)Traveler.obj[i].m_swNP);
+							if (seated == 0)
 							{
 								// Train is full; no later group at this station can board either.
 								break;
 							}
-							if (num2 != (int)Traveler.obj[num].m_swNP)
+							if (seated != (int)Traveler.obj[i].m_swNP)
 							{
 								// Train had room for only part of the group: the clone keeps the
-								// remainder (m_swNP - num2) and goes back to waiting at the same
-								// station, while this entry boards with num2.
-								num4 = Traveler.obj[num].createClone((int)Traveler.obj[num].m_swNP - num2);
-								if (num4 < 0)
+								// remainder (m_swNP - seated) and goes back to waiting at the same
+								// station, while this entry boards with seated.
+								remainder = Traveler.obj[i].createClone((int)Traveler.obj[i].m_swNP - seated);
+								if (remainder < 0)
 								{
 									// No slot for the remainder group, so the seats just taken are
 									// returned to the train and boarding stops for this train.
-									Train.m_iPassenger[ti] -= num2;
+									Train.m_iPassenger[ti] -= seated;
 									break;
 								}
-								Traveler.obj[num].m_swNP = (short)num2;
-								Traveler.addRideWaiting(num3, num4);
+								Traveler.obj[i].m_swNP = (short)seated;
+								Traveler.addRideWaiting(waitStation, remainder);
 							}
-							Station.delWaitingRide(num3, num);
-							array[0] += (int)Traveler.obj[num].m_swNP;
+							Station.delWaitingRide(waitStation, i);
+							boarded[0] += (int)Traveler.obj[i].m_swNP;
 							// Only the first leg of a transfer is counted as a new trip, split by
 							// whether the start type is a house.
-							if (Traveler.obj[num].m_sbTRI == 0)
+							if (Traveler.obj[i].m_sbTRI == 0)
 							{
-								if (Map.isHouse(Traveler.obj[num].getTypeStart()) != 0)
+								if (Map.isHouse(Traveler.obj[i].getTypeStart()) != 0)
 								{
-									array[1] += (int)Traveler.obj[num].m_swNP;
+									boarded[1] += (int)Traveler.obj[i].m_swNP;
 								}
 								else
 								{
-									array[2] += (int)Traveler.obj[num].m_swNP;
+									boarded[2] += (int)Traveler.obj[i].m_swNP;
 								}
 							}
 							// While riding, m_sdwC holds -1 - ti; train 0 gives -1, train 5 gives
 							// -6. int.MinValue is kept for waiting, so ride values never reach it.
-							Traveler.obj[num].m_sdwC = -1 - ti;
-							Traveler.obj[num].m_sbTRI = (sbyte)(Traveler.obj[num].m_sbTRI + 1);
+							Traveler.obj[i].m_sdwC = -1 - ti;
+							Traveler.obj[i].m_sbTRI = (sbyte)(Traveler.obj[i].m_sbTRI + 1);
 						}
 					}
 				}
 			}
 		}
 
-		return array;
+		return boarded;
 	}
 
 	public static int[] trainGetOff(int ti)
 	{
-		int[] array = null;
-		array = new int[3];
-		int num = Form.m_st[(int)Train.m_NF[ti]];
-		int num2 = 0;
+		int[] alighted = null;
+		alighted = new int[3];
+		int station = Form.m_st[(int)Train.m_NF[ti]];
+		int arrivals = 0;
 		for (int i = 0; i < Traveler.size(); i++)
 		{
 			if (Traveler.obj[i].isValid() != 0)
 			{
 				if (Traveler.obj[i].m_sdwC == -1 - ti)
 				{
-					int num3 = (int)Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI) & 16383;
-					if (num3 == num)
+					int routeStation = (int)Traveler.obj[i].getRoute((int)Traveler.obj[i].m_sbTRI) & 16383;
+					if (routeStation == station)
 					{
-						array[0] += (int)Traveler.obj[i].m_swNP;
+						alighted[0] += (int)Traveler.obj[i].m_swNP;
 						Train.addPassenger(ti, -(int)Traveler.obj[i].m_swNP);
 						if (Destination.isEndRoute(Traveler.obj[i].m_swDI, Traveler.obj[i].m_sbDTI, Traveler.obj[i].m_sbTRI + 1) == 0)
 						{
-							Traveler.addRideWaiting(num3, i);
+							Traveler.addRideWaiting(routeStation, i);
 						}
 						else
 						{
 							if (Map.isHouse(Traveler.obj[i].getTypeEnd()) != 0)
 							{
-								array[1] += (int)Traveler.obj[i].m_swNP;
+								alighted[1] += (int)Traveler.obj[i].m_swNP;
 							}
 							else
 							{
-								array[2] += (int)Traveler.obj[i].m_swNP;
+								alighted[2] += (int)Traveler.obj[i].m_swNP;
 							}
 							Traveler.obj[i].m_sbTRI = 0;
 							Traveler.obj[i].m_sbDTI = (sbyte)(Traveler.obj[i].m_sbDTI + 1);
 							// Arrivals are staggered: the first group gets 0, the next
 							// -1*60*60*32/m_timesc, and so on, so they leave the station one after
 							// another as advance() counts m_sdwC up to zero.
-							Traveler.obj[i].m_sdwC = -num2 * 60 * 60 * 32 / Traveler.m_timesc;
-							num2++;
+							Traveler.obj[i].m_sdwC = -arrivals * 60 * 60 * 32 / Traveler.m_timesc;
+							arrivals++;
 						}
 					}
 				}
 			}
 		}
-		return array;
+		return alighted;
 	}
 
 	public static int[] getPassengerList(int ti)
 	{
-		int[] array = null;
-		array = new int[0];
+		int[] passengers = null;
+		passengers = new int[0];
 		for (int i = Traveler.size() - 1; i >= 0; i--)
 		{
 			if (Traveler.obj[i].isValid() != 0)
 			{
 				if (ti == -1 - Traveler.obj[i].m_sdwC)
 				{
-					array = TUJLib.aht(array, i);
+					passengers = TUJLib.aht(passengers, i);
 				}
 			}
 		}
-		return array;
+		return passengers;
 	}
 
 	public static int[] getPassengerListSort(int ti)
 	{
-		int[] array = null;
-		int[] array2 = null;
-		array = Traveler.getPassengerList(ti);
-		array2 = new int[0];
-		for (int i = array.Length - 1; i >= 0; i--)
+		int[] passengers = null;
+		int[] pairs = null;
+		passengers = Traveler.getPassengerList(ti);
+		pairs = new int[0];
+		for (int i = passengers.Length - 1; i >= 0; i--)
 		{
-			int num = array[i];
-			int stationIndexEnd = Traveler.obj[num].getStationIndexEnd();
-			int num2 = TUJLib.searchIndexColumn(array2, 2, 0, stationIndexEnd);
-			if (num2 < 0)
+			int tr = passengers[i];
+			int stationIndexEnd = Traveler.obj[tr].getStationIndexEnd();
+			int row = TUJLib.searchIndexColumn(pairs, 2, 0, stationIndexEnd);
+			if (row < 0)
 			{
 				// Adds a new (end station, people) pair; a repeat end station adds to its existing
 				// count.
-				array2 = TUJLib.arrayadd(array2, stationIndexEnd, (int)Traveler.obj[num].m_swNP);
+				pairs = TUJLib.arrayadd(pairs, stationIndexEnd, (int)Traveler.obj[tr].m_swNP);
 			}
 			else
 			{
-				array2[num2 * 2 + 1] += (int)Traveler.obj[num].m_swNP;
+				pairs[row * 2 + 1] += (int)Traveler.obj[tr].m_swNP;
 			}
 		}
-		return TUJLib.sortAry(array2, 2, 1, 1);
+		return TUJLib.sortAry(pairs, 2, 1, 1);
 	}
 
 	public int getRoute(int tri)
@@ -894,29 +892,29 @@ class Traveler : JObject
 	/// </summary>
 	public static void resize(int n)
 	{
-		Traveler[] array = null;
-		array = new Traveler[n];
+		Traveler[] resized = null;
+		resized = new Traveler[n];
 		if (n > 0 && Traveler.obj != null)
 		{
-			int num;
+			int kept;
 			if (n < Traveler.obj.Length)
 			{
-				num = n;
+				kept = n;
 			}
 			else
 			{
-				num = Traveler.obj.Length;
+				kept = Traveler.obj.Length;
 			}
-			JSystem.arraycopy(Traveler.obj, 0, array, 0, num);
+			JSystem.arraycopy(Traveler.obj, 0, resized, 0, kept);
 		}
-		Traveler.obj = array;
+		Traveler.obj = resized;
 	}
 
 	public static int[] searchIndex(int y, int x, int s)
 	{
-		int[] array = null;
+		int[] found = null;
 		int[] ryx = null;
-		array = new int[0];
+		found = new int[0];
 		for (int i = Traveler.size() - 1; i >= 0; i--)
 		{
 			if (Traveler.obj[i].isValid() != 0)
@@ -929,13 +927,13 @@ class Traveler : JObject
 						// Square window of half-size s around (y, x), inclusive on all sides.
 						if (ryx[0] >= y - s && ryx[0] <= y + s && ryx[1] >= x - s && ryx[1] <= x + s)
 						{
-							array = TUJLib.aht(array, i);
+							found = TUJLib.aht(found, i);
 						}
 					}
 				}
 			}
 		}
-		return array;
+		return found;
 	}
 
 	public static int searchIndex_st(int si, int di)
@@ -981,9 +979,9 @@ class Traveler : JObject
 			if (Train.isValid(i) != 0)
 			{
 				// Walks the train's linked list of rail entries; -1 ends it.
-				for (int num = (int)Train.obj[i].m_rs; num != -1; num = Train_rs.m_ac[num * 2 + 1])
+				for (int entry = (int)Train.obj[i].m_rs; entry != -1; entry = Train_rs.m_ac[entry * 2 + 1])
 				{
-					if ((Train_rs.m_ari[num * 2] & 0x3FFFFFFF) == rn || (Train_rs.m_ari[num * 2 + 1] & 0x3FFFFFFF) == rn)
+					if ((Train_rs.m_ari[entry * 2] & 0x3FFFFFFF) == rn || (Train_rs.m_ari[entry * 2 + 1] & 0x3FFFFFFF) == rn)
 					{
 						Traveler.setTrainNonPlacement(i);
 					}
@@ -1002,9 +1000,9 @@ class Traveler : JObject
 
 	public static int setTrainNonPlacement_HS(int hs)
 	{
-		int num = (int)Heisoku.m_ti[hs];
-		Traveler.setTrainNonPlacement(num);
-		return num;
+		int ti = (int)Heisoku.m_ti[hs];
+		Traveler.setTrainNonPlacement(ti);
+		return ti;
 	}
 
 	public static int size()
