@@ -34,32 +34,32 @@ internal class Form {
         // The new form's number is one more than the highest number among live forms of the same
         // station, so the first form of a station gets 0. The new slot's own m_no is zeroed first
         // so that a stale value from a reused slot is not counted.
-        int num = 0;
+        int number = 0;
         m_no[i] = 0;
 
         for (int j = 0; j < size(); ++j) {
             if (isValid(j) != 0 && m_st[j] == st) {
-                if (num <= (int)m_no[j]) {
-                    num = m_no[j] + 1;
+                if (number <= (int)m_no[j]) {
+                    number = m_no[j] + 1;
                     continue;
                 }
             }
         }
 
-        m_no[i] = (sbyte)num;
+        m_no[i] = (sbyte)number;
 
         // For example, with s_sbDiaUnit 10 the first 23 entries get 2, entry 23 gets 34 and the
         // rest get 3. 34 is the only value here that is at least 32, which getStartDiaIndex looks
         // for.
-        int num2 = 240 / Sub.s_sbDiaUnit;
+        int fourHourEntries = 240 / Sub.s_sbDiaUnit;
 
-        for (int k = 0; k < num2 - 1; ++k) {
+        for (int k = 0; k < fourHourEntries - 1; ++k) {
             m_DD[i * Sub.getDiaCount() + k] = 2;
         }
 
-        m_DD[i * Sub.getDiaCount() + num2 - 1] = 34;
+        m_DD[i * Sub.getDiaCount() + fourHourEntries - 1] = 34;
 
-        for (int k = num2; k < Sub.getDiaCount(); ++k) {
+        for (int k = fourHourEntries; k < Sub.getDiaCount(); ++k) {
             m_DD[i * Sub.getDiaCount() + k] = 3;
         }
 
@@ -109,36 +109,36 @@ internal class Form {
     }
 
     public static int count() {
-        int num = 0;
+        int validCount = 0;
         // Counts live slots only. Removed slots stay in the arrays with station -1.
         for (int i = size() - 1; i >= 0; --i) {
             if (isValid(i) != 0) {
-                num++;
+                validCount++;
             }
         }
 
-        return num;
+        return validCount;
     }
 
     public static int[] getAllFoBuild_Station(int st) {
-        int[] array = new int[0];
-        int[] all_Station = getAll_Station(st);
-        for (int i = all_Station.Length - 1; i >= 0; --i) {
-            array = TUJLib.arrayadd(array, FoBuild.getAll_Form(all_Station[i]));
+        int[] builds = new int[0];
+        int[] forms = getAll_Station(st);
+        for (int i = forms.Length - 1; i >= 0; --i) {
+            builds = TUJLib.arrayadd(builds, FoBuild.getAll_Form(forms[i]));
         }
 
-        return array;
+        return builds;
     }
 
     public static int[] getAll_Station(int st) {
-        int[] array = new int[0];
-        for (int num = size() - 1; num >= 0; --num) {
-            if (isValid(num) != 0 && m_st[num] == st) {
-                array = TUJLib.aht(array, num);
+        int[] forms = new int[0];
+        for (int i = size() - 1; i >= 0; --i) {
+            if (isValid(i) != 0 && m_st[i] == st) {
+                forms = TUJLib.aht(forms, i);
             }
         }
 
-        return array;
+        return forms;
     }
 
     public static int getCenterFB(int n) {
@@ -152,26 +152,26 @@ internal class Form {
     public static long getCenterUM(int n) {
         // Walks the chain of builds from endpoint 0, subtracting each build's length, until the
         // remaining half-length fits inside the current build. The result is the offset into that
-        // build, not into the whole form. The previous build is passed as num3 so that getNeighbor
+        // build, not into the whole form. The previous build is passed as prev so that getNeighbor
         // moves forward.
-        long num = getLength_um(n) / 2L;
-        int num2 = getFB(n, 0);
-        int num3 = -1;
-        long num4;
+        long remaining = getLength_um(n) / 2L;
+        int fb = getFB(n, 0);
+        int prev = -1;
+        long buildLength;
 
         while (true) {
-            num4 = FoBuild.getLength_um(num2);
-            if (num <= num4) {
+            buildLength = FoBuild.getLength_um(fb);
+            if (remaining <= buildLength) {
                 break;
             }
 
-            num -= num4;
-            int neighbor = FoBuild.getNeighbor(num2, num3);
-            num3 = num2;
-            num2 = neighbor;
+            remaining -= buildLength;
+            int neighbor = FoBuild.getNeighbor(fb, prev);
+            prev = fb;
+            fb = neighbor;
         }
 
-        return num;
+        return remaining;
     }
 
     public static int getFB_um(int n, long um) {
@@ -197,16 +197,16 @@ internal class Form {
     }
 
     public static int getGYM_si(int si) {
-        int num = int.MaxValue;
-        for (int num2 = 0; num2 < size(); num2++) {
+        int lowest = int.MaxValue;
+        for (int i = 0; i < size(); i++) {
             // Returns int.MaxValue when the station has no live form. Callers have to treat that
             // as "none".
-            if (isValid(num2) != 0 && m_st[num2] == si && (int)FoBuild.getGYM_fi(num2) < num) {
-                num = FoBuild.getGYM_fi(num2);
+            if (isValid(i) != 0 && m_st[i] == si && (int)FoBuild.getGYM_fi(i) < lowest) {
+                lowest = FoBuild.getGYM_fi(i);
             }
         }
 
-        return num;
+        return lowest;
     }
 
     public static int getLength(int n) {
@@ -226,14 +226,14 @@ internal class Form {
     }
 
     public static int getRI(int n, int p) {
-        int fB = getFB(n, p);
-        if (fB < 0) {
+        int fb = getFB(n, p);
+        if (fb < 0) {
             return -1;
         }
 
         // The low 14 bits of the stored value are the build index. Bit 0x4000 is moved up to bit
         // 0x40000000 of the returned rail id, so the high bits mark which way the rail is used.
-        return FoBuild.getRI(fB & 0x3FFF) ^ ((fB & 0x4000) * 65536);
+        return FoBuild.getRI(fb & 0x3FFF) ^ ((fb & 0x4000) * 65536);
     }
 
     public static int getSt(int n) {
@@ -253,26 +253,26 @@ internal class Form {
     }
 
     public static int getValue_si(int si, int ym) {
-        int num = 0;
-        for (int num2 = 0; num2 < size(); num2++) {
+        int total = 0;
+        for (int i = 0; i < size(); i++) {
             // Unlike the other station loops, this one does not check isValid, so removed slots
             // are summed as well.
-            if (m_st[num2] == si) {
-                num += getValue(num2, ym);
+            if (m_st[i] == si) {
+                total += getValue(i, ym);
             }
         }
 
-        return num;
+        return total;
     }
 
     public static int getStartDiaIndex(int n) {
         // Scans the pattern once, starting at the current index and wrapping around. It returns
         // the first entry of 32 or more, or -1 if there is none.
-        int num = Sub.getDiaCount();
-        for (int i = 0; i < num; i++) {
+        int diaCount = Sub.getDiaCount();
+        for (int i = 0; i < diaCount; i++) {
             int diaIndex = Sub.getDiaIndex();
             diaIndex += i;
-            diaIndex %= num;
+            diaIndex %= diaCount;
             if (getDD(n, diaIndex) >= 32) {
                 return diaIndex;
             }
@@ -326,32 +326,32 @@ internal class Form {
     }
 
     public static int remove_rail(int ri) {
-        int num = FoBuild.remove_rail(ri);
+        int fo = FoBuild.remove_rail(ri);
         // Bit 0x4000 in the result means the form itself was affected. Only then is its station
         // returned.
-        if ((num & 0x4000) == 0) {
+        if ((fo & 0x4000) == 0) {
             return -1;
         }
 
-        return getSt(num & 0x3FFF);
+        return getSt(fo & 0x3FFF);
     }
 
     public static int removeFoBuild(int fz, int fy, int fx, int tz, int ty, int tx) {
-        int num = FoBuild.remove(fz, fy, fx, tz, ty, tx);
-        if ((num & 0x4000) != 0) {
-            remove(num & 0x3FFF);
+        int fo = FoBuild.remove(fz, fy, fx, tz, ty, tx);
+        if ((fo & 0x4000) != 0) {
+            remove(fo & 0x3FFF);
         }
 
-        return num;
+        return fo;
     }
 
     public static int removeFoBuild_rail(int ri) {
-        int num = FoBuild.remove_rail(ri);
-        if (num >= 0 && (num & 0x4000) != 0) {
-            remove(num & 0x3FFF);
+        int fo = FoBuild.remove_rail(ri);
+        if (fo >= 0 && (fo & 0x4000) != 0) {
+            remove(fo & 0x3FFF);
         }
 
-        return num;
+        return fo;
     }
 
     public static void resize(int i) {
@@ -367,21 +367,21 @@ internal class Form {
         // Flips the direction bit so the search matches the opposite end of the same rail. The
         // other endpoint of the matching form is returned, and form n itself is skipped.
         rib ^= 0x40000000;
-        for (int num = size() - 1; num >= 0; --num) {
-            if (isValid(num) == 0) {
+        for (int i = size() - 1; i >= 0; --i) {
+            if (isValid(i) == 0) {
                 continue;
             }
 
-            if (num == n) {
+            if (i == n) {
                 continue;
             }
 
-            if (getRI(num, 0) == rib) {
-                return getFB(num, 1) & 0x3FFF;
+            if (getRI(i, 0) == rib) {
+                return getFB(i, 1) & 0x3FFF;
             }
 
-            if (getRI(num, 1) == rib) {
-                return getFB(num, 0) & 0x3FFF;
+            if (getRI(i, 1) == rib) {
+                return getFB(i, 0) & 0x3FFF;
             }
         }
 
@@ -401,12 +401,12 @@ internal class Form {
     }
 
     public static int[] searchIndex_myx(int[] myx) {
-        int[] array = new int[0];
-        for (int num = myx.Length - 2; num >= 0; num -= 2) {
-            array = TUJLib.arrayadd(array, searchIndex_myx(myx[num], myx[num + 1]));
+        int[] forms = new int[0];
+        for (int i = myx.Length - 2; i >= 0; i -= 2) {
+            forms = TUJLib.arrayadd(forms, searchIndex_myx(myx[i], myx[i + 1]));
         }
 
-        return array;
+        return forms;
     }
 
     public static int[] searchIndex_myx(int my, int mx) {
@@ -422,18 +422,18 @@ internal class Form {
     }
 
     public static int searchIndex_ri(int ri) {
-        int num = FoBuild.searchIndex_rail(ri);
-        if (num >= 0) {
-            return FoBuild.m_fo[num & 0x3FFF];
+        int fb = FoBuild.searchIndex_rail(ri);
+        if (fb >= 0) {
+            return FoBuild.m_fo[fb & 0x3FFF];
         }
 
         return -1;
     }
 
     public static int[] searchFoBuild_Station(int sn) {
-        for (int num = 0; num < size(); num++) {
-            if (isValid(num) != 0 && m_st[num] == sn) {
-                return FoBuild.getAll_Form(num);
+        for (int i = 0; i < size(); i++) {
+            if (isValid(i) != 0 && m_st[i] == sn) {
+                return FoBuild.getAll_Form(i);
             }
         }
 
@@ -446,21 +446,21 @@ internal class Form {
 
     public static int[] searchStIndex_myx(int my, int mx) {
         int[] array = searchIndex_myx(my, mx);
-        for (int num = array.Length - 1; num >= 0; num--) {
+        for (int i = array.Length - 1; i >= 0; i--) {
             // Turns form indices into stations in place, then removes duplicate stations.
-            array[num] = m_st[array[num]];
+            array[i] = m_st[array[i]];
         }
 
         return TUJLib.eraseRepeat(array);
     }
 
     public static int searchStIndex_gyx(int gy, int gx) {
-        int[] array = searchIndex_gyx(gy, gx);
-        if (array.Length == 0) {
+        int[] forms = searchIndex_gyx(gy, gx);
+        if (forms.Length == 0) {
             return -1;
         }
 
-        return m_st[array[0]];
+        return m_st[forms[0]];
     }
 
     public static int searchStIndex_rail(int ri) {
