@@ -93,10 +93,9 @@ internal partial class Train : JObject
 		{
 			p = room;
 		}
-		room = p;
 		//	◆積載数積算
-		m_iPassenger[n] += room;
-		return room;
+		m_iPassenger[n] += p;
+		return p;
 	}
 
 	public static byte advance(int ti, int l)
