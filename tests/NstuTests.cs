@@ -188,6 +188,8 @@ public class NstuTests
         Assert.Equal(new float[] { 0, -1, 0, 1, 4, 1, 4, -1 }, af);
         Assert.Null(TUJLib.getPolygon_LineD(new float[8], 1, 1, 1, 1, 2));
         Assert.Equal(1.0, TUJLib.BT709_RGBtoY(0xFFFFFF), 6);
+        // 0xRRGGBB, as a 24-bit BMP's codes give it: green weighs the most.
+        Assert.Equal(0.7152, TUJLib.BT709_RGBtoY(0x00FF00), 6);
         Assert.Equal(0xFFFFFF, TUJLib.BT709_YtoRGB(1.0));
     }
 
@@ -204,6 +206,14 @@ public class NstuTests
         Assert.Equal(new char[] { (char)0x82, (char)0xA0 }, s.substring(1, 2).toCharArray());
         Assert.Equal(1, s.indexOf(new nsj.String(new char[] { (char)0x82, (char)0xA0 })));
         Assert.Equal(-1, s.indexOf("B"));
+        // lastIndexOf counts characters too: 'A' after a double-byte character is character 1.
+        Assert.Equal(1, new nsj.String(Array.ConvertAll(SJIS.GetBytes("あA"), b => (char)b)).lastIndexOf('A'));
+        // Appends go at the first 0 slot, not after the slack a String append can leave.
+        nsj.String t = new nsj.String("ab");
+        t += new nsj.String(new char[] { 'c', '\0' });
+        t += 'd';
+        t += 5;
+        Assert.Equal("abcd5", t._toString().TrimEnd('\0'));
         // The bytes come back as they are; a Unicode string is encoded in Shift-JIS.
         Assert.Equal(sb(SJIS.GetBytes("Aあい")), s.getBytes());
         Assert.Equal(sb(SJIS.GetBytes("駅A")), new nsj.String("駅A").getBytes());
@@ -227,6 +237,7 @@ public class NstuTests
         nsj.FloatBuffer fb = TUJLib.getFloatBuffer(new float[] { 1.0f, -2.0f });
         Assert.Equal(-2.0f, ((float*)fb._getPtr())[1]);
         nsj.ByteBuffer b2 = nsj.ByteBuffer.allocateDirect(8);
+        Assert.Same(BitConverter.IsLittleEndian ? nsj.ByteOrder.LITTLE_ENDIAN : nsj.ByteOrder.BIG_ENDIAN, nsj.ByteOrder.nativeOrder());
         b2.order(nsj.ByteOrder.nativeOrder());
         nsj.FloatBuffer view = b2.asFloatBuffer();
         view.put(1, 1.0f);

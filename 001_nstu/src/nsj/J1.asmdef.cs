@@ -382,7 +382,8 @@ namespace nsj
 			char[] buffer = null;
 
 			buffer = new char[m_ca.Length + 1];
-			for (i = 0; i < m_ca.Length; i++)
+			// The char goes after the text, at its first 0, not after any trailing zero slots.
+			for (i = 0; i < m_ca.Length && m_ca[i] != 0; i++)
 			{
 				buffer[i] = m_ca[i];
 			}
@@ -394,7 +395,8 @@ namespace nsj
 		{
 			string text = null;
 
-			text = new string(m_ca);
+			// The text ends at its first 0, so s goes there, as the char and String appends do.
+			text = new string(m_ca).Split('\0')[0];
 			text = text + s;
 			m_ca = text.ToCharArray();
 		}
@@ -522,10 +524,11 @@ namespace nsj
 		public int lastIndexOf(int ch)
 		{
 			int i;
-			// When nothing matches, the loop leaves i at -1, and that value is what gets returned.
-			for (i = m_ca.Length - 1; i >= 0; i--)
+			// Counts characters as indexOf does. When nothing matches, the loop leaves i at -1, and
+			// that value is what gets returned.
+			for (i = length() - 1; i >= 0; i--)
 			{
-				if (m_ca[i] == ch)
+				if (charAt(i) == ch)
 				{
 					return i;
 				}
@@ -748,12 +751,11 @@ namespace nsj
 		public static ByteOrder LITTLE_ENDIAN = new ByteOrder();
 
 		/// <summary>
-		/// nativeOrder returns a third instance that is neither BIG_ENDIAN nor LITTLE_ENDIAN, so
-		/// comparing it to either one by reference is always false.
+		/// nativeOrder returns BIG_ENDIAN or LITTLE_ENDIAN, whichever this machine uses.
 		/// </summary>
 		public static ByteOrder nativeOrder()
 		{
-			ByteOrder result = s_o;
+			ByteOrder result = global::System.BitConverter.IsLittleEndian ? LITTLE_ENDIAN : BIG_ENDIAN;
 			return result;
 		}
 	}

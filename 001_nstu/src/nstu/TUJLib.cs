@@ -4,12 +4,13 @@ using NSJ_UTIL;
 namespace nstu{
     public partial class TUJLib{
 		/// <summary>
-		/// Weights the top byte by 0.7152, the middle byte by 0.2126 and the low byte by 0.0722, so
-		/// the result is in 0.0 to 1.0. Example: 0xFFFFFF gives 1.0, and 0x00FF00 gives 0.2126.
+		/// Weights the top byte (red) by 0.2126, the middle byte (green) by 0.7152 and the low byte
+		/// (blue) by 0.0722, so the result is in 0.0 to 1.0. Example: 0xFFFFFF gives 1.0, and
+		/// 0x00FF00 gives 0.7152.
 		/// </summary>
 		public static double BT709_RGBtoY(int rgb){
-			double q1 = ((rgb >> 16) & 0xFF) * 0.7152/255 + 
-				((rgb >>  8) & 0xFF) * 0.2126/255 +
+			double q1 = ((rgb >> 16) & 0xFF) * 0.2126/255 + 
+				((rgb >>  8) & 0xFF) * 0.7152/255 +
 				((rgb      ) & 0xFF) * 0.0722/255;
 			return q1;
 		}public static int BT709_YtoRGB(double y){
@@ -27,11 +28,11 @@ namespace nstu{
 			b = r;
 			// Raises the middle byte while one more step still stays under the target. The cap is
 			// 0xFE, so this loop never pushes the byte past 0xFE.
-			while(r * 0.7152+(g+1)* 0.2126+b * 0.0722 < y*255 && g < 0xFE){
+			while(r * 0.2126+(g+1)* 0.7152+b * 0.0722 < y*255 && g < 0xFE){
 				g++;
 			}
 			// Then raises the low byte until the sum reaches the target, with the same 0xFE cap.
-			while(r * 0.7152+g * 0.2126+b * 0.0722 < y*255 && b < 0xFE){
+			while(r * 0.2126+g * 0.7152+b * 0.0722 < y*255 && b < 0xFE){
 				b++;
 			}
 			return (r<<16) | (g<<8) | b;
