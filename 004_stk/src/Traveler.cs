@@ -444,9 +444,9 @@ class Traveler : JObject
 		for (int i = Traveler.size() - 1; i >= 0; i--)
 		{
 			// For riding groups m_sdwC = -1 - ti, so this gives back ti. Waiting (int.MinValue)
-			// and walking values fall outside 0..Train.size()-1 and are skipped.
+			// and walking values fall outside 0..Train.size()-1 and are skipped, as are removed groups.
 			int ti = -Traveler.obj[i].m_sdwC - 1;
-			if (ti >= 0 && ti < Train.size())
+			if (Traveler.isValid(i) != 0 && ti >= 0 && ti < Train.size())
 			{
 				Train.addPassenger(ti, (int)Traveler.obj[i].m_swNP);
 			}
