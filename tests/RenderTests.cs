@@ -26,6 +26,15 @@ public unsafe class RenderTests
             for (int y = 100; y < 100 + TUW_Text.m_tug.m_f.getHeight(); y++)
                 if (DratanixGL.pixel(x, y) != 0x204080) lit++;
         Assert.True(lit > 10);
+        // Over the 3D views (s_bGL) a polygon of five points in outline order is filled whole,
+        // the corner by its first and last points too.
+        TUW_Text.s_bGL = true;
+        TUW_Text.s_fHeight = DratanixGL.H;
+        TUW_Text.setColor(0x00FF00);
+        TUW_Text.fillPolygon(new int[] { 150, 230, 215, 165, 110 }, new int[] { 150, 210, 300, 300, 210 }, 5);
+        TUW_Text.s_bGL = false;
+        Assert.Equal(0x00FF00, DratanixGL.pixel(125, 210));
+        Assert.Equal(0x00FF00, DratanixGL.pixel(190, 280));
         g.unlock(0);
     }
 }

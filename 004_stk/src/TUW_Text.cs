@@ -170,8 +170,9 @@ public static void fillPolygon(int[] xPoints, int[] yPoints, int nPoints)
 			iArray[i * 2] = xPoints[i];
 			iArray[(i * 2) + 1] = (int)(s_fHeight - yPoints[i]);
 		}
-		// Points are interleaved as x,y pairs for the vertex array call.
-		jp.sytelio.free.tugame.TUGraphicsOGL.drawArraysi(5u, 2, iArray);
+		// Points are interleaved as x,y pairs for the vertex array call; mode 9 is GL_POLYGON, as
+		// in dratanix's fillPolygon.
+		jp.sytelio.free.tugame.TUGraphicsOGL.drawArraysi(9u, 2, iArray);
 	} else {
 		m_tug.m_g.fillPolygon(xPoints, yPoints, nPoints);
 	}
