@@ -468,13 +468,13 @@ public void putSignal2D( int rn ) {
 	if( true ) {
 		int st = Signal.m_st[ si ];
 		switch( st ) {
-		case SignalType.Green:
+		case SignalType.Red:
 			TUW_Text.setColor( 0xff0000 );
 			break;
 		case SignalType.Yellow:
 			TUW_Text.setColor( 0xffff00 );
 			break;
-		case SignalType.Caution:
+		case SignalType.Green:
 			TUW_Text.setColor( 0x00ff00 );
 			break;
 		}
