@@ -70,12 +70,22 @@ public class TugameTests
         byte[] b = ms.ToArray();
         Assert.Equal(30 + 5 + 3, b.Length);
         Assert.Equal(0x04034B50, BitConverter.ToInt32(b, 0));
+        // The data's CRC-32, as zip readers check it.
+        Assert.Equal(0x4B0BFD3Bu, BitConverter.ToUInt32(b, 14));
         Assert.Equal(3, BitConverter.ToInt32(b, 18));
         Assert.Equal(3, BitConverter.ToInt32(b, 22));
         Assert.Equal(5, BitConverter.ToInt16(b, 26));
         Assert.Equal(0, BitConverter.ToInt16(b, 28));
         Assert.Equal("a.txt", Encoding.ASCII.GetString(b, 30, 5));
         Assert.Equal(new byte[] { 7, 8, 9 }, new[] { b[35], b[36], b[37] });
+        // To a path: an older, longer file there is replaced, and close writes the entry out.
+        string path = Path.Combine(Path.GetTempPath(), "tugame_archive.zip");
+        File.WriteAllBytes(path, new byte[100]);
+        TUArchive file = new TUArchive(path);
+        file.write(new byte[] { 7, 8, 9 }, "a.txt");
+        file.close();
+        Assert.Equal(b, File.ReadAllBytes(path));
+        File.Delete(path);
     }
 
     // ---- buffers

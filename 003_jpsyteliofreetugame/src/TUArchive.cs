@@ -14,13 +14,21 @@ namespace jp.sytelio.free.tugame
 
 	    public TUArchive(string s)
 	    {
-	        // OpenWrite keeps any longer existing file content beyond what is written.
-	        this.m_s = File.OpenWrite(s);
+	        // Create empties an existing file, so nothing of it is left after what is written.
+	        this.m_s = File.Create(s);
 	    }
 
 	    public TUArchive(Stream s)
 	    {
 	        this.m_s = s;
+	    }
+
+	    /// <summary>
+	    /// Flushes and closes the stream, which ends the file of the path constructor.
+	    /// </summary>
+	    public void close()
+	    {
+	        this.m_s.Close();
 	    }
 
 	    public void write(byte[] buf)
@@ -50,14 +58,15 @@ namespace jp.sytelio.free.tugame
 	    public void write(byte[] buf, string fname)
 	    {
             // Field order follows a zip local file header: signature, version 10, flags, method 0
-            // for stored, time, date, a zero CRC, the two sizes, the name length and the extra length.
+            // for stored, time, date, the data's CRC-32, the two sizes, the name length and the extra
+            // length.
             write(0x04034B50);
             write((short)0x0A);
 	        write((short) 0);
 	        write((short) 0);
 	        write((short) 0);
 	        write((short) 0);
-	        write(0);
+	        write(System.IO.Hashing.Crc32.Hash(buf));
 	        // Stored data is uncompressed, so both the compressed and uncompressed sizes equal
 	        // buf.Length.
 	        write(buf.Length);
