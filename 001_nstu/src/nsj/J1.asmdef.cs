@@ -746,7 +746,6 @@ namespace nsj
 
 	public class ByteOrder : Object
 	{
-		private static ByteOrder s_o = new ByteOrder();
 		public static ByteOrder BIG_ENDIAN = new ByteOrder();
 		public static ByteOrder LITTLE_ENDIAN = new ByteOrder();
 
